@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-public partial class SurveyGeometry
+namespace GeneralDll { public partial class SurveyGeometry
 {
 
     // Filling polygon with 3 sides by line Parallel a selected side. 
@@ -1211,4 +1211,5 @@ public partial class SurveyGeometry
 
         return;
     }
+}
 }

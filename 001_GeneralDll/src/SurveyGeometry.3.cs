@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 
-public partial class SurveyGeometry
+namespace GeneralDll { public partial class SurveyGeometry
 {
     public static void SelectLine(double xx, double yy, int kPar, ref double[] xPar, ref double[] yPar, int kLine, ref int[] k1, ref int[] k2, ref double[] Rad,
                                   ref double[] x, ref double[] y, out double rd, out double xrd, out double yrd, out int kp, ref double[] xp, ref double[] yp,
@@ -1196,7 +1196,7 @@ public partial class SurveyGeometry
         kNode = i; //Узлы, найденные по исходному файлу.
 
         panel1.Text = "Wait...Node = " + string.Format("{0}", kNode);
-        NodeTopo(kNew, ref kt1, ref kt2, ref xWork1, ref yWork1, out knd, ref xPik, ref yPik, tolerance, panel1);
+        NodeTopo(kNew, ref kt1, ref kt2, ref xWork1, ref yWork1, out knd, ref xPik, ref yPik, tolerance);
 
         panel1.Text = "Wait...Node = " + string.Format("{0}", knd);
 
@@ -1247,4 +1247,5 @@ public partial class SurveyGeometry
             }
         }
     }
+}
 }

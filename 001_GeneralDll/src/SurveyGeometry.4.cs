@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Printing;
 
-public partial class SurveyGeometry
+namespace GeneralDll { public partial class SurveyGeometry
  {
 //--- 09.08.2010
 public static void DeleteTre(int kg, double[] xg, double[] yg,
@@ -815,3 +815,4 @@ for (k = 1; k <= kPoly; k++)
 }
 //*********** Print_PolyDraw ......................
   }
+}

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Drawing.Drawing2D;
 
-public partial class SurveyGeometry
+namespace GeneralDll { public partial class SurveyGeometry
 {
     //--------------------------------------------------
     //  Draw nodes
@@ -864,4 +864,5 @@ public partial class SurveyGeometry
                blackBrush, (tableLeft + 2*tableD + tableD/4), lineW);
         }
     }
+}
 }

@@ -14,7 +14,7 @@ using System.IO;
 using System.Drawing;
 using System.Drawing.Printing;
 
-public partial class SurveyGeometry
+namespace GeneralDll { public partial class SurveyGeometry
 {
     /// <summary>
     /// Reads one point per line into caller-allocated arrays, which must be large enough for the
@@ -1419,4 +1419,5 @@ public partial class SurveyGeometry
         }
         return;
     }  // CrossArea()
+}
 }

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-public partial class SurveyGeometry
+namespace GeneralDll { public partial class SurveyGeometry
 {
     public static void Draw4(int k, double[] x, double[] y, PaintEventArgs e, int xh, int yh, int ih, SolidBrush iColor, Pen jColor)
     {
@@ -984,4 +984,5 @@ public partial class SurveyGeometry
         y2 = yh + ih;
         Draw9_1(k, x, y, e, xh, yh, ih, ref x1, ref y1, ref x2, ref y2, iColor, jColor);
     }
+}
 }

@@ -628,32 +628,6 @@ namespace MyMining
         }
 
 
-        /// <summary>
-        /// DirCosin
-        /// </summary>
-        public static void DirCosin(double a, double w, double xp,
-            out double a1, out double a2, out double a3,
-            out double b1, out double b2, out double b3,
-            out double c1, out double c2, out double c3)
-        {
-            double asin = Math.Sin(a);
-            double wsin = Math.Sin(w);
-            double acos = Math.Cos(a);
-            double wcos = Math.Cos(w);
-            double xsin = Math.Sin(xp);
-            double xcos = Math.Cos(xp);
-
-            a1 = acos * xcos - asin * wsin * xsin;
-            a2 = -acos * xsin - asin * wsin * xcos;
-            a3 = -asin * wcos;
-            b1 = wcos * xsin;
-            b2 = wcos * xcos;
-            b3 = -wsin;
-            c1 = asin * xcos + acos * wsin * xsin;
-            c2 = -asin * xsin + acos * wsin * xcos;
-            c3 = acos * wcos;
-        }
-
 
         /// <summary>
         /// FormMatrix

@@ -806,58 +806,5 @@ namespace MyProfile
                 }
             }
         }
-        // ----------------------------------------------
-        public static void PolyArea1(int k, double[] x, double[] y, out double sArea)
-        {
-            int i, j;
-            i = j = 0;
-            double d, ht, htt;
-            double px, py, q, t, t1;
-            t = t1 = q = 0.0;
-            //----------------------------
-            px = x[k] - x[1];
-            py = y[k] - y[1];
-            d = Math.Sqrt(px * px + py * py);
-            if (d < 0.1) i = k - 1;
-            if (d >= 0.1) i = k;
-            ht = htt = 0.0;
-            // The vertices' mean (ht, htt) is subtracted before the products are formed. This
-            // shift does not change the area but keeps the products small when the coordinates are
-            // large.
-            for (j = 1; j <= i; j++)
-            {
-                ht = ht + x[j];
-                htt = htt + y[j];
-            }
-            ht = ht / i;
-            htt = htt / i;
-            t = 0.0;
-            // Each vertex adds x_j·(y_next − y_prev), with the first and last vertices wrapping
-            // around. For the unit square (0,0), (1,0), (1,1), (0,1), (0,0), i is 4, the mean is
-            // (0.5, 0.5), each term is 0.5, t is 2 and the area is 1.
-            for (j = 1; j <= i; j++)
-            {
-                px = x[j] - ht;
-                if (j == 1)
-                {
-                    py = y[j + 1] - htt;
-                    q = y[i] - htt;
-                }
-                if (j > 1 && j < i)
-                {
-                    py = y[j + 1] - htt;
-                    q = y[j - 1] - htt;
-                }
-                if (j == i)
-                {
-                    py = y[1] - htt;
-                    q = y[i - 1] - htt;
-                }
-                t = t + px * (py - q);
-            }
-            // Taking the absolute value makes the result the same for clockwise and
-            // counter-clockwise point order.
-            sArea = 0.5 * Math.Abs(t);
-        }
     }
 }

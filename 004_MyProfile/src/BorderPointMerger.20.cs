@@ -186,7 +186,7 @@ namespace MyProfile
                 xt[2] = xB; yt[2] = yB;
 
                 Rad = rdd; xRad = x0; yRad = y0;
-                ArcThroughThreePoints(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
+                Arc_3Pnt(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
 
                 kt = j;
                 return;
@@ -285,7 +285,7 @@ namespace MyProfile
                     xt[2] = xf3; yt[2] = yf3;
 
                     Rad = rr; xRad = xf1; yRad = yf1;
-                    ArcThroughThreePoints(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
+                    Arc_3Pnt(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
                     kt = j;
                     return;
                 }
@@ -325,7 +325,7 @@ namespace MyProfile
                     xt[2] = xf3; yt[2] = yf3;
 
                     Rad = xf2; xRad = xf1; yRad = yf1;
-                    ArcThroughThreePoints(xt, yt, out rr, out xf3, out yf3, out j, ref xa, ref ya, ref kk);
+                    Arc_3Pnt(xt, yt, out rr, out xf3, out yf3, out j, ref xa, ref ya, ref kk);
                     kt = j;
                     return;
                 }
@@ -459,7 +459,7 @@ namespace MyProfile
                 xt[2] = xB; yt[2] = yB;
 
                 Rad = rdd; xRad = x0; yRad = y0;
-                ArcThroughThreePoints(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
+                Arc_3Pnt(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
 
                 kt = j;
                 return;
@@ -635,7 +635,7 @@ namespace MyProfile
                 xt[2] = x3; yt[2] = y3;
 
                 Rad = xH; xRad = xoo; yRad = yoo;
-                ArcThroughThreePoints(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
+                Arc_3Pnt(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
                 kt = j;
                 return;
             }
@@ -652,7 +652,7 @@ namespace MyProfile
                 xt[2] = x4; yt[2] = y4;
 
                 Rad = yH; xRad = xo; yRad = yo;
-                ArcThroughThreePoints(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
+                Arc_3Pnt(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
                 kt = j;
                 return;
             }
@@ -683,57 +683,10 @@ namespace MyProfile
                     xt[1] = xf3 + rdd * Math.Cos(rs);
                     yt[1] = yf3 + rdd * Math.Sin(rs);
                 }
-                ArcThroughThreePoints(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
+                Arc_3Pnt(xt, yt, out rr, out xf1, out yf1, out j, ref xa, ref ya, ref kk);
                 kt = j;
             }
             return;
-        }
-        static public void PolyArea(int k, double[] x, double[] y, out double sArea)
-        {
-            int i, l;
-            i = l = 0;
-            double cArea = 0.0, p, ff, fom, ffp, fp1, fp2;
-            double xm = 0.0;
-            fp1 = fp2 = xm;
-            fom = x[k] - x[0]; ffp = y[k] - y[0];
-            ff = Math.Sqrt(fom * fom + ffp * ffp);
-            if (ff < 0.1)
-            {
-                i = k - 1;
-            }
-            if (ff >= 0.1)
-            {
-                i = k;
-            }
-            xm = 0.0;
-            ffp = 0.0;
-            for (l = 0; l <= i; l++)
-            {
-                xm = xm + x[l];
-                ffp = ffp + y[l];
-            }
-            xm = xm / i;
-            ffp = ffp / i;
-            p = 0.0;
-            for (l = 0; l <= i; l++)
-            {
-                fom = x[l] - xm;
-                if (l == 0)
-                {
-                    fp1 = y[l + 1] - ffp; fp2 = y[i] - ffp;
-                }
-                if (l > 0 && l < i)
-                {
-                    fp1 = y[l + 1] - ffp; fp2 = y[l - 1] - ffp;
-                }
-                if (l == i)
-                {
-                    fp1 = y[0] - ffp; fp2 = y[i - 1] - ffp;
-                }
-                p = p + fom * (fp1 - fp2);
-            }
-            cArea = 0.5 * Math.Abs(p);
-            sArea = cArea;
         }
         static public void PrintOrdinat
                     (

@@ -695,7 +695,7 @@ namespace MyProfile
 				flag = wrk;
 				// This call overwrites rd, xrd, yrd and xr, yr, and the loops below read
 				// xr[0..nArc] as the new arc.
-				ArcThroughThreePoints(xList, yList, out rd, out xrd, out yrd, out nArc, ref xr, ref yr, ref flag);
+				Arc_3Pnt(xList, yList, out rd, out xrd, out yrd, out nArc, ref xr, ref yr, ref flag);
 				wrk = flag;
 				//
 				//  clip arc to closest line

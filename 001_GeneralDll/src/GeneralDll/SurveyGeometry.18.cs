@@ -740,7 +740,7 @@ namespace GeneralDll
                        cosa=9.9999999e+06;
                        for(k=1;k<=kt;k++)
                        {
-                           CheckTriang(xn[1],yn[1],xn[2],yn[2],xt[k],yt[k],out krr,out ik);
+                           CheckTriang(xn[1],yn[1],xn[2],yn[2],xt[k],yt[k],out krr,out double hTri);
                            if(krr<=0)
                            {
                                SelIntersect(xn[1],yn[1],xn[2],yn[2],xt[k],yt[k],kt0,xnd,ynd,xtd,ytd,out krr,out x1,out y1);

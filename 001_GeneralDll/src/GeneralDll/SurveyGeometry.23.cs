@@ -5,7 +5,7 @@ using System.Drawing.Printing;
 
 namespace GeneralDll
 {
-    public class SurveyGeometry
+    public partial class SurveyGeometry
     {
         public static void PrintPntSymb(PrintPageEventArgs e, int nCode, int x, int y, SolidBrush iColor, Pen jColor)
         {

@@ -626,10 +626,10 @@ namespace GeneralDll
                     row[i] = -rhs[i];
                 }
 
-                // Minv replaces normal with its inverse. MatrixProduct then multiplies the inverse
+                // Minv replaces normal with its inverse. Gmprd then multiplies the inverse
                 // by the negated right-hand side, leaving the five corrections in rhs.
                 Minv(ref normal, 5, out double determinant,ref pivotRow,ref pivotCol);
-                MatrixProduct(normal,row,ref rhs, 5, 5, 1);
+                Gmprd(normal,row,ref rhs, 5, 5, 1);
                 e1 = e1 + rhs[1];
                 e4 = e4 + rhs[2];
                 e5 = e5 + rhs[3];

@@ -4,7 +4,7 @@
  * image or final points by exact name match: xyzCenter and DifCoord turn the pairs into centroids
  * and discrepancies, while TransItems, AbsItems and ModelOrient use them to orient a model. Every
  * least-squares fit follows one scheme. FactNorm and FormMatrix add into a flat n×n normal matrix
- * and a right side, Minv inverts the matrix in place, and MatrixProduct multiplies the inverse by
+ * and a right side, Minv inverts the matrix in place, and Gmprd multiplies the inverse by
  * the negated right side to give the unknowns. PolyFact and CoorPnt fit and evaluate a polynomial
  * correction, which PolyCoor applies one coordinate per call. Several routines size-check their
  * arrays first; on failure they show a message box and return early.
@@ -132,14 +132,14 @@ namespace GeneralDll
             FactNorm(j, kp, xp, yp, dz, ref aa, ref b, out m, iParam);
 
             // bb takes the negated right side. Once Minv has replaced aa by its inverse,
-            // MatrixProduct writes inverse × bb back into b, overwriting it with the coefficients.
+            // Gmprd writes inverse × bb back into b, overwriting it with the coefficients.
             for (i = 1; i <= m; i++) bb[i] = -b[i];
 
             //обращаем матрицу нормальных уравнений по "aa"
             Minv(ref aa, m, out dd, ref iText1, ref iText2);
 
             //вычисляем параметры преобразования по "b"
-            MatrixProduct(aa, bb, ref b, m, m, 1);
+            Gmprd(aa, bb, ref b, m, m, 1);
 
 
 
@@ -471,7 +471,7 @@ namespace GeneralDll
         }
 
         //произведение матриц r = a*b
-        public static void MatrixProduct(double[] a, double[] b, ref double[] r, int n, int m, int l)
+        public static void Gmprd(double[] a, double[] b, ref double[] r, int n, int m, int l)
         {
             //n кол-во строк в a;
             //m кол-во столбцов в a и строк в b;
@@ -1142,7 +1142,7 @@ namespace GeneralDll
                 // q, r, rcp, xss, yss, zss.
                 for (i = 1; i <= 7; i++) bb[i] = -bbt[i];
                 Minv(ref kkf, 7, out det, ref ii, ref jj);
-                MatrixProduct(kkf, bb, ref bbt, 7, 7, 1);
+                Gmprd(kkf, bb, ref bbt, 7, 7, 1);
                 p = p + bbt[1];
                 q = q + bbt[2];
                 r = r + bbt[3];

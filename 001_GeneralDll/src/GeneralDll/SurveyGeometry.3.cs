@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 
 namespace GeneralDll
 {
-    public class SurveyGeometry
+    public partial class SurveyGeometry
     {
         public static void DrawSymbol( int nCode, int x, int y, PaintEventArgs e, SolidBrush iColor, Pen jColor )
         {

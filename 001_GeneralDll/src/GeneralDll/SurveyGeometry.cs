@@ -8,7 +8,7 @@ using System.Drawing.Text;
 
 namespace GeneralDll
 {
-    public class SurveyGeometry
+    public partial class SurveyGeometry
     {
         // ***************************************************
         // List of drives
