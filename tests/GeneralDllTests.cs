@@ -1,3 +1,4 @@
+using System;
 using GeneralDll;
 using Xunit;
 
@@ -12,5 +13,74 @@ public class GeneralDllTests
         Assert.Equal(0, SurveyGeometry.in_out(4, ref x, ref y, 15, 5));
         SurveyGeometry.PolyArea(4, x, y, out double area);
         Assert.Equal(100.0, area, 6);
+    }
+
+    [Fact]
+    public void PlaneGeometry_OpenRingVertexRuleAreaAndOneBasedArea()
+    {
+        // open ring: in_out closes it itself; a vertex counts as outside for in_out, inside for InOut
+        double[] x = { 0, 10, 10, 0, 0, 0 };
+        double[] y = { 0, 0, 10, 10, 0, 0 };
+        Assert.Equal(1, SurveyGeometry.InOut(3, ref x, ref y, 5, 5));
+        Assert.Equal(0, SurveyGeometry.InOut(3, ref x, ref y, -1, 5));
+        Assert.Equal(0, SurveyGeometry.in_out(4, ref x, ref y, 10, 10));
+        Assert.Equal(1, SurveyGeometry.InOut(4, ref x, ref y, 10, 10));
+        // triangle, unclosed, 0-based: area 0.5*4*3 = 6
+        SurveyGeometry.PolyArea(2, new double[] { 0, 4, 0 }, new double[] { 0, 0, 3 }, out double a0);
+        Assert.Equal(6.0, a0, 6);
+        // L shape, 1-based and closed: 10x10 minus 5x5 = 75
+        double[] lx = { 0, 0, 10, 10, 5, 5, 0, 0 };
+        double[] ly = { 0, 0, 0, 5, 5, 10, 10, 0 };
+        SurveyGeometry.PolyArea1(7, lx, ly, out double a1);
+        Assert.Equal(75.0, a1, 6);
+    }
+
+    [Fact]
+    public void PlaneGeometry_TwoLineCrossingSegmentsExtendedAndParallel()
+    {
+        // segment (0,0)-(10,10) and (0,10)-(10,0): arguments interleaved p1, p3, p2, p4
+        SurveyGeometry.TwoLine(0, 0, 0, 10, 10, 10, 10, 0, out double xm, out double ym, 1);
+        Assert.Equal(5.0, xm, 6); Assert.Equal(5.0, ym, 6);
+        // segments that do not reach each other: 0,0 for ip=1, the crossing of the lines for ip=0
+        SurveyGeometry.TwoLine(0, 0, 6, 1, 2, 0, 6, 3, out xm, out ym, 1);
+        Assert.Equal(0.0, xm); Assert.Equal(0.0, ym);
+        SurveyGeometry.TwoLine(0, 0, 6, 1, 2, 0, 6, 3, out xm, out ym, 0);
+        Assert.Equal(6.0, xm, 6); Assert.Equal(0.0, ym, 6);
+        // parallel lines do not cross
+        SurveyGeometry.TwoLine(0, 0, 0, 5, 10, 0, 10, 5, out xm, out ym, 1);
+        Assert.Equal(0.0, xm); Assert.Equal(0.0, ym);
+        int ip = 1;
+        SurveyGeometry.TwoLine(0, 0, 0, 10, 10, 10, 10, 0, out xm, out ym, ref ip);
+        Assert.Equal(5.0, xm, 6); Assert.Equal(5.0, ym, 6);
+        SurveyGeometry.TwoLine(double.NaN, 0, 0, 10, 10, 10, 10, 0, out xm, out ym, ref ip);
+        Assert.Equal(-99, ip);
+    }
+
+    [Fact]
+    public void PlaneGeometry_DistPntFootInsideAndOutsideSegment()
+    {
+        SurveyGeometry.DistPnt(4, 3, 0, 0, 10, 0, out double dist, out int ip, out double xp, out double yp);
+        Assert.Equal(1, ip); Assert.Equal(3.0, dist, 6);
+        Assert.Equal(4.0, xp, 6); Assert.Equal(0.0, yp, 6);
+        SurveyGeometry.DistPnt(15, 3, 0, 0, 10, 0, out dist, out ip, out xp, out yp);
+        Assert.Equal(0, ip);
+    }
+
+    [Fact]
+    public void PlaneGeometry_PolygonLabelAvoidsHole()
+    {
+        // outer square 100..110 (1-based, closed), hole 101..106 x 101..109: the widest free piece is 106..110
+        double[] x = { 100, 100, 110, 110, 100, 100 };
+        double[] y = { 100, 100, 100, 110, 110, 100 };
+        double[] xin = { 0, 101, 106, 106, 101, 101 };
+        double[] yin = { 0, 101, 101, 109, 109, 101 };
+        int[] k1 = { 0, 1 }, k2 = { 0, 5 };
+        double[] w1 = new double[200], w2 = new double[200], w3 = new double[200], w4 = new double[200], w5 = new double[200], w6 = new double[200];
+        SurveyGeometry.PolygonLabel(5, ref x, ref y, 1, ref k1, ref k2, ref xin, ref yin, out double xl, out double yl,
+            ref w1, ref w2, ref w3, ref w4, ref w5, ref w6);
+        Assert.Equal(108.0, xl, 6); Assert.Equal(105.0, yl, 6);
+        SurveyGeometry.PolygonLabel(5, ref x, ref y, 0, ref k1, ref k2, ref xin, ref yin, out xl, out yl,
+            ref w1, ref w2, ref w3, ref w4, ref w5, ref w6);
+        Assert.Equal(105.0, xl, 6); Assert.Equal(105.0, yl, 6);
     }
 }
