@@ -83,4 +83,18 @@ public class GeneralDllTests
             ref w1, ref w2, ref w3, ref w4, ref w5, ref w6);
         Assert.Equal(105.0, xl, 6); Assert.Equal(105.0, yl, 6);
     }
+
+    [Fact]
+    public void WindowTransform_CoorWinXYtoWINAndBack()
+    {
+        // 100 x 50 m into 1000 x 800 px: working field 800 x 640, margins 56/48, x decides the scale (8 px/m)
+        SurveyGeometry.CoorWin(0, 0, 100, 50, 1000, 800, out double sWin, out double sGeo, out double xb, out double yb,
+            out double xe, out double ye, out int xbw, out int ybw, out int xew, out int yew, out int iCond);
+        Assert.Equal(8.0, sWin, 9); Assert.Equal(0.125, sGeo, 9); Assert.Equal(0, iCond);
+        Assert.Equal(56, xbw); Assert.Equal(568, ybw); Assert.Equal(856, xew);
+        SurveyGeometry.XYtoWIN(100, 50, sWin, xb, yb, xbw, ybw, out int xw, out int yw);
+        Assert.Equal(856, xw); Assert.Equal(168, yw);
+        SurveyGeometry.WindowToGeo(xw, yw, sGeo, xb, yb, xbw, ybw, out double xg, out double yg);
+        Assert.Equal(100.0, xg, 9); Assert.Equal(50.0, yg, 9);
+    }
 }
