@@ -97,4 +97,41 @@ public class GeneralDllTests
         SurveyGeometry.WindowToGeo(xw, yw, sGeo, xb, yb, xbw, ybw, out double xg, out double yg);
         Assert.Equal(100.0, xg, 9); Assert.Equal(50.0, yg, 9);
     }
+
+    [Fact]
+    public void Cogo_PerpendicularResectionsAndInverse()
+    {
+        // base 100,100 -> 110,100; side 1 is the left of the base, 2 the right
+        SurveyGeometry.Perpendicular(1, 100, 100, 110, 100, 4, 3, out double xt, out double yt);
+        Assert.Equal(104.0, xt, 5); Assert.Equal(103.0, yt, 5);
+        // angles as DDDMMSS: 45 deg at both ends
+        SurveyGeometry.AngularResect(2, 100, 100, 110, 100, 450000, 450000, out xt, out yt);
+        Assert.Equal(105.0, xt, 5); Assert.Equal(95.0, yt, 5);
+        // 3-4-5 triangle with the right angle at the second point (distance from the first > base)
+        SurveyGeometry.LinearResect(1, 100, 100, 103, 100, 5, 4, out xt, out yt);
+        Assert.Equal(103.0, xt, 5); Assert.Equal(104.0, yt, 5);
+        SurveyGeometry.LinearResect(2, 100, 100, 110, 100, Math.Sqrt(50), Math.Sqrt(50), out xt, out yt);
+        Assert.Equal(105.0, xt, 5); Assert.Equal(95.0, yt, 5);
+        // distances too short for a triangle: no point
+        SurveyGeometry.LinearResect(1, 100, 100, 110, 100, 4, 5, out xt, out yt);
+        Assert.Equal(0.0, xt);
+        // resection from (100,100): clockwise readings 0, 90, 225 deg (DDDMMSS) to three known points
+        SurveyGeometry.Inverse(new double[] { 110, 100, 90 }, new double[] { 100, 80, 110 },
+            new double[] { 100000, 1000000, 2350000 }, out xt, out yt);
+        Assert.Equal(100.0, xt, 5); Assert.Equal(100.0, yt, 5);
+        // angle sum under 180 deg takes the other branch
+        SurveyGeometry.Inverse(new double[] { 120, 110, 100 }, new double[] { 100, 90, 80 },
+            new double[] { 0, 450000, 900000 }, out xt, out yt);
+        Assert.Equal(100.0, xt, 5); Assert.Equal(100.0, yt, 5);
+        // directions (radians) and distances to three points
+        double[] x = { 110, 100, 80, 0, 0 }, y = { 100, 110, 100, 0, 0 };
+        double[] dir = { 0, Math.PI / 2, Math.PI, 0, 0 }, rs = { 10, 10, 20, 0, 0 };
+        SurveyGeometry.GeoInverse(2, ref x, ref y, ref dir, ref rs, out xt, out yt);
+        Assert.Equal(100.0, xt, 5); Assert.Equal(100.0, yt, 5);
+        // foot on the nearest side of a polyline
+        double[] px = { 100, 110, 110, 100 }, py = { 100, 100, 110, 110 };
+        SurveyGeometry.PerpToLine(112, 104, 3, ref px, ref py, out xt, out yt, out double az, out int side);
+        Assert.Equal(2, side); Assert.Equal(110.0, xt, 5); Assert.Equal(104.0, yt, 5);
+        Assert.Equal(Math.PI / 2, az, 5);
+    }
 }

@@ -896,7 +896,7 @@ namespace GeneralDll
                 x = (b * b - a * a - c * c) / (2.0 * a);
                 dLine = a + x;
             }
-            dPerp = Math.Sqrt(b * b - x * x);
+            dPerp = Math.Sqrt(b * b - dLine * dLine);
 
         }  //конец Треугольник
 
