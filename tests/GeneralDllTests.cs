@@ -134,4 +134,64 @@ public class GeneralDllTests
         Assert.Equal(2, side); Assert.Equal(110.0, xt, 5); Assert.Equal(104.0, yt, 5);
         Assert.Equal(Math.PI / 2, az, 5);
     }
+
+    [Fact]
+    public void LineGeometry_FilletsArcsTangentsCircleParallelAndLengthen()
+    {
+        double[] xa = new double[3000], ya = new double[3000], xt = new double[10], yt = new double[10];
+        // corner (100,100) of the lines to (100,120) and (120,100), radius 5: centre (105,105)
+        SurveyGeometry.Fillet(1, 100, 100, 100, 120, 100, 100, 120, 100, 0, 5, out double r, out double xc, out double yc,
+            out int kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
+        Assert.Equal(100.0, xa[0], 5); Assert.Equal(105.0, ya[0], 5);
+        Assert.Equal(105.0, xa[kt], 5); Assert.Equal(100.0, ya[kt], 5);
+        // the same corner with the lines stopping short of it
+        SurveyGeometry.Fillet(1, 100, 120, 100, 103, 103, 100, 120, 100, 0, 5, out r, out xc, out yc,
+            out kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
+        // arc 1 m from the corner along the bisector: radius 1/(sqrt2 - 1)
+        SurveyGeometry.FilletBisect(100, 120, 100, 100, 120, 100, 100, 100, 1, out r, out xc, out yc, out kt,
+            ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(1 / (Math.Sqrt(2) - 1), r, 5); Assert.Equal(100 + r, xc, 5);
+        Assert.Equal(100 + Math.Sqrt(0.5), xt[1], 5);
+        // arc through three points
+        double[] x3 = { 100, 110, 120, 0, 0 }, y3 = { 100, 110, 100, 0, 0 };
+        int il = 0;
+        SurveyGeometry.Arc_3Pnt(x3, y3, out r, out xc, out yc, out kt, ref xa, ref ya, ref il);
+        Assert.Equal(10.0, r, 5); Assert.Equal(110.0, xc, 5); Assert.Equal(100.0, yc, 5);
+        Assert.Equal(120.0, xa[kt]); Assert.Contains(110.0, ya);
+        // arc of radius 20 enclosing two circles of radius 5 (type 1), touching them from outside (type 2)
+        SurveyGeometry.ArcTangent(1, 20, 5, 100, 100, 5, 120, 100, out double xA, out double yA, out double xh, out double yh,
+            out double xk, out double yk);
+        Assert.Equal(110.0, xA, 2); Assert.Equal(100 + Math.Sqrt(125), yA, 2);
+        Assert.Equal(100 - 5 * 10 / 15.0, xh, 2);
+        SurveyGeometry.ArcTangent(2, 20, 5, 100, 100, 5, 120, 100, out xA, out yA, out xh, out yh, out xk, out yk);
+        Assert.Equal(110.0, xA, 2); Assert.Equal(100 + Math.Sqrt(525), yA, 2);
+        // too small a radius to enclose both
+        SurveyGeometry.ArcTangent(1, 10, 5, 100, 100, 5, 120, 100, out xA, out yA, out xh, out yh, out xk, out yk);
+        Assert.Equal(0.0, xA);
+        // full circle
+        double[] w1 = new double[10], w2 = new double[10];
+        SurveyGeometry.Circle_Rad(10, 100, 100, out kt, ref xa, ref ya, ref w1, ref w2);
+        Assert.True(kt > 100);
+        for (int i = 0; i <= kt; i++)
+            Assert.Equal(10.0, Math.Sqrt((xa[i] - 100) * (xa[i] - 100) + (ya[i] - 100) * (ya[i] - 100)), 4);
+        Assert.Equal(xa[0], xa[kt]); Assert.Equal(ya[0], ya[kt]);
+        // parallel at 2 m on the side of the picked point
+        double[] px = { 100, 110, 110, 0, 0 }, py = { 100, 100, 110, 0, 0 };
+        double[] qx = new double[10], qy = new double[10];
+        SurveyGeometry.ParallelLine(105, 105, 2, 2, ref px, ref py, out int k2, ref qx, ref qy);
+        Assert.Equal(2, k2);
+        Assert.Equal(102.0, qy[0], 5); Assert.Equal(108.0, qx[1], 5); Assert.Equal(102.0, qy[1], 5); Assert.Equal(108.0, qx[2], 5);
+        SurveyGeometry.ParallelLine(105, 95, 2, 2, ref px, ref py, out k2, ref qx, ref qy);
+        Assert.Equal(98.0, qy[0], 5); Assert.Equal(112.0, qx[2], 5);
+        // lengthen the end (105,100) of line 1 up to line 2 at x = 110
+        int[] k1 = { 0, 1, 3 }, kk2 = { 0, 2, 4 };
+        double[] rd0 = new double[3], xr0 = new double[3], yr0 = new double[3];
+        double[] lx = { 0, 100, 105, 110, 110 }, ly = { 0, 100, 100, 95, 105 };
+        double[] xp = new double[20], yp = new double[20], xr = new double[20], yr = new double[20];
+        SurveyGeometry.LengthenLine(104.5, 100.5, 2, ref k1, ref kk2, ref rd0, ref xr0, ref yr0, ref lx, ref ly,
+            out double rd, out double xrd, out double yrd, out int kp, ref xp, ref yp, ref xr, ref yr, out double xs, out double ys);
+        Assert.Equal(1, kp); Assert.Equal(105.0, xp[0], 5); Assert.Equal(110.0, xs, 5); Assert.Equal(100.0, ys, 5);
+    }
 }

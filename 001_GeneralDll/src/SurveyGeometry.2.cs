@@ -838,6 +838,7 @@ namespace GeneralDll { public partial class SurveyGeometry
 
             j = 0;
             TwoLine(xNew, yNew, xOld, yOld, a1, b, c1, ud, out xp, out yp, j);
+            Rad = rdd;
             xRad = xp;
             yRad = yp;
 
