@@ -194,4 +194,86 @@ public class GeneralDllTests
             out double rd, out double xrd, out double yrd, out int kp, ref xp, ref yp, ref xr, ref yr, out double xs, out double ys);
         Assert.Equal(1, kp); Assert.Equal(105.0, xp[0], 5); Assert.Equal(110.0, xs, 5); Assert.Equal(100.0, ys, 5);
     }
+
+    static string Lines(int kLine, int[] k1, int[] k2, double[] x, double[] y)
+    {
+        var sb = new System.Text.StringBuilder();
+        for (int i = 1; i <= kLine; i++)
+        {
+            sb.Append('[');
+            for (int j = k1[i]; j <= k2[i]; j++) sb.Append(x[j]).Append(',').Append(y[j]).Append(j < k2[i] ? " " : "");
+            sb.Append(']');
+        }
+        return sb.ToString();
+    }
+
+    [Fact]
+    public void CadastreTopology_SplitNodeDivideDoubleAndDangle()
+    {
+        // rectangle 100..120 x 100..110 as one closed line, a divider at x=108 with a dangle from (108,105),
+        // a diagonal crossing divider and dangle between points, and the rectangle's right side drawn twice
+        const int N = 500;
+        var panel = new System.Windows.Forms.StatusBarPanel();
+        double[] px = { 100, 120, 120, 100, 108, 108, 108, 111 }, py = { 100, 100, 110, 110, 100, 110, 105, 105 };
+        double[] xl = new double[N], yl = new double[N], rr = new double[N];
+        double[] lx = { 0, 100, 120, 120, 100, 100, 108, 108, 108, 111, 100, 120, 120, 120 };
+        double[] ly = { 0, 100, 100, 110, 110, 100, 100, 110, 105, 105, 100, 110, 100, 110 };
+        lx.CopyTo(xl, 0); ly.CopyTo(yl, 0);
+        int[] k1 = new int[N], k2 = new int[N];
+        int[] b1 = { 0, 1, 6, 8, 10, 12 }, b2 = { 0, 5, 7, 9, 11, 13 };
+        b1.CopyTo(k1, 0); b2.CopyTo(k2, 0);
+        double[] xpn = new double[N], ypn = new double[N];
+        px.CopyTo(xpn, 0); py.CopyTo(ypn, 0);
+        int kLine = 5, kPnt = px.Length - 1;
+        double[] pW = new double[N], rW = new double[N], xW1 = new double[N], yW1 = new double[N], xW = new double[N], yW = new double[N], zW = new double[N];
+        double[] xN = new double[N], yN = new double[N], xD = new double[N], yD = new double[N], xP = new double[N], yP = new double[N];
+        int[] kt1 = new int[N], kt2 = new int[N], n1 = new int[N], n2 = new int[N], nW = new int[N], nD1 = new int[N], nD2 = new int[N];
+        // lines are cut at the points lying on them
+        SurveyGeometry.LineTopoline(0.01, kPnt, ref xpn, ref ypn, ref kLine, ref rr, ref k1, ref k2, ref xl, ref yl,
+            out int g, ref pW, ref kt1, ref kt2, ref xW1, ref yW1, ref n1, ref n2, ref xW, ref yW, ref zW, panel);
+        Assert.Equal(11, g);
+        // nodes: ends met by several lines and the two crossings without a point
+        SurveyGeometry.NodeTopology(0.01, kPnt, ref xpn, ref ypn, g, ref kt1, ref kt2, ref xW1, ref yW1, out int kNode,
+            ref xN, ref yN, ref nW, ref xD, ref yD, out int kCross, ref xP, ref yP, panel);
+        Assert.Equal(2, kCross);
+        Assert.Equal(108.0, xP[1], 6); Assert.Equal(104.0, yP[1], 6); Assert.Equal(110.0, xP[2], 6); Assert.Equal(105.0, yP[2], 6);
+        Assert.Equal(8, kNode);
+        // lines are divided at the nodes, with no zero-length piece where a node is a line's end
+        SurveyGeometry.LineDivide(g, ref pW, ref kt1, ref kt2, ref xW1, ref yW1, kNode, ref xN, ref yN, out int e,
+            ref rW, ref k1, ref k2, ref nW, ref xl, ref yl, 0.01, panel);
+        Assert.Equal("[100,100 108,100][108,100 120,100][120,100 120,110][120,110 108,110][108,110 100,110][100,110 100,100]"
+            + "[108,100 108,104][108,104 108,105][108,105 108,110][108,105 110,105][110,105 111,105]"
+            + "[100,100 108,104][108,104 110,105][110,105 120,110][120,100 120,110]", Lines(e, k1, k2, xl, yl));
+        kLine = e;
+        SurveyGeometry.RemoveDoubleLine(0.01, ref kLine, ref rW, ref k1, ref k2, ref xl, ref yl, out int b, ref pW,
+            ref n1, ref n2, ref xW, ref yW, ref xD, ref yD, ref nW, ref nD1, ref nD2, panel);
+        Assert.Equal(14, kLine);
+        Assert.DoesNotContain("[120,100 120,110][120,100 120,110]", Lines(kLine, k1, k2, xl, yl));
+        double[] x2 = new double[N], y2 = new double[N], rd2 = new double[N];
+        SurveyGeometry.DangleDelete(kLine, ref rW, ref k1, ref k2, ref xl, ref yl, out int kL2, ref rd2, ref kt1, ref kt2,
+            ref x2, ref y2, 0.01, out int kDan, ref nW, ref n1);
+        Assert.Equal(1, kDan); Assert.Equal(13, kL2);
+        Assert.DoesNotContain("111,105", Lines(kL2, kt1, kt2, x2, y2));
+    }
+
+    [Fact]
+    public void CadastreTopology_PolyInteriorSubtractsIslandAndLabelsOutsideIt()
+    {
+        const int N = 200;
+        double[] x = new double[N], y = new double[N];
+        new double[] { 0, 100, 200, 200, 100, 100, 140, 160, 160, 140, 140, 300, 310, 310, 300, 300 }.CopyTo(x, 0);
+        new double[] { 0, 100, 100, 200, 200, 100, 140, 140, 160, 160, 140, 100, 100, 110, 110, 100 }.CopyTo(y, 0);
+        int[] k1 = { 0, 1, 6, 11 }, k2 = { 0, 5, 10, 15 };
+        Array.Resize(ref k1, N); Array.Resize(ref k2, N);
+        double[] xPol = new double[N], yPol = new double[N], zPol = new double[N], aL = new double[N];
+        zPol[1] = 10000; zPol[2] = 400; zPol[3] = 100; aL[1] = 10010; aL[2] = 401; aL[3] = 100;
+        int[] nPol = new int[N], kt1 = new int[N], kt2 = new int[N], ktt = new int[N], nPin = new int[N];
+        double[] xin = new double[N], yin = new double[N], xa = new double[N], ya = new double[N], xr = new double[N],
+            yr = new double[N], zr = new double[N], xd = new double[N], yd = new double[N], zd = new double[N];
+        SurveyGeometry.PolyInterior(3, ref xPol, ref yPol, ref zPol, ref aL, ref k1, ref k2, ref x, ref y, out int kin,
+            ref nPol, ref kt1, ref kt2, ref ktt, ref nPin, ref xin, ref yin, ref xa, ref ya, ref xr, ref yr, ref zr, ref xd, ref yd, ref zd);
+        Assert.Equal(1, kin); Assert.Equal(1, nPol[1]); Assert.Equal(2, nPin[1]);
+        Assert.Equal(9600.0, zPol[1], 6); Assert.Equal(9609.0, aL[1], 6); Assert.Equal(100.0, zPol[3], 6);
+        Assert.Equal(120.0, xPol[1], 6); Assert.Equal(150.0, yPol[1], 6);
+    }
 }

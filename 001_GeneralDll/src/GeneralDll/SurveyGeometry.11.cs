@@ -141,7 +141,10 @@ namespace GeneralDll
 							}
 						}
 						//_________________________________________________
-						dx = x[kEnd] - xk[kap]; dy = y[kEnd] - yk[kap]; dis = Math.Sqrt(dx * dx + dy * dy);
+						// the end may already be in the list (as a node), not only as its last entry
+						dis = 9999999.9;
+						for (j = 1; j <= kap; j++)
+						{ dx = x[kEnd] - xk[j]; dy = y[kEnd] - yk[j]; dxk = Math.Sqrt(dx * dx + dy * dy); if (dxk < dis) dis = dxk; }
 						if (dis >= tol)
 						{
 							kap++;
