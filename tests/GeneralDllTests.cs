@@ -276,4 +276,42 @@ public class GeneralDllTests
         Assert.Equal(9600.0, zPol[1], 6); Assert.Equal(9609.0, aL[1], 6); Assert.Equal(100.0, zPol[3], 6);
         Assert.Equal(120.0, xPol[1], 6); Assert.Equal(150.0, yPol[1], 6);
     }
+
+    [Fact]
+    public void ParcelSubdivision_ParallelPerpendicularAndEqualArea()
+    {
+        const int N = 200;
+        double[] x = new double[N], y = new double[N];
+        new double[] { 100, 120, 120, 100, 100 }.CopyTo(x, 0);
+        new double[] { 100, 100, 110, 110, 100 }.CopyTo(y, 0);
+        double[] xin = new double[N], yin = new double[N];
+        new double[] { 0, 104, 106, 106, 104, 104 }.CopyTo(xin, 0);
+        new double[] { 0, 104, 104, 106, 106, 104 }.CopyTo(yin, 0);
+        int[] kn1 = new int[N], kn2 = new int[N]; kn1[1] = 1; kn2[1] = 5;
+        double[] oR = new double[N], xp = new double[N], yp = new double[N], xr = new double[N], yr = new double[N],
+            sr = new double[N], xa = new double[N], ya = new double[N];
+        int[] kp1 = new int[N], kp2 = new int[N], nr = new int[N];
+        // a straight cut through (105,105) along x is broken by the inner parcel 104..106
+        SurveyGeometry.ParallelParcel(105, 105, 0, 4, ref x, ref y, 1, ref kn1, ref kn2, ref xin, ref yin, 0, 0, 0,
+            out int kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        Assert.Equal(2, kLin); Assert.Equal(0.0, oR[1]);
+        Assert.Equal(new[] { 100.0, 104, 106, 120 }, new[] { xp[1], xp[2], xp[3], xp[4] });
+        // an arc cut of radius 8 about the corner (100,100)
+        SurveyGeometry.ParallelParcel(108, 100, 0, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin, 1, 100, 100,
+            out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        Assert.Equal(1, kLin); Assert.Equal(8.0, oR[1], 6);
+        for (int i = kp1[1]; i <= kp2[1]; i++)
+            Assert.Equal(8.0, Math.Sqrt((xp[i] - 100) * (xp[i] - 100) + (yp[i] - 100) * (yp[i] - 100)), 2);
+        Assert.Equal(108.0, xp[kp1[1]], 2); Assert.Equal(108.0, yp[kp2[1]], 2);
+        // perpendicular cut through (110,105) across the parcel
+        SurveyGeometry.PerpendicularParcel(110, 105, Math.PI / 2, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin,
+            0, 0, 0, out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya, ref nr, 0.005);
+        Assert.Equal(1, kLin);
+        Assert.Equal(110.0, xp[1], 6); Assert.Equal(100.0, yp[1], 6); Assert.Equal(110.0, xp[2], 6); Assert.Equal(110.0, yp[2], 6);
+        // three thirds of 1 ha rounded to 0.01 ha: the missing 0.01 goes to the first parcel
+        double[] ac = { 0, 3333.333, 3333.333, 3333.334, 0, 0 }, al = { 0, 3333.333, 3333.333, 3333.334, 0, 0 };
+        double[] dC = new double[6], dL = new double[6];
+        SurveyGeometry.Equal_Area(2, 2, 10000, 10000, 3, ac, al, dC, dL);
+        Assert.Equal(0.34, dC[1], 9); Assert.Equal(0.33, dC[2], 9); Assert.Equal(0.33, dC[3], 9); Assert.Equal(0.34, dL[1], 9);
+    }
 }
