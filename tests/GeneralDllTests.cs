@@ -314,4 +314,45 @@ public class GeneralDllTests
         SurveyGeometry.Equal_Area(2, 2, 10000, 10000, 3, ac, al, dC, dL);
         Assert.Equal(0.34, dC[1], 9); Assert.Equal(0.33, dC[2], 9); Assert.Equal(0.33, dC[3], 9); Assert.Equal(0.34, dL[1], 9);
     }
+
+    static double Toler(string f, double a)
+    {
+        char[] s = new char[50];
+        f.CopyTo(0, s, 0, f.Length);
+        SurveyGeometry.TolerFormula(ref s, a, out double t);
+        return t;
+    }
+
+    [Fact]
+    public void ToleranceFormulas_PrecedenceParenthesesRootAndBadSymbols()
+    {
+        Assert.Equal(81.6, Toler("0.08*SQRT(A)+0.2*A", 400), 9);
+        Assert.Equal(4.0, Toler("sqrt(A)", 16), 9);
+        Assert.Equal(21.0, Toler("3*SQRT(A+44)", 5), 9);
+        Assert.Equal(205.0, Toler("2*A+5", 100), 9);
+        Assert.Equal(11.0, Toler("1+2*3+4", 0), 9);
+        Assert.Equal(24.0, Toler("2 * 3 * 4", 0), 9);
+        Assert.Equal(2.0, Toler("8/2/2", 0), 9);
+        Assert.Equal(5.0, Toler("10-2-3", 0), 9);
+        Assert.Equal(202.0, Toler("(A+1)*2", 100), 9);
+        Assert.Equal(300.0, Toler("A*(1+2)", 100), 9);
+        // a symbol outside the formula alphabet gives no tolerance
+        Assert.Equal(0.0, Toler("2*X", 1));
+        // the parts: brackets, operators outside them and the values that follow the operators
+        char[] f = "2*(A+1)\0".ToCharArray();
+        int[] k1 = new int[10], k2 = new int[10], kai = new int[10], kac = new int[10], ksi = new int[10], ksm = new int[10];
+        SurveyGeometry.TolerAction(7, ref f, out int kt, ref k1, ref k2, out int ka, ref kai, ref kac, out int ks, ref ksi, ref ksm);
+        Assert.Equal(1, kt); Assert.Equal(2, k1[1]); Assert.Equal(6, k2[1]);
+        Assert.Equal(1, ka); Assert.Equal('*', kac[1]);
+        Assert.Equal(1, ks); Assert.Equal(0, ksi[1]); Assert.Equal('2', ksm[1]);
+        char[] num = "12.5*\0".ToCharArray();
+        SurveyGeometry.TolerForm1(5, ref num, out double v);
+        Assert.Equal(12.5, v);
+        char[] e = "A+2*3\0".ToCharArray();
+        SurveyGeometry.TolerForm2(5, ref e, 4, out v); Assert.Equal(10.0, v);
+        e = "A+2*3\0".ToCharArray();
+        SurveyGeometry.TolerForm3(5, ref e, 4, out v); Assert.Equal(10.0, v);
+        e = "A+2*3\0".ToCharArray();
+        SurveyGeometry.TolerForm4(5, ref e, 4, out v); Assert.Equal(10.0, v);
+    }
 }

@@ -964,8 +964,12 @@ namespace GeneralDll
                         ie = j;
                         n = n + 1;
                         k1[n] = it;
-                        q1 = sFormula[it-4];
-                        ik = q1;
+                        ik = 0;
+                        if (it >= 4)    //  room for SQRT before (
+                        {
+                            q1 = sFormula[it-4];
+                            ik = q1;
+                        }
                         if (ik == 83 || ik == 115)  //  SQRT eller sqrt
                             k1[n] = it - 4;
                         k2[n] = ie;

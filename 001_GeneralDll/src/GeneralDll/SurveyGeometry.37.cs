@@ -166,10 +166,10 @@ namespace GeneralDll
 
 		/// <summary>
 		/// aDat[1..knum] holds values in formula order and kac[1..ka] the operators, with operator
-		/// i between values i and i+1. Each * or / is applied first to its neighbours, and a zero
-		/// divisor leaves the dividend as it is. Results and untouched values are re-sorted by
-		/// position over ind and aDat, and * and / are removed from kai, kac. Then each + or - adds
-		/// its neighbour sum or difference to the total.
+		/// i between values i and i+1. Each * or / is applied first, left to right, its result
+		/// taking the place of its right-hand value, and a zero divisor leaves the dividend as it
+		/// is. The values left are kept by position over ind and aDat, and * and / are removed
+		/// from kai, kac. Then the + and - are applied left to right.
 		/// </summary>
 		public static void TolerSum(int knum, ref int[] ind, ref double[] aDat, int ka, 
 			ref int[] kai, ref int[] kac, out double toler)
@@ -193,34 +193,24 @@ namespace GeneralDll
 
 			kRedkai = 0;
 			kator = 0;
-			// indx lists every value consumed by * or /, and mitch records the operator position
-			// that orders each result.
+			// indx lists every value consumed by * or /; for example, 2*3*4 leaves 6 and then 24
+			// in place of values 2 and 3, with values 1 and 2 marked as consumed.
 			for (i = 1; i <= ka; i++)
 			{
 				if (kac[i] == 42)
 				{
-					// For example, values 3 and 4 around a * give 12, stored under the operator's
-					// position 1, with values 1 and 2 marked as consumed.
-					tempN = aDat[i] * aDat[i + 1];
+					aDat[i + 1] = aDat[i] * aDat[i + 1];
 					kRedkai++;
 					indx[kRedkai] = i;
-					kRedkai++;
-					indx[kRedkai] = i + 1;
 					kator++;
-					aMitch[kator] = tempN;
-					mitch[kator] = i;
 				}
 
 				if (kac[i] == 47)
 				{
-					tempN = aDat[i + 1] != 0 ? aDat[i] / aDat[i + 1] : aDat[i];
+					aDat[i + 1] = aDat[i + 1] != 0 ? aDat[i] / aDat[i + 1] : aDat[i];
 					kRedkai++;
 					indx[kRedkai] = i;
-					kRedkai++;
-					indx[kRedkai] = i + 1;
 					kator++;
-					aMitch[kator] = tempN;
-					mitch[kator] = i;
 				}
 			}
 
@@ -228,10 +218,11 @@ namespace GeneralDll
 			{
 				// Values not consumed by * or / are carried over with their own position as their
 				// order key.
-				for (i = 1; i < knum; i++)
+				kator = 0;
+				for (i = 1; i <= knum; i++)
 				{
 					j = 0;
-					for (k = 1; k < kRedkai; k++)
+					for (k = 1; k <= kRedkai; k++)
 					{
 						if (indx[k] == i)
 						{
@@ -304,19 +295,18 @@ namespace GeneralDll
 				return;
 			}
 
-			tempo = 0;
-			// For example, "1.5+2" gives aDat = 1.5, 2 and one + operator, so the total is 3.5.
+			tempo = knum > 0 ? aDat[1] : 0;
+			// For example, "1.5+2-1" gives aDat = 1.5, 2, 1 and the operators + and -, so the
+			// total is 2.5.
 			for (i = 1; i <= ka; i++)
 			{
 				if (kac[i] == 43)
 				{
-					tempN = aDat[i] + aDat[i + 1];
-					tempo = tempo + tempN;
+					tempo = tempo + aDat[i + 1];
 				}
 				if (kac[i] == 45)
 				{
-					tempN = aDat[i] - aDat[i + 1];
-					tempo = tempo + tempN;
+					tempo = tempo - aDat[i + 1];
 				}
 			}
 			toler = tempo;
