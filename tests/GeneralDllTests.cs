@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GeneralDll;
 using Xunit;
 
@@ -354,5 +355,37 @@ public class GeneralDllTests
         SurveyGeometry.TolerForm3(5, ref e, 4, out v); Assert.Equal(10.0, v);
         e = "A+2*3\0".ToCharArray();
         SurveyGeometry.TolerForm4(5, ref e, 4, out v); Assert.Equal(10.0, v);
+    }
+
+    [Fact]
+    public void VolumeProfileAndCrossSections()
+    {
+        const int N = 100;
+        SurveyGeometry.Volume(2, 3, new double[] { 0, -0.3, 0.5, 0 }, out double vMinus, out double vPlus);
+        Assert.Equal(-1.2, vMinus, 9); Assert.Equal(2.0, vPlus, 9);
+        // plane z = x/10 over 100..120 x 100..110 as two triangles (four slots each from index 1)
+        double[] xT = { 0, 100, 120, 120, 100, 100, 120, 100, 100 }, yT = { 0, 100, 100, 110, 100, 100, 110, 110, 100 };
+        double[] zT = { 0, 10, 12, 12, 10, 10, 12, 10, 10 };
+        double[] xp = new double[N], yp = new double[N], zp = new double[N], rp = new double[N];
+        SurveyGeometry.Profile(95, 105, 125, 105, 8, xT, yT, zT, out int kp, xp, yp, zp, rp, out double hMin, out double hMax);
+        Assert.Equal(3, kp);
+        Assert.Equal(new[] { 5.0, 15, 25 }, new[] { rp[1], rp[2], rp[3] });
+        Assert.Equal(new[] { 10.0, 11, 12 }, new[] { Math.Round(zp[1], 6), Math.Round(zp[2], 6), Math.Round(zp[3], 6) });
+        Assert.Equal(10.0, hMin, 6); Assert.Equal(12.0, hMax, 6);
+        // sections along x (azimuth 0) every 2 m across the same rectangle, ends pushed 5 m out
+        int[] nC = new int[N];
+        double[] xb = new double[N], yb = new double[N], xe = new double[N], ye = new double[N], xr = new double[N], yr = new double[N], dr = new double[N];
+        SurveyGeometry.CrossSection(0, 2, 4, new double[] { 100, 120, 120, 100, 100 }, new double[] { 100, 100, 110, 110, 100 },
+            out int kc, nC, xb, yb, xe, ye, xr, yr, dr);
+        Assert.Equal(5, kc);
+        Assert.Equal(new[] { 109.0, 107, 105, 103, 101 }, new[] { yb[1], yb[2], yb[3], yb[4], yb[5] }.Select(v => Math.Round(v, 6)));
+        Assert.Equal(95.0, xb[1], 6); Assert.Equal(125.0, xe[1], 6);
+        // ground flat at 10, then a pit 2 deep and 10 wide: 10 m2 between the two profiles
+        int[] k1 = { 0, 1, 4 }, k2 = { 0, 3, 8 };
+        double[] cx = { 0, 100, 110, 120, 100, 105, 110, 115, 120 }, cy = new double[9], cz = { 0, 10, 10, 10, 10, 10, 8, 10, 10 };
+        for (int i = 1; i <= 8; i++) cy[i] = 100;
+        double[] w1 = new double[N], w2 = new double[N], w3 = new double[N], w4 = new double[N], w5 = new double[N], w6 = new double[N], w7 = new double[N], w8 = new double[N];
+        SurveyGeometry.CrossArea(1, 2, k1, k2, cx, cy, cz, w1, w2, w3, w4, w5, w6, out int kOut, w7, w8, out double area);
+        Assert.Equal(10.0, area, 6);
     }
 }

@@ -995,6 +995,8 @@ namespace GeneralDll
 				}
 				//Удаляем слишком близкие
 				n = 1;
+				hMin = zp[1];
+				hMax = zp[1];
 				for (i = 2; i <= kp; i++)
 				{
 					dlin = Math.Abs(rp[n] - rp[i]);
