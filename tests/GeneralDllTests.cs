@@ -388,4 +388,75 @@ public class GeneralDllTests
         SurveyGeometry.CrossArea(1, 2, k1, k2, cx, cy, cz, w1, w2, w3, w4, w5, w6, out int kOut, w7, w8, out double area);
         Assert.Equal(10.0, area, 6);
     }
+
+    [Fact]
+    public void LeastSquares_MinvGmprdAndSingularMatrix()
+    {
+        // [[4,7],[2,6]] stored column by column; inverse 1/10 [[6,-7],[-2,4]]
+        double[] a = { 0, 4, 2, 7, 6 };
+        int[] l = new int[5], m = new int[5];
+        SurveyGeometry.Minv(ref a, 2, out double d, ref l, ref m);
+        Assert.Equal(1.0, d);
+        Assert.Equal(new[] { 0.6, -0.2, -0.7, 0.4 }, new[] { a[1], a[2], a[3], a[4] }.Select(v => Math.Round(v, 12)));
+        double[] r = new double[3];
+        SurveyGeometry.Gmprd(new double[] { 0, 1, 3, 2, 4 }, new double[] { 0, 5, 6 }, ref r, 2, 2, 1);
+        Assert.Equal(17.0, r[1]); Assert.Equal(39.0, r[2]);
+        double[] sing = { 0, 1, 2, 2, 4 };
+        SurveyGeometry.Minv(ref sing, 2, out d, ref l, ref m);
+        Assert.Equal(0.0, d);
+    }
+
+    [Fact]
+    public void Photogrammetry_ResectionsAbsoluteOrientationAndPolynom()
+    {
+        const int N = 50;
+        double fk = 100;
+        // two level photos at (0,0,1000) and (500,0,1000): x = fk*dX/H, y = fk*dY/H
+        double[] xl = { 0, 20, 100 * 300 / 980.0 }, yl = { 0, 10, -5000 / 980.0 }, xr = { 0, -30, -20000 / 980.0 }, yr = { 0, 10, -5000 / 980.0 };
+        double[] X = new double[3], Y = new double[3], Z = new double[3];
+        SurveyGeometry.DirectResection(fk, 0, 0, 1000, 0, 0, 0, 500, 0, 1000, 0, 0, 0, 2, xl, yl, xr, yr, ref X, ref Y, ref Z);
+        Assert.Equal(200.0, X[1], 6); Assert.Equal(100.0, Y[1], 6); Assert.Equal(0.0, Z[1], 6);
+        Assert.Equal(300.0, X[2], 6); Assert.Equal(-50.0, Y[2], 6); Assert.Equal(20.0, Z[2], 6);
+        // the station and angles of the first photo found back from five ground points and a rough start
+        double[] gx = { 0, 100, -200, 150, -120, 30 }, gy = { 0, 120, 80, -160, -90, 10 }, gz = { 0, 10, 0, 20, 5, 15 };
+        double[] it = new double[6], jt = new double[6];
+        for (int i = 1; i <= 5; i++) { it[i] = fk * gx[i] / (1000 - gz[i]); jt[i] = fk * gy[i] / (1000 - gz[i]); }
+        double e1 = 0.02, e2 = -0.01, e3 = 0.03, xs = 20, ys = -15, zs = 950;
+        SurveyGeometry.InverseResection(fk, 5, ref gx, ref gy, ref gz, it, jt, ref e1, ref e2, ref e3, ref xs, ref ys, ref zs,
+            out double o1, out double o2, out double o3, out double xo, out double yo, out double zo, out int kpr);
+        Assert.InRange(kpr, 1, 19);
+        Assert.Equal(0.0, xo, 4); Assert.Equal(0.0, yo, 4); Assert.Equal(1000.0, zo, 4);
+        Assert.Equal(0.0, o1, 6); Assert.Equal(0.0, o2, 6); Assert.Equal(0.0, o3, 6);
+        Assert.Equal(100.0, gx[1]);
+        // model = ground turned 30 deg, halved and shifted; four control points bring all five back
+        string[] gn = new string[N], pn = new string[N];
+        new[] { "", "A", "B", "C", "D" }.CopyTo(gn, 0); new[] { "", "A", "B", "C", "D", "E" }.CopyTo(pn, 0);
+        double[] cx = new double[N], cy = new double[N], cz = new double[N];
+        double[] PX = { 0, 1000, 1200, 1150, 980, 1100 }, PY = { 0, 2000, 2050, 2250, 2200, 2100 }, PZ = { 0, 100, 110, 120, 105, 108 };
+        Array.Copy(PX, cx, 5); Array.Copy(PY, cy, 5); Array.Copy(PZ, cz, 5);
+        double[] mx = new double[N], my = new double[N], mz = new double[N];
+        double t = Math.PI / 6;
+        for (int i = 1; i <= 5; i++)
+        {
+            double dx = PX[i] - 1000, dy = PY[i] - 2000;
+            mx[i] = 0.5 * (Math.Cos(t) * dx - Math.Sin(t) * dy) + 10;
+            my[i] = 0.5 * (Math.Sin(t) * dx + Math.Cos(t) * dy) + 20;
+            mz[i] = 0.5 * (PZ[i] - 100) + 5;
+        }
+        string[] dn = new string[N], fn = new string[N], nf = new string[N];
+        double[] xd = new double[N], yd = new double[N], xf = new double[N], yf = new double[N], zf = new double[N];
+        double[] xF = new double[N], yF = new double[N], zF = new double[N];
+        SurveyGeometry.AbsOrient(4, gn, cx, cy, cz, 5, pn, mx, my, mz, ref dn, ref xd, ref yd, ref fn, ref xf, ref yf, ref zf,
+            out int kFin, ref nf, ref xF, ref yF, ref zF);
+        Assert.Equal(5, kFin); Assert.Equal("E", nf[5]);
+        for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
+        // a small linear distortion is taken out by the plan (1) and height (3) polynomials
+        for (int i = 1; i <= 5; i++) { xF[i] = xF[i] * 1.001 + 0.5; yF[i] = yF[i] - 0.3 + 0.0005 * xF[i]; zF[i] = zF[i] + 0.2; }
+        double[][] w = new double[11][];
+        for (int i = 0; i < 11; i++) w[i] = new double[N];
+        for (int iParam = 1; iParam <= 3; iParam += 2)
+            SurveyGeometry.Polynom(iParam, 4, gn, cx, cy, cz, kFin, ref nf, ref xF, ref yF, ref zF, ref w[0], ref w[1], ref w[2],
+                ref w[3], ref w[4], ref w[5], ref w[6], ref w[7], ref w[8], ref w[9], ref w[10]);
+        for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
+    }
 }
