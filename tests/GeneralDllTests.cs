@@ -459,4 +459,83 @@ public class GeneralDllTests
                 ref w[3], ref w[4], ref w[5], ref w[6], ref w[7], ref w[8], ref w[9], ref w[10]);
         for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
     }
+
+    // Closes every open form (a MessageBox or a dialog) from a timer while the modal loop runs;
+    // returns how many were closed.
+    static int CloseDialogsDuring(Action act)
+    {
+        int closed = 0;
+        var t = new System.Windows.Forms.Timer { Interval = 300 };
+        t.Tick += (s, e) =>
+        {
+            var forms = System.Windows.Forms.Application.OpenForms;
+            for (int i = forms.Count - 1; i >= 0; i--) { forms[i].Close(); closed++; }
+        };
+        t.Start();
+        try { act(); } finally { t.Stop(); t.Dispose(); }
+        return closed;
+    }
+
+    [Fact]
+    public void SymbolCatalogues_NamesAndLayoutRows()
+    {
+        string[] sp = new string[40], sl = new string[20], so = new string[20];
+        SurveyGeometry.DescribePnt(out int kPnt, sp);
+        SurveyGeometry.DescribeLine(out int kLine, sl);
+        SurveyGeometry.DescribePoly(out int kPoly, so);
+        Assert.Equal(37, kPnt); Assert.Equal("Benchmark", sp[6]);
+        Assert.Equal(15, kLine); Assert.Equal("Parcel's boundary", sl[1]);
+        Assert.Equal(9, kPoly); Assert.Equal("Registered Parcel", so[1]);
+        // one row per symbol, 1.5 symbol heights apart, sample / signs / colour columns to the right
+        int[][] p = new int[11][];
+        for (int i = 0; i < 11; i++) p[i] = new int[40];
+        SurveyGeometry.CoordSymb(10, 20, 10, kPnt, ref p[0], ref p[1], ref p[2], ref p[3], ref p[4], ref p[5], ref p[6], ref p[7],
+            ref p[8], ref p[9], ref p[10]);
+        Assert.Equal(35, p[1][0]); Assert.Equal(35 + 37 * 15, p[1][37]); Assert.Equal(300, p[2][5]); Assert.Equal(5, p[8][5]);
+        int[][] q = new int[27][];
+        for (int i = 0; i < 27; i++) q[i] = new int[20];
+        double[] dDist = new double[20], distLine = new double[20];
+        string[] ins = new string[20];
+        SurveyGeometry.CoordSymbLine(10, 20, 110, 0, 12, kLine, ref q[0], ref q[1], ref q[2], ref q[3], ref q[4], ref q[5], ref q[6],
+            ref q[7], ref q[8], ref q[9], ref q[10], ref q[11], ref q[12], ref q[13], ref q[14], ref dDist, ref q[15], ref q[16],
+            ref q[17], ref q[18], ref q[19], ref q[20], ref q[21], ref q[22], ref q[23], ref q[24], ref q[25], ref q[26], ref ins, ref distLine);
+        Assert.Equal(20, q[1][0]); Assert.Equal(20 + 15 * 12, q[1][15]); Assert.Equal(110, q[2][3]);
+        Assert.Equal(13, q[25][3]); Assert.Equal(3, q[22][3]); Assert.Equal(30.0, dDist[3]);
+        int[][] r = new int[19][];
+        for (int i = 0; i < 19; i++) r[i] = new int[20];
+        SurveyGeometry.CoordSymbPoly(10, 20, 110, 0, 12, kPoly, ref r[0], ref r[1], ref r[2], ref r[3], ref r[4], ref r[5], ref r[6],
+            ref r[7], ref r[8], ref r[9], ref r[10], ref r[11], ref r[12], ref r[13], ref r[14], ref r[15], ref r[16], ref r[17], ref ins);
+        Assert.Equal(20 + 9 * 12, r[1][9]); Assert.Equal(120, r[2][9]); Assert.Equal("abcd", ins[0]); Assert.Equal("", ins[1]);
+        // too small an array: a message, and nothing filled
+        int k = -1;
+        Assert.Equal(1, CloseDialogsDuring(() => SurveyGeometry.DescribePnt(out k, new string[10])));
+        Assert.Equal(0, k);
+    }
+
+    [Fact]
+    public void Utilities_SplitDrivesAnglesAreasColours()
+    {
+        SurveyGeometry.ShareString("  P1, 100.5\t200 ", 10, new[] { ' ', ',', '\t' }, out int k, out string[] part);
+        Assert.Equal(3, k); Assert.Equal(new[] { "P1", "100.5", "200" }, new[] { part[1], part[2], part[3] });
+        SurveyGeometry.DriveList(out int kDrive, out string[] drives);
+        Assert.True(kDrive >= 1); Assert.Contains("/", drives);
+        // radians to whole degrees (rounded to the minute first), DD.MMSS to radians
+        Assert.Equal(90, SurveyGeometry.RadGrad(Math.PI / 2));
+        Assert.Equal(-45, SurveyGeometry.RadGrad(-Math.PI / 4));
+        Assert.Equal(57, SurveyGeometry.RadGrad(1.0));
+        double rad = 0;
+        SurveyGeometry.GradToRad(45.3, ref rad);
+        Assert.Equal(45.5, rad * 180 / 3.1415926, 6);
+        SurveyGeometry.GradToRad(30.153, ref rad);
+        Assert.Equal(30 + 15 / 60.0 + 30 / 3600.0, rad * 180 / 3.1415926, 6);
+        SurveyGeometry.AreaConvert(20000, 2, out double a); Assert.Equal(2.0, a, 9);
+        SurveyGeometry.AreaConvert(4046.85642, 3, out a); Assert.Equal(1.0, a, 9);
+        SurveyGeometry.AreaConvert(1500, 4, out a); Assert.Equal(1.5, a, 9);
+        SurveyGeometry.AreaConvert(1500, 1, out a); Assert.Equal(1500.0, a, 9);
+        var br = new System.Drawing.SolidBrush[16];
+        var pn = new System.Drawing.Pen[16];
+        SurveyGeometry.SetColour(br, pn);
+        Assert.Equal(System.Drawing.Color.Red.ToArgb(), br[2].Color.ToArgb());
+        Assert.Equal(System.Drawing.Color.Olive.ToArgb(), pn[15].Color.ToArgb());
+    }
 }

@@ -660,7 +660,7 @@ namespace GeneralDll
 			a3=pi/648000;
 
 			grad1=(int)(grad);
-			double r1 = 10000.0*(grad-1.0*grad1);
+			double r1 = Math.Round(10000.0*(grad-1.0*grad1), 6);
 			grad2=(int)(0.01*r1);
 			double r2 = r1-100.0*grad2;
 
