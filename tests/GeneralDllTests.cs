@@ -538,4 +538,79 @@ public class GeneralDllTests
         Assert.Equal(System.Drawing.Color.Red.ToArgb(), br[2].Color.ToArgb());
         Assert.Equal(System.Drawing.Color.Olive.ToArgb(), pn[15].Color.ToArgb());
     }
+
+    // Answers the OpenFileDialog of the call with the given file, from a timer.
+    static void OpenFileDuring(string file, Action act)
+    {
+        var t = new System.Windows.Forms.Timer { Interval = 300 };
+        t.Tick += (s, e) =>
+        {
+            var forms = System.Windows.Forms.Application.OpenForms;
+            if (forms.Count == 0) return;
+            t.Stop();
+            var f = forms[forms.Count - 1];
+            f.Controls.OfType<System.Windows.Forms.ComboBox>().First(c => c.Text == "").Text = file;
+            f.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == "Open").PerformClick();
+        };
+        t.Start();
+        try { act(); } finally { t.Stop(); t.Dispose(); }
+    }
+
+    [Fact]
+    public void PointFile_InputFromTextAndSaveForPointLoad()
+    {
+        string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "g001b_pts_" + Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(dir);
+        string txt = System.IO.Path.Combine(dir, "pts.txt");
+        // named and unnamed lines, with and without z and codes; P6 lies within 0.1 of P1 and is dropped
+        System.IO.File.WriteAllText(txt, "P1 100.0 200.0 50.5 5 7\nP2 110.0,200.0\t3\n120.0 210.0 52.0\nP4 130.0 220.0 5 7\n"
+            + "140.0 230.0 4 6\nP6 100.05 200.05 9.0\n");
+        const int N = 20;
+        string[] nm = new string[N], nh = new string[N];
+        double[] x = new double[N], y = new double[N], z = new double[N], xh = new double[N], yh = new double[N], zh = new double[N];
+        int[] c1 = new int[N], c2 = new int[N];
+        int kp = 0, ki = 0, kh = 0, ic = 0;
+        double xmin = 0, ymin = 0, zmin = 0, xmax = 0, ymax = 0, zmax = 0;
+        OpenFileDuring(txt, () => SurveyGeometry.PointsInput(out kp, out ki, nm, x, y, z, c1, c2, out kh, nh, xh, yh, zh,
+            out xmin, out ymin, out xmax, out ymax, out zmin, out zmax, out ic));
+        Assert.Equal(0, ic); Assert.Equal(4, kp); Assert.Equal(4, ki); Assert.Equal(1, kh);
+        Assert.Equal(new[] { "P1", "P2", "3", "P4", "5" }, nm.Take(5));
+        Assert.Equal(new[] { 100.0, 110, 120, 130, 140 }, x.Take(5));
+        Assert.Equal(new[] { 50.5, 0, 52, 0, 0 }, z.Take(5));
+        Assert.Equal(new[] { 5, 3, 0, 5, 4 }, c1.Take(5));
+        Assert.Equal(new[] { 7, 0, 0, 7, 6 }, c2.Take(5));
+        Assert.Equal(new[] { 100.0, 200, 140, 230, 50.5, 52 }, new[] { xmin, ymin, xmax, ymax, zmin, zmax });
+        Assert.Equal("3", nh[1]);
+        // saved in the layout 002's PointLoad reads; too few heights: no heights file, a stale one goes
+        string fp = System.IO.Path.Combine(dir, "pnt.dat"), fh = System.IO.Path.Combine(dir, "heig.dat");
+        System.IO.File.WriteAllText(fh, "stale");
+        SurveyGeometry.KeepPntHeig(fp, fh, ref xmin, ref ymin, ref xmax, ref ymax, ref zmin, ref zmax, kp, ki, nm, x, y, z,
+            c1, c2, ref kh, nh, xh, yh, zh);
+        Assert.False(System.IO.File.Exists(fh));
+        using (var br = new System.IO.BinaryReader(System.IO.File.OpenRead(fp)))
+        {
+            Assert.Equal(4, br.ReadInt32());
+            Assert.Equal(new[] { 100.0, 200, 50.5, 140, 230, 52 }, Enumerable.Range(0, 6).Select(_ => br.ReadDouble()));
+            for (int i = 0; i <= 4; i++)
+            {
+                Assert.Equal(nm[i], br.ReadString());
+                Assert.Equal(new[] { x[i], y[i], z[i] }, new[] { br.ReadDouble(), br.ReadDouble(), br.ReadDouble() });
+                Assert.Equal(new[] { c1[i], c2[i] }, new[] { br.ReadInt32(), br.ReadInt32() });
+            }
+            Assert.Equal(4, br.ReadInt32());
+            Assert.Equal(br.BaseStream.Length, br.BaseStream.Position);
+        }
+        // five points with z: the heights file holds them
+        for (int i = 0; i <= 4; i++) z[i] = 50 + i;
+        SurveyGeometry.KeepPntHeig(fp, fh, ref xmin, ref ymin, ref xmax, ref ymax, ref zmin, ref zmax, kp, ki, nm, x, y, z,
+            c1, c2, ref kh, nh, xh, yh, zh);
+        Assert.Equal(4, kh); Assert.Equal(50.0, zmin); Assert.Equal(54.0, zmax);
+        using (var br = new System.IO.BinaryReader(System.IO.File.OpenRead(fh)))
+        {
+            Assert.Equal(4, br.ReadInt32());
+            Assert.Equal("P1", br.ReadString());
+            Assert.Equal(new[] { 100.0, 200, 50 }, new[] { br.ReadDouble(), br.ReadDouble(), br.ReadDouble() });
+        }
+        System.IO.Directory.Delete(dir, true);
+    }
 }

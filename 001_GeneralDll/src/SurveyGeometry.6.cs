@@ -282,7 +282,8 @@ namespace GeneralDll { public partial class SurveyGeometry
                             {
                                 try
                                 {
-                                    nread1 = Convert.ToInt32(arrayRead[5]);
+                                    if (arrayRead[4].IndexOf('.') > -1) nread1 = Convert.ToInt32(arrayRead[5]);
+                                    else nread2 = Convert.ToInt32(arrayRead[5]);   // field 4 was the first code
                                 }
                                 catch (System.FormatException)
                                 {
@@ -397,7 +398,8 @@ namespace GeneralDll { public partial class SurveyGeometry
                             }
                             else
                             {
-                                nread1 = Convert.ToInt32(arrayRead[4]);
+                                if (arrayRead[3].IndexOf('.') > -1) nread1 = Convert.ToInt32(arrayRead[4]);
+                                else nread2 = Convert.ToInt32(arrayRead[4]);   // field 3 was the first code
                             }
                         }
                         if (kread > 4)
