@@ -613,4 +613,67 @@ public class GeneralDllTests
         }
         System.IO.Directory.Delete(dir, true);
     }
+
+    // Fills the call's dialog from a timer and presses the named button; returns the dialog's label texts.
+    static string AnswerForm(string[] boxes, int radio, string button, Action act)
+    {
+        string labels = null;
+        var t = new System.Windows.Forms.Timer { Interval = 300 };
+        t.Tick += (s, e) =>
+        {
+            var forms = System.Windows.Forms.Application.OpenForms;
+            if (forms.Count == 0) return;
+            t.Stop();
+            var f = forms[forms.Count - 1];
+            labels = string.Join("|", f.Controls.OfType<System.Windows.Forms.Label>().Select(l => l.Text));
+            var tb = f.Controls.OfType<System.Windows.Forms.TextBox>().OrderBy(c => c.Top).ToArray();
+            for (int i = 0; i < boxes.Length; i++) tb[i].Text = boxes[i];
+            var rb = f.Controls.OfType<System.Windows.Forms.RadioButton>().ToArray();
+            if (radio > 0) rb[radio - 1].Checked = true;
+            f.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == button).PerformClick();
+        };
+        t.Start();
+        try { act(); } finally { t.Stop(); t.Dispose(); }
+        return labels;
+    }
+
+    [Fact]
+    public void RadiusDistanceDialog_EachKindConfirmedAndCancelled()
+    {
+        int iRadio = -1; double rRad = -1, pRad = -1; string sForm = null, pForm = null;
+        // 1: radius only
+        string labels = AnswerForm(new[] { "25.5" }, 0, "Confirm",
+            () => SurveyGeometry.FormCreate(1, out iRadio, out rRad, out pRad, out sForm, out pForm, "12.5", ""));
+        Assert.Equal("||Radius,m =", labels);
+        Assert.Equal(25.5, rRad); Assert.Equal("25.5", sForm); Assert.Equal(0, iRadio); Assert.Equal(0.0, pRad);
+        // 2: distance of a parallel line, on the right
+        labels = AnswerForm(new[] { "3" }, 2, "Confirm",
+            () => SurveyGeometry.FormCreate(2, out iRadio, out rRad, out pRad, out sForm, out pForm, "12.5", ""));
+        Assert.StartsWith("Set up Distance of new line", labels);
+        Assert.Equal(3.0, rRad); Assert.Equal(2, iRadio);
+        labels = AnswerForm(new[] { "3" }, 0, "Confirm",
+            () => SurveyGeometry.FormCreate(2, out iRadio, out rRad, out pRad, out sForm, out pForm, "12.5", ""));
+        Assert.Equal(1, iRadio);
+        // 3: radius and transient radius; an empty transient radius becomes half the radius
+        labels = AnswerForm(new[] { "40", "" }, 0, "Confirm",
+            () => SurveyGeometry.FormCreate(3, out iRadio, out rRad, out pRad, out sForm, out pForm, "12.5", ""));
+        Assert.Equal("Distance between selected points = 12.5 m|Radius must be > then half of Distance|Radius,m =|Transient Radius,m =", labels);
+        Assert.Equal(40.0, rRad); Assert.Equal(20.0, pRad); Assert.Equal("20.00", pForm);
+        // 4 and 5: a distance; 6: a distance with the preceding one shown
+        for (int iParam = 4; iParam <= 6; iParam++)
+        {
+            int ip = iParam;
+            labels = AnswerForm(new[] { "7.25" }, 0, "Confirm",
+                () => SurveyGeometry.FormCreate(ip, out iRadio, out rRad, out pRad, out sForm, out pForm, "12.5", ""));
+            Assert.Equal(ip == 6 ? "Preceding distance between vertexes = 12.5 m||Dist.,m =" : "||Dist.,m =", labels);
+            Assert.Equal(7.25, rRad); Assert.Equal("7.25", sForm);
+        }
+        // an empty box reads as 0; Cancel returns nothing
+        AnswerForm(new[] { "" }, 0, "Confirm",
+            () => SurveyGeometry.FormCreate(1, out iRadio, out rRad, out pRad, out sForm, out pForm, "", ""));
+        Assert.Equal(0.0, rRad); Assert.Equal("0", sForm);
+        AnswerForm(new[] { "9", "4" }, 0, "Cancel",
+            () => SurveyGeometry.FormCreate(3, out iRadio, out rRad, out pRad, out sForm, out pForm, "12.5", ""));
+        Assert.Equal(0.0, rRad); Assert.Equal(0.0, pRad); Assert.Equal("", sForm); Assert.Equal("", pForm);
+    }
 }
