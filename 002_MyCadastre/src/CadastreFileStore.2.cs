@@ -292,7 +292,7 @@ int[] ixSqu, int[] iySqu, int[] nColor, int xPageBeg, int yPageBeg, SolidBrush[]
         {
             string symbName = "";
             double sDinCorner, scaleX, scaleY;
-            int m1, m2, k1, k2, k3, i1, i2, pxPoint, pyPoint;
+            int m1, m2, k1 = 0, k2, k3, i1, i2, pxPoint, pyPoint;
             int nVertic = -1;
             double[] xx = new double[10];
             double[] yy = new double[10];

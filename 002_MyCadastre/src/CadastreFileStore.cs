@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace MyCadastre
 {
-    internal partial class CadastreFileStore
+    internal partial class CadastreFileStore : GeneralDll.SurveyGeometry
     {
         /// <summary>
         ///  Процедура  TwoLine
@@ -524,7 +524,7 @@ namespace MyCadastre
                                 zag = seg - (szap - az0);
                                 i1 = Convert.ToInt32(x[j - 1] + zag * Math.Cos(az1));
                                 i2 = Convert.ToInt32(y[j - 1] + zag * Math.Sin(az1));
-                                WINtoXY(i1, i2, scaleGeo, xBeg, yBeg, xWin, yWin, out x11, out y11);
+                                WindowToGeo(i1, i2, scaleGeo, xBeg, yBeg, xWin, yWin, out x11, out y11);
                                 n1++; kItem++; numSign[kItem] = numsign; numItem[kItem] = j11;
                                 xItem[kItem] = x11; yItem[kItem] = y11; az[kItem] = az1;
                                 if (kItem > jndex)
