@@ -15,6 +15,14 @@ namespace MyCadastre
         private System.Windows.Forms.MenuItem menuNewProject;
         private System.Windows.Forms.MenuItem menuDeleteProject;
         private System.Windows.Forms.MenuItem menuExit;
+        private System.Windows.Forms.MenuItem menuJobs;
+        private System.Windows.Forms.MenuItem menuDesign;
+        private System.Windows.Forms.MenuItem menuSurvey;
+        private System.Windows.Forms.MenuItem menuHeights;
+        private System.Windows.Forms.MenuItem menuTin;
+        private System.Windows.Forms.MenuItem menuBlock;
+        private System.Windows.Forms.MenuItem menuPrint;
+        private System.Windows.Forms.MenuItem menuSymbols;
         private System.Windows.Forms.Panel panel7;
 
         private StatusBar statusBar1     = new StatusBar();
@@ -32,6 +40,13 @@ namespace MyCadastre
         private double xCur, yCur;
         private int kExtent, hSymbLine;
         private bool isPoint;
+        private int nControl, kSel, kBlock, kHeightShow;
+        private double[] xSel = new double[200];
+        private double[] ySel = new double[200];
+        private double[] xa = new double[0x30d40];
+        private double[] ya = new double[0x30d40];
+        private int[] nZero = new int[0x1d4c0];
+        private double[] rZero = new double[0x4e20];
 
         private int[] kPolInside = new int[0x4e20];
         private int[] iHorVer = new int[0x4e20];
@@ -55,13 +70,22 @@ namespace MyCadastre
             this.menuNewProject = new System.Windows.Forms.MenuItem();
             this.menuDeleteProject = new System.Windows.Forms.MenuItem();
             this.menuExit = new System.Windows.Forms.MenuItem();
+            this.menuJobs = new System.Windows.Forms.MenuItem();
+            this.menuDesign = new System.Windows.Forms.MenuItem();
+            this.menuSurvey = new System.Windows.Forms.MenuItem();
+            this.menuHeights = new System.Windows.Forms.MenuItem();
+            this.menuTin = new System.Windows.Forms.MenuItem();
+            this.menuBlock = new System.Windows.Forms.MenuItem();
+            this.menuPrint = new System.Windows.Forms.MenuItem();
+            this.menuSymbols = new System.Windows.Forms.MenuItem();
             this.panel7 = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
             // mainMenu1
             // 
             this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuProject});
+            this.menuProject,
+            this.menuJobs});
             // 
             // menuProject
             // 
@@ -90,6 +114,40 @@ namespace MyCadastre
             this.menuExit.Text = "Exit";
             this.menuExit.Click += new System.EventHandler(this.Exit_Click);
             // 
+            // menuJobs
+            // 
+            this.menuJobs.Index = 1;
+            this.menuJobs.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuDesign,
+            this.menuSurvey,
+            this.menuHeights,
+            this.menuTin,
+            this.menuBlock,
+            this.menuPrint,
+            this.menuSymbols});
+            this.menuJobs.Text = "Jobs";
+            this.menuDesign.Index = 0;
+            this.menuDesign.Text = "Import design points";
+            this.menuDesign.Click += new System.EventHandler(this.DesignPoints_Click);
+            this.menuSurvey.Index = 1;
+            this.menuSurvey.Text = "Import survey points";
+            this.menuSurvey.Click += new System.EventHandler(this.SurveyPoints_Click);
+            this.menuHeights.Index = 2;
+            this.menuHeights.Text = "Sort heights";
+            this.menuHeights.Click += new System.EventHandler(this.SortHeights_Click);
+            this.menuTin.Index = 3;
+            this.menuTin.Text = "TIN from survey points";
+            this.menuTin.Click += new System.EventHandler(this.Tin_Click);
+            this.menuBlock.Index = 4;
+            this.menuBlock.Text = "Block of parcels (left click: point, right click: end)";
+            this.menuBlock.Click += new System.EventHandler(this.Block_Click);
+            this.menuPrint.Index = 5;
+            this.menuPrint.Text = "Print map sheet";
+            this.menuPrint.Click += new System.EventHandler(this.PrintSheet_Click);
+            this.menuSymbols.Index = 6;
+            this.menuSymbols.Text = "Symbol libraries";
+            this.menuSymbols.Click += new System.EventHandler(this.Symbols_Click);
+            // 
             // panel7
             // 
             this.panel7.BackColor = System.Drawing.Color.White;
@@ -100,6 +158,7 @@ namespace MyCadastre
             this.panel7.TabIndex = 1;
             this.panel7.Paint += new System.Windows.Forms.PaintEventHandler(this.panel7_Paint);
             this.panel7.MouseMove += new System.Windows.Forms.MouseEventHandler(this.panel7_MouseMove);
+            this.panel7.MouseDown += new System.Windows.Forms.MouseEventHandler(this.panel7_MouseDown);
             // 
             // Cadastre
             // 
@@ -172,6 +231,8 @@ namespace MyCadastre
                 mySub.PointProjLoad();
                 mySub.LineLoad();
                 mySub.PolygonLoad(ref kPolInside);
+                mySub.PointHeight();
+                mySub.TriangInput(mySub.fileTrian);
                 }
 
             kExtent = 0;
@@ -182,6 +243,9 @@ namespace MyCadastre
                 for(int i = mySub.Index1[1]; i <= mySub.Index2[mySub.kLineInput]; i++) Extent(mySub.LineX[i], mySub.LineY[i]);
             if(mySub.kPoly > 0)
                 for(int i = mySub.KeyValues1[1]; i <= mySub.KeyValues2[mySub.kPoly]; i++) Extent(mySub.PolyPointX[i], mySub.PolyPointY[i]);
+            if(kHeightShow > 0)
+                for(int i = 0; i <= mySub.kHeight; i++) Extent(mySub.xHeig[i], mySub.yHeig[i]);
+            for(int i = 1; i <= mySub.kTriang; i++) Extent(mySub.TreeX[i], mySub.TreeY[i]);
 
             WinScale();
             }
@@ -210,8 +274,18 @@ namespace MyCadastre
 
         private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
             {
+            if(nControl == 7)
+                {
+                SymbolsDraw(e);
+                return;
+                }
+
             if(kExtent == 0 || iCond < 0)
                 return;
+
+            if(mySub.kTriang > 0)
+                CadastreFileStore.DrawTre(e, mySub.kTriang, mySub.TreeX, mySub.TreeY, 0, mySub.xCent, mySub.yCent,
+                         scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 
             if(mySub.kPoly > 0)
                 CadastreFileStore.DrawPoly(e, mySub.kPoly, mySub.namePoly, mySub.LabelX, mySub.LabelY, mySub.KeyValues1, mySub.KeyValues2,
@@ -221,7 +295,16 @@ namespace MyCadastre
                 CadastreFileStore.LineDraw(e, mySub.kLineInput, mySub.Index1, mySub.Index2, mySub.LineX, mySub.LineY, mySub.rRadLine,
                          scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.pnColor, 1);
 
-            if(isPoint)
+            if(kBlock > 0)
+                CadastreFileStore.LineDraw(e, kBlock, mySub.FinalPolyKey1, mySub.FinalEndIndex, mySub.FinalPolyX, mySub.FinalPolyY, rZero,
+                         scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.pnColor, 3);
+
+            if(kHeightShow > 0)
+                CadastreFileStore.PointDraw(e, 1, mySub.kHeight, mySub.nameHeig, mySub.xHeig, mySub.yHeig, mySub.zHeig,
+                         mySub.xHeig, mySub.yHeig, iHorVer, scaleToWin, xBegX, yBegY, xBegWin, yBegWin, 0,
+                         mySub.nSign1, mySub.nSign2, nZero, nZero, mySub.nColor, mySub.brColor, mySub.pnColor);
+
+            if(isPoint && kHeightShow == 0)
                 CadastreFileStore.PointDraw(e, 0, mySub.kPntPlus, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
                          mySub.PointX, mySub.PointY, iHorVer, scaleToWin, xBegX, yBegY, xBegWin, yBegWin, 0,
                          mySub.nSign1, mySub.nSign2, mySub.nCode1, mySub.nCode2, mySub.nColor, mySub.brColor, mySub.pnColor);
@@ -243,6 +326,171 @@ namespace MyCadastre
             CadastreFileStore.WindowToGeo(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
             panel2.Text = String.Format("X {0:F2}", xCur);
             panel3.Text = String.Format("Y {0:F2}", yCur);
+            }
+
+        private void panel7_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+            {
+            if(nControl != 5 || kExtent == 0)
+                return;
+            if(e.Button == MouseButtons.Left && kSel < 199)
+                {
+                kSel++;
+                CadastreFileStore.WindowToGeo(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xSel[kSel], out ySel[kSel]);
+                panel1.Text = String.Format("Block: {0} point(s) picked", kSel);
+                }
+            if(e.Button == MouseButtons.Right)
+                {
+                nControl = 0;
+                BlockSelect();
+                }
+            }
+
+        // Job 1: design points from a text file into fproj.pnt
+        private void DesignPoints_Click(object sender, System.EventArgs e)
+            {
+            if(mySub.cadPath == "") return;
+            mySub.PointsDesign(out iCond);
+            DataLoad();
+            }
+
+        // Job 2: survey points with heights into dtm.pnt and fheight.pnt
+        private void SurveyPoints_Click(object sender, System.EventArgs e)
+            {
+            if(mySub.cadPath == "") return;
+            CadastreFileStore.PointsInput(out mySub.kPntPlus, out mySub.kPntInput, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
+                         mySub.nCode1, mySub.nCode2, out mySub.kHeight, mySub.nameHeig, mySub.xHeig, mySub.yHeig, mySub.zHeig,
+                         out mySub.xmin, out mySub.ymin, out mySub.xmax, out mySub.MaxY, out mySub.zmin, out mySub.MaxZ, out iCond);
+            if(iCond < 0)
+                return;
+            if(File.Exists(mySub.filePnt)) File.Delete(mySub.filePnt);
+            if(File.Exists(mySub.fileHeight)) File.Delete(mySub.fileHeight);
+            CadastreFileStore.KeepPntHeig(mySub.filePnt, mySub.fileHeight, ref mySub.xmin, ref mySub.ymin, ref mySub.xmax, ref mySub.MaxY,
+                         ref mySub.zmin, ref mySub.MaxZ, mySub.kPntPlus, mySub.kPntInput, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
+                         mySub.nCode1, mySub.nCode2, ref mySub.kHeight, mySub.nameHeig, mySub.xHeig, mySub.yHeig, mySub.zHeig);
+            kHeightShow = 0;
+            DataLoad();
+            }
+
+        // Job 3: sort the heights, drop repeats, show them
+        private void SortHeights_Click(object sender, System.EventArgs e)
+            {
+            if(mySub.cadPath == "") return;
+            mySub.HeightSorting();
+            mySub.PointHeight();
+            kHeightShow = 1;
+            DataLoad();
+            panel1.Text = String.Format("Heights: {0}", mySub.kHeight + 1);
+            }
+
+        // Job 4: TIN over the height points inside their border
+        private void Tin_Click(object sender, System.EventArgs e)
+            {
+            if(mySub.cadPath == "") return;
+            mySub.PointHeight();
+            if(mySub.kHeight < 3) return;
+            int kPnt = mySub.kHeight;
+            double[] xc = (double[])mySub.xHeig.Clone();
+            double[] yc = (double[])mySub.yHeig.Clone();
+            int n = 0x30d40;
+            CadastreFileStore.BorderBuilding(ref kPnt, ref xc, ref yc, out mySub.kBorder, mySub.xBorder, mySub.yBorder,
+                         new int[n], xa, ya, new double[n], new int[n], new int[n], panel1);
+            mySub.KeepLoadBorder(1);
+
+            int kSqu, kTriang;
+            int[] nTre = new int[n];
+            double[] xTre = new double[n], yTre = new double[n], zTre = new double[n];
+            CadastreFileStore.TinCreate(mySub.ftrianTemp, mySub.kBorder, mySub.xBorder, mySub.yBorder, mySub.kHeight, mySub.nHeig,
+                         mySub.xHeig, mySub.yHeig, mySub.zHeig, out kSqu, mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2,
+                         new int[n], new int[n], new int[n], new int[n], new double[n], new double[n], new double[n],
+                         out kTriang, nTre, xTre, yTre, zTre, mySub.nWork1, mySub.xAdd, mySub.yAdd, mySub.zAdd,
+                         new int[n], new int[n], mySub.nSpot, mySub.xSpot, mySub.ySpot, mySub.zSpot, mySub.xOut, mySub.yOut,
+                         mySub.nWork2, new int[n], new int[n], new double[n], new double[n], new double[n],
+                         mySub.nCent, mySub.xCent, mySub.yCent, mySub.zCent, new double[n], new double[n],
+                         mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.nParc, mySub.xParc, mySub.yParc, mySub.zParc,
+                         mySub.pWork, mySub.rWork, new double[n], new double[n], n - 10, panel1);
+            CadastreFileStore.KeepTriang(mySub.fileTrian, xmin, ymin, xmax, ymax, kTriang, nTre, xTre, yTre, zTre);
+            DataLoad();
+            panel1.Text = String.Format("TIN: {0} triangles", mySub.kTriang / 4);
+            }
+
+        // Job 5: pick points on the panel, then the parcels around them make the block
+        private void Block_Click(object sender, System.EventArgs e)
+            {
+            if(mySub.cadPath == "" || mySub.kPoly == 0) return;
+            nControl = 5; kSel = 0; kBlock = 0;
+            panel1.Text = "Block: pick points in parcels, right click to end";
+            panel7.Invalidate();
+            }
+
+        private void BlockSelect()
+            {
+            mySub.LoadKeepPoly(2, mySub.ftmpPoly);
+            mySub.BlockSelect(kSel, xSel, ySel, mySub.ftmpPoly, mySub.fblockPoly, xa, ya);
+            mySub.LoadKeepPoly(3, mySub.fblockPoly);
+            kBlock = mySub.kPoly;
+            DataLoad();
+            panel1.Text = String.Format("Block: {0} parcel(s), {1} inside", kBlock, mySub.kInter);
+            }
+
+        // Job 6: print preview of the map sheet
+        private void PrintSheet_Click(object sender, System.EventArgs e)
+            {
+            if(kExtent == 0) return;
+            PrintSheet sheet = new PrintSheet(mySub, xmin, ymin, xmax, ymax, isPoint);
+            sheet.ShowDialog();
+            sheet.Dispose();
+            }
+
+        // Job 7: point symbols on a pixel grid and the polygon items
+        private void Symbols_Click(object sender, System.EventArgs e)
+            {
+            nControl = 7;
+            panel1.Text = String.Format("Symbols: {0} point, {1} line, {2} polygon", mySub.kSymbPnt, mySub.kSymbLine, mySub.kPolySymb);
+            panel7.Invalidate();
+            }
+
+        private void SymbolsDraw(System.Windows.Forms.PaintEventArgs e)
+            {
+            int iLong, iWid, iHei, kPix, kPixel, mClr, kSqu;
+            string sDscr, sTxt;
+            int cell = 8;
+            for(int i = 1; i <= mySub.kSymbPnt; i++)
+                {
+                CadastreFileStore.SelSymbPnt(mySub.PointSymbolFile, mySub.numbUser[i], mySub.kSymbPnt, mySub.numRec, mySub.numbUser,
+                         out iLong, out iWid, out iHei, out sDscr, out kPix, mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, out sTxt, out mClr);
+                int x0 = 20 + (i - 1) * 150;
+                int y0 = 40;
+                e.Graphics.DrawString(sDscr + " " + sTxt, Font, Brushes.Black, x0, 10);
+                kSqu = 0;
+                for(int j = 1; j <= kPix; j++)
+                    {
+                    double x = x0 + mySub.SquareIndexX[j] * cell;
+                    double y = y0 + mySub.SquareIndexY[j] * cell;
+                    double[] xc = { x, x, x + cell, x + cell, x };
+                    double[] yc = { y, y + cell, y + cell, y, y };
+                    for(int m = 0; m < 5; m++)
+                        {
+                        kSqu++;
+                        mySub.SquareX[kSqu] = xc[m]; mySub.SquareY[kSqu] = yc[m]; mySub.numCol[kSqu] = mySub.nColor[j];
+                        }
+                    }
+                CadastreFileStore.DrawGrid(e, kSqu, mySub.SquareX, mySub.SquareY, mySub.numCol, mySub.brColor);
+                CadastreFileStore.GridPixel(kSqu, mySub.SquareX, mySub.SquareY, mySub.numCol, out kPixel,
+                         mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, x0, y0);
+                CadastreFileStore.SignDraw(e, x0 + 110, y0, kPixel, mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, mySub.brColor);
+                }
+
+            int kItem = 0;
+            for(int i = 1; i < 200; i++)
+                {
+                CadastreFileStore.SelItemPoly(mySub.fitemPoly, i, out iLong, out iWid, out iHei, out kPix,
+                         mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, out sTxt, out mClr);
+                if(kPix == 0 && sTxt == "") break;
+                kItem = i;
+                mySub.hItemPoly[i] = 200 + (i - 1) * 30;
+                }
+            e.Graphics.DrawString("Polygon items: " + kItem, Font, Brushes.Black, 10, 180);
+            CadastreFileStore.PolyItemDraw(e, mySub.fitemPoly, 30, kItem, mySub.hItemPoly, mySub.brColor);
             }
 
         private void NewProject_Click(object sender, System.EventArgs e)
@@ -293,6 +541,7 @@ namespace MyCadastre
             bw.Close(); fs.Close();
 
             mySub.FilePath();
+            nControl = 0; kBlock = 0; kHeightShow = 0;
             DataLoad();
             }
 

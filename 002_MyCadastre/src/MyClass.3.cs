@@ -877,7 +877,7 @@ namespace MyCadastre
                                 break;
 
                             }
-                            if (stringFields[3].IndexOf('.') > -1)
+                            if (kShare1 > 2 && stringFields[3].IndexOf('.') > -1)
                             {
                                 yDop = System.Convert.ToDouble(stringFields[3]);
                             }
@@ -1041,7 +1041,7 @@ namespace MyCadastre
                         System.Windows.Forms.MessageBoxButtons.OK,
                         System.Windows.Forms.MessageBoxIcon.Exclamation);
                         iCond = -1;
-                        return;
+                        if (k > 10) return;
                     }
                     int kount = 0;
                     double getRes, dxDop, dyDop;
