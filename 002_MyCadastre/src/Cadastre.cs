@@ -480,17 +480,11 @@ namespace MyCadastre
                 CadastreFileStore.SignDraw(e, x0 + 110, y0, kPixel, mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, mySub.brColor);
                 }
 
-            int kItem = 0;
+            // PolyItemDraw reads the items of britem.pol up to the end of the file
             for(int i = 1; i < 200; i++)
-                {
-                CadastreFileStore.SelItemPoly(mySub.fitemPoly, i, out iLong, out iWid, out iHei, out kPix,
-                         mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, out sTxt, out mClr);
-                if(kPix == 0 && sTxt == "") break;
-                kItem = i;
                 mySub.hItemPoly[i] = 200 + (i - 1) * 30;
-                }
-            e.Graphics.DrawString("Polygon items: " + kItem, Font, Brushes.Black, 10, 180);
-            CadastreFileStore.PolyItemDraw(e, mySub.fitemPoly, 30, kItem, mySub.hItemPoly, mySub.brColor);
+            e.Graphics.DrawString("Polygon items", Font, Brushes.Black, 10, 180);
+            CadastreFileStore.PolyItemDraw(e, mySub.fitemPoly, 30, 199, mySub.hItemPoly, mySub.brColor);
             }
 
         private void NewProject_Click(object sender, System.EventArgs e)
