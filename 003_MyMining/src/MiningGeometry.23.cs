@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace MyMining
 {
-	internal class MiningGeometry
+	internal partial class MiningGeometry
 	{
 		public static void CameraStoreCopy(string fStore1, string fStore2)
 		{

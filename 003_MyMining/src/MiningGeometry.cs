@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace MyMining
 {
-	class MiningGeometry
+	partial class MiningGeometry : GeneralDll.SurveyGeometry
 	{
 		public static void intArray(int [] nArray,ref int kArray)
 		{

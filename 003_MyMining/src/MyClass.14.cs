@@ -5,73 +5,9 @@ using System.Windows.Forms;
 namespace MyMining
 {
 // Photostation parameters
-  public class MyClass
+  public partial class MyClass
   {
     // Parameters of a photogrphic camera
-    public double HeightCorrection, DeltaX, DeltaY;   // Values of corrections to control coordinates
-    public int kCamera;         // Quantity of cameras in camera library
-    public string fileAdd;
-
-    // Parameters of block approximation
-    public string[] blockName;  // Points names
-    public double[] xBlock;     // X-coordinates of points
-    public double[] yBlock;     // Y-coordinates of points
-    public double[] zBlock;     // Z-coordinates of points
-
-    // Work with stereopairs of aerophotos
-    public int[] kModelStrip;   // Quantity of models in strip
-    public long[] numCamera;    // Identification number of a camera
-    public string[] pntName;    // Tie points names
-    public double[] xLeft;      // X-coordinates of tie points on the left photo
-    public double[] yLeft;      // Y-coordinates of tie points on the left photo
-    public double[] xRight;     // X-coordinates of tie points on the right photo
-    public double[] yRight;     // Y-coordinates of tie points on the right photo
-    public long[] numModel;     // Identification number of a model
-    public int[] modLeft;       // Number of model on the left photo
-    public int[] modRight;      // Number of model on the right photo
-    public int[] k1Photo;
-    public int[] k2Photo;
-    public int[] kp1Foto;
-    public int[] kp2Foto;
-    public double[] e1Photo;
-    public double[] e2Photo;
-    public double[] e3Photo;
-    public string[] fotoName;
-    public double[] xFoto;      // X-coordinates of points in photo system
-    public double[] yFoto;      // Y-coordinates of points in photo system
-    public double[] zFoto;      // Z-coordinates of points in photo system      
-    public double[] xBase;
-    public double[] yBase;
-    public double[] zBase;
-    public string[] namePhoto;
-    public double[] scaleFoto;
-    public int[] numPhoto;
-    public string[] nameTmp1;   // Tmp name 1
-    public string[] nameTmp2;   // Tmp name 2
-    public string[] tmpName;    // Tmp names
-    public double[] xsPhoto;
-    public double[] ysPhoto;
-    public double[] zsPhoto;
-    public long[] nFotoModel;
-    public int[] ktPhoto;
-    public double[] pBlock;
-    public string[] nameContr;  // Points names
-    public double[] xContr;     // X-coordinates of points
-    public double[] yContr;     // Y-coordinates of points
-    public double[] zContr;     // Z-coordinates of points
-    public string[] nameCheck;  // Points names
-    public double[] zCheck;     // Z-coordinate depth
-    public double[] factCos;
-
-    // File names
-    public string aeroBlock;
-    public string fotoStrip;
-    public string difTarget;
-    public string aeroStrip;
-    public string fotoAero;
-    public string frelOrient;
-    public string curControl;   // Current control coordinates
-    public string difControl;   // Depth of control coordinates
 
 // ------------------------------------------------------------------
 //                  Reference points  

@@ -5,47 +5,8 @@ using System.IO;
 
 namespace MyMining
 {
-    public class MyClass
+    public partial class MyClass
     {
-        public int kSymbPnt;
-        public Double xmin, ymin, xmax, MaxY, zmin, MaxZ;
-        Double xMod1, yMod1, xMod2, yMod2, zMod1, zMod2;
-        public string fileAdd, SymbolPointFile;
-        public Int32[] heiSymb, numRec;
-        public Double[] xAdd, yAdd;
-        public string fileGeo;
-        public Double[] GeoX, GeoY, GeoZ;
-        public string[] nameFin;
-        public Double[] FinalX, FinalY, FinalZ;
-        public string[] blockName;
-        public Double[] xBlock, yBlock, zBlock;
-        public string[] tarName;
-        public Double[] TargetX, TargetY, TargetZ;
-        public Double[] ToleranceDx, ToleranceDy, ToleranceDz;
-        public Int32[] kModelStrip;
-        public Int64[] numCamera;
-        public string[] pntName;
-        public Double[] xLeft, yLeft, xRight, yRight;
-        public Int64[] numModel;
-        public Int32[] modMark, modPoint, modLeft, modRight;
-
-// Внешнее ориентирование
-        public Double[] e1Photo, e2Photo, e3Photo;
-
-// Данные модели
-        public string [] fotoName;
-        public Double[] xFoto, yFoto, zFoto;
-        public string[] tmpName1, tmpName2;
-        public Double[] xBase, yBase, zBase;
-        public Int32[] numPhoto;
-        public string[] geoName, tmpName;
-        public Double[] sBase;
-        public Double[] xsPhoto, ysPhoto, zsPhoto;
-        public Double[] focPhoto, xoPhoto, yoPhoto;
-        public Int32[] iVariantPhoto;
-        public Double[] xMovePhoto, yMovePhoto;
-        public string aeroBlock, fbaseOrient, fbaseDtm, fotoModel, fGeoModel;
-        public string stereoModel, modelStrip, fileModel;
 
         public void ModelOrient(out Int32 iCond)
         {

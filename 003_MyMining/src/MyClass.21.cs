@@ -5,20 +5,8 @@ using System.Windows.Forms;
 
 namespace MyMining
 {
-    public class MyClass
+    public partial class MyClass
     {
-        public int kLine, kBorder, kPntGrid, kPntMerge, kTinGrid, kTinMerge, kArchive, kBordOper;
-        public string fileAdd, finitLine, fMergeLine, foperLine, fstoreMining;
-        public double hSect, shagGrid, RelativeScale, sSech;
-        public Pen[] pnColor;
-        public int[] nWork1, nWork2, nWork, LineStart, LineEnd, nLineCode, nLongRad, AdditionalCode1, AdditionalCode2, AdditionalCode3, nGrid, nMerge, AdditionalCount2, LinePointCounts;
-        public double[] PointX, PointY, LineX, LineY, LinePointZ2, rRadLine, xAdd, yAdd, LinePointX, LinePointY, xOut, yOut,
-            zAdd, xWork, yWork, xWork1, yWork1, sWidLine, dstLine, xRadLine, yRadLine,
-            xBorder, yBorder, xPntGrid, yPntGrid, xPntMerge, yPntMerge, xWork2, yWork2, dzGrid,
-            zPntMerge,
-         xTinGrid, yTinGrid, zTinGrid, xTinMerge, yTinMerge, zTinMerge, xBordOper, yBordOper;
-        public string[] nameLin, nameAdd, nameGrid, nameMerge;
-        public string sNameArch;
 
         public void DrawPoint(PaintEventArgs e, int kPnt,
            double[] xPnt, double[] yPnt, double scaleToWin,

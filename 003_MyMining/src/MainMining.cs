@@ -1,0 +1,297 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Drawing;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SuiteTests")]
+
+namespace MyMining
+{
+	public class MainMining : Form
+	{
+		private System.ComponentModel.IContainer components;
+
+		MainMenu mainMenu1;
+		MenuItem menuProject, menuNewProject, menuDeleteProject, menuExit;
+		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
+		Panel panel1;
+		StatusBar statusBar1;
+		StatusBarPanel panelProject, panelX, panelY;
+
+		internal MyClass myMin = new MyClass();
+
+		int kSymbPnt, kSymbLine, hSymbLine, kPolySymb, hSymbPoly;
+		int kPnt, kLine, iCond, iGraphic;
+		double xmin, ymin, xmax, ymax, scaleToWin, scaleToGeo;
+		double xBegX, yBegY, xEndX, yEndY;
+		int xBegWin, yBegWin, xEndWin, yEndWin;
+		//----------------------------------------------------------
+		[STAThread]
+		static void Main()
+		{
+			Application.EnableVisualStyles();
+			Application.Run(new MainMining());
+		}
+		//----------------------------------------------------------
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+		//----------------------------------------------------------
+		private void InitializeComponent()
+		{
+			this.mainMenu1 = new MainMenu();
+			this.menuProject = new MenuItem();
+			this.menuNewProject = new MenuItem();
+			this.menuDeleteProject = new MenuItem();
+			this.menuExit = new MenuItem();
+			this.menuPrint = new MenuItem();
+			this.menuPrint10 = new MenuItem();
+			this.menuPrint20 = new MenuItem();
+			this.menuPrint30 = new MenuItem();
+			this.menuPrint40 = new MenuItem();
+			this.menuPrint50 = new MenuItem();
+			this.menuPrint60 = new MenuItem();
+			this.panel1 = new Panel();
+			this.statusBar1 = new StatusBar();
+			this.panelProject = new StatusBarPanel();
+			this.panelX = new StatusBarPanel();
+			this.panelY = new StatusBarPanel();
+			//
+			// mainMenu1
+			//
+			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuPrint });
+			this.menuProject.Text = "Project";
+			this.menuProject.MenuItems.AddRange(new MenuItem[] { this.menuNewProject, this.menuDeleteProject, this.menuExit });
+			this.menuNewProject.Text = "New project";
+			this.menuNewProject.Click += new EventHandler(this.NewProject_Click);
+			this.menuDeleteProject.Text = "Delete project";
+			this.menuDeleteProject.Click += new EventHandler(this.DeleteProject_Click);
+			this.menuExit.Text = "Exit";
+			this.menuExit.Click += new EventHandler(this.Exit_Click);
+			this.menuPrint.Text = "Print";
+			this.menuPrint.MenuItems.AddRange(new MenuItem[] { this.menuPrint10, this.menuPrint20, this.menuPrint30,
+				this.menuPrint40, this.menuPrint50, this.menuPrint60 });
+			this.menuPrint10.Text = "Initial survey";
+			this.menuPrint10.Click += new EventHandler(this.Print10_Click);
+			this.menuPrint20.Text = "Operational survey";
+			this.menuPrint20.Click += new EventHandler(this.Print20_Click);
+			this.menuPrint30.Text = "Grid differences";
+			this.menuPrint30.Click += new EventHandler(this.Print30_Click);
+			this.menuPrint40.Text = "Merged DTM";
+			this.menuPrint40.Click += new EventHandler(this.Print40_Click);
+			this.menuPrint50.Text = "Archive: grid differences";
+			this.menuPrint50.Click += new EventHandler(this.Print50_Click);
+			this.menuPrint60.Text = "Archive: merged DTM";
+			this.menuPrint60.Click += new EventHandler(this.Print60_Click);
+			//
+			// panel1
+			//
+			this.panel1.BackColor = Color.White;
+			this.panel1.BorderStyle = BorderStyle.Fixed3D;
+			this.panel1.Dock = DockStyle.Fill;
+			this.panel1.Paint += new PaintEventHandler(this.panel1_Paint);
+			this.panel1.MouseMove += new MouseEventHandler(this.panel1_MouseMove);
+			this.panel1.Resize += new EventHandler(this.panel1_Resize);
+			//
+			// statusBar1
+			//
+			this.panelProject.AutoSize = StatusBarPanelAutoSize.Spring;
+			this.panelX.Width = 150;
+			this.panelY.Width = 150;
+			this.statusBar1.Panels.AddRange(new StatusBarPanel[] { this.panelProject, this.panelX, this.panelY });
+			this.statusBar1.ShowPanels = true;
+			//
+			// MainMining
+			//
+			this.ClientSize = new Size(900, 650);
+			this.Controls.Add(this.panel1);
+			this.Controls.Add(this.statusBar1);
+			this.Menu = this.mainMenu1;
+			this.Name = "MainMining";
+			this.Text = "Mining survey";
+		}
+		//----------------------------------------------------------
+		public MainMining()
+		{
+			InitializeComponent();
+			myMin.FilePath();
+			MiningGeometry.SetColour(myMin.brColor, myMin.pnColor);
+			myMin.PointSymbLoad(myMin.SymbolPointFile, out kSymbPnt, myMin.numRec,
+				myMin.numbUser, myMin.heiSymb);
+			myMin.kSymbPnt = kSymbPnt;
+			myMin.LineSymbolLoad(myMin.fsymbLine, out kSymbLine, out hSymbLine,
+				myMin.sSymbLine, myMin.x1Line, myMin.y1Line, myMin.x2Line, myMin.y2Line,
+				myMin.xDescr, myMin.yDescr, myMin.x1Dens, myMin.y1Dens, myMin.x1Sign, myMin.y1Sign,
+				myMin.x2Sign, myMin.y2Sign, myMin.n1Sign, myMin.n2Sign,
+				myMin.iStyle1, myMin.iStyle2, myMin.iWidth1, myMin.iWidth2,
+				myMin.nColLine, myMin.nItem, myMin.itemLoc, myMin.nBaseSymb,
+				myMin.sInscr, myMin.hInscr, myMin.iColInscr, myMin.iDensity);
+			myMin.PolySymbolLoad(myMin.fsymbPoly, out kPolySymb, out hSymbPoly);
+			LoadProject();
+		}
+		//----------------------------------------------------------
+		// Points and lines of the current project (initial survey, else operational) and the window
+		internal void LoadProject()
+		{
+			kPnt = -1;
+			kLine = 0;
+			iGraphic = 1;
+			panelProject.Text = "Project: " + (myMin.minPath == "" ? "none" : myMin.sTmp + " " + myMin.curProject);
+			if (myMin.minPath == "") { panel1.Invalidate(); return; }
+			string fPnt = myMin.finitPnt, fHeig = myMin.finitHeight, fLine = myMin.finitLine;
+			if (!File.Exists(fPnt))
+			{
+				fPnt = myMin.foperPnt; fHeig = myMin.foperHeig; fLine = myMin.foperLine;
+			}
+			if (File.Exists(fPnt))
+			{
+				myMin.PointLoad(fPnt, fHeig);
+				kPnt = myMin.kPntPlus;
+			}
+			myMin.LineLoad(fLine);
+			kLine = myMin.kLine;
+			WindowCompute();
+		}
+		//----------------------------------------------------------
+		internal void WindowCompute()
+		{
+			xmin = 9.9999999e+6; ymin = 9.9999999e+6;
+			xmax = -9.9999999e+6; ymax = -9.9999999e+6;
+			for (int k = 0; k <= kPnt; k++)
+			{
+				if (myMin.PointX[k] < xmin) xmin = myMin.PointX[k];
+				if (myMin.PointY[k] < ymin) ymin = myMin.PointY[k];
+				if (myMin.PointX[k] > xmax) xmax = myMin.PointX[k];
+				if (myMin.PointY[k] > ymax) ymax = myMin.PointY[k];
+			}
+			for (int k = 1; k <= kLine; k++)
+				for (int i = myMin.LineStart[k]; i <= myMin.LineEnd[k]; i++)
+				{
+					if (myMin.LineX[i] < xmin) xmin = myMin.LineX[i];
+					if (myMin.LineY[i] < ymin) ymin = myMin.LineY[i];
+					if (myMin.LineX[i] > xmax) xmax = myMin.LineX[i];
+					if (myMin.LineY[i] > ymax) ymax = myMin.LineY[i];
+				}
+			iGraphic = 1;
+			if (xmax > xmin && ymax > ymin)
+			{
+				MiningGeometry.CoorWin(xmin, ymin, xmax, ymax, panel1.Width, panel1.Height, out scaleToWin, out scaleToGeo,
+					out xBegX, out yBegY, out xEndX, out yEndY,
+					out xBegWin, out yBegWin, out xEndWin, out yEndWin, out iCond);
+				if (iCond == 0) iGraphic = 0;
+			}
+			panel1.Invalidate();
+		}
+		//----------------------------------------------------------
+		private void panel1_Paint(object sender, PaintEventArgs e)
+		{
+			if (iGraphic > 0) return;
+			myMin.DrawPoint(e, kPnt, myMin.PointX, myMin.PointY,
+				scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
+			if (kLine > 0)
+				myMin.LineDraw(e, kLine, myMin.LineStart, myMin.LineEnd, myMin.LineX, myMin.LineY,
+					scaleToWin, xBegX, yBegY, xBegWin, yBegWin, 0);
+		}
+		//----------------------------------------------------------
+		private void panel1_Resize(object sender, EventArgs e)
+		{
+			WindowCompute();
+		}
+		//----------------------------------------------------------
+		private void panel1_MouseMove(object sender, MouseEventArgs e)
+		{
+			double xCur, yCur;
+			if (iGraphic > 0) return;
+			MiningGeometry.WINtoXY(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
+			panelX.Text = "X: " + xCur.ToString("F2");
+			panelY.Text = "Y: " + yCur.ToString("F2");
+		}
+		//----------------------------------------------------------
+		// brproj.dat: project number and name as FilePath reads them
+		internal void NewProject(string sNumber, string sName)
+		{
+			if (File.Exists(myMin.fileProj)) File.Delete(myMin.fileProj);
+			FileStream fs = new FileStream(myMin.fileProj, FileMode.CreateNew);
+			BinaryWriter bw = new BinaryWriter(fs);
+			bw.Write(sNumber);
+			bw.Write(sName);
+			bw.Close();
+			fs.Close();
+			myMin.FilePath();
+			LoadProject();
+		}
+		//----------------------------------------------------------
+		private void NewProject_Click(object sender, EventArgs e)
+		{
+			int nProj = 1;
+			while (Directory.Exists(myMin.comPath + "BrProj" + nProj)) nProj++;
+			Form dlg = new Form();
+			Label label1 = new Label();
+			Label label2 = new Label();
+			TextBox textBox1 = new TextBox();
+			TextBox textBox2 = new TextBox();
+			Button button1 = new Button();
+			label1.Text = "Number"; label1.Location = new Point(10, 14); label1.Size = new Size(60, 20);
+			label2.Text = "Name"; label2.Location = new Point(10, 44); label2.Size = new Size(60, 20);
+			textBox1.Text = Convert.ToString(nProj); textBox1.Location = new Point(75, 10); textBox1.Size = new Size(180, 20);
+			textBox2.Text = "Project " + nProj; textBox2.Location = new Point(75, 40); textBox2.Size = new Size(180, 20);
+			button1.Text = "OK"; button1.Location = new Point(180, 75); button1.DialogResult = DialogResult.OK;
+			dlg.Controls.AddRange(new Control[] { label1, label2, textBox1, textBox2, button1 });
+			dlg.AcceptButton = button1;
+			dlg.ClientSize = new Size(270, 110);
+			dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
+			dlg.Text = "New project";
+			if (dlg.ShowDialog(this) != DialogResult.OK) return;
+			if (textBox1.Text.Trim() == "") return;
+			NewProject(textBox1.Text.Trim(), textBox2.Text);
+		}
+		//----------------------------------------------------------
+		private void DeleteProject_Click(object sender, EventArgs e)
+		{
+			if (myMin.minPath == "") return;
+			if (MessageBox.Show(myMin.curProject, "Delete project", MessageBoxButtons.YesNo,
+				MessageBoxIcon.Question) != DialogResult.Yes) return;
+			myMin.DeleteProject(myMin.minPath);
+			myMin.FilesRemove();
+			if (File.Exists(myMin.fileProj)) File.Delete(myMin.fileProj);
+			myMin.minPath = "";
+			LoadProject();
+		}
+		//----------------------------------------------------------
+		private void Exit_Click(object sender, EventArgs e)
+		{
+			this.Close();
+		}
+		//----------------------------------------------------------
+		// fmain.pro: the task MapMining prints
+		internal void PrintTask(int mainProc)
+		{
+			if (myMin.comPath == "") return;
+			if (File.Exists(myMin.fmainProc)) File.Delete(myMin.fmainProc);
+			FileStream fs = new FileStream(myMin.fmainProc, FileMode.CreateNew);
+			BinaryWriter bw = new BinaryWriter(fs);
+			bw.Write(mainProc);
+			bw.Close();
+			fs.Close();
+		}
+		//----------------------------------------------------------
+		private void ShowMap(int mainProc)
+		{
+			PrintTask(mainProc);
+			MapMining map = new MapMining();
+			map.ShowDialog(this);
+			map.Dispose();
+		}
+		private void Print10_Click(object sender, EventArgs e) { ShowMap(10); }
+		private void Print20_Click(object sender, EventArgs e) { ShowMap(20); }
+		private void Print30_Click(object sender, EventArgs e) { ShowMap(30); }
+		private void Print40_Click(object sender, EventArgs e) { ShowMap(40); }
+		private void Print50_Click(object sender, EventArgs e) { ShowMap(50); }
+		private void Print60_Click(object sender, EventArgs e) { ShowMap(60); }
+	}
+}
