@@ -7,12 +7,13 @@ using System.Drawing;
 
 namespace MyMining
 {
-	public class MainMining : Form
+	public partial class MainMining : Form
 	{
 		private System.ComponentModel.IContainer components;
 
 		MainMenu mainMenu1;
 		MenuItem menuProject, menuNewProject, menuDeleteProject, menuExit;
+		MenuItem menuSurvey, menuTraverse;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
 		StatusBar statusBar1;
@@ -22,6 +23,10 @@ namespace MyMining
 
 		int kSymbPnt, kSymbLine, hSymbLine, kPolySymb, hSymbPoly;
 		int kPnt, kLine, iCond, iGraphic;
+		// what the panel shows: points 0..kPnt, lines 1..kLine over xLin/yLin[k1Lin..k2Lin]
+		double[] xPnt = new double[200000], yPnt = new double[200000];
+		double[] xLin = new double[200000], yLin = new double[200000];
+		int[] k1Lin = new int[20000], k2Lin = new int[20000];
 		double xmin, ymin, xmax, ymax, scaleToWin, scaleToGeo;
 		double xBegX, yBegY, xEndX, yEndY;
 		int xBegWin, yBegWin, xEndWin, yEndWin;
@@ -49,6 +54,8 @@ namespace MyMining
 			this.menuNewProject = new MenuItem();
 			this.menuDeleteProject = new MenuItem();
 			this.menuExit = new MenuItem();
+			this.menuSurvey = new MenuItem();
+			this.menuTraverse = new MenuItem();
 			this.menuPrint = new MenuItem();
 			this.menuPrint10 = new MenuItem();
 			this.menuPrint20 = new MenuItem();
@@ -64,7 +71,7 @@ namespace MyMining
 			//
 			// mainMenu1
 			//
-			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuPrint });
+			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuPrint });
 			this.menuProject.Text = "Project";
 			this.menuProject.MenuItems.AddRange(new MenuItem[] { this.menuNewProject, this.menuDeleteProject, this.menuExit });
 			this.menuNewProject.Text = "New project";
@@ -73,6 +80,10 @@ namespace MyMining
 			this.menuDeleteProject.Click += new EventHandler(this.DeleteProject_Click);
 			this.menuExit.Text = "Exit";
 			this.menuExit.Click += new EventHandler(this.Exit_Click);
+			this.menuSurvey.Text = "Survey";
+			this.menuSurvey.MenuItems.AddRange(new MenuItem[] { this.menuTraverse });
+			this.menuTraverse.Text = "Traverse from field measurements";
+			this.menuTraverse.Click += new EventHandler(this.Traverse_Click);
 			this.menuPrint.Text = "Print";
 			this.menuPrint.MenuItems.AddRange(new MenuItem[] { this.menuPrint10, this.menuPrint20, this.menuPrint30,
 				this.menuPrint40, this.menuPrint50, this.menuPrint60 });
@@ -151,10 +162,16 @@ namespace MyMining
 			if (File.Exists(fPnt))
 			{
 				myMin.PointLoad(fPnt, fHeig);
-				kPnt = myMin.kPntPlus;
+				for (int i = 0; i <= myMin.kPntPlus; i++) AddPoint(myMin.PointX[i], myMin.PointY[i]);
 			}
 			myMin.LineLoad(fLine);
 			kLine = myMin.kLine;
+			for (int k = 1; k <= kLine; k++)
+			{
+				k1Lin[k] = myMin.LineStart[k];
+				k2Lin[k] = myMin.LineEnd[k];
+				for (int i = k1Lin[k]; i <= k2Lin[k]; i++) { xLin[i] = myMin.LineX[i]; yLin[i] = myMin.LineY[i]; }
+			}
 			WindowCompute();
 		}
 		//----------------------------------------------------------
@@ -164,18 +181,18 @@ namespace MyMining
 			xmax = -9.9999999e+6; ymax = -9.9999999e+6;
 			for (int k = 0; k <= kPnt; k++)
 			{
-				if (myMin.PointX[k] < xmin) xmin = myMin.PointX[k];
-				if (myMin.PointY[k] < ymin) ymin = myMin.PointY[k];
-				if (myMin.PointX[k] > xmax) xmax = myMin.PointX[k];
-				if (myMin.PointY[k] > ymax) ymax = myMin.PointY[k];
+				if (xPnt[k] < xmin) xmin = xPnt[k];
+				if (yPnt[k] < ymin) ymin = yPnt[k];
+				if (xPnt[k] > xmax) xmax = xPnt[k];
+				if (yPnt[k] > ymax) ymax = yPnt[k];
 			}
 			for (int k = 1; k <= kLine; k++)
-				for (int i = myMin.LineStart[k]; i <= myMin.LineEnd[k]; i++)
+				for (int i = k1Lin[k]; i <= k2Lin[k]; i++)
 				{
-					if (myMin.LineX[i] < xmin) xmin = myMin.LineX[i];
-					if (myMin.LineY[i] < ymin) ymin = myMin.LineY[i];
-					if (myMin.LineX[i] > xmax) xmax = myMin.LineX[i];
-					if (myMin.LineY[i] > ymax) ymax = myMin.LineY[i];
+					if (xLin[i] < xmin) xmin = xLin[i];
+					if (yLin[i] < ymin) ymin = yLin[i];
+					if (xLin[i] > xmax) xmax = xLin[i];
+					if (yLin[i] > ymax) ymax = yLin[i];
 				}
 			iGraphic = 1;
 			if (xmax > xmin && ymax > ymin)
@@ -188,13 +205,37 @@ namespace MyMining
 			panel1.Invalidate();
 		}
 		//----------------------------------------------------------
+		internal void ShowClear()
+		{
+			kPnt = -1;
+			kLine = 0;
+		}
+		internal void AddPoint(double x, double y)
+		{
+			kPnt++;
+			xPnt[kPnt] = x;
+			yPnt[kPnt] = y;
+		}
+		internal void AddLine(int n, double[] x, double[] y)
+		{
+			int k0 = kLine > 0 ? k2Lin[kLine] + 1 : 1;
+			kLine++;
+			k1Lin[kLine] = k0;
+			k2Lin[kLine] = k0 + n - 1;
+			for (int i = 0; i < n; i++) { xLin[k0 + i] = x[i + 1]; yLin[k0 + i] = y[i + 1]; }
+		}
+		internal void ShowStatus(string sText)
+		{
+			panelProject.Text = sText;
+		}
+		//----------------------------------------------------------
 		private void panel1_Paint(object sender, PaintEventArgs e)
 		{
 			if (iGraphic > 0) return;
-			myMin.DrawPoint(e, kPnt, myMin.PointX, myMin.PointY,
+			myMin.DrawPoint(e, kPnt, xPnt, yPnt,
 				scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 			if (kLine > 0)
-				myMin.LineDraw(e, kLine, myMin.LineStart, myMin.LineEnd, myMin.LineX, myMin.LineY,
+				myMin.LineDraw(e, kLine, k1Lin, k2Lin, xLin, yLin,
 					scaleToWin, xBegX, yBegY, xBegWin, yBegWin, 0);
 		}
 		//----------------------------------------------------------
