@@ -48,5 +48,232 @@ namespace MyMining
 			}
 			WindowCompute();
 		}
+
+		//----------------------------------------------------------
+		// Current survey: initial (10) or operational (20), as MapMining chooses its files
+		int curSurvey = 10;
+		string CurPnt { get { return curSurvey == 10 ? myMin.finitPnt : myMin.foperPnt; } }
+		string CurHeig { get { return curSurvey == 10 ? myMin.finitHeight : myMin.foperHeig; } }
+		string CurLine { get { return curSurvey == 10 ? myMin.finitLine : myMin.foperLine; } }
+		string CurItems { get { return curSurvey == 10 ? myMin.finitItems : myMin.foperItems; } }
+		string CurBorder { get { return curSurvey == 10 ? myMin.finitBorder : myMin.foperBorder; } }
+		string CurTriang { get { return curSurvey == 10 ? myMin.finitTrian : myMin.foperTrian; } }
+		string CurVertex { get { return curSurvey == 10 ? myMin.finitVertex : myMin.foperVert; } }
+		string CurHoriz { get { return curSurvey == 10 ? myMin.finitHoriz : myMin.foperHoriz; } }
+
+		private void Initial_Click(object sender, EventArgs e)
+		{
+			curSurvey = 10;
+			menuInitial.Checked = true;
+			menuOperate.Checked = false;
+		}
+		private void Operate_Click(object sender, EventArgs e)
+		{
+			curSurvey = 20;
+			menuInitial.Checked = false;
+			menuOperate.Checked = true;
+		}
+
+		// work arrays of the DTM methods
+		int kTin, kCent, iMouse, kNew;
+		double[] xNew = new double[10], yNew = new double[10];
+		int[] nDop1 = new int[300000], nDop2 = new int[300000], nDop3 = new int[300000], nPik = new int[300000];
+		double[] xPik = new double[300000], yPik = new double[300000], zPik = new double[300000];
+		int[] np1 = new int[300000], np2 = new int[300000], nIndex = new int[300000], na = new int[300000];
+		double[] xDop = new double[300000], yDop = new double[300000], zDop = new double[300000];
+		double[] xPol = new double[300000], yPol = new double[300000];
+		double[] xSel = new double[300000], ySel = new double[300000];
+		double[] xa = new double[300000], ya = new double[300000], azim = new double[300000];
+
+		//----------------------------------------------------------
+		// Job 2: all points measured from the traverse stations; control lines; photogrammetric control
+		private void AllPoints_Click(object sender, EventArgs e)
+		{
+			int iCond, kAdd, kGeoFin = -1, kLineGeo;
+			if (myMin.minPath == "" || !File.Exists(myMin.flineFile)) return;
+			// known points: the adjusted traverse (fline.add); its legs are the lines
+			FileStream fs = new FileStream(myMin.flineFile, FileMode.Open, FileAccess.Read);
+			BinaryReader br = new BinaryReader(fs);
+			int kLines = br.ReadInt32(), kLeg = 0;
+			for (int k = 1; k <= kLines; k++)
+			{
+				br.ReadInt32();
+				int n = br.ReadInt32();
+				for (int i = 1; i <= n; i++)
+				{
+					kGeoFin++;
+					myMin.nameFin[kGeoFin] = br.ReadString();
+					myMin.FinalX[kGeoFin] = br.ReadDouble();
+					myMin.FinalY[kGeoFin] = br.ReadDouble();
+					myMin.FinalZ[kGeoFin] = br.ReadDouble();
+					if (i == 1) continue;
+					kLeg++;
+					myMin.namePnt1[kLeg] = myMin.nameFin[kGeoFin - 1];
+					myMin.Point1X[kLeg] = myMin.FinalX[kGeoFin - 1];
+					myMin.Point1Y[kLeg] = myMin.FinalY[kGeoFin - 1];
+					myMin.namePnt2[kLeg] = myMin.nameFin[kGeoFin];
+					myMin.EndX[kLeg] = myMin.FinalX[kGeoFin];
+					myMin.EndY[kLeg] = myMin.FinalY[kGeoFin];
+				}
+			}
+			br.Close();
+			fs.Close();
+			myMin.AllPointsInput(out iCond, kGeoFin, myMin.nameFin, myMin.FinalX, myMin.FinalY, myMin.FinalZ, 0.0,
+				out kAdd, myMin.nameAdd, myMin.xAdd, myMin.yAdd, myMin.zAdd, myMin.nUniq);
+			if (iCond < 0 || kAdd < 0) return;
+			// control points of the traverse (fgeoGeo.xyz) and the legs between them
+			FileStream fs1 = new FileStream(myMin.GeoGeoFile, FileMode.Open, FileAccess.Read);
+			BinaryReader br1 = new BinaryReader(fs1);
+			myMin.GeoCount = br1.ReadInt32();
+			for (int i = 1; i <= myMin.GeoCount; i++)
+			{
+				myMin.nameGeo[i] = br1.ReadString();
+				myMin.GeoX[i] = br1.ReadDouble();
+				myMin.GeoY[i] = br1.ReadDouble();
+				myMin.GeoZ[i] = br1.ReadDouble();
+				br1.ReadInt32();
+			}
+			br1.Close();
+			fs1.Close();
+			myMin.GeoLineSelect(kLeg, myMin.namePnt1, myMin.Point1X, myMin.Point1Y, myMin.namePnt2, myMin.EndX, myMin.EndY,
+				myMin.GeoCount, myMin.nameGeo, out kLineGeo, myMin.xWork1, myMin.yWork1);
+			myMin.GeoSelect(out iCond);
+			// the points become the current survey's points
+			for (int i = 0; i <= kAdd; i++)
+			{
+				myMin.namePnt[i] = myMin.nameAdd[i];
+				myMin.PointX[i] = myMin.xAdd[i];
+				myMin.PointY[i] = myMin.yAdd[i];
+				myMin.PointZ[i] = myMin.zAdd[i];
+				myMin.nCode1[i] = 1;
+				myMin.nCode2[i] = 0;
+			}
+			KeepPoints(kAdd, kAdd + 1);
+			ShowClear();
+			for (int i = 0; i <= kAdd; i++) AddPoint(myMin.xAdd[i], myMin.yAdd[i]);
+			for (int k = 1; k <= kLineGeo; k++)
+				AddLine(2, new double[] { 0, myMin.xWork1[2 * k - 1], myMin.xWork1[2 * k] },
+					new double[] { 0, myMin.yWork1[2 * k - 1], myMin.yWork1[2 * k] });
+			ShowStatus("All points: " + (kAdd + 1) + " points, " + kLineGeo + " control lines");
+			WindowCompute();
+		}
+		void KeepPoints(int kPntPlus, int kPntInput)
+		{
+			double x1 = 0, y1 = 0, x2 = 0, y2 = 0, z1 = 0, z2 = 0;
+			int kHeight = 0;
+			MiningGeometry.KeepPntHeig(CurPnt, CurHeig, ref x1, ref y1, ref x2, ref y2, ref z1, ref z2,
+				kPntPlus, kPntInput, myMin.namePnt, myMin.PointX, myMin.PointY, myMin.PointZ,
+				myMin.nCode1, myMin.nCode2, ref kHeight, myMin.nameHeig, myMin.xHeig, myMin.yHeig, myMin.zHeig);
+		}
+		//----------------------------------------------------------
+		// Points of the current survey from a text file
+		private void PointsInput_Click(object sender, EventArgs e)
+		{
+			int kPntPlus, kPntInput, kHeight, iCond;
+			double x1, y1, x2, y2, z1, z2;
+			if (myMin.minPath == "") return;
+			MiningGeometry.PointsInput(out kPntPlus, out kPntInput, myMin.namePnt, myMin.PointX, myMin.PointY, myMin.PointZ,
+				myMin.nCode1, myMin.nCode2, out kHeight, myMin.nameHeig, myMin.xHeig, myMin.yHeig, myMin.zHeig,
+				out x1, out y1, out x2, out y2, out z1, out z2, out iCond);
+			if (iCond < 0 || kPntPlus < 0) return;
+			KeepPoints(kPntPlus, kPntInput);
+			LoadProject(CurPnt, CurHeig, CurLine);
+			ShowStatus("Points: " + (kPntPlus + 1));
+		}
+		//----------------------------------------------------------
+		// Job 3: heights of the current survey sorted, doubles dropped, loaded
+		private void Heights_Click(object sender, EventArgs e)
+		{
+			if (myMin.minPath == "" || !File.Exists(CurHeig)) return;
+			myMin.HeightSorting(CurHeig, panelX);
+			myMin.PointHeight(CurHeig);
+			ShowClear();
+			for (int i = 0; i <= myMin.kHeight; i++) AddPoint(myMin.xHeig[i], myMin.yHeig[i]);
+			ShowStatus("Heights: " + (myMin.kHeight + 1) + " points");
+			WindowCompute();
+		}
+		//----------------------------------------------------------
+		// Job 4: border and TIN of the current survey's heights
+		private void Tin_Click(object sender, EventArgs e)
+		{
+			int kOut, kSqu;
+			if (myMin.minPath == "" || !File.Exists(CurHeig)) return;
+			myMin.PointHeight(CurHeig);
+			if (myMin.kHeight < 3) return;
+			int kPnt1 = myMin.kHeight;
+			for (int i = 0; i <= kPnt1; i++) { myMin.xWork[i] = myMin.xHeig[i]; myMin.yWork[i] = myMin.yHeig[i]; }
+			MiningGeometry.BorderBuilding(ref kPnt1, ref myMin.xWork, ref myMin.yWork, out kOut, myMin.xOut, myMin.yOut,
+				na, xa, ya, azim, myMin.nOut, nIndex, panelX);
+			if (kOut < 3) return;
+			myMin.kBorder = kOut;
+			for (int i = 0; i <= kOut; i++) { myMin.xBorder[i] = myMin.xOut[i]; myMin.yBorder[i] = myMin.yOut[i]; }
+			myMin.KeepLoadBorder(1, CurBorder);
+			MiningGeometry.TinCreate(myMin.fileAdd, myMin.kBorder, myMin.xBorder, myMin.yBorder,
+				myMin.kHeight, myMin.nHeig, myMin.xHeig, myMin.yHeig, myMin.zHeig,
+				out kSqu, myMin.xWork1, myMin.yWork1, myMin.xWork2, myMin.yWork2, nDop1, nDop2, nDop3, nPik,
+				xPik, yPik, zPik, out myMin.kTriang, myMin.TreeCode, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ,
+				myMin.nWork1, myMin.xAdd, myMin.yAdd, myMin.zAdd, myMin.nSour1, myMin.nSour2, myMin.nSpot, myMin.xSpot,
+				myMin.ySpot, myMin.zSpot, myMin.xOut, myMin.yOut, myMin.nWork2, np1, np2, xDop, yDop,
+				zDop, myMin.nCent, myMin.xCent, myMin.yCent, myMin.zCent, xPol, yPol, myMin.nWork,
+				myMin.xWork, myMin.yWork, myMin.zWork, myMin.nParc, myMin.xParc, myMin.yParc, myMin.zParc, myMin.pWork,
+				myMin.rWork, xSel, ySel, myMin.kMaxTre, panelX);
+			myMin.KeepTriang(CurTriang);
+			ShowTin();
+		}
+		internal void ShowTin()
+		{
+			myMin.TriangInput(CurTriang);
+			myMin.KeepLoadBorder(2, CurBorder);
+			ShowClear();
+			kTin = myMin.kTriang;
+			for (int i = 1; i <= kTin; i++) AddPoint(myMin.TriangleX[i], myMin.TriangleY[i]);
+			ShowStatus("TIN: " + kTin / 4 + " triangles, border " + myMin.kBorder + " points");
+			WindowCompute();
+		}
+		private void TreDelete_Click(object sender, EventArgs e)
+		{
+			iMouse = 1;
+			ShowStatus("Click in the triangle to delete");
+		}
+		private void TreAdd_Click(object sender, EventArgs e)
+		{
+			iMouse = 2;
+			kNew = 0;
+			ShowStatus("Click three points of the new triangle");
+		}
+		private void panel1_MouseDown(object sender, MouseEventArgs e)
+		{
+			double xCur, yCur;
+			if (iGraphic > 0 || iMouse == 0) return;
+			MiningGeometry.WINtoXY(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
+			if (iMouse == 1)
+			{
+				iMouse = 0;
+				MiningGeometry.TreDelete(xCur, yCur, ref myMin.kTriang, ref myMin.TreeCode, ref myMin.TriangleX,
+					ref myMin.TriangleY, ref myMin.TriangleZ);
+				myMin.KeepTriang(CurTriang);
+				ShowTin();
+			}
+			if (iMouse == 2)
+			{
+				kNew++;
+				xNew[kNew] = xCur;
+				yNew[kNew] = yCur;
+				if (kNew < 3) return;
+				iMouse = 0;
+				myMin.PointHeight(CurHeig);
+				MiningGeometry.AddTriangle(ref kNew, ref xNew, ref yNew, myMin.kHeight, myMin.xHeig, myMin.yHeig, myMin.zHeig,
+					ref myMin.kTriang, ref myMin.TreeCode, ref myMin.TriangleX, ref myMin.TriangleY, ref myMin.TriangleZ);
+				myMin.KeepTriang(CurTriang);
+				ShowTin();
+			}
+		}
+		// what the jobs draw over the points and lines
+		void JobPaint(PaintEventArgs e)
+		{
+			if (kTin > 0)
+				MiningGeometry.DrawTre(e, kTin, myMin.TriangleX, myMin.TriangleY, kCent, myMin.xCent, myMin.yCent,
+					scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
+		}
 	}
 }

@@ -14,6 +14,8 @@ namespace MyMining
 		MainMenu mainMenu1;
 		MenuItem menuProject, menuNewProject, menuDeleteProject, menuExit;
 		MenuItem menuSurvey, menuTraverse;
+		MenuItem menuInitial, menuOperate, menuSep1, menuAllPoints, menuPointsInput, menuHeights;
+		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
 		StatusBar statusBar1;
@@ -56,6 +58,16 @@ namespace MyMining
 			this.menuExit = new MenuItem();
 			this.menuSurvey = new MenuItem();
 			this.menuTraverse = new MenuItem();
+			this.menuInitial = new MenuItem();
+			this.menuOperate = new MenuItem();
+			this.menuSep1 = new MenuItem();
+			this.menuAllPoints = new MenuItem();
+			this.menuPointsInput = new MenuItem();
+			this.menuHeights = new MenuItem();
+			this.menuDtm = new MenuItem();
+			this.menuTin = new MenuItem();
+			this.menuTreDelete = new MenuItem();
+			this.menuTreAdd = new MenuItem();
 			this.menuPrint = new MenuItem();
 			this.menuPrint10 = new MenuItem();
 			this.menuPrint20 = new MenuItem();
@@ -71,7 +83,7 @@ namespace MyMining
 			//
 			// mainMenu1
 			//
-			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuPrint });
+			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuDtm, this.menuPrint });
 			this.menuProject.Text = "Project";
 			this.menuProject.MenuItems.AddRange(new MenuItem[] { this.menuNewProject, this.menuDeleteProject, this.menuExit });
 			this.menuNewProject.Text = "New project";
@@ -81,9 +93,32 @@ namespace MyMining
 			this.menuExit.Text = "Exit";
 			this.menuExit.Click += new EventHandler(this.Exit_Click);
 			this.menuSurvey.Text = "Survey";
-			this.menuSurvey.MenuItems.AddRange(new MenuItem[] { this.menuTraverse });
+			this.menuSurvey.MenuItems.AddRange(new MenuItem[] { this.menuInitial, this.menuOperate, this.menuSep1,
+				this.menuTraverse, this.menuAllPoints, this.menuPointsInput, this.menuHeights });
+			this.menuInitial.Text = "Initial survey";
+			this.menuInitial.RadioCheck = true;
+			this.menuInitial.Checked = true;
+			this.menuInitial.Click += new EventHandler(this.Initial_Click);
+			this.menuOperate.Text = "Operational survey";
+			this.menuOperate.RadioCheck = true;
+			this.menuOperate.Click += new EventHandler(this.Operate_Click);
+			this.menuSep1.Text = "-";
 			this.menuTraverse.Text = "Traverse from field measurements";
 			this.menuTraverse.Click += new EventHandler(this.Traverse_Click);
+			this.menuAllPoints.Text = "All points from stations";
+			this.menuAllPoints.Click += new EventHandler(this.AllPoints_Click);
+			this.menuPointsInput.Text = "Points input";
+			this.menuPointsInput.Click += new EventHandler(this.PointsInput_Click);
+			this.menuHeights.Text = "Heights";
+			this.menuHeights.Click += new EventHandler(this.Heights_Click);
+			this.menuDtm.Text = "DTM";
+			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd });
+			this.menuTin.Text = "TIN create";
+			this.menuTin.Click += new EventHandler(this.Tin_Click);
+			this.menuTreDelete.Text = "Delete triangle (click in it)";
+			this.menuTreDelete.Click += new EventHandler(this.TreDelete_Click);
+			this.menuTreAdd.Text = "Add triangle (click three points)";
+			this.menuTreAdd.Click += new EventHandler(this.TreAdd_Click);
 			this.menuPrint.Text = "Print";
 			this.menuPrint.MenuItems.AddRange(new MenuItem[] { this.menuPrint10, this.menuPrint20, this.menuPrint30,
 				this.menuPrint40, this.menuPrint50, this.menuPrint60 });
@@ -107,6 +142,7 @@ namespace MyMining
 			this.panel1.Dock = DockStyle.Fill;
 			this.panel1.Paint += new PaintEventHandler(this.panel1_Paint);
 			this.panel1.MouseMove += new MouseEventHandler(this.panel1_MouseMove);
+			this.panel1.MouseDown += new MouseEventHandler(this.panel1_MouseDown);
 			this.panel1.Resize += new EventHandler(this.panel1_Resize);
 			//
 			// statusBar1
@@ -159,6 +195,11 @@ namespace MyMining
 			{
 				fPnt = myMin.foperPnt; fHeig = myMin.foperHeig; fLine = myMin.foperLine;
 			}
+			LoadProject(fPnt, fHeig, fLine);
+		}
+		internal void LoadProject(string fPnt, string fHeig, string fLine)
+		{
+			ShowClear();
 			if (File.Exists(fPnt))
 			{
 				myMin.PointLoad(fPnt, fHeig);
@@ -209,6 +250,7 @@ namespace MyMining
 		{
 			kPnt = -1;
 			kLine = 0;
+			kTin = 0;
 		}
 		internal void AddPoint(double x, double y)
 		{
@@ -237,6 +279,7 @@ namespace MyMining
 			if (kLine > 0)
 				myMin.LineDraw(e, kLine, k1Lin, k2Lin, xLin, yLin,
 					scaleToWin, xBegX, yBegY, xBegWin, yBegWin, 0);
+			JobPaint(e);
 		}
 		//----------------------------------------------------------
 		private void panel1_Resize(object sender, EventArgs e)
