@@ -254,6 +254,11 @@ namespace MyMining
 				myMin.KeepTriang(CurTriang);
 				ShowTin();
 			}
+			if (iMouse == 3)
+			{
+				iMouse = 0;
+				SplitAt(xCur, yCur);
+			}
 			if (iMouse == 2)
 			{
 				kNew++;
@@ -271,9 +276,63 @@ namespace MyMining
 		// what the jobs draw over the points and lines
 		void JobPaint(PaintEventArgs e)
 		{
+			if (iContour > 0 && File.Exists(fShowContour))
+				MiningGeometry.ContourDraw(e, fShowContour, myMin.xAdd, myMin.yAdd, myMin.xOut, myMin.yOut,
+					scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 			if (kTin > 0)
 				MiningGeometry.DrawTre(e, kTin, myMin.TriangleX, myMin.TriangleY, kCent, myMin.xCent, myMin.yCent,
 					scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
+		}
+
+		//----------------------------------------------------------
+		// Job 7: contours of the current survey's TIN
+		int iContour;
+		string fShowContour = "";
+		int[] nd = new int[300000], k1Cont = new int[300000], k2Cont = new int[300000], ktCont = new int[300000];
+		double[] xd = new double[300000], yd = new double[300000], xr = new double[300000], yr = new double[300000];
+		double[] xdp = new double[300000], ydp = new double[300000], zdp = new double[300000];
+		double[] xcs = new double[300000], ycs = new double[300000], zcs = new double[300000];
+		double[] zcon = new double[300000], xg = new double[300000], yg = new double[300000];
+		double[] xnd = new double[300000], ynd = new double[300000], xta = new double[300000], yta = new double[300000];
+		double[] xSpl = new double[10000], ySpl = new double[10000];
+		private void Contours_Click(object sender, EventArgs e)
+		{
+			double sSech, hSect;
+			int kzap, kCavei;
+			if (myMin.minPath == "" || !File.Exists(CurTriang)) return;
+			myMin.TriangInput(CurTriang);
+			myMin.ContNumber(myMin.kTriang, myMin.TriangleZ, out sSech);
+			if (sSech == 0) return;
+			MiningGeometry.ContSquare(sSech, myMin.kTriang, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ, nd, xd, yd,
+				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelX);
+			MiningGeometry.ContToDraw(myMin.fileAdd, CurHoriz, sSech, kzap, zcon, k1Cont, k2Cont, xg, yg,
+				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelX, 10000);
+			myMin.ContoursInput(CurHoriz, out hSect, out kCavei);
+			ShowContours(CurHoriz);
+			ShowStatus("Contours: " + kCavei + " lines, interval " + hSect);
+		}
+		internal void ShowContours(string fContour)
+		{
+			ShowTin();
+			kTin = 0;
+			fShowContour = fContour;
+			iContour = 1;
+			panel1.Invalidate();
+		}
+		private void SplitContour_Click(object sender, EventArgs e)
+		{
+			iMouse = 3;
+			ShowStatus("Click on the contour to split");
+		}
+		void SplitAt(double xCur, double yCur)
+		{
+			int kCont = 0;
+			double hSect = 0, xSplit, ySplit;
+			myMin.SplitContour(1, ref kCont, ref hSect, fShowContour, xCur, yCur, out xSplit, out ySplit,
+				0, 0, xd, yd, xnd, ynd, xta, yta, ref myMin.kSplit, ref myMin.SplitX, ref myMin.SplitY);
+			myMin.SplitFile(1, xSplit, ySplit, ref myMin.kSplit, ref xSpl, ref ySpl);
+			ShowStatus("Contour split at " + xSplit.ToString("F2") + " " + ySplit.ToString("F2") + "; split points " + myMin.kSplit);
+			panel1.Invalidate();
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace MyMining
 		MenuItem menuProject, menuNewProject, menuDeleteProject, menuExit;
 		MenuItem menuSurvey, menuTraverse;
 		MenuItem menuInitial, menuOperate, menuSep1, menuAllPoints, menuPointsInput, menuHeights;
-		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd;
+		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
 		StatusBar statusBar1;
@@ -68,6 +68,8 @@ namespace MyMining
 			this.menuTin = new MenuItem();
 			this.menuTreDelete = new MenuItem();
 			this.menuTreAdd = new MenuItem();
+			this.menuContours = new MenuItem();
+			this.menuSplit = new MenuItem();
 			this.menuPrint = new MenuItem();
 			this.menuPrint10 = new MenuItem();
 			this.menuPrint20 = new MenuItem();
@@ -112,13 +114,18 @@ namespace MyMining
 			this.menuHeights.Text = "Heights";
 			this.menuHeights.Click += new EventHandler(this.Heights_Click);
 			this.menuDtm.Text = "DTM";
-			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd });
+			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd,
+				this.menuContours, this.menuSplit });
 			this.menuTin.Text = "TIN create";
 			this.menuTin.Click += new EventHandler(this.Tin_Click);
 			this.menuTreDelete.Text = "Delete triangle (click in it)";
 			this.menuTreDelete.Click += new EventHandler(this.TreDelete_Click);
 			this.menuTreAdd.Text = "Add triangle (click three points)";
 			this.menuTreAdd.Click += new EventHandler(this.TreAdd_Click);
+			this.menuContours.Text = "Contours";
+			this.menuContours.Click += new EventHandler(this.Contours_Click);
+			this.menuSplit.Text = "Split contour (click on it)";
+			this.menuSplit.Click += new EventHandler(this.SplitContour_Click);
 			this.menuPrint.Text = "Print";
 			this.menuPrint.MenuItems.AddRange(new MenuItem[] { this.menuPrint10, this.menuPrint20, this.menuPrint30,
 				this.menuPrint40, this.menuPrint50, this.menuPrint60 });
@@ -251,6 +258,7 @@ namespace MyMining
 			kPnt = -1;
 			kLine = 0;
 			kTin = 0;
+			iContour = 0;
 		}
 		internal void AddPoint(double x, double y)
 		{
