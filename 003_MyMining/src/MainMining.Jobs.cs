@@ -196,27 +196,11 @@ namespace MyMining
 		// Job 4: border and TIN of the current survey's heights
 		private void Tin_Click(object sender, EventArgs e)
 		{
-			int kOut, kSqu;
 			if (myMin.minPath == "" || !File.Exists(CurHeig)) return;
 			myMin.PointHeight(CurHeig);
 			if (myMin.kHeight < 3) return;
-			int kPnt1 = myMin.kHeight;
-			for (int i = 0; i <= kPnt1; i++) { myMin.xWork[i] = myMin.xHeig[i]; myMin.yWork[i] = myMin.yHeig[i]; }
-			MiningGeometry.BorderBuilding(ref kPnt1, ref myMin.xWork, ref myMin.yWork, out kOut, myMin.xOut, myMin.yOut,
-				na, xa, ya, azim, myMin.nOut, nIndex, panelX);
-			if (kOut < 3) return;
-			myMin.kBorder = kOut;
-			for (int i = 0; i <= kOut; i++) { myMin.xBorder[i] = myMin.xOut[i]; myMin.yBorder[i] = myMin.yOut[i]; }
+			if (!TinOf(myMin.kHeight, myMin.nHeig, myMin.xHeig, myMin.yHeig, myMin.zHeig)) return;
 			myMin.KeepLoadBorder(1, CurBorder);
-			MiningGeometry.TinCreate(myMin.fileAdd, myMin.kBorder, myMin.xBorder, myMin.yBorder,
-				myMin.kHeight, myMin.nHeig, myMin.xHeig, myMin.yHeig, myMin.zHeig,
-				out kSqu, myMin.xWork1, myMin.yWork1, myMin.xWork2, myMin.yWork2, nDop1, nDop2, nDop3, nPik,
-				xPik, yPik, zPik, out myMin.kTriang, myMin.TreeCode, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ,
-				myMin.nWork1, myMin.xAdd, myMin.yAdd, myMin.zAdd, myMin.nSour1, myMin.nSour2, myMin.nSpot, myMin.xSpot,
-				myMin.ySpot, myMin.zSpot, myMin.xOut, myMin.yOut, myMin.nWork2, np1, np2, xDop, yDop,
-				zDop, myMin.nCent, myMin.xCent, myMin.yCent, myMin.zCent, xPol, yPol, myMin.nWork,
-				myMin.xWork, myMin.yWork, myMin.zWork, myMin.nParc, myMin.xParc, myMin.yParc, myMin.zParc, myMin.pWork,
-				myMin.rWork, xSel, ySel, myMin.kMaxTre, panelX);
 			myMin.KeepTriang(CurTriang);
 			ShowTin();
 		}
@@ -276,6 +260,9 @@ namespace MyMining
 		// what the jobs draw over the points and lines
 		void JobPaint(PaintEventArgs e)
 		{
+			if (kGridShow > 0)
+				myMin.DrawPointGrid(e, kGridShow, myMin.xPntGrid, myMin.yPntGrid, myMin.dzGrid,
+					scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 			if (iContour > 0 && File.Exists(fShowContour))
 				MiningGeometry.ContourDraw(e, fShowContour, myMin.xAdd, myMin.yAdd, myMin.xOut, myMin.yOut,
 					scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
@@ -333,6 +320,138 @@ namespace MyMining
 			myMin.SplitFile(1, xSplit, ySplit, ref myMin.kSplit, ref xSpl, ref ySpl);
 			ShowStatus("Contour split at " + xSplit.ToString("F2") + " " + ySplit.ToString("F2") + "; split points " + myMin.kSplit);
 			panel1.Invalidate();
+		}
+
+		// border (BorderBuilding) and TIN (TinCreate) of points 0..kPnt1 into myMin.xBorder.. and myMin.TriangleX..
+		bool TinOf(int kPnt1, int[] nPnt, double[] xPnt1, double[] yPnt1, double[] zPnt1)
+		{
+			int kOut, kSqu, kk = kPnt1;
+			for (int i = 0; i <= kPnt1; i++) { myMin.xWork[i] = xPnt1[i]; myMin.yWork[i] = yPnt1[i]; }
+			MiningGeometry.BorderBuilding(ref kk, ref myMin.xWork, ref myMin.yWork, out kOut, myMin.xOut, myMin.yOut,
+				na, xa, ya, azim, myMin.nOut, nIndex, panelX);
+			if (kOut < 3) return false;
+			myMin.kBorder = kOut;
+			for (int i = 0; i <= kOut; i++) { myMin.xBorder[i] = myMin.xOut[i]; myMin.yBorder[i] = myMin.yOut[i]; }
+			MiningGeometry.TinCreate(myMin.fileAdd, myMin.kBorder, myMin.xBorder, myMin.yBorder,
+				kPnt1, nPnt, xPnt1, yPnt1, zPnt1,
+				out kSqu, myMin.xWork1, myMin.yWork1, myMin.xWork2, myMin.yWork2, nDop1, nDop2, nDop3, nPik,
+				xPik, yPik, zPik, out myMin.kTriang, myMin.TreeCode, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ,
+				myMin.nWork1, myMin.xAdd, myMin.yAdd, myMin.zAdd, myMin.nSour1, myMin.nSour2, myMin.nSpot, myMin.xSpot,
+				myMin.ySpot, myMin.zSpot, myMin.xOut, myMin.yOut, myMin.nWork2, np1, np2, xDop, yDop,
+				zDop, myMin.nCent, myMin.xCent, myMin.yCent, myMin.zCent, xPol, yPol, myMin.nWork,
+				myMin.xWork, myMin.yWork, myMin.zWork, myMin.nParc, myMin.xParc, myMin.yParc, myMin.zParc, myMin.pWork,
+				myMin.rWork, xSel, ySel, myMin.kMaxTre, panelX);
+			return myMin.kTriang >= 4;
+		}
+		// contours of a TIN with interval hSect into fContour
+		int ContoursOf(double hSect, int kTri, double[] xTri, double[] yTri, double[] zTri, string fContour)
+		{
+			int kzap;
+			MiningGeometry.ContSquare(hSect, kTri, xTri, yTri, zTri, nd, xd, yd,
+				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelX);
+			MiningGeometry.ContToDraw(myMin.fileAdd, fContour, hSect, kzap, zcon, k1Cont, k2Cont, xg, yg,
+				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelX, 10000);
+			return kzap;
+		}
+		//----------------------------------------------------------
+		// Job 5: grid of height differences between the initial and the operational TIN (print task 30)
+		int kGridShow, kMergeShow;
+		private void Grid_Click(object sender, EventArgs e)
+		{
+			double shag, hIzo, tol;
+			int kx, ky, kPoint;
+			if (myMin.minPath == "" || !File.Exists(myMin.finitTrian) || !File.Exists(myMin.foperTrian)) return;
+			myMin.TriangInput(myMin.foperTrian);
+			int kOper = myMin.kTriang;
+			for (int i = 1; i <= kOper; i++) { xPik[i] = myMin.TriangleX[i]; yPik[i] = myMin.TriangleY[i]; zPik[i] = myMin.TriangleZ[i]; }
+			myMin.TriangInput(myMin.finitTrian);
+			myMin.KeepLoadBorder(2, myMin.finitBorder);
+			MiningGeometry.GridAttribute(myMin.kBorder, myMin.xBorder, myMin.yBorder, myMin.kTriang, myMin.TriangleZ,
+				out shag, out hIzo, out tol);
+			MiningGeometry.LatGrid(shag, myMin.kBorder, myMin.xBorder, myMin.yBorder, out kx, myMin.xGrid, out ky, myMin.yGrid);
+			MiningGeometry.TinTreCompare(tol, kx, myMin.xGrid, ky, myMin.yGrid, myMin.kTriang, myMin.TriangleX, myMin.TriangleY,
+				myMin.TriangleZ, kOper, xPik, yPik, zPik, out kPoint, myMin.xPntGrid, myMin.yPntGrid, myMin.dzGrid);
+			if (kPoint < 3) { ShowStatus("Grid: no differences"); return; }
+			myMin.kPntGrid = kPoint;
+			for (int i = 0; i <= kPoint; i++) { myMin.nameGrid[i] = Convert.ToString(i + 1); myMin.nGrid[i] = 0; }
+			myMin.shagGrid = shag; myMin.sSech = hIzo; myMin.tolGrid = tol;
+			myMin.kxGrid = kx; myMin.kyGrid = ky;
+			myMin.KeepLoadPntGrid(1);
+			myMin.KeepLoadInfoGrid(1);
+			if (TinOf(kPoint, myMin.nGrid, myMin.xPntGrid, myMin.yPntGrid, myMin.dzGrid))
+			{
+				myMin.kTinGrid = myMin.kTriang;
+				for (int i = 1; i <= myMin.kTriang; i++)
+				{ myMin.xTinGrid[i] = myMin.TriangleX[i]; myMin.yTinGrid[i] = myMin.TriangleY[i]; myMin.zTinGrid[i] = myMin.TriangleZ[i]; }
+				myMin.KeepLoadTinGrid(1);
+				ContoursOf(hIzo, myMin.kTinGrid, myMin.xTinGrid, myMin.yTinGrid, myMin.zTinGrid, myMin.fIzoline);
+			}
+			ShowGrid();
+		}
+		internal void ShowGrid()
+		{
+			myMin.KeepLoadPntGrid(2);
+			myMin.KeepLoadTinGrid(2);
+			myMin.KeepLoadInfoGrid(2);
+			ShowClear();
+			for (int i = 0; i <= myMin.kPntGrid; i++) AddPoint(myMin.xPntGrid[i], myMin.yPntGrid[i]);
+			kGridShow = myMin.kPntGrid;
+			fShowContour = myMin.fIzoline;
+			iContour = 1;
+			ShowStatus("Grid: " + (myMin.kPntGrid + 1) + " points, step " + myMin.shagGrid + ", TIN " + myMin.kTinGrid / 4 + " triangles");
+			WindowCompute();
+		}
+		//----------------------------------------------------------
+		// Job 6: merged DTM: operational TIN inside its border, initial TIN outside (print task 40)
+		private void Merge_Click(object sender, EventArgs e)
+		{
+			int kPoint;
+			if (myMin.minPath == "" || !File.Exists(myMin.finitTrian) || !File.Exists(myMin.foperTrian)) return;
+			if (File.Exists(myMin.fileModel)) myMin.MergeDtm();
+			myMin.TriangInput(myMin.foperTrian);
+			int kOper = myMin.kTriang;
+			for (int i = 1; i <= kOper; i++) { xPik[i] = myMin.TriangleX[i]; yPik[i] = myMin.TriangleY[i]; zPik[i] = myMin.TriangleZ[i]; }
+			myMin.KeepLoadBorder(2, myMin.foperBorder);
+			myMin.kBordOper = myMin.kBorder;
+			for (int i = 0; i <= myMin.kBorder; i++) { myMin.xBordOper[i] = myMin.xBorder[i]; myMin.yBordOper[i] = myMin.yBorder[i]; }
+			myMin.TriangInput(myMin.finitTrian);
+			MiningGeometry.MergePoints(myMin.kBordOper, myMin.xBordOper, myMin.yBordOper, myMin.kTriang, myMin.TriangleX,
+				myMin.TriangleY, myMin.TriangleZ, kOper, xPik, yPik, zPik, out kPoint,
+				myMin.xPntMerge, myMin.yPntMerge, myMin.zPntMerge);
+			if (kPoint < 3) return;
+			myMin.kPntMerge = kPoint;
+			for (int i = 0; i <= kPoint; i++) { myMin.nameMerge[i] = Convert.ToString(i + 1); myMin.nMerge[i] = 0; }
+			myMin.KeepLoadPntMerge(1);
+			if (TinOf(kPoint, myMin.nMerge, myMin.xPntMerge, myMin.yPntMerge, myMin.zPntMerge))
+			{
+				myMin.kTinMerge = myMin.kTriang;
+				for (int i = 1; i <= myMin.kTriang; i++)
+				{ myMin.xTinMerge[i] = myMin.TriangleX[i]; myMin.yTinMerge[i] = myMin.TriangleY[i]; myMin.zTinMerge[i] = myMin.TriangleZ[i]; }
+				myMin.KeepLoadTinMerge(1);
+				double sSech;
+				myMin.ContNumber(myMin.kTinMerge, myMin.zTinMerge, out sSech);
+				if (sSech > 0) ContoursOf(sSech, myMin.kTinMerge, myMin.xTinMerge, myMin.yTinMerge, myMin.zTinMerge, myMin.fContour);
+			}
+			myMin.MergeLines(myMin.kBordOper, myMin.xBordOper, myMin.yBordOper);
+			ShowMerge();
+		}
+		internal void ShowMerge()
+		{
+			myMin.KeepLoadPntMerge(2);
+			myMin.KeepLoadTinMerge(2);
+			ShowClear();
+			for (int i = 0; i <= myMin.kPntMerge; i++) AddPoint(myMin.xPntMerge[i], myMin.yPntMerge[i]);
+			myMin.LineLoad(myMin.fMergeLine);
+			for (int k = 1; k <= myMin.kLine; k++)
+			{
+				int n = 0;
+				for (int i = myMin.LineStart[k]; i <= myMin.LineEnd[k]; i++) { n++; xr[n] = myMin.LineX[i]; yr[n] = myMin.LineY[i]; }
+				AddLine(n, xr, yr);
+			}
+			fShowContour = myMin.fContour;
+			iContour = 1;
+			ShowStatus("Merged DTM: " + (myMin.kPntMerge + 1) + " points, TIN " + myMin.kTinMerge / 4 + " triangles, " + myMin.kLine + " lines");
+			WindowCompute();
 		}
 	}
 }

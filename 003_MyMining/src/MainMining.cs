@@ -15,7 +15,7 @@ namespace MyMining
 		MenuItem menuProject, menuNewProject, menuDeleteProject, menuExit;
 		MenuItem menuSurvey, menuTraverse;
 		MenuItem menuInitial, menuOperate, menuSep1, menuAllPoints, menuPointsInput, menuHeights;
-		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit;
+		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit, menuGrid, menuMerge;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
 		StatusBar statusBar1;
@@ -70,6 +70,8 @@ namespace MyMining
 			this.menuTreAdd = new MenuItem();
 			this.menuContours = new MenuItem();
 			this.menuSplit = new MenuItem();
+			this.menuGrid = new MenuItem();
+			this.menuMerge = new MenuItem();
 			this.menuPrint = new MenuItem();
 			this.menuPrint10 = new MenuItem();
 			this.menuPrint20 = new MenuItem();
@@ -115,7 +117,7 @@ namespace MyMining
 			this.menuHeights.Click += new EventHandler(this.Heights_Click);
 			this.menuDtm.Text = "DTM";
 			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd,
-				this.menuContours, this.menuSplit });
+				this.menuContours, this.menuSplit, this.menuGrid, this.menuMerge });
 			this.menuTin.Text = "TIN create";
 			this.menuTin.Click += new EventHandler(this.Tin_Click);
 			this.menuTreDelete.Text = "Delete triangle (click in it)";
@@ -126,6 +128,10 @@ namespace MyMining
 			this.menuContours.Click += new EventHandler(this.Contours_Click);
 			this.menuSplit.Text = "Split contour (click on it)";
 			this.menuSplit.Click += new EventHandler(this.SplitContour_Click);
+			this.menuGrid.Text = "Grid of differences (initial - operational)";
+			this.menuGrid.Click += new EventHandler(this.Grid_Click);
+			this.menuMerge.Text = "Merged DTM";
+			this.menuMerge.Click += new EventHandler(this.Merge_Click);
 			this.menuPrint.Text = "Print";
 			this.menuPrint.MenuItems.AddRange(new MenuItem[] { this.menuPrint10, this.menuPrint20, this.menuPrint30,
 				this.menuPrint40, this.menuPrint50, this.menuPrint60 });
@@ -259,6 +265,7 @@ namespace MyMining
 			kLine = 0;
 			kTin = 0;
 			iContour = 0;
+			kGridShow = 0;
 		}
 		internal void AddPoint(double x, double y)
 		{
