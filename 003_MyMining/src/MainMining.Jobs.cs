@@ -260,6 +260,8 @@ namespace MyMining
 		// what the jobs draw over the points and lines
 		void JobPaint(PaintEventArgs e)
 		{
+			if (iCross > 0)
+				myMin.DrawCross(e, scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 			if (kGridShow > 0)
 				myMin.DrawPointGrid(e, kGridShow, myMin.xPntGrid, myMin.yPntGrid, myMin.dzGrid,
 					scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
@@ -452,6 +454,45 @@ namespace MyMining
 			iContour = 1;
 			ShowStatus("Merged DTM: " + (myMin.kPntMerge + 1) + " points, TIN " + myMin.kTinMerge / 4 + " triangles, " + myMin.kLine + " lines");
 			WindowCompute();
+		}
+
+		//----------------------------------------------------------
+		// Job 8: cross-sections over the current survey's TIN, profile of the first, volume of the grid
+		int iCross;
+		private void Cross_Click(object sender, EventArgs e)
+		{
+			int kp;
+			double hMin, hMax, volMinus = 0, volPlus = 0;
+			if (myMin.minPath == "" || !File.Exists(CurTriang)) return;
+			string[] sVal = AskValues("Cross-sections", new string[] { "Azimuth, deg", "Spacing, m" }, new string[] { "0", "10" });
+			if (sVal == null) return;
+			myMin.azCross = Convert.ToDouble(sVal[0]);
+			myMin.dCross = Convert.ToDouble(sVal[1]);
+			if (myMin.dCross <= 0) return;
+			myMin.TriangInput(CurTriang);
+			myMin.KeepLoadBorder(2, CurBorder);
+			MiningGeometry.CrossSection(myMin.azCross, myMin.dCross, myMin.kBorder, myMin.xBorder, myMin.yBorder,
+				out myMin.kCrossSect, myMin.nCross, myMin.xCrossBeg, myMin.yCrossBeg, myMin.xCrossEnd, myMin.yCrossEnd,
+				xr, yr, xd);
+			myMin.KeepLoadCross(1);
+			string sOut = "Cross-sections: " + myMin.kCrossSect;
+			if (myMin.kCrossSect > 0)
+			{
+				MiningGeometry.Profile(myMin.xCrossBeg[1], myMin.yCrossBeg[1], myMin.xCrossEnd[1], myMin.yCrossEnd[1],
+					myMin.kTriang, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ, out kp, xdp, ydp, zdp, xcs,
+					out hMin, out hMax);
+				sOut += "; profile 1: " + kp + " points, h " + hMin.ToString("F2") + " - " + hMax.ToString("F2");
+			}
+			if (File.Exists(myMin.fPntGrid) && File.Exists(myMin.fInfoGrid))
+			{
+				myMin.KeepLoadPntGrid(2);
+				myMin.KeepLoadInfoGrid(2);
+				MiningGeometry.Volume(myMin.shagGrid, myMin.kPntGrid, myMin.dzGrid, out volMinus, out volPlus);
+				sOut += "; volume " + volMinus.ToString("F1") + " / " + volPlus.ToString("F1");
+			}
+			ShowTin();
+			iCross = 1;
+			ShowStatus(sOut);
 		}
 	}
 }

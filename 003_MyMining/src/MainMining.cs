@@ -15,7 +15,7 @@ namespace MyMining
 		MenuItem menuProject, menuNewProject, menuDeleteProject, menuExit;
 		MenuItem menuSurvey, menuTraverse;
 		MenuItem menuInitial, menuOperate, menuSep1, menuAllPoints, menuPointsInput, menuHeights;
-		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit, menuGrid, menuMerge;
+		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit, menuGrid, menuMerge, menuCross;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
 		StatusBar statusBar1;
@@ -72,6 +72,7 @@ namespace MyMining
 			this.menuSplit = new MenuItem();
 			this.menuGrid = new MenuItem();
 			this.menuMerge = new MenuItem();
+			this.menuCross = new MenuItem();
 			this.menuPrint = new MenuItem();
 			this.menuPrint10 = new MenuItem();
 			this.menuPrint20 = new MenuItem();
@@ -117,7 +118,7 @@ namespace MyMining
 			this.menuHeights.Click += new EventHandler(this.Heights_Click);
 			this.menuDtm.Text = "DTM";
 			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd,
-				this.menuContours, this.menuSplit, this.menuGrid, this.menuMerge });
+				this.menuContours, this.menuSplit, this.menuGrid, this.menuMerge, this.menuCross });
 			this.menuTin.Text = "TIN create";
 			this.menuTin.Click += new EventHandler(this.Tin_Click);
 			this.menuTreDelete.Text = "Delete triangle (click in it)";
@@ -132,6 +133,8 @@ namespace MyMining
 			this.menuGrid.Click += new EventHandler(this.Grid_Click);
 			this.menuMerge.Text = "Merged DTM";
 			this.menuMerge.Click += new EventHandler(this.Merge_Click);
+			this.menuCross.Text = "Cross-sections and volume";
+			this.menuCross.Click += new EventHandler(this.Cross_Click);
 			this.menuPrint.Text = "Print";
 			this.menuPrint.MenuItems.AddRange(new MenuItem[] { this.menuPrint10, this.menuPrint20, this.menuPrint30,
 				this.menuPrint40, this.menuPrint50, this.menuPrint60 });
@@ -266,6 +269,7 @@ namespace MyMining
 			kTin = 0;
 			iContour = 0;
 			kGridShow = 0;
+			iCross = 0;
 		}
 		internal void AddPoint(double x, double y)
 		{
@@ -329,25 +333,39 @@ namespace MyMining
 		{
 			int nProj = 1;
 			while (Directory.Exists(myMin.comPath + "BrProj" + nProj)) nProj++;
+			string[] sVal = AskValues("New project", new string[] { "Number", "Name" },
+				new string[] { Convert.ToString(nProj), "Project " + nProj });
+			if (sVal == null || sVal[0].Trim() == "") return;
+			NewProject(sVal[0].Trim(), sVal[1]);
+		}
+		//----------------------------------------------------------
+		// a small dialog of named text values; null when not confirmed
+		internal string[] AskValues(string sTitle, string[] sLabel, string[] sValue)
+		{
 			Form dlg = new Form();
-			Label label1 = new Label();
-			Label label2 = new Label();
-			TextBox textBox1 = new TextBox();
-			TextBox textBox2 = new TextBox();
+			TextBox[] textBox = new TextBox[sLabel.Length];
+			int y = 10;
+			for (int i = 0; i < sLabel.Length; i++)
+			{
+				Label label1 = new Label();
+				label1.Text = sLabel[i]; label1.Location = new Point(10, y + 4); label1.Size = new Size(90, 20);
+				textBox[i] = new TextBox();
+				textBox[i].Text = sValue[i]; textBox[i].Location = new Point(105, y); textBox[i].Size = new Size(150, 20);
+				dlg.Controls.Add(label1);
+				dlg.Controls.Add(textBox[i]);
+				y += 30;
+			}
 			Button button1 = new Button();
-			label1.Text = "Number"; label1.Location = new Point(10, 14); label1.Size = new Size(60, 20);
-			label2.Text = "Name"; label2.Location = new Point(10, 44); label2.Size = new Size(60, 20);
-			textBox1.Text = Convert.ToString(nProj); textBox1.Location = new Point(75, 10); textBox1.Size = new Size(180, 20);
-			textBox2.Text = "Project " + nProj; textBox2.Location = new Point(75, 40); textBox2.Size = new Size(180, 20);
-			button1.Text = "OK"; button1.Location = new Point(180, 75); button1.DialogResult = DialogResult.OK;
-			dlg.Controls.AddRange(new Control[] { label1, label2, textBox1, textBox2, button1 });
+			button1.Text = "OK"; button1.Location = new Point(180, y + 5); button1.DialogResult = DialogResult.OK;
+			dlg.Controls.Add(button1);
 			dlg.AcceptButton = button1;
-			dlg.ClientSize = new Size(270, 110);
+			dlg.ClientSize = new Size(270, y + 40);
 			dlg.FormBorderStyle = FormBorderStyle.FixedDialog;
-			dlg.Text = "New project";
-			if (dlg.ShowDialog(this) != DialogResult.OK) return;
-			if (textBox1.Text.Trim() == "") return;
-			NewProject(textBox1.Text.Trim(), textBox2.Text);
+			dlg.Text = sTitle;
+			if (dlg.ShowDialog(this) != DialogResult.OK) return null;
+			string[] sOut = new string[sLabel.Length];
+			for (int i = 0; i < sLabel.Length; i++) sOut[i] = textBox[i].Text;
+			return sOut;
 		}
 		//----------------------------------------------------------
 		private void DeleteProject_Click(object sender, EventArgs e)
