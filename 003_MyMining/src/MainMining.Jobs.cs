@@ -494,5 +494,87 @@ namespace MyMining
 			iCross = 1;
 			ShowStatus(sOut);
 		}
+
+		//----------------------------------------------------------
+		// Job 9: mining lines of the current survey ("Lines' Data" by point names), vertices along them
+		private void LinesMining_Click(object sender, EventArgs e)
+		{
+			int kLine1, iCond, kVertex;
+			double sDist;
+			if (myMin.minPath == "" || !File.Exists(CurPnt)) return;
+			myMin.PointLoad(CurPnt, CurHeig);
+			myMin.LinesMining(myMin.kPntPlus, myMin.namePnt, myMin.PointX, myMin.PointY, myMin.PointZ,
+				out kLine1, myMin.nLineCode, myMin.nLongRad, myMin.sWidLine, myMin.dstLine, myMin.rRadLine,
+				myMin.xRadLine, myMin.yRadLine, myMin.LineStart, myMin.LineEnd, myMin.nameLin, myMin.LineX, myMin.LineY,
+				myMin.LinePointZ2, out iCond, myMin.nWork, myMin.nameAdd, myMin.xAdd, myMin.yAdd, myMin.zAdd);
+			if (iCond < 0 || kLine1 < 1) return;
+			myMin.kLine = kLine1;
+			myMin.KeepLine(CurLine);
+			MiningGeometry.DistanceMining(kLine1, myMin.nLineCode, myMin.LineStart, myMin.LineEnd, myMin.LineX, myMin.LineY,
+				myMin.LinePointZ2, out sDist, myMin.rWork);
+			MiningGeometry.VertexPlus(sDist, kLine1, myMin.rRadLine, myMin.LineStart, myMin.LineEnd, myMin.nameLin,
+				myMin.LineX, myMin.LineY, myMin.LinePointZ2, myMin.kPntPlus, myMin.PointX, myMin.PointY, myMin.PointZ,
+				myMin.xWork, myMin.yWork, myMin.zWork, myMin.pWork, myMin.rWork, myMin.nameWork,
+				xDop, yDop, zDop, xPik, yPik, zPik, out kVertex, myMin.nameVert, myMin.xVert, myMin.yVert, myMin.zVert);
+			myMin.kVertex = kVertex;
+			myMin.KeepLoadVertex(1, CurVertex);
+			LoadProject(CurPnt, CurHeig, CurLine);
+			myMin.KeepLoadVertex(2, CurVertex);
+			for (int i = 1; i <= myMin.kVertex; i++) AddPoint(myMin.xVert[i], myMin.yVert[i]);
+			ShowStatus("Mining lines: " + kLine1 + ", vertices " + myMin.kVertex);
+			WindowCompute();
+		}
+		//----------------------------------------------------------
+		// Job 9: the project's grid, merged DTM, borders and lines kept as one archive object (print tasks 50, 60)
+		private void ArchiveKeep_Click(object sender, EventArgs e)
+		{
+			int numLoad = 0, kIzoline = 0, kHoriz = 0;
+			if (myMin.minPath == "") return;
+			string[] sVal = AskValues("Archive", new string[] { "Object name" }, new string[] { myMin.curProject });
+			if (sVal == null) return;
+			string sName = sVal[0];
+			double sRel = myMin.RelativeScale, sSech = 0;
+			myMin.KeepLoadPntGrid(2);
+			myMin.KeepLoadTinGrid(2);
+			myMin.KeepLoadInfoGrid(2);
+			myMin.KeepLoadPntMerge(2);
+			myMin.KeepLoadTinMerge(2);
+			myMin.KeepLoadBorder(2, myMin.foperBorder);
+			myMin.kBordOper = myMin.kBorder;
+			for (int i = 0; i <= myMin.kBorder; i++) { myMin.xBordOper[i] = myMin.xBorder[i]; myMin.yBordOper[i] = myMin.yBorder[i]; }
+			myMin.KeepLoadBorder(2, myMin.finitBorder);
+			myMin.LineLoad(myMin.fMergeLine);
+			myMin.KeepLoadArchive(1, ref sName, ref myMin.kBorder, ref myMin.kBordOper, ref myMin.shagGrid,
+				ref myMin.kPntGrid, ref myMin.kTinGrid, ref myMin.kPntMerge, ref myMin.kTinMerge, ref myMin.kLine,
+				myMin.fstoreMining, ref sRel, ref kIzoline, myMin.fIzoline, ref sSech, ref kHoriz, myMin.fContour, ref numLoad);
+			ArchiveList();
+		}
+		void ArchiveList()
+		{
+			int numLoad = 0, kIzoline = 0, kHoriz = 0, kBord = 0, kBordOp = 0, kPntGrid = 0, kTinGrid = 0, kPntMerge = 0,
+				kTinMerge = 0, kLine1 = 0;
+			double shag = 0, sRel = 0, sSech = 0;
+			string sName = "";
+			myMin.KeepLoadArchive(2, ref sName, ref kBord, ref kBordOp, ref shag, ref kPntGrid, ref kTinGrid,
+				ref kPntMerge, ref kTinMerge, ref kLine1, myMin.fstoreMining, ref sRel, ref kIzoline, myMin.fIzoline,
+				ref sSech, ref kHoriz, myMin.fContour, ref numLoad);
+			string sOut = "Archive: " + myMin.kArchive + " objects";
+			for (int i = 1; i <= myMin.kArchive; i++) sOut += (i == 1 ? ": " : ", ") + i + " " + myMin.arcName[i];
+			ShowStatus(sOut);
+		}
+		private void ArchiveRemove_Click(object sender, EventArgs e)
+		{
+			int numLoad;
+			if (myMin.minPath == "" || !File.Exists(myMin.fstoreMining)) return;
+			ArchiveList();
+			if (myMin.kArchive < 1) return;
+			string[] sVal = AskValues("Remove from archive", new string[] { "Object number" },
+				new string[] { Convert.ToString(myMin.kArchive) });
+			if (sVal == null) return;
+			int n = Convert.ToInt32(sVal[0]);
+			if (n < 1 || n > myMin.kArchive) return;
+			myMin.ObjectRemove(n, out numLoad);
+			ArchiveList();
+		}
 	}
 }

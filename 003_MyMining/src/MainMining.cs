@@ -15,6 +15,7 @@ namespace MyMining
 		MenuItem menuProject, menuNewProject, menuDeleteProject, menuExit;
 		MenuItem menuSurvey, menuTraverse;
 		MenuItem menuInitial, menuOperate, menuSep1, menuAllPoints, menuPointsInput, menuHeights;
+		MenuItem menuMining, menuLinesMining, menuArchiveKeep, menuArchiveRemove;
 		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit, menuGrid, menuMerge, menuCross;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
@@ -65,6 +66,10 @@ namespace MyMining
 			this.menuPointsInput = new MenuItem();
 			this.menuHeights = new MenuItem();
 			this.menuDtm = new MenuItem();
+			this.menuMining = new MenuItem();
+			this.menuLinesMining = new MenuItem();
+			this.menuArchiveKeep = new MenuItem();
+			this.menuArchiveRemove = new MenuItem();
 			this.menuTin = new MenuItem();
 			this.menuTreDelete = new MenuItem();
 			this.menuTreAdd = new MenuItem();
@@ -88,7 +93,7 @@ namespace MyMining
 			//
 			// mainMenu1
 			//
-			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuDtm, this.menuPrint });
+			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuDtm, this.menuMining, this.menuPrint });
 			this.menuProject.Text = "Project";
 			this.menuProject.MenuItems.AddRange(new MenuItem[] { this.menuNewProject, this.menuDeleteProject, this.menuExit });
 			this.menuNewProject.Text = "New project";
@@ -116,6 +121,14 @@ namespace MyMining
 			this.menuPointsInput.Click += new EventHandler(this.PointsInput_Click);
 			this.menuHeights.Text = "Heights";
 			this.menuHeights.Click += new EventHandler(this.Heights_Click);
+			this.menuMining.Text = "Mining";
+			this.menuMining.MenuItems.AddRange(new MenuItem[] { this.menuLinesMining, this.menuArchiveKeep, this.menuArchiveRemove });
+			this.menuLinesMining.Text = "Mining lines";
+			this.menuLinesMining.Click += new EventHandler(this.LinesMining_Click);
+			this.menuArchiveKeep.Text = "Keep object in archive";
+			this.menuArchiveKeep.Click += new EventHandler(this.ArchiveKeep_Click);
+			this.menuArchiveRemove.Text = "Remove object from archive";
+			this.menuArchiveRemove.Click += new EventHandler(this.ArchiveRemove_Click);
 			this.menuDtm.Text = "DTM";
 			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd,
 				this.menuContours, this.menuSplit, this.menuGrid, this.menuMerge, this.menuCross });

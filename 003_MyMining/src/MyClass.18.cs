@@ -530,7 +530,7 @@ namespace MyMining
                           
              writVert.Write(kVertex);   
 
-             for (int k = 0; k <= kVertex; k++)
+             for (int k = 1; k <= kVertex; k++)
              {
                       writVert.Write(nameVert[k]);
                       writVert.Write(xVert[k]);
@@ -557,7 +557,7 @@ namespace MyMining
             
                 kVertex = rdrVert.ReadInt32();
 
-                for (int k = 0; k <= kVertex; k++)
+                for (int k = 1; k <= kVertex; k++)
                 {
                          nameVert[k] = rdrVert.ReadString();
                          xVert[k] = rdrVert.ReadDouble();
