@@ -458,7 +458,7 @@ namespace MyProfile
                     mySub.ArchiveLoad(mySub.fArchive,datName,out ip,mySub.listWell,mySub.xHole,mySub.yHole,mySub.zHole,mySub.pWork,
                                       out nameWell, out xWell, out yWell, out zWell, out subSoil,
                                       out kLayer, mySub.nLayer, mySub.hLayer);
-                    mySub.KeepWell(mySub.fileWell,nameWell,xWell,yWell,zWell,subSoil,kLayer,mySub.nLayer,mySub.hLayer);
+                    mySub.KeepWellGeo(mySub.fileWell,nameWell,xWell,yWell,zWell,subSoil,kLayer,mySub.nLayer,mySub.hLayer);
                     }
 
                 for(int i=1; i<=kWell; i++)

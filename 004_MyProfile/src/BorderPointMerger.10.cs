@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace MyProfile
 {
-    class BorderPointMerger
+    partial class BorderPointMerger
     {
         /// <summary>
         /// Формирует одну сторону боковой линии по двум параллельным сторонам контура

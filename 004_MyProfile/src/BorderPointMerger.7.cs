@@ -208,9 +208,9 @@ namespace MyProfile
                                 wy[j] = -sy[j];
                             }
                             Minv(ref a, n1, out b, ref index, ref col);
-                            MultiplyMatrix(a, wx, ref sx, n1, n1, 1);
+                            Gmprd(a, wx, ref sx, n1, n1, 1);
                             Minv(ref ar, n1, out b, ref index, ref col);
-                            MultiplyMatrix(ar, wy, ref sy, n1, n1, 1);
+                            Gmprd(ar, wy, ref sy, n1, n1, 1);
                             //============исправление координат фототочек================
                             for (j = 1; j <= k; j++)
                             {

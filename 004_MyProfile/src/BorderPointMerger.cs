@@ -7,7 +7,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 
-internal partial class BorderPointMerger
+namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.SurveyGeometry
 {
    public static void PrintLineSect(PrintPageEventArgs e, 
               double efk, double pik1, double pik2, 
@@ -1137,4 +1137,4 @@ internal partial class BorderPointMerger
 
       kSect = k;
    }
-}
+} }

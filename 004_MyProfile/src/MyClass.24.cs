@@ -5,40 +5,8 @@ using System.Drawing.Drawing2D;
 
 namespace MyProfile
 {
-	public class MyClass
+	public partial class MyClass
 	{
-		public int kSymbPnt;
-		public int kPntPlus;
-		public double xmin, ymin, xmax, MaxY, zmin, MaxZ;
-		public int kPntInput;
-		public int FinalPointCount;
-		public string fileAdd;
-		public string SymbolPointFile;
-		public string fInscrFin;
-		public string filePnt;
-		public string fpointFinal;
-		public string fProfSide;
-		public string fProfLayer;
-		public string fBordSide;
-		public int[] numRec;
-		public int[] heiSymb;
-		public double[] xPntInscr;
-		public double[] yPntInscr;
-		public int[] InscriptionHorVerFlags;
-		public int[] nCode2;
-		public string[] namePnt;
-		public double[] PointX, PointY, PointZ;
-		public int[] nCode1;
-		public double[] xPointLake, yPointLake, xPntSide, yPntSide, xPntProf, yPntProf;
-		public int[] kSide1, kSide2;
-		public double[] xSideLine, ySideLine;
-		public int[] nPntSign;
-		public double[] xPntSign, yPntSign;
-		public string[] namePntFin;
-		public double[] FinalPointX, FinalPointY, FinalPointZ;
-		public int[] nCode1Fin;
-		public int[] nCode2Fin;
-		public double[] PolygonX, PolygonY, LabelX, LabelY;
 
 		//keepProfSide
 		public void KeepProfSide(string fProfSide, string fileAdd, string sName1, string sName2, ref int kLineSide,

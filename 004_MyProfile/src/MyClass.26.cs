@@ -5,34 +5,15 @@ using System.Runtime.InteropServices; // для DLLImport, Marshal, ...
 
 namespace MyProfile
 {
-	public class MyClass
+	public partial class MyClass
 	{
-		public string fileAdd; // адрес перемычки в файле 
-		public string fNetSide; // адрес сохранения предыдущего разреза до запоминания нового 
 
-		public double[] xPointLake=new double[2000]; // Координаты ВГ для отрисовки акваторий
-		public double[] yPointLake=new double[2000]; 
 
-		public double[] xPntSide = new double[2000]; // Координаты ВГ для отрисовки равномерного выбранного разреза
-		public double[] yPntSide = new double[2000];
 
-		public double[] xPntProf = new double[2000]; // Координаты узловых точек профиля
-		public double[] yPntProf = new double[2000];
 
-		public int[] kSide1= new int[500];
-		public int[] kSide2= new int[500];
-		public double[] xSideLine= new double[2000];
-		public double[] ySideLine= new double[2000];
 
-		public int[] nPntSign= new int[2010]; 
-		public double[] xPntSign= new double[2010];
-		public double[] yPntSign= new double[2010];
 
-		public int[] n1Layer= new int[10]; // столбец точек рисовки вертикального стратиграфического разлеза по первой выбранной скважине
-		public double[] h1Layer= new double[2010]; // столбец h - разница абсолютной отметки первой точки и скважины
 
-		public int[] n2Layer= new int[10]; // столбец точек рисовки вертикального стратиграфического разлеза по второй выбранной скважине
-		public double[] h2Layer= new double[2010]; // столбец h - разница абсолютной отметки первой точки и скважины
 
 		/// <summary>
 		/// Сохранение в файле выбранного сечения

@@ -4,29 +4,10 @@ using System.Windows.Forms;
 
 namespace MyProfile
 {
-	public class MyClass
+	public partial class MyClass
 	{
-        public string fileAdd;
-        public string fNetSide;
-        public double[] xPointLake;
-        public double[] yPointLake;
 
-        public double[] xPntSide;
-        public double[] yPntSide;
-        public double[] xPntProf;
-        public double[] yPntProf;
-        public int[] kSide1;
-        public int[] kSide2;
-        public double[] xSideLine;
-        public double[] ySideLine;
-        public int[] nPntSign;
-        public double[] xPntSign;
-        public double[] yPntSign;
 
-        public int[] n1Layer;
-        public double[] h1Layer;
-        public int[] n2Layer;
-        public double[] h2Layer;
 
         //---------------------------
         public void LoadNetSide(int iParam, string fNetSide, string fileAdd, string datName,

@@ -3,16 +3,8 @@ using System.IO;
 
 namespace MyProfile
 {
-	public class MyClass
+	public partial class MyClass
 	{
-		public int kPoly;
-		public string fileAdd;
-		public string FullFile800,ItemCacheFile,TextFilePath;
-		public int[] SquareX,SquareY;
-		public double[] xPntProf,yPntProf;
-		public double[] PolygonX,PolygonY;
-		public double[] LabelX,LabelY;
-		private string sText;
 		public void Keep800Text(string f800Text,string fileAdd,string nameNet,double xCur,double yCur,int iText,string sText,double factor)
 		{
 			if (File.Exists(f800Text))

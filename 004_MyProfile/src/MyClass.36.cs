@@ -4,81 +4,21 @@ using System.Windows.Forms;
 
 namespace MyProfile
 {
-    public class MyClass
+    public partial class MyClass
     {
         // Global arrays
-        public int kPoly;
-        public int kInter;
-        public int kSplit;
-        public int kPolyFinal;
-        public int kLineFinal;
-        public int kAddInscript;
-        public int kProjInput;
 
-        public string fileAdd;
-        public string fileContour;
-        public string flineFinal;
-        public string fpolyFinal;
-        public string faddPoly;
-        public string fpolyInter;
-        public string fileSplit;
-        public string ftmpPoly;
-        public string fAddInscr;
 
-        public int[] nWork;
-        public double[] xSpot;
-        public double[] ySpot;
 
-        public double[] FinalLineX;
-        public double[] FinalLineY;
-        public double[] SelectedX;
-        public double[] SelectedY;
 
-        public double[] LineX;
-        public double[] LineY;
 
-        public int[] InterStartIndex;
-        public int[] InterEndIndex;
 
-        public double[] IntersectX;
-        public double[] IntersectY;
 
-        public int[] FinalPolyStart;
-        public int[] FinalPolyEnd;
-        public double[] FinalPolyX;
-        public double[] FinalPolyY;
 
-        public string[] nameInter;
-        public double[] SplitX;
-        public double[] SplitY;
 
-        public string[] namePolyFin;
-        public double[] FinalLabelX;
-        public double[] FinalLabelY;
-        public int[] nLongFin;
-        public int[] nCodeFin;
-        public int[] PolyHorVerFlags;
-        public double[] arCalcFin;
-        public double[] IntersectLabelX;
-        public double[] IntersectLabelY;
 
-        public double[] areaInter;
 
-        public double[] FinalPolyLegendArea;
-        public int[] nSymbFin;
-        public double[] FinalLineWidths;
-        public double[] distFin;
-        public double[] FinalLineRadii;
-        public double[] FinalRadiusX;
-        public double[] FinalRadiusY;
-        public int[] FinalLineStart;
-        public int[] FinalLineEnd;
 
-        public string[] sAddInscr;
-        public double[] xAddInscr;
-        public double[] yAddInscr;
-        public int[] AddInscrHorVer;
-        public int[] nInsCol;
 
         // Split or smooth methods
         public void SplitContour(int iParam, double xSel, double ySel,

@@ -700,7 +700,7 @@ public partial class MyClass
                   if(iCol > 0) 
                   {
                        if(iBlack == 0) iThick=1; 
-                       Print_DrawText(e,sText,kfs,xPixel-it,yPixel,iThick,brCol);
+                       BorderPointMerger.Print_DrawText(e,sText,kfs,xPixel-it,yPixel,iThick,brCol);
                   }          
               }
                

@@ -2,7 +2,7 @@ using System.Drawing;
 
 namespace MyProfile
 {
-    public class MyClass
+    public partial class MyClass
     {
         //Tabl for geo
         //напоминание преременной
@@ -913,21 +913,21 @@ namespace MyProfile
         //pWeltrajectoryLake
         public int[] nPointLake = new int[400];
 
-        public double[] xPointLake = new double[400];
+        public double[] xPointLake = new double[2000];
 
-        public double[] yPointLake = new double[400];
+        public double[] yPointLake = new double[2000];
 
         //pSectionLake
         public double[] zPointLake = new double[400];
 
-        public double[] xPntSide = new double[1000];
+        public double[] xPntSide = new double[2000];
 
-        public double[] yPntSide = new double[1000];
+        public double[] yPntSide = new double[2000];
 
         //pPlaneSection
-        public double[] xPntProf = new double[1000];
+        public double[] xPntProf = new double[2000];
 
-        public double[] yPntProf = new double[1000];
+        public double[] yPntProf = new double[2000];
 
         public int[] kSideLine = new int[1000];
 
@@ -940,11 +940,11 @@ namespace MyProfile
         public double[] ySideLine = new double[2000];
 
         //pSectionSignature
-        public int[] nPntSign = new int[1000];
+        public int[] nPntSign = new int[2010];
 
-        public double[] xPntSign = new double[1000];
+        public double[] xPntSign = new double[2010];
 
-        public double[] yPntSign = new double[1000];
+        public double[] yPntSign = new double[2010];
 
         //pProfileBoundary
         public int[] kBord1 = new int[400];
@@ -1042,11 +1042,11 @@ namespace MyProfile
 
         public int[] n1Layer = new int[90];
 
-        public double[] h1Layer = new double[90];
+        public double[] h1Layer = new double[2010];
 
         public int[] n2Layer = new int[90];
 
-        public double[] h2Layer = new double[90];
+        public double[] h2Layer = new double[2010];
 
         public int[] nLayerCol = new int[90];
 

@@ -1,0 +1,426 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.IO;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SuiteTests")]
+
+namespace MyProfile
+{
+    // Main window of MyProfile: the project, the wells and the archive of sections.
+    public class MainProfile : System.Windows.Forms.Form
+    {
+        private System.ComponentModel.IContainer components;
+
+        private System.Windows.Forms.MainMenu mainMenu1;
+        private System.Windows.Forms.MenuItem menuProject;
+        private System.Windows.Forms.MenuItem menuNewProject;
+        private System.Windows.Forms.MenuItem menuDeleteProject;
+        private System.Windows.Forms.MenuItem menuExit;
+        private System.Windows.Forms.MenuItem menuWells;
+        private System.Windows.Forms.MenuItem menuImportWells;
+        private System.Windows.Forms.MenuItem menuArchive;
+        private System.Windows.Forms.MenuItem menuArchWells;
+        private System.Windows.Forms.MenuItem menuArchLayers;
+        private System.Windows.Forms.Panel panel7;
+
+        private int iWidth, iHeight;
+        private int pixWid, pixHei;
+
+        private double xmin, ymin, xmax, ymax;
+        private double xBegX, yBegY, xEndX, yEndY;
+        private double scaleToWin, scaleToGeo;
+        private int xBegWin, yBegWin, xEndWin, yEndWin;
+        private int iCond, iGraphic;
+
+        int kWell, kProfSymb, hSymbProf;
+        double xCur, yCur;
+
+        private StatusBar statusBar1 = new StatusBar();
+        private StatusBarPanel panel1 = new StatusBarPanel();
+        private StatusBarPanel panel2 = new StatusBarPanel();
+        private StatusBarPanel panel3 = new StatusBarPanel();
+
+        internal MyClass mySub = new MyClass();
+
+        [STAThread]
+        static void Main()
+            {
+            Application.Run(new MainProfile());
+            }
+
+        protected override void Dispose(bool disposing)
+            {
+            if (disposing)
+                {
+                if (components != null)
+                    {
+                    components.Dispose();
+                    }
+                }
+            base.Dispose(disposing);
+            }
+        private void InitializeComponent()
+            {
+            this.mainMenu1 = new System.Windows.Forms.MainMenu();
+            this.menuProject = new System.Windows.Forms.MenuItem();
+            this.menuNewProject = new System.Windows.Forms.MenuItem();
+            this.menuDeleteProject = new System.Windows.Forms.MenuItem();
+            this.menuExit = new System.Windows.Forms.MenuItem();
+            this.menuWells = new System.Windows.Forms.MenuItem();
+            this.menuImportWells = new System.Windows.Forms.MenuItem();
+            this.menuArchive = new System.Windows.Forms.MenuItem();
+            this.menuArchWells = new System.Windows.Forms.MenuItem();
+            this.menuArchLayers = new System.Windows.Forms.MenuItem();
+            this.panel7 = new System.Windows.Forms.Panel();
+            this.SuspendLayout();
+            // 
+            // mainMenu1
+            // 
+            this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuProject, this.menuWells, this.menuArchive});
+            // 
+            // menuProject
+            // 
+            this.menuProject.Index = 0;
+            this.menuProject.Text = "Project";
+            this.menuProject.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuNewProject, this.menuDeleteProject, this.menuExit});
+            this.menuNewProject.Index = 0;
+            this.menuNewProject.Text = "New project";
+            this.menuNewProject.Click += new System.EventHandler(this.NewProject_Click);
+            this.menuDeleteProject.Index = 1;
+            this.menuDeleteProject.Text = "Delete project";
+            this.menuDeleteProject.Click += new System.EventHandler(this.DeleteProject_Click);
+            this.menuExit.Index = 2;
+            this.menuExit.Text = "Exit";
+            this.menuExit.Click += new System.EventHandler(this.Exit_Click);
+            // 
+            // menuWells
+            // 
+            this.menuWells.Index = 1;
+            this.menuWells.Text = "Wells";
+            this.menuWells.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuImportWells});
+            this.menuImportWells.Index = 0;
+            this.menuImportWells.Text = "Import wells";
+            this.menuImportWells.Click += new System.EventHandler(this.ImportWells_Click);
+            // 
+            // menuArchive
+            // 
+            this.menuArchive.Index = 2;
+            this.menuArchive.Text = "Archive";
+            this.menuArchive.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuArchWells, this.menuArchLayers});
+            this.menuArchWells.Index = 0;
+            this.menuArchWells.Text = "Wells";
+            this.menuArchWells.Click += new System.EventHandler(this.ArchWells_Click);
+            this.menuArchLayers.Index = 1;
+            this.menuArchLayers.Text = "Layer lines";
+            this.menuArchLayers.Click += new System.EventHandler(this.ArchLayers_Click);
+            // 
+            // panel7
+            // 
+            this.panel7.BackColor = System.Drawing.Color.White;
+            this.panel7.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            this.panel7.Location = new System.Drawing.Point(12, 12);
+            this.panel7.Name = "panel7";
+            this.panel7.Size = new System.Drawing.Size(800, 600);
+            this.panel7.TabIndex = 1;
+            this.panel7.Paint += new System.Windows.Forms.PaintEventHandler(this.panel7_Paint);
+            this.panel7.MouseMove += new System.Windows.Forms.MouseEventHandler(this.panel7_MouseMove);
+            // 
+            // MainProfile
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackColor = System.Drawing.Color.Gray;
+            this.ClientSize = new System.Drawing.Size(824, 650);
+            this.Controls.Add(this.panel7);
+            this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.Menu = this.mainMenu1;
+            this.Name = "MainProfile";
+            this.Text = "MyProfile";
+            this.ResumeLayout(false);
+            }
+
+        public MainProfile()
+            {
+            InitializeComponent();
+
+            pixWid = panel7.Bounds.Width;
+            pixHei = panel7.Bounds.Height;
+            iWidth = pixWid;
+            iHeight = pixHei;
+
+            panel1.BorderStyle = StatusBarPanelBorderStyle.Raised;
+            panel2.BorderStyle = StatusBarPanelBorderStyle.Raised;
+            panel3.BorderStyle = StatusBarPanelBorderStyle.Raised;
+            panel1.AutoSize = StatusBarPanelAutoSize.Spring;
+            panel2.AutoSize = StatusBarPanelAutoSize.Contents;
+            panel3.AutoSize = StatusBarPanelAutoSize.Contents;
+            panel2.Text = "**";
+            panel3.Text = "**";
+            statusBar1.Font = new Font(Font, FontStyle.Bold);
+            statusBar1.ShowPanels = true;
+            statusBar1.Panels.Add(panel1);
+            statusBar1.Panels.Add(panel2);
+            statusBar1.Panels.Add(panel3);
+            Controls.Add(statusBar1);
+
+            mySub.FilePath();
+            BorderPointMerger.SetColour(mySub.brColor, mySub.pnColor);
+            mySub.ProfSymbolLoad(ref kProfSymb, mySub.fsymbProf, out hSymbProf);
+
+            FormLoad();
+            }
+
+        // the project's wells (fileWell, else the archive) and the window's scale
+        private void FormLoad()
+            {
+            string wellName = "";
+            double xWell = 0, yWell = 0, zWell = 0, subSoil = 0;
+            int kLayer = 0;
+
+            panel1.Text = "Project " + mySub.curDirect + "  " + mySub.curProject;
+
+            kWell = 0;
+            if (mySub.cadPath != "" && File.Exists(mySub.fileWell))
+                {
+                mySub.LoadWell(mySub.fileWell, "", out kWell, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole,
+                               ref wellName, ref xWell, ref yWell, ref zWell, ref subSoil, ref kLayer, mySub.nLayer, mySub.hLayer);
+                }
+            if (kWell == 0 && mySub.comPath != "")
+                {
+                mySub.ArchiveLoad(mySub.fArchive, "", out kWell, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole, mySub.pWork,
+                                  out wellName, out xWell, out yWell, out zWell, out subSoil, out kLayer, mySub.nLayer, mySub.hLayer);
+                }
+            if (kWell == 0)
+                {
+                return;
+                }
+
+            xmin = 9.9999999E6;
+            ymin = 9.9999999E6;
+            xmax = -9.9999999E6;
+            ymax = -9.9999999E6;
+            for (int i = 1; i <= kWell; i++)
+                {
+                if (mySub.xHole[i] < xmin) xmin = mySub.xHole[i];
+                if (mySub.yHole[i] < ymin) ymin = mySub.yHole[i];
+                if (mySub.xHole[i] > xmax) xmax = mySub.xHole[i];
+                if (mySub.yHole[i] > ymax) ymax = mySub.yHole[i];
+                }
+            xmin -= 10; ymin -= 10; xmax += 10; ymax += 10;
+
+            iGraphic = 0;
+            BorderPointMerger.CoorWin(xmin, ymin, xmax, ymax, iWidth, iHeight, out scaleToWin, out scaleToGeo,
+                                      out xBegX, out yBegY, out xEndX, out yEndY, out xBegWin,
+                                      out yBegWin, out xEndWin, out yEndWin, out iCond);
+            if (iCond < 0)
+                {
+                iGraphic = 1;
+                }
+            }
+
+        private void Exit_Click(object sender, System.EventArgs e)
+            {
+            Close();
+            }
+
+        // brproj.dat: the number and the name of the current project; the next free number
+        private void NewProject_Click(object sender, System.EventArgs e)
+            {
+            if (mySub.comPath == "")
+                {
+                MessageBox.Show("No BrProfile\\brdrv.dat", "New project");
+                return;
+                }
+            int number = 1;
+            while (Directory.Exists(mySub.comPath + "BrProj" + String.Format("{0}", number)))
+                {
+                number++;
+                }
+            string name = ProjectName(String.Format("Project {0}", number));
+            if (name == "")
+                {
+                return;
+                }
+            NewProject(number, name);
+            FormLoad();
+            panel7.Invalidate();
+            }
+
+        internal void NewProject(int number, string name)
+            {
+            if (File.Exists(mySub.fileProj))
+                {
+                File.Delete(mySub.fileProj);
+                }
+            FileStream dFile = new FileStream(mySub.fileProj, FileMode.CreateNew);
+            BinaryWriter writer = new BinaryWriter(dFile);
+            writer.Write(String.Format("{0}", number));
+            writer.Write(name);
+            writer.Close(); dFile.Close();
+
+            mySub.FilePath();
+            }
+
+        private string ProjectName(string sName)
+            {
+            Form form1 = new Form();
+            TextBox txtBox1 = new TextBox();
+            Button okBtn = new Button();
+            form1.Text = "New project";
+            form1.Size = new Size(300, 120);
+            form1.StartPosition = FormStartPosition.CenterParent;
+            form1.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form1.MaximizeBox = false;
+            form1.MinimizeBox = false;
+            txtBox1.Location = new Point(10, 10);
+            txtBox1.Width = 270;
+            txtBox1.Text = sName;
+            okBtn.Text = "OK";
+            okBtn.Location = new Point(10, 40);
+            okBtn.DialogResult = DialogResult.OK;
+            form1.Controls.Add(txtBox1);
+            form1.Controls.Add(okBtn);
+            form1.AcceptButton = okBtn;
+            if (form1.ShowDialog(this) != DialogResult.OK)
+                {
+                return "";
+                }
+            return txtBox1.Text.Trim();
+            }
+
+        private void DeleteProject_Click(object sender, System.EventArgs e)
+            {
+            if (mySub.cadPath == "")
+                {
+                return;
+                }
+            DialogResult a = MessageBox.Show("Delete project " + mySub.curProject + "?", "Delete project",
+                                             MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+            if (a == DialogResult.No)
+                {
+                return;
+                }
+            DeleteProject();
+            FormLoad();
+            panel7.Invalidate();
+            }
+
+        internal void DeleteProject()
+            {
+            mySub.FilesRemove();
+            mySub.DeleteProject(mySub.cadPath);
+            if (File.Exists(mySub.fileProj))
+                {
+                File.Delete(mySub.fileProj);
+                }
+            mySub.cadPath = "";
+            mySub.curDirect = "";
+            mySub.curProject = "";
+            mySub.FilePath();
+            }
+
+        // the ASCII well file (name x y / z water / code height ... / 0) into brarchive.arh
+        private void ImportWells_Click(object sender, System.EventArgs e)
+            {
+            int kw, iCnd;
+            if (mySub.comPath == "")
+                {
+                return;
+                }
+            mySub.WellFileInput(out kw, mySub.nameDop, mySub.DopX, mySub.DopY, mySub.ExtraZ, mySub.zAdd,
+                                mySub.DopFirstIndices, mySub.DopIndex2, mySub.ExtraIndex3, mySub.nWork, mySub.rWork, out iCnd);
+            if (iCnd < 0 || kw == 0)
+                {
+                return;
+                }
+            ImportWells(kw);
+            FormLoad();
+            panel7.Invalidate();
+            }
+
+        internal void ImportWells(int kw)
+            {
+            for (int i = 1; i <= kw; i++)
+                {
+                int k = 0;
+                for (int j = mySub.DopFirstIndices[i]; j <= mySub.DopIndex2[i]; j++)
+                    {
+                    k++;
+                    mySub.nLayer[k] = mySub.nWork[j];
+                    mySub.hLayer[k] = mySub.rWork[j];
+                    }
+                mySub.ArchiveFill(mySub.fArchive, mySub.fileAdd, mySub.nameDop[i], mySub.DopX[i], mySub.DopY[i], mySub.ExtraZ[i],
+                                  mySub.zAdd[i], k, mySub.nLayer, mySub.hLayer, mySub.nWork1, mySub.xWork1, 0);
+                }
+            }
+
+        // Archives reads its task from fileExter
+        internal void ArchiveTask(int nTask)
+            {
+            if (File.Exists(mySub.fileExter) == true)
+                {
+                File.Delete(mySub.fileExter);
+                }
+            FileStream eFile = new FileStream(mySub.fileExter, FileMode.CreateNew);
+            BinaryWriter write = new BinaryWriter((Stream)eFile);
+            write.Write(nTask);
+            eFile.Close(); write.Close();
+            }
+
+        private void ArchWells_Click(object sender, System.EventArgs e)
+            {
+            if (mySub.cadPath == "")
+                {
+                return;
+                }
+            ArchiveTask(60);
+            Archives archives = new Archives();
+            archives.ShowDialog(this);
+            FormLoad();
+            panel7.Invalidate();
+            }
+
+        private void ArchLayers_Click(object sender, System.EventArgs e)
+            {
+            if (mySub.cadPath == "")
+                {
+                return;
+                }
+            ArchiveTask(700);
+            Archives archives = new Archives();
+            archives.ShowDialog(this);
+            FormLoad();
+            panel7.Invalidate();
+            }
+
+        private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+            {
+            if (kWell == 0 || iGraphic > 0)
+                {
+                return;
+                }
+            BorderPointMerger.WellHoleDraw(e, mySub.fitemProf, kWell, 0, mySub.listWell, mySub.xHole, mySub.yHole,
+                                           scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.SquareX, mySub.SquareY,
+                                           mySub.nColor, mySub.brColor);
+            }
+
+        private void panel7_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+            {
+            if (kWell == 0)
+                {
+                panel2.Text = String.Format("{0}", e.X);
+                panel3.Text = String.Format("{0}", e.Y);
+                return;
+                }
+            BorderPointMerger.WINtoXY(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
+            panel2.Text = String.Format("{0:F3}", xCur);
+            panel3.Text = String.Format("{0:F3}", yCur);
+            }
+    }
+}
