@@ -893,7 +893,7 @@ namespace MyProfile
                     }
                 }
 
-            if(nProcess == 160)
+            if(nProcess == 160 || nProcess == 180)
                 {
                 if(iGraphic > 0)
                     {
@@ -1362,7 +1362,7 @@ namespace MyProfile
 								  mySub.DopFirstIndices,mySub.DopIndex2,mySub.xWork2,mySub.yWork2);
 				
                 mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1,mySub.yWork1,mySub.DopFirstIndices,mySub.DopIndex2,
-									mySub.xWork2,mySub.yWork2,out kArchProf,mySub.nameNode,mySub.xNode,mySub.yNode,mySub.nLongRad);
+									mySub.xWork2,mySub.yWork2,out kArchProf,mySub.nameNode,mySub.xNode,mySub.yNode,mySub.nExter);
 
                 kGeoLine = 0; l = 0;
                 for(int i=2; i<=kArchProf; i+=2)
