@@ -458,7 +458,7 @@ namespace MyProfile
                     mySub.ArchiveLoad(mySub.fArchive,datName,out ip,mySub.listWell,mySub.xHole,mySub.yHole,mySub.zHole,mySub.pWork,
                                       out nameWell, out xWell, out yWell, out zWell, out subSoil,
                                       out kLayer, mySub.nLayer, mySub.hLayer);
-                    mySub.KeepWell(mySub.fileWell,nameWell,xWell,yWell,zWell,subSoil,kLayer,mySub.nLayer,mySub.hLayer);
+                    mySub.KeepWellGeo(mySub.fileWell,nameWell,xWell,yWell,zWell,subSoil,kLayer,mySub.nLayer,mySub.hLayer);
                     }
 
                 for(int i=1; i<=kWell; i++)
@@ -893,7 +893,7 @@ namespace MyProfile
                     }
                 }
 
-            if(nProcess == 160)
+            if(nProcess == 160 || nProcess == 180)
                 {
                 if(iGraphic > 0)
                     {
@@ -1362,7 +1362,7 @@ namespace MyProfile
 								  mySub.DopFirstIndices,mySub.DopIndex2,mySub.xWork2,mySub.yWork2);
 				
                 mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1,mySub.yWork1,mySub.DopFirstIndices,mySub.DopIndex2,
-									mySub.xWork2,mySub.yWork2,out kArchProf,mySub.nameNode,mySub.xNode,mySub.yNode,mySub.nLongRad);
+									mySub.xWork2,mySub.yWork2,out kArchProf,mySub.nameNode,mySub.xNode,mySub.yNode,mySub.nExter);
 
                 kGeoLine = 0; l = 0;
                 for(int i=2; i<=kArchProf; i+=2)
