@@ -460,8 +460,7 @@ public class GeneralDllTests
         for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
     }
 
-    // Closes every open form (a MessageBox or a dialog) from a timer while the modal loop runs;
-    // returns how many were closed.
+    // Closes every message box from a timer while the call's modal loop runs; returns how many.
     static int CloseDialogsDuring(Action act)
     {
         int closed = 0;
@@ -469,7 +468,8 @@ public class GeneralDllTests
         t.Tick += (s, e) =>
         {
             var forms = System.Windows.Forms.Application.OpenForms;
-            for (int i = forms.Count - 1; i >= 0; i--) { forms[i].Close(); closed++; }
+            for (int i = forms.Count - 1; i >= 0; i--)
+                if (forms[i].GetType().Name.Contains("MessageBox")) { forms[i].Close(); closed++; }
         };
         t.Start();
         try { act(); } finally { t.Stop(); t.Dispose(); }
@@ -675,5 +675,56 @@ public class GeneralDllTests
         AnswerForm(new[] { "9", "4" }, 0, "Cancel",
             () => SurveyGeometry.FormCreate(3, out iRadio, out rRad, out pRad, out sForm, out pForm, "12.5", ""));
         Assert.Equal(0.0, rRad); Assert.Equal(0.0, pRad); Assert.Equal("", sForm); Assert.Equal("", pForm);
+    }
+
+    [Fact]
+    public void BadInput_MessageAndNoResult()
+    {
+        int ic = 5;
+        double d = 1;
+        Assert.Equal(1, CloseDialogsDuring(() => SurveyGeometry.CoorWin(double.NaN, 0, 100, 50, 1000, 800, out d, out _, out _,
+            out _, out _, out _, out _, out _, out _, out _, out ic)));
+        Assert.Equal(-99, ic); Assert.Equal(0.0, d);
+        double xm = 1, ym = 1;
+        Assert.Equal(1, CloseDialogsDuring(() => SurveyGeometry.TwoLine(double.NaN, 0, 0, 10, 10, 10, 10, 0, out xm, out ym, 1)));
+        Assert.Equal(0.0, xm); Assert.Equal(0.0, ym);
+        // Arc_3Pnt needs room for five points in x, y
+        int kt = -1, il = 0;
+        double[] xa = new double[100], ya = new double[100];
+        Assert.Equal(1, CloseDialogsDuring(() => SurveyGeometry.Arc_3Pnt(new double[] { 100, 110, 120 }, new double[] { 100, 110, 100 },
+            out _, out _, out _, out kt, ref xa, ref ya, ref il)));
+        Assert.Equal(0, kt);
+    }
+
+    [Fact]
+    public void Fillet_ParallelSidesAreJoinedByAHalfCircle()
+    {
+        double[] xa = new double[3000], ya = new double[3000], xt = new double[10], yt = new double[10];
+        SurveyGeometry.Fillet(1, 100, 100, 120, 100, 100, 110, 120, 110, 0, 0, out double r, out double xc, out double yc,
+            out int kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, r, 6); Assert.Equal(100.0, xc, 5); Assert.Equal(105.0, yc, 5);
+        Assert.Equal(95.0, xt[1], 5); Assert.Equal(105.0, yt[1], 5);
+        Assert.Equal(100.0, xa[0], 5); Assert.Equal(100.0, ya[0], 5); Assert.Equal(110.0, ya[kt], 5);
+    }
+
+    [Fact]
+    public void PointFile_CancelledDialogAndRejectedLines()
+    {
+        const int N = 20;
+        string[] nm = new string[N], nh = new string[N];
+        double[] x = new double[N], y = new double[N], z = new double[N], xh = new double[N], yh = new double[N], zh = new double[N];
+        int[] c1 = new int[N], c2 = new int[N];
+        int kp = 0, ki = 0, kh = 0, ic = 0;
+        AnswerForm(new string[0], 0, "Cancel", () => SurveyGeometry.PointsInput(out kp, out ki, nm, x, y, z, c1, c2, out kh,
+            nh, xh, yh, zh, out _, out _, out _, out _, out _, out _, out ic));
+        Assert.Equal(-99, ic); Assert.Equal(-1, kp);
+        // a coordinate without a decimal point and a one-word line reject the whole file, with a warning
+        string txt = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "g001b_bad_" + Guid.NewGuid().ToString("N") + ".txt");
+        System.IO.File.WriteAllText(txt, "P1 100.0 200.0\nP2 110 200.0\nlonely\n");
+        int boxes = 0;
+        OpenFileDuring(txt, () => boxes = CloseDialogsDuring(() => SurveyGeometry.PointsInput(out kp, out ki, nm, x, y, z, c1, c2,
+            out kh, nh, xh, yh, zh, out _, out _, out _, out _, out _, out _, out ic)));
+        System.IO.File.Delete(txt);
+        Assert.Equal(1, boxes); Assert.Equal(-1, ic); Assert.Equal(-1, kp);
     }
 }
