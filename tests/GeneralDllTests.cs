@@ -727,4 +727,34 @@ public class GeneralDllTests
         System.IO.File.Delete(txt);
         Assert.Equal(1, boxes); Assert.Equal(-1, ic); Assert.Equal(-1, kp);
     }
+
+    [Fact]
+    public void CadastreTopology_PolylineAndArcKeepTheirVerticesWhenCut()
+    {
+        const int N = 100;
+        var panel = new System.Windows.Forms.StatusBarPanel();
+        // polyline (100,100)-(110,100)-(110,110)-(120,110) with nodes inside segments 1 and 2, on a vertex and at the end
+        double[] x = new double[N], y = new double[N];
+        new double[] { 0, 100, 110, 110, 120 }.CopyTo(x, 0); new double[] { 0, 100, 100, 110, 110 }.CopyTo(y, 0);
+        int[] k1 = new int[N], k2 = new int[N]; k1[1] = 1; k2[1] = 4;
+        double[] rad = new double[N], xnd = new double[N], ynd = new double[N];
+        new double[] { 0, 110, 120, 105, 110 }.CopyTo(xnd, 0); new double[] { 0, 105, 110, 100, 100 }.CopyTo(ynd, 0);
+        double[] rN = new double[N], xn = new double[N], yn = new double[N];
+        int[] kn1 = new int[N], kn2 = new int[N], kn = new int[N];
+        SurveyGeometry.LineDivide(1, ref rad, ref k1, ref k2, ref x, ref y, 4, ref xnd, ref ynd, out int kNew, ref rN,
+            ref kn1, ref kn2, ref kn, ref xn, ref yn, 0.01, panel);
+        Assert.Equal("[100,100 105,100][105,100 110,100][110,100 110,105][110,105 110,110 120,110]", Lines(kNew, kn1, kn2, xn, yn));
+        // an arc (radius > 0) is cut only at the points on its vertices and keeps its radius
+        new double[] { 0, 100, 105, 110, 115, 120 }.CopyTo(x, 0); new double[] { 0, 100, 103, 104, 103, 100 }.CopyTo(y, 0);
+        k1[1] = 1; k2[1] = 5; rad[1] = 50;
+        int kL = 1;
+        double[] px = new double[N], py = new double[N];
+        new double[] { 100, 110, 120 }.CopyTo(px, 0); new double[] { 100, 104, 100 }.CopyTo(py, 0);
+        double[] pW = new double[N], xW1 = new double[N], yW1 = new double[N], xW = new double[N], yW = new double[N], zW = new double[N];
+        int[] kt1 = new int[N], kt2 = new int[N], n1 = new int[N], n2 = new int[N];
+        SurveyGeometry.LineTopoline(0.01, 2, ref px, ref py, ref kL, ref rad, ref k1, ref k2, ref x, ref y, out int g, ref pW,
+            ref kt1, ref kt2, ref xW1, ref yW1, ref n1, ref n2, ref xW, ref yW, ref zW, panel);
+        Assert.Equal("[100,100 105,103 110,104][110,104 115,103 120,100]", Lines(g, kt1, kt2, xW1, yW1));
+        Assert.Equal(50.0, pW[2]);
+    }
 }

@@ -247,8 +247,10 @@ namespace GeneralDll
 										ip = 1;
 										kp++;
 										xn[kp] = xk[i - 1]; yn[kp] = yk[i - 1];
+										// a node inside a segment carries the index of the segment's end, which comes next;
+										// a node on vertex kNap itself is dropped by the distance test below
 										if (kk2 > kNap)
-											for (j = kNap + 1; j < kk2; j++)
+											for (j = kNap; j < kk2; j++)
 											{
 												dx = xn[kp] - x[j]; dy = yn[kp] - y[j]; dis = Math.Sqrt(dx * dx + dy * dy);
 												if (!(dis < tol))
