@@ -407,7 +407,7 @@ public class GeneralDllTests
     }
 
     [Fact]
-    public void Photogrammetry_ResectionsAbsoluteOrientationAndPolynom()
+    public void Photogrammetry_IntersectionAbsoluteOrientationAndPolynom()
     {
         const int N = 50;
         double fk = 100;
@@ -417,17 +417,6 @@ public class GeneralDllTests
         SurveyGeometry.DirectResection(fk, 0, 0, 1000, 0, 0, 0, 500, 0, 1000, 0, 0, 0, 2, xl, yl, xr, yr, ref X, ref Y, ref Z);
         Assert.Equal(200.0, X[1], 6); Assert.Equal(100.0, Y[1], 6); Assert.Equal(0.0, Z[1], 6);
         Assert.Equal(300.0, X[2], 6); Assert.Equal(-50.0, Y[2], 6); Assert.Equal(20.0, Z[2], 6);
-        // the station and angles of the first photo found back from five ground points and a rough start
-        double[] gx = { 0, 100, -200, 150, -120, 30 }, gy = { 0, 120, 80, -160, -90, 10 }, gz = { 0, 10, 0, 20, 5, 15 };
-        double[] it = new double[6], jt = new double[6];
-        for (int i = 1; i <= 5; i++) { it[i] = fk * gx[i] / (1000 - gz[i]); jt[i] = fk * gy[i] / (1000 - gz[i]); }
-        double e1 = 0.02, e2 = -0.01, e3 = 0.03, xs = 20, ys = -15, zs = 950;
-        SurveyGeometry.InverseResection(fk, 5, ref gx, ref gy, ref gz, it, jt, ref e1, ref e2, ref e3, ref xs, ref ys, ref zs,
-            out double o1, out double o2, out double o3, out double xo, out double yo, out double zo, out int kpr);
-        Assert.InRange(kpr, 1, 19);
-        Assert.Equal(0.0, xo, 4); Assert.Equal(0.0, yo, 4); Assert.Equal(1000.0, zo, 4);
-        Assert.Equal(0.0, o1, 6); Assert.Equal(0.0, o2, 6); Assert.Equal(0.0, o3, 6);
-        Assert.Equal(100.0, gx[1]);
         // model = ground turned 30 deg, halved and shifted; four control points bring all five back
         string[] gn = new string[N], pn = new string[N];
         new[] { "", "A", "B", "C", "D" }.CopyTo(gn, 0); new[] { "", "A", "B", "C", "D", "E" }.CopyTo(pn, 0);
@@ -756,5 +745,68 @@ public class GeneralDllTests
             ref kt1, ref kt2, ref xW1, ref yW1, ref n1, ref n2, ref xW, ref yW, ref zW, panel);
         Assert.Equal("[100,100 105,103 110,104][110,104 115,103 120,100]", Lines(g, kt1, kt2, xW1, yW1));
         Assert.Equal(50.0, pW[2]);
+    }
+
+    [Fact]
+    public void Photogrammetry_TiltedPhotoAndMirroredModel()
+    {
+        const int N = 50;
+        // image coordinates of five points seen from (50,-30,1000) with angles 0.02, -0.03, 0.1
+        double fk = 100;
+        SurveyGeometry.DirCosin(0.02, -0.03, 0.1, out double a1, out double a2, out double a3, out double b1, out double b2,
+            out double b3, out double c1, out double c2, out double c3);
+        double[] gx = { 0, 100, -200, 150, -120, 30 }, gy = { 0, 120, 80, -160, -90, 10 }, gz = { 0, 10, 0, 20, 5, 15 };
+        double[] it = new double[6], jt = new double[6];
+        for (int k = 1; k <= 5; k++)
+        {
+            double m = gx[k] - 50, n = gy[k] + 30, p = gz[k] - 1000, w = a3 * m + b3 * n + c3 * p;
+            it[k] = -fk * (a1 * m + b1 * n + c1 * p) / w;
+            jt[k] = -fk * (a2 * m + b2 * n + c2 * p) / w;
+        }
+        double e1 = 0, e2 = 0, e3 = 0, xs = 0, ys = 0, zs = 900;
+        SurveyGeometry.InverseResection(fk, 5, ref gx, ref gy, ref gz, it, jt, ref e1, ref e2, ref e3, ref xs, ref ys, ref zs,
+            out double o1, out double o2, out double o3, out double xo, out double yo, out double zo, out int kpr);
+        Assert.Equal(50.0, xo, 4); Assert.Equal(-30.0, yo, 4); Assert.Equal(1000.0, zo, 4);
+        Assert.Equal(0.02, o1, 6); Assert.Equal(-0.03, o2, 6); Assert.Equal(0.1, o3, 6);
+        Assert.Equal(100.0, gx[1]);
+        // a model with x and y exchanged (a mirror): the swapped variant is chosen
+        string[] gn = new string[N], pn = new string[N];
+        new[] { "", "A", "B", "C", "D" }.CopyTo(gn, 0); new[] { "", "A", "B", "C", "D", "E" }.CopyTo(pn, 0);
+        double[] PX = { 0, 1000, 1200, 1150, 980, 1100 }, PY = { 0, 2000, 2050, 2250, 2200, 2100 }, PZ = { 0, 100, 110, 120, 105, 108 };
+        double[] cx = new double[N], cy = new double[N], cz = new double[N];
+        Array.Copy(PX, cx, 5); Array.Copy(PY, cy, 5); Array.Copy(PZ, cz, 5);
+        double[] mx = new double[N], my = new double[N], mz = new double[N];
+        for (int i = 1; i <= 5; i++) { my[i] = 0.5 * (PX[i] - 1000) + 10; mx[i] = 0.5 * (PY[i] - 2000) + 20; mz[i] = 0.5 * (PZ[i] - 100) + 5; }
+        string[] dn = new string[N], fn = new string[N], nf = new string[N];
+        double[] xd = new double[N], yd = new double[N], xf = new double[N], yf = new double[N], zf = new double[N];
+        double[] xF = new double[N], yF = new double[N], zF = new double[N];
+        SurveyGeometry.AbsOrient(4, gn, cx, cy, cz, 5, pn, mx, my, mz, ref dn, ref xd, ref yd, ref fn, ref xf, ref yf, ref zf,
+            out int kFin, ref nf, ref xF, ref yF, ref zF);
+        Assert.Equal(5, kFin);
+        for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
+    }
+
+    [Fact]
+    public void ParcelSubdivision_CircleInsideCutMissingAndRoundedSumTooBig()
+    {
+        const int N = 2000;
+        double[] x = new double[N], y = new double[N], xin = new double[N], yin = new double[N];
+        new double[] { 100, 120, 120, 100, 100 }.CopyTo(x, 0); new double[] { 100, 100, 110, 110, 100 }.CopyTo(y, 0);
+        int[] kn1 = new int[N], kn2 = new int[N], kp1 = new int[N], kp2 = new int[N];
+        double[] oR = new double[N], xp = new double[N], yp = new double[N], xr = new double[N], yr = new double[N],
+            sr = new double[N], xa = new double[N], ya = new double[N];
+        // a circle of radius 2 about (110,105) lies wholly inside: two half circles
+        SurveyGeometry.ParallelParcel(112, 105, 0, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin, 1, 110, 105,
+            out int kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        Assert.Equal(2, kLin); Assert.Equal(2.0, oR[1], 6); Assert.Equal(2.0, oR[2], 6);
+        Assert.Equal(xp[kp2[1]], xp[kp1[2]]); Assert.Equal(xp[kp1[1]], xp[kp2[2]]);
+        // a cut that misses the parcel
+        SurveyGeometry.ParallelParcel(130, 105, Math.PI / 2, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin, 0, 0, 0,
+            out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        Assert.Equal(0, kLin);
+        // rounded parcels sum to 1.01 ha: 0.01 comes off the first
+        double[] ac = { 0, 3350, 3350, 3300, 0, 0 }, dC = new double[6], dL = new double[6];
+        SurveyGeometry.Equal_Area(2, 2, 10000, 10000, 3, ac, (double[])ac.Clone(), dC, dL);
+        Assert.Equal(new[] { 0.33, 0.34, 0.33 }, new[] { dC[1], dC[2], dC[3] }.Select(v => Math.Round(v, 9)));
     }
 }
