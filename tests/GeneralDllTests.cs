@@ -686,7 +686,7 @@ public class GeneralDllTests
     }
 
     [Fact]
-    public void Fillet_ParallelSidesAreJoinedByAHalfCircle()
+    public void Fillet_ParallelCrossingAndUngivenRadius()
     {
         double[] xa = new double[3000], ya = new double[3000], xt = new double[10], yt = new double[10];
         SurveyGeometry.Fillet(1, 100, 100, 120, 100, 100, 110, 120, 110, 0, 0, out double r, out double xc, out double yc,
@@ -694,6 +694,17 @@ public class GeneralDllTests
         Assert.Equal(5.0, r, 6); Assert.Equal(100.0, xc, 5); Assert.Equal(105.0, yc, 5);
         Assert.Equal(95.0, xt[1], 5); Assert.Equal(105.0, yt[1], 5);
         Assert.Equal(100.0, xa[0], 5); Assert.Equal(100.0, ya[0], 5); Assert.Equal(110.0, ya[kt], 5);
+        // crossing lines, given in either direction: the longer parts are kept and rounded off at the corner
+        foreach (var l in new[] { new double[] { 100, 120, 100, 95, 95, 100, 120, 100 }, new double[] { 100, 95, 100, 120, 120, 100, 95, 100 } })
+        {
+            SurveyGeometry.Fillet(1, l[0], l[1], l[2], l[3], l[4], l[5], l[6], l[7], 0, 5, out r, out xc, out yc,
+                out kt, ref xa, ref ya, ref xt, ref yt);
+            Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
+            Assert.Equal(100.0, xt[0], 5); Assert.Equal(105.0, yt[0], 5); Assert.Equal(105.0, xt[2], 5); Assert.Equal(100.0, yt[2], 5);
+        }
+        // no radius given: the arc touches the line end farther from the corner (5 m)
+        SurveyGeometry.Fillet(1, 100, 120, 100, 103, 105, 100, 120, 100, 0, 0, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, r, 5); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
     }
 
     [Fact]

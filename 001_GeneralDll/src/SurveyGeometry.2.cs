@@ -417,8 +417,11 @@ namespace GeneralDll { public partial class SurveyGeometry
             }
             if (d12 > d23)
             {
-                x2 = xp;
-                y2 = yp;
+                // the corner becomes the first end, as the arc below starts from x1, y1
+                x2 = x1;
+                y2 = y1;
+                x1 = xp;
+                y1 = yp;
             }
 
             ux = xp - x3;
@@ -434,8 +437,10 @@ namespace GeneralDll { public partial class SurveyGeometry
             }
             if (d12 > d23)
             {
-                x4 = xp;
-                y4 = yp;
+                x4 = x3;
+                y4 = y3;
+                x3 = xp;
+                y3 = yp;
             }
 
             ux = x2 - x1;
