@@ -702,6 +702,9 @@ public class GeneralDllTests
             Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
             Assert.Equal(100.0, xt[0], 5); Assert.Equal(105.0, yt[0], 5); Assert.Equal(105.0, xt[2], 5); Assert.Equal(100.0, yt[2], 5);
         }
+        // one line runs past the corner, the other stops 3 m short; both far ends 20 m away
+        SurveyGeometry.Fillet(1, 100, 95, 100, 120, 103, 100, 120, 100, 0, 5, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5); Assert.Equal(105.0, yt[0], 5);
         // no radius given: the arc touches the line end farther from the corner (5 m)
         SurveyGeometry.Fillet(1, 100, 120, 100, 103, 105, 100, 120, 100, 0, 0, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
         Assert.Equal(5.0, r, 5); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);

@@ -712,7 +712,7 @@ namespace GeneralDll { public partial class SurveyGeometry
         ux = xp - x4;
         uy = yp - y4;
         d23 = Math.Sqrt(ux * ux + uy * uy);
-        if (d12 < d23)
+        if (d12 <= d23)    // equal ends must set h too
         {
             h = d12;
             x4 = xp + d12 * Math.Cos(t2);
