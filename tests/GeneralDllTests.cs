@@ -823,4 +823,24 @@ public class GeneralDllTests
         SurveyGeometry.Equal_Area(2, 2, 10000, 10000, 3, ac, (double[])ac.Clone(), dC, dL);
         Assert.Equal(new[] { 0.33, 0.34, 0.33 }, new[] { dC[1], dC[2], dC[3] }.Select(v => Math.Round(v, 9)));
     }
+
+    [Fact]
+    public void LengthenLine_ArcRunsOnAlongItsCircleToTheNextLine()
+    {
+        const int N = 400;
+        int[] k1 = new int[N], k2 = new int[N];
+        double[] rd0 = new double[N], xr0 = new double[N], yr0 = new double[N], x = new double[N], y = new double[N];
+        // upper half circle about (105,100), radius 5, from (100,100) to (110,100); a line x = 108 below it
+        int n = 0;
+        for (int i = 0; i <= 20; i++) { n++; x[n] = 105 + 5 * Math.Cos(Math.PI * (1 - i / 20.0)); y[n] = 100 + 5 * Math.Sin(Math.PI * (1 - i / 20.0)); }
+        k1[1] = 1; k2[1] = n; rd0[1] = 5; xr0[1] = 105; yr0[1] = 100;
+        x[n + 1] = 108; y[n + 1] = 90; x[n + 2] = 108; y[n + 2] = 99; k1[2] = n + 1; k2[2] = n + 2;
+        double[] xp = new double[N], yp = new double[N], xr = new double[N], yr = new double[N];
+        SurveyGeometry.LengthenLine(110.2, 100.2, 2, ref k1, ref k2, ref rd0, ref xr0, ref yr0, ref x, ref y, out double rd,
+            out double xrd, out double yrd, out int kp, ref xp, ref yp, ref xr, ref yr, out double xs, out double ys);
+        Assert.Equal(5.0, rd, 5); Assert.Equal(105.0, xrd, 5); Assert.Equal(100.0, yrd, 5);
+        Assert.Equal(110.0, xp[0], 6); Assert.Equal(100.0, yp[0], 6);
+        Assert.Equal(108.0, xs, 3); Assert.Equal(96.0, ys, 2);
+        for (int i = 0; i <= kp; i++) Assert.Equal(5.0, Math.Sqrt((xp[i] - 105) * (xp[i] - 105) + (yp[i] - 100) * (yp[i] - 100)), 2);
+    }
 }
