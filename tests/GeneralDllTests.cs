@@ -843,4 +843,26 @@ public class GeneralDllTests
         Assert.Equal(108.0, xs, 3); Assert.Equal(96.0, ys, 2);
         for (int i = 0; i <= kp; i++) Assert.Equal(5.0, Math.Sqrt((xp[i] - 105) * (xp[i] - 105) + (yp[i] - 100) * (yp[i] - 100)), 2);
     }
+
+    [Fact]
+    public void CadastreTopology_DangleChainGoesPieceByPiece()
+    {
+        const int N = 100;
+        double[] x = new double[N], y = new double[N], rd = new double[N];
+        int[] k1 = new int[N], k2 = new int[N];
+        // a triangle and a two-piece tail from its corner (100,100)
+        double[][] l = { new double[] { 100, 100, 110, 100 }, new double[] { 110, 100, 105, 110 }, new double[] { 105, 110, 100, 100 },
+            new double[] { 100, 100, 95, 95 }, new double[] { 95, 95, 90, 95 } };
+        for (int i = 0; i < 5; i++)
+        {
+            k1[i + 1] = 2 * i + 1; k2[i + 1] = 2 * i + 2;
+            x[2 * i + 1] = l[i][0]; y[2 * i + 1] = l[i][1]; x[2 * i + 2] = l[i][2]; y[2 * i + 2] = l[i][3];
+        }
+        double[] x2 = new double[N], y2 = new double[N], rd2 = new double[N];
+        int[] kt1 = new int[N], kt2 = new int[N], nLin = new int[N], ktt = new int[N];
+        SurveyGeometry.DangleDelete(5, ref rd, ref k1, ref k2, ref x, ref y, out int kL2, ref rd2, ref kt1, ref kt2, ref x2, ref y2,
+            0.01, out int kDan, ref nLin, ref ktt);
+        Assert.Equal(2, kDan); Assert.Equal(new[] { 5, 4 }, new[] { nLin[1], nLin[2] });
+        Assert.Equal("[100,100 110,100][110,100 105,110][105,110 100,100]", Lines(kL2, kt1, kt2, x2, y2));
+    }
 }
