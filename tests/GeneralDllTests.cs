@@ -102,7 +102,7 @@ public class GeneralDllTests
     [Fact]
     public void Cogo_PerpendicularResectionsAndInverse()
     {
-        // base 100,100 -> 110,100; side 1 is the left of the base, 2 the right
+        // base 100,100 -> 110,100; side 1 lies at the base azimuth + 90 deg, side 2 at - 90 deg
         SurveyGeometry.Perpendicular(1, 100, 100, 110, 100, 4, 3, out double xt, out double yt);
         Assert.Equal(104.0, xt, 5); Assert.Equal(103.0, yt, 5);
         // angles as DDDMMSS: 45 deg at both ends
@@ -337,6 +337,8 @@ public class GeneralDllTests
         Assert.Equal(5.0, Toler("10-2-3", 0), 9);
         Assert.Equal(202.0, Toler("(A+1)*2", 100), 9);
         Assert.Equal(300.0, Toler("A*(1+2)", 100), 9);
+        Assert.Equal(10.0, Toler("2*(SQRT(A)+1)", 16), 9);
+        Assert.Equal(2.0, Toler("(A+1)/(A-1)", 3), 9);
         // a symbol outside the formula alphabet gives no tolerance
         Assert.Equal(0.0, Toler("2*X", 1));
         // the parts: brackets, operators outside them and the values that follow the operators
