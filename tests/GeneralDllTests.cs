@@ -816,6 +816,18 @@ public class GeneralDllTests
             out int kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
         Assert.Equal(2, kLin); Assert.Equal(2.0, oR[1], 6); Assert.Equal(2.0, oR[2], 6);
         Assert.Equal(xp[kp2[1]], xp[kp1[2]]); Assert.Equal(xp[kp1[1]], xp[kp2[2]]);
+        // an arc about (95,105) starting outside: one piece from the bottom to the top side, two around an inner parcel
+        SurveyGeometry.ParallelParcel(103, 105, 0, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin, 1, 95, 105,
+            out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        double xs = 95 + Math.Sqrt(39);
+        Assert.Equal(1, kLin); Assert.Equal(8.0, oR[1], 6);
+        Assert.Equal(xs, xp[kp1[1]], 3); Assert.Equal(100.0, yp[kp1[1]], 6); Assert.Equal(xs, xp[kp2[1]], 3); Assert.Equal(110.0, yp[kp2[1]], 6);
+        new double[] { 0, 102, 104, 104, 102, 102 }.CopyTo(xin, 0); new double[] { 0, 104, 104, 106, 106, 104 }.CopyTo(yin, 0);
+        kn1[1] = 1; kn2[1] = 5;
+        SurveyGeometry.ParallelParcel(103, 105, 0, 4, ref x, ref y, 1, ref kn1, ref kn2, ref xin, ref yin, 1, 95, 105,
+            out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        Assert.Equal(2, kLin);
+        Assert.Equal(104.0, yp[kp2[1]], 6); Assert.Equal(106.0, yp[kp1[2]], 6);
         // a cut that misses the parcel
         SurveyGeometry.ParallelParcel(130, 105, Math.PI / 2, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin, 0, 0, 0,
             out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
