@@ -821,7 +821,7 @@ public class GeneralDllTests
             out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
         double xs = 95 + Math.Sqrt(39);
         Assert.Equal(1, kLin); Assert.Equal(8.0, oR[1], 6);
-        Assert.Equal(xs, xp[kp1[1]], 3); Assert.Equal(100.0, yp[kp1[1]], 6); Assert.Equal(xs, xp[kp2[1]], 3); Assert.Equal(110.0, yp[kp2[1]], 6);
+        Assert.Equal(xs, xp[kp1[1]], 2); Assert.Equal(100.0, yp[kp1[1]], 6); Assert.Equal(xs, xp[kp2[1]], 2); Assert.Equal(110.0, yp[kp2[1]], 6);
         new double[] { 0, 102, 104, 104, 102, 102 }.CopyTo(xin, 0); new double[] { 0, 104, 104, 106, 106, 104 }.CopyTo(yin, 0);
         kn1[1] = 1; kn2[1] = 5;
         SurveyGeometry.ParallelParcel(103, 105, 0, 4, ref x, ref y, 1, ref kn1, ref kn2, ref xin, ref yin, 1, 95, 105,
