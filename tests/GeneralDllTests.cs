@@ -102,7 +102,7 @@ public class GeneralDllTests
     [Fact]
     public void Cogo_PerpendicularResectionsAndInverse()
     {
-        // base 100,100 -> 110,100; side 1 is the left of the base, 2 the right
+        // base 100,100 -> 110,100; side 1 lies at the base azimuth + 90 deg, side 2 at - 90 deg
         SurveyGeometry.Perpendicular(1, 100, 100, 110, 100, 4, 3, out double xt, out double yt);
         Assert.Equal(104.0, xt, 5); Assert.Equal(103.0, yt, 5);
         // angles as DDDMMSS: 45 deg at both ends
@@ -337,6 +337,8 @@ public class GeneralDllTests
         Assert.Equal(5.0, Toler("10-2-3", 0), 9);
         Assert.Equal(202.0, Toler("(A+1)*2", 100), 9);
         Assert.Equal(300.0, Toler("A*(1+2)", 100), 9);
+        Assert.Equal(10.0, Toler("2*(SQRT(A)+1)", 16), 9);
+        Assert.Equal(2.0, Toler("(A+1)/(A-1)", 3), 9);
         // a symbol outside the formula alphabet gives no tolerance
         Assert.Equal(0.0, Toler("2*X", 1));
         // the parts: brackets, operators outside them and the values that follow the operators
@@ -407,7 +409,7 @@ public class GeneralDllTests
     }
 
     [Fact]
-    public void Photogrammetry_ResectionsAbsoluteOrientationAndPolynom()
+    public void Photogrammetry_IntersectionAbsoluteOrientationAndPolynom()
     {
         const int N = 50;
         double fk = 100;
@@ -417,17 +419,6 @@ public class GeneralDllTests
         SurveyGeometry.DirectResection(fk, 0, 0, 1000, 0, 0, 0, 500, 0, 1000, 0, 0, 0, 2, xl, yl, xr, yr, ref X, ref Y, ref Z);
         Assert.Equal(200.0, X[1], 6); Assert.Equal(100.0, Y[1], 6); Assert.Equal(0.0, Z[1], 6);
         Assert.Equal(300.0, X[2], 6); Assert.Equal(-50.0, Y[2], 6); Assert.Equal(20.0, Z[2], 6);
-        // the station and angles of the first photo found back from five ground points and a rough start
-        double[] gx = { 0, 100, -200, 150, -120, 30 }, gy = { 0, 120, 80, -160, -90, 10 }, gz = { 0, 10, 0, 20, 5, 15 };
-        double[] it = new double[6], jt = new double[6];
-        for (int i = 1; i <= 5; i++) { it[i] = fk * gx[i] / (1000 - gz[i]); jt[i] = fk * gy[i] / (1000 - gz[i]); }
-        double e1 = 0.02, e2 = -0.01, e3 = 0.03, xs = 20, ys = -15, zs = 950;
-        SurveyGeometry.InverseResection(fk, 5, ref gx, ref gy, ref gz, it, jt, ref e1, ref e2, ref e3, ref xs, ref ys, ref zs,
-            out double o1, out double o2, out double o3, out double xo, out double yo, out double zo, out int kpr);
-        Assert.InRange(kpr, 1, 19);
-        Assert.Equal(0.0, xo, 4); Assert.Equal(0.0, yo, 4); Assert.Equal(1000.0, zo, 4);
-        Assert.Equal(0.0, o1, 6); Assert.Equal(0.0, o2, 6); Assert.Equal(0.0, o3, 6);
-        Assert.Equal(100.0, gx[1]);
         // model = ground turned 30 deg, halved and shifted; four control points bring all five back
         string[] gn = new string[N], pn = new string[N];
         new[] { "", "A", "B", "C", "D" }.CopyTo(gn, 0); new[] { "", "A", "B", "C", "D", "E" }.CopyTo(pn, 0);
@@ -460,8 +451,7 @@ public class GeneralDllTests
         for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
     }
 
-    // Closes every open form (a MessageBox or a dialog) from a timer while the modal loop runs;
-    // returns how many were closed.
+    // Closes every message box from a timer while the call's modal loop runs; returns how many.
     static int CloseDialogsDuring(Action act)
     {
         int closed = 0;
@@ -469,7 +459,8 @@ public class GeneralDllTests
         t.Tick += (s, e) =>
         {
             var forms = System.Windows.Forms.Application.OpenForms;
-            for (int i = forms.Count - 1; i >= 0; i--) { forms[i].Close(); closed++; }
+            for (int i = forms.Count - 1; i >= 0; i--)
+                if (forms[i].GetType().Name.Contains("MessageBox")) { forms[i].Close(); closed++; }
         };
         t.Start();
         try { act(); } finally { t.Stop(); t.Dispose(); }
@@ -675,5 +666,217 @@ public class GeneralDllTests
         AnswerForm(new[] { "9", "4" }, 0, "Cancel",
             () => SurveyGeometry.FormCreate(3, out iRadio, out rRad, out pRad, out sForm, out pForm, "12.5", ""));
         Assert.Equal(0.0, rRad); Assert.Equal(0.0, pRad); Assert.Equal("", sForm); Assert.Equal("", pForm);
+    }
+
+    [Fact]
+    public void BadInput_MessageAndNoResult()
+    {
+        int ic = 5;
+        double d = 1;
+        Assert.Equal(1, CloseDialogsDuring(() => SurveyGeometry.CoorWin(double.NaN, 0, 100, 50, 1000, 800, out d, out _, out _,
+            out _, out _, out _, out _, out _, out _, out _, out ic)));
+        Assert.Equal(-99, ic); Assert.Equal(0.0, d);
+        double xm = 1, ym = 1;
+        Assert.Equal(1, CloseDialogsDuring(() => SurveyGeometry.TwoLine(double.NaN, 0, 0, 10, 10, 10, 10, 0, out xm, out ym, 1)));
+        Assert.Equal(0.0, xm); Assert.Equal(0.0, ym);
+        // Arc_3Pnt needs room for five points in x, y
+        int kt = -1, il = 0;
+        double[] xa = new double[100], ya = new double[100];
+        Assert.Equal(1, CloseDialogsDuring(() => SurveyGeometry.Arc_3Pnt(new double[] { 100, 110, 120 }, new double[] { 100, 110, 100 },
+            out _, out _, out _, out kt, ref xa, ref ya, ref il)));
+        Assert.Equal(0, kt);
+    }
+
+    [Fact]
+    public void Fillet_ParallelCrossingAndUngivenRadius()
+    {
+        double[] xa = new double[3000], ya = new double[3000], xt = new double[10], yt = new double[10];
+        SurveyGeometry.Fillet(1, 100, 100, 120, 100, 100, 110, 120, 110, 0, 0, out double r, out double xc, out double yc,
+            out int kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, r, 6); Assert.Equal(100.0, xc, 5); Assert.Equal(105.0, yc, 5);
+        Assert.Equal(95.0, xt[1], 5); Assert.Equal(105.0, yt[1], 5);
+        Assert.Equal(100.0, xa[0], 5); Assert.Equal(100.0, ya[0], 5); Assert.Equal(110.0, ya[kt], 5);
+        // crossing lines, given in either direction: the longer parts are kept and rounded off at the corner
+        foreach (var l in new[] { new double[] { 100, 120, 100, 95, 95, 100, 120, 100 }, new double[] { 100, 95, 100, 120, 120, 100, 95, 100 } })
+        {
+            SurveyGeometry.Fillet(1, l[0], l[1], l[2], l[3], l[4], l[5], l[6], l[7], 0, 5, out r, out xc, out yc,
+                out kt, ref xa, ref ya, ref xt, ref yt);
+            Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
+            Assert.Equal(100.0, xt[0], 5); Assert.Equal(105.0, yt[0], 5); Assert.Equal(105.0, xt[2], 5); Assert.Equal(100.0, yt[2], 5);
+        }
+        // one line runs past the corner, the other stops 3 m short; both far ends 20 m away
+        SurveyGeometry.Fillet(1, 100, 95, 100, 120, 103, 100, 120, 100, 0, 5, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5); Assert.Equal(105.0, yt[0], 5);
+        // no radius given: the arc touches the line end farther from the corner (5 m)
+        SurveyGeometry.Fillet(1, 100, 120, 100, 103, 105, 100, 120, 100, 0, 0, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, r, 5); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
+    }
+
+    [Fact]
+    public void PointFile_CancelledDialogAndRejectedLines()
+    {
+        const int N = 20;
+        string[] nm = new string[N], nh = new string[N];
+        double[] x = new double[N], y = new double[N], z = new double[N], xh = new double[N], yh = new double[N], zh = new double[N];
+        int[] c1 = new int[N], c2 = new int[N];
+        int kp = 0, ki = 0, kh = 0, ic = 0;
+        AnswerForm(new string[0], 0, "Cancel", () => SurveyGeometry.PointsInput(out kp, out ki, nm, x, y, z, c1, c2, out kh,
+            nh, xh, yh, zh, out _, out _, out _, out _, out _, out _, out ic));
+        Assert.Equal(-99, ic); Assert.Equal(-1, kp);
+        // a coordinate without a decimal point and a one-word line reject the whole file, with a warning
+        string txt = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "g001b_bad_" + Guid.NewGuid().ToString("N") + ".txt");
+        System.IO.File.WriteAllText(txt, "P1 100.0 200.0\nP2 110 200.0\nlonely\n");
+        int boxes = 0;
+        OpenFileDuring(txt, () => boxes = CloseDialogsDuring(() => SurveyGeometry.PointsInput(out kp, out ki, nm, x, y, z, c1, c2,
+            out kh, nh, xh, yh, zh, out _, out _, out _, out _, out _, out _, out ic)));
+        System.IO.File.Delete(txt);
+        Assert.Equal(1, boxes); Assert.Equal(-1, ic); Assert.Equal(-1, kp);
+    }
+
+    [Fact]
+    public void CadastreTopology_PolylineAndArcKeepTheirVerticesWhenCut()
+    {
+        const int N = 100;
+        var panel = new System.Windows.Forms.StatusBarPanel();
+        // polyline (100,100)-(110,100)-(110,110)-(120,110) with nodes inside segments 1 and 2, on a vertex and at the end
+        double[] x = new double[N], y = new double[N];
+        new double[] { 0, 100, 110, 110, 120 }.CopyTo(x, 0); new double[] { 0, 100, 100, 110, 110 }.CopyTo(y, 0);
+        int[] k1 = new int[N], k2 = new int[N]; k1[1] = 1; k2[1] = 4;
+        double[] rad = new double[N], xnd = new double[N], ynd = new double[N];
+        new double[] { 0, 110, 120, 105, 110 }.CopyTo(xnd, 0); new double[] { 0, 105, 110, 100, 100 }.CopyTo(ynd, 0);
+        double[] rN = new double[N], xn = new double[N], yn = new double[N];
+        int[] kn1 = new int[N], kn2 = new int[N], kn = new int[N];
+        SurveyGeometry.LineDivide(1, ref rad, ref k1, ref k2, ref x, ref y, 4, ref xnd, ref ynd, out int kNew, ref rN,
+            ref kn1, ref kn2, ref kn, ref xn, ref yn, 0.01, panel);
+        Assert.Equal("[100,100 105,100][105,100 110,100][110,100 110,105][110,105 110,110 120,110]", Lines(kNew, kn1, kn2, xn, yn));
+        // an arc (radius > 0) is cut only at the points on its vertices and keeps its radius
+        new double[] { 0, 100, 105, 110, 115, 120 }.CopyTo(x, 0); new double[] { 0, 100, 103, 104, 103, 100 }.CopyTo(y, 0);
+        k1[1] = 1; k2[1] = 5; rad[1] = 50;
+        int kL = 1;
+        double[] px = new double[N], py = new double[N];
+        new double[] { 100, 110, 120 }.CopyTo(px, 0); new double[] { 100, 104, 100 }.CopyTo(py, 0);
+        double[] pW = new double[N], xW1 = new double[N], yW1 = new double[N], xW = new double[N], yW = new double[N], zW = new double[N];
+        int[] kt1 = new int[N], kt2 = new int[N], n1 = new int[N], n2 = new int[N];
+        SurveyGeometry.LineTopoline(0.01, 2, ref px, ref py, ref kL, ref rad, ref k1, ref k2, ref x, ref y, out int g, ref pW,
+            ref kt1, ref kt2, ref xW1, ref yW1, ref n1, ref n2, ref xW, ref yW, ref zW, panel);
+        Assert.Equal("[100,100 105,103 110,104][110,104 115,103 120,100]", Lines(g, kt1, kt2, xW1, yW1));
+        Assert.Equal(50.0, pW[2]);
+    }
+
+    [Fact]
+    public void Photogrammetry_TiltedPhotoAndMirroredModel()
+    {
+        const int N = 50;
+        // image coordinates of five points seen from (50,-30,1000) with angles 0.02, -0.03, 0.1
+        double fk = 100;
+        SurveyGeometry.DirCosin(0.02, -0.03, 0.1, out double a1, out double a2, out double a3, out double b1, out double b2,
+            out double b3, out double c1, out double c2, out double c3);
+        double[] gx = { 0, 100, -200, 150, -120, 30 }, gy = { 0, 120, 80, -160, -90, 10 }, gz = { 0, 10, 0, 20, 5, 15 };
+        double[] it = new double[6], jt = new double[6];
+        for (int k = 1; k <= 5; k++)
+        {
+            double m = gx[k] - 50, n = gy[k] + 30, p = gz[k] - 1000, w = a3 * m + b3 * n + c3 * p;
+            it[k] = -fk * (a1 * m + b1 * n + c1 * p) / w;
+            jt[k] = -fk * (a2 * m + b2 * n + c2 * p) / w;
+        }
+        double e1 = 0, e2 = 0, e3 = 0, xs = 0, ys = 0, zs = 900;
+        SurveyGeometry.InverseResection(fk, 5, ref gx, ref gy, ref gz, it, jt, ref e1, ref e2, ref e3, ref xs, ref ys, ref zs,
+            out double o1, out double o2, out double o3, out double xo, out double yo, out double zo, out int kpr);
+        Assert.Equal(50.0, xo, 4); Assert.Equal(-30.0, yo, 4); Assert.Equal(1000.0, zo, 4);
+        Assert.Equal(0.02, o1, 6); Assert.Equal(-0.03, o2, 6); Assert.Equal(0.1, o3, 6);
+        Assert.Equal(100.0, gx[1]);
+        // a model with x and y exchanged (a mirror): the swapped variant is chosen
+        string[] gn = new string[N], pn = new string[N];
+        new[] { "", "A", "B", "C", "D" }.CopyTo(gn, 0); new[] { "", "A", "B", "C", "D", "E" }.CopyTo(pn, 0);
+        double[] PX = { 0, 1000, 1200, 1150, 980, 1100 }, PY = { 0, 2000, 2050, 2250, 2200, 2100 }, PZ = { 0, 100, 110, 120, 105, 108 };
+        double[] cx = new double[N], cy = new double[N], cz = new double[N];
+        Array.Copy(PX, cx, 5); Array.Copy(PY, cy, 5); Array.Copy(PZ, cz, 5);
+        double[] mx = new double[N], my = new double[N], mz = new double[N];
+        for (int i = 1; i <= 5; i++) { my[i] = 0.5 * (PX[i] - 1000) + 10; mx[i] = 0.5 * (PY[i] - 2000) + 20; mz[i] = 0.5 * (PZ[i] - 100) + 5; }
+        string[] dn = new string[N], fn = new string[N], nf = new string[N];
+        double[] xd = new double[N], yd = new double[N], xf = new double[N], yf = new double[N], zf = new double[N];
+        double[] xF = new double[N], yF = new double[N], zF = new double[N];
+        SurveyGeometry.AbsOrient(4, gn, cx, cy, cz, 5, pn, mx, my, mz, ref dn, ref xd, ref yd, ref fn, ref xf, ref yf, ref zf,
+            out int kFin, ref nf, ref xF, ref yF, ref zF);
+        Assert.Equal(5, kFin);
+        for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
+    }
+
+    [Fact]
+    public void ParcelSubdivision_CircleInsideCutMissingAndRoundedSumTooBig()
+    {
+        const int N = 2000;
+        double[] x = new double[N], y = new double[N], xin = new double[N], yin = new double[N];
+        new double[] { 100, 120, 120, 100, 100 }.CopyTo(x, 0); new double[] { 100, 100, 110, 110, 100 }.CopyTo(y, 0);
+        int[] kn1 = new int[N], kn2 = new int[N], kp1 = new int[N], kp2 = new int[N];
+        double[] oR = new double[N], xp = new double[N], yp = new double[N], xr = new double[N], yr = new double[N],
+            sr = new double[N], xa = new double[N], ya = new double[N];
+        // a circle of radius 2 about (110,105) lies wholly inside: two half circles
+        SurveyGeometry.ParallelParcel(112, 105, 0, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin, 1, 110, 105,
+            out int kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        Assert.Equal(2, kLin); Assert.Equal(2.0, oR[1], 6); Assert.Equal(2.0, oR[2], 6);
+        Assert.Equal(xp[kp2[1]], xp[kp1[2]]); Assert.Equal(xp[kp1[1]], xp[kp2[2]]);
+        // an arc about (95,105) starting outside: one piece from the bottom to the top side, two around an inner parcel
+        SurveyGeometry.ParallelParcel(103, 105, 0, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin, 1, 95, 105,
+            out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        double xs = 95 + Math.Sqrt(39);
+        Assert.Equal(1, kLin); Assert.Equal(8.0, oR[1], 6);
+        Assert.Equal(xs, xp[kp1[1]], 2); Assert.Equal(100.0, yp[kp1[1]], 6); Assert.Equal(xs, xp[kp2[1]], 2); Assert.Equal(110.0, yp[kp2[1]], 6);
+        new double[] { 0, 102, 104, 104, 102, 102 }.CopyTo(xin, 0); new double[] { 0, 104, 104, 106, 106, 104 }.CopyTo(yin, 0);
+        kn1[1] = 1; kn2[1] = 5;
+        SurveyGeometry.ParallelParcel(103, 105, 0, 4, ref x, ref y, 1, ref kn1, ref kn2, ref xin, ref yin, 1, 95, 105,
+            out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        Assert.Equal(2, kLin);
+        Assert.Equal(104.0, yp[kp2[1]], 6); Assert.Equal(106.0, yp[kp1[2]], 6);
+        // a cut that misses the parcel
+        SurveyGeometry.ParallelParcel(130, 105, Math.PI / 2, 4, ref x, ref y, 0, ref kn1, ref kn2, ref xin, ref yin, 0, 0, 0,
+            out kLin, ref oR, ref kp1, ref kp2, ref xp, ref yp, ref xr, ref yr, ref sr, ref xa, ref ya);
+        Assert.Equal(0, kLin);
+        // rounded parcels sum to 1.01 ha: 0.01 comes off the first
+        double[] ac = { 0, 3350, 3350, 3300, 0, 0 }, dC = new double[6], dL = new double[6];
+        SurveyGeometry.Equal_Area(2, 2, 10000, 10000, 3, ac, (double[])ac.Clone(), dC, dL);
+        Assert.Equal(new[] { 0.33, 0.34, 0.33 }, new[] { dC[1], dC[2], dC[3] }.Select(v => Math.Round(v, 9)));
+    }
+
+    [Fact]
+    public void LengthenLine_ArcRunsOnAlongItsCircleToTheNextLine()
+    {
+        const int N = 400;
+        int[] k1 = new int[N], k2 = new int[N];
+        double[] rd0 = new double[N], xr0 = new double[N], yr0 = new double[N], x = new double[N], y = new double[N];
+        // upper half circle about (105,100), radius 5, from (100,100) to (110,100); a line x = 108 below it
+        int n = 0;
+        for (int i = 0; i <= 20; i++) { n++; x[n] = 105 + 5 * Math.Cos(Math.PI * (1 - i / 20.0)); y[n] = 100 + 5 * Math.Sin(Math.PI * (1 - i / 20.0)); }
+        k1[1] = 1; k2[1] = n; rd0[1] = 5; xr0[1] = 105; yr0[1] = 100;
+        x[n + 1] = 108; y[n + 1] = 90; x[n + 2] = 108; y[n + 2] = 99; k1[2] = n + 1; k2[2] = n + 2;
+        double[] xp = new double[N], yp = new double[N], xr = new double[N], yr = new double[N];
+        SurveyGeometry.LengthenLine(110.2, 100.2, 2, ref k1, ref k2, ref rd0, ref xr0, ref yr0, ref x, ref y, out double rd,
+            out double xrd, out double yrd, out int kp, ref xp, ref yp, ref xr, ref yr, out double xs, out double ys);
+        Assert.Equal(5.0, rd, 5); Assert.Equal(105.0, xrd, 5); Assert.Equal(100.0, yrd, 5);
+        Assert.Equal(110.0, xp[0], 6); Assert.Equal(100.0, yp[0], 6);
+        Assert.Equal(108.0, xs, 3); Assert.Equal(96.0, ys, 2);
+        for (int i = 0; i <= kp; i++) Assert.Equal(5.0, Math.Sqrt((xp[i] - 105) * (xp[i] - 105) + (yp[i] - 100) * (yp[i] - 100)), 2);
+    }
+
+    [Fact]
+    public void CadastreTopology_DangleChainGoesPieceByPiece()
+    {
+        const int N = 100;
+        double[] x = new double[N], y = new double[N], rd = new double[N];
+        int[] k1 = new int[N], k2 = new int[N];
+        // a triangle and a two-piece tail from its corner (100,100)
+        double[][] l = { new double[] { 100, 100, 110, 100 }, new double[] { 110, 100, 105, 110 }, new double[] { 105, 110, 100, 100 },
+            new double[] { 100, 100, 95, 95 }, new double[] { 95, 95, 90, 95 } };
+        for (int i = 0; i < 5; i++)
+        {
+            k1[i + 1] = 2 * i + 1; k2[i + 1] = 2 * i + 2;
+            x[2 * i + 1] = l[i][0]; y[2 * i + 1] = l[i][1]; x[2 * i + 2] = l[i][2]; y[2 * i + 2] = l[i][3];
+        }
+        double[] x2 = new double[N], y2 = new double[N], rd2 = new double[N];
+        int[] kt1 = new int[N], kt2 = new int[N], nLin = new int[N], ktt = new int[N];
+        SurveyGeometry.DangleDelete(5, ref rd, ref k1, ref k2, ref x, ref y, out int kL2, ref rd2, ref kt1, ref kt2, ref x2, ref y2,
+            0.01, out int kDan, ref nLin, ref ktt);
+        Assert.Equal(2, kDan); Assert.Equal(new[] { 5, 4 }, new[] { nLin[1], nLin[2] });
+        Assert.Equal("[100,100 110,100][110,100 105,110][105,110 100,100]", Lines(kL2, kt1, kt2, x2, y2));
     }
 }

@@ -417,8 +417,11 @@ namespace GeneralDll { public partial class SurveyGeometry
             }
             if (d12 > d23)
             {
-                x2 = xp;
-                y2 = yp;
+                // the corner becomes the first end, as the arc below starts from x1, y1
+                x2 = x1;
+                y2 = y1;
+                x1 = xp;
+                y1 = yp;
             }
 
             ux = xp - x3;
@@ -434,8 +437,10 @@ namespace GeneralDll { public partial class SurveyGeometry
             }
             if (d12 > d23)
             {
-                x4 = xp;
-                y4 = yp;
+                x4 = x3;
+                y4 = y3;
+                x3 = xp;
+                y3 = yp;
             }
 
             ux = x2 - x1;
@@ -707,7 +712,7 @@ namespace GeneralDll { public partial class SurveyGeometry
         ux = xp - x4;
         uy = yp - y4;
         d23 = Math.Sqrt(ux * ux + uy * uy);
-        if (d12 < d23)
+        if (d12 <= d23)    // equal ends must set h too
         {
             h = d12;
             x4 = xp + d12 * Math.Cos(t2);
