@@ -252,7 +252,7 @@ namespace GeneralDll
 			if (m > 0)
 			{
 				j = -4;
-				for (i = 2; i <= m; i++)
+				for (i = 1; i <= m; i++)
 				{
 					panel.Text = "Wait.........TIN building-" + Convert.ToString(i);
 					j += 5;
