@@ -1656,6 +1656,7 @@ ref int iLong, ref double[] xa, ref double[] ya)
                                 nTriang[2] = nTriang[3];
                                 xTriang[2] = xTriang[3];
                                 yTriang[2] = yTriang[3];
+                                zTriang[2] = zTriang[3];
                             }
                         }
                         else

@@ -382,7 +382,7 @@ namespace GeneralDll
             // Замкнутая ломаная x,y[0..kLast], смещенная на dist:
             // iMode = 1 - наружу (охват точек контура), 2 - внутрь.
             // Результат xOut,yOut[0..kOut], xOut[kOut] = xOut[0].
-            double x2, y2, angx, param, sArea, XN, YN, PI = 3.1415926;
+            double x2, y2, angx, param, sArea, dl, cs, XN, YN;
             int i, kv, l_prev, l_next;
 
             kOut = 0;
@@ -420,23 +420,35 @@ namespace GeneralDll
                 l_next = i + 1;
                 if (i == 0) l_prev = kv;
                 if (i == kv) l_next = 0;
-                x2 = x[l_next] - x[l_prev];
-                y2 = y[l_next] - y[l_prev];
-                angx = Math.Atan2(y2, x2);
-                if (angx < 0)
-                    angx = angx + 2 * PI;
-                param = angx + 0.5 * PI;
-                if (param >= 2 * PI)
-                    param = param - 2 * PI;
-                if (sArea > 0)
+                // Биссектриса нормалей двух сторон вершины: каждая сторона
+                // смещается ровно на dist
+                angx = Math.Atan2(y[i] - y[l_prev], x[i] - x[l_prev]);
+                param = Math.Atan2(y[l_next] - y[i], x[l_next] - x[i]);
+                x2 = -Math.Sin(angx) - Math.Sin(param);
+                y2 = Math.Cos(angx) + Math.Cos(param);
+                dl = Math.Sqrt(x2 * x2 + y2 * y2);
+                cs = 1;
+                if (dl < 0.001)
                 {
-                    XN = x[i] + dist * Math.Cos(param);
-                    YN = y[i] + dist * Math.Sin(param);
+                    x2 = -Math.Sin(angx);
+                    y2 = Math.Cos(angx);
                 }
                 else
                 {
-                    XN = x[i] - dist * Math.Cos(param);
-                    YN = y[i] - dist * Math.Sin(param);
+                    x2 = x2 / dl;
+                    y2 = y2 / dl;
+                    cs = -x2 * Math.Sin(angx) + y2 * Math.Cos(angx);
+                    if (cs < 0.1) cs = 0.1;
+                }
+                if (sArea > 0)
+                {
+                    XN = x[i] + dist / cs * x2;
+                    YN = y[i] + dist / cs * y2;
+                }
+                else
+                {
+                    XN = x[i] - dist / cs * x2;
+                    YN = y[i] - dist / cs * y2;
                 }
                 xOut[i] = XN;
                 yOut[i] = YN;

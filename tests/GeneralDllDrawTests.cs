@@ -1,0 +1,107 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Windows.Forms;
+using GeneralDll;
+using Xunit;
+
+public class GeneralDllDrawTests
+{
+    static int[] I(int n = 6000) { return new int[n]; }
+    static double[] D(int n = 6000) { return new double[n]; }
+
+    // Points on an (n+1) x (n+1) grid of step 2 (inner ones slightly shifted), z = x + 2y; the
+    // border runs through all the outer points.
+    static int Grid(int n, double[] x, double[] y, double[] z, double[] xB, double[] yB, out int kB)
+    {
+        int k = -1;
+        for (int i = 0; i <= n; i++)
+            for (int j = 0; j <= n; j++)
+            {
+                k++;
+                bool edge = i == 0 || j == 0 || i == n || j == n;
+                x[k] = 0.37 + 2 * i + (edge ? 0 : 0.13 * ((i * 7 + j * 3) % 5) - 0.26);
+                y[k] = 0.41 + 2 * j + (edge ? 0 : 0.11 * ((i * 3 + j * 5) % 5) - 0.22);
+                z[k] = x[k] + 2 * y[k];
+            }
+        kB = -1;
+        for (int i = 0; i < 4 * n; i++)
+        {
+            int s = i / n, r = i % n;
+            kB++;
+            xB[kB] = 0.37 + 2 * (s == 0 ? r : s == 1 ? n : s == 2 ? n - r : 0);
+            yB[kB] = 0.41 + 2 * (s == 0 ? 0 : s == 1 ? r : s == 2 ? n : n - r);
+        }
+        kB++;
+        xB[kB] = xB[0];
+        yB[kB] = yB[0];
+        return k;
+    }
+
+    // Triangles (four entries each, from index 1) must cover the square 0.37..20.37 x 0.41..20.41
+    // without overlap and carry z = x + 2y at every vertex.
+    static void CheckTin(int kTre, double[] x, double[] y, double[] z, double side)
+    {
+        Assert.True(kTre > 0);
+        double area = 0;
+        for (int t = 1; t + 3 <= kTre; t += 4)
+        {
+            area += 0.5 * Math.Abs((x[t + 1] - x[t]) * (y[t + 2] - y[t]) - (x[t + 2] - x[t]) * (y[t + 1] - y[t]));
+            for (int v = 0; v < 4; v++)
+                Assert.Equal(x[t + v] + 2 * y[t + v], z[t + v], 6);
+        }
+        Assert.Equal(side * side, area, 3);
+    }
+
+    [Fact]
+    public void Tin_CreateCoversTheBorderedArea()
+    {
+        double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D();
+        int kB, kSqu, kTre;
+        int kPnt = Grid(10, xPnt, yPnt, zPnt, xB, yB, out kB);
+        int[] nTre = I(); double[] xTre = D(), yTre = D(), zTre = D();
+        string fa = Path.GetTempFileName();
+        SurveyGeometry.TinCreate(fa, kB, xB, yB, kPnt, I(), xPnt, yPnt, zPnt, out kSqu, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), out kTre, nTre, xTre, yTre, zTre,
+            I(), D(), D(), D(), I(), I(), I(), D(), D(), D(), D(), D(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), D(), D(), 6000, new StatusBarPanel());
+        File.Delete(fa);
+        Assert.Equal(800, kTre);
+        CheckTin(kTre, xTre, yTre, zTre, 20);
+
+        // Fewer than six points: DivideArea refuses, no triangles.
+        fa = Path.GetTempFileName();
+        SurveyGeometry.TinCreate(fa, 4, new double[] { 0, 9, 9, 0, 0, 0 }, new double[] { 0, 0, 9, 9, 0, 0 }, 3, I(), new double[] { 0, 9, 9, 0, 0, 0 }, new double[] { 0, 0, 9, 9, 0, 0 }, D(), out kSqu, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), out kTre, nTre, xTre, yTre, zTre,
+            I(), D(), D(), D(), I(), I(), I(), D(), D(), D(), D(), D(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), D(), D(), 6000, new StatusBarPanel());
+        File.Delete(fa);
+        Assert.Equal(0, kTre);
+    }
+
+    static void Delone(int kB, double[] xB, double[] yB, int kPnt, double[] xPnt, double[] yPnt, double[] zPnt,
+        out int kTre, double[] xTre, double[] yTre, double[] zTre)
+    {
+        SurveyGeometry.TinDelone(kB, I(), xB, yB, D(), kPnt, I(), xPnt, yPnt, zPnt, out kTre, I(), xTre, yTre, zTre,
+            I(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(),
+            I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), I(), D(),
+            D(), D(), I(), D(), D(), D(), D(), D(), new StatusBarPanel());
+    }
+
+    [Fact]
+    public void Tin_DeloneCoversTheBorderedArea()
+    {
+        // 121 points: a 3 x 3 lattice, so one horizontal strip, one vertical cut (TreIntersect)
+        // and four cells filled through PolyParallel.
+        double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
+        int kB, kTre;
+        int kPnt = Grid(10, xPnt, yPnt, zPnt, xB, yB, out kB);
+        Delone(kB, xB, yB, kPnt, xPnt, yPnt, zPnt, out kTre, xTre, yTre, zTre);
+        Assert.Equal(800, kTre);
+        CheckTin(kTre, xTre, yTre, zTre, 20);
+
+        // Four points: one lattice cell, two triangles.
+        double[] px = { 0.3, 10.3, 10.3, 0.3, 0.3, 0 }, py = { 0.4, 0.4, 10.4, 10.4, 0.4, 0 };
+        Array.Copy(px, xPnt, 6); Array.Copy(py, yPnt, 6); Array.Copy(px, xB, 6); Array.Copy(py, yB, 6);
+        for (int i = 0; i < 4; i++) zPnt[i] = px[i] + 2 * py[i];
+        Delone(4, xB, yB, 3, xPnt, yPnt, zPnt, out kTre, xTre, yTre, zTre);
+        Assert.Equal(8, kTre);
+    }
+}
