@@ -104,4 +104,42 @@ public class GeneralDllDrawTests
         Delone(4, xB, yB, 3, xPnt, yPnt, zPnt, out kTre, xTre, yTre, zTre);
         Assert.Equal(8, kTre);
     }
+
+    // Two triangles over the square 0..10 (four entries each from index 1), z = x + 2y.
+    static double[] tx = { 0, 0, 10, 10, 0, 0, 10, 0, 0 }, ty = { 0, 0, 0, 10, 0, 0, 10, 10, 0 };
+    static double[] tz = { 0, 0, 10, 30, 0, 0, 30, 20, 0 };
+
+    [Fact]
+    public void Lattice_NodesTakeTheTinHeight()
+    {
+        int kLat, kx, ky;
+        double[] xLat = D(100), yLat = D(100), zLat = D(100);
+        SurveyGeometry.Lattice(2.5, 8, tx, ty, tz, out kLat, out kx, out ky, xLat, yLat, zLat, 1);
+        Assert.Equal(6, kx);
+        Assert.Equal(6, ky);
+        Assert.Equal(36, kLat);
+        Assert.Equal(-0.25, xLat[1], 6);
+        Assert.Equal(2.25, yLat[7], 6);
+        for (int i = 1; i <= kLat; i++)
+        {
+            bool inside = xLat[i] > 0 && xLat[i] < 10 && yLat[i] > 0 && yLat[i] < 10;
+            Assert.Equal(inside ? xLat[i] + 2 * yLat[i] : 0, zLat[i], 6);
+        }
+
+        // LatGrid: the extent rounded and widened by 1, then the step.
+        SurveyGeometry.LatGrid(5, 3, new double[] { 0.2, 9.6, 9.6, 0.2 }, new double[] { 0.1, 0.1, 4.8, 4.8 }, out kx, xLat, out ky, yLat);
+        Assert.Equal(new[] { -1.0, 4, 9, 14 }, new[] { xLat[1], xLat[2], xLat[3], xLat[4] });
+        Assert.Equal(4, kx);
+        Assert.Equal(3, ky);
+
+        // LatticeHeight: given nodes get the height of the triangle they fall in, outside 0.
+        kLat = 3;
+        xLat[1] = 7; yLat[1] = 2; xLat[2] = 3; yLat[2] = 8; xLat[3] = 12; yLat[3] = 5;
+        SurveyGeometry.LatticeHeight(8, tx, ty, tz, ref kLat, ref xLat, ref yLat, ref zLat);
+        Assert.Equal(new[] { 11.0, 19, 0 }, new[] { zLat[1], zLat[2], zLat[3] });
+        // Without a whole triangle nothing is computed.
+        zLat[1] = -5;
+        SurveyGeometry.LatticeHeight(3, tx, ty, tz, ref kLat, ref xLat, ref yLat, ref zLat);
+        Assert.Equal(-5, zLat[1]);
+    }
 }
