@@ -54,26 +54,30 @@ public class GeneralDllDrawTests
         Assert.Equal(side * side, area, 3);
     }
 
+    static int Create(int kB, double[] xB, double[] yB, int kPnt, double[] xPnt, double[] yPnt, double[] zPnt,
+        double[] xTre, double[] yTre, double[] zTre)
+    {
+        int kSqu, kTre;
+        string fa = Path.GetTempFileName();
+        SurveyGeometry.TinCreate(fa, kB, xB, yB, kPnt, I(), xPnt, yPnt, zPnt, out kSqu, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), out kTre, I(), xTre, yTre, zTre,
+            I(), D(), D(), D(), I(), I(), I(), D(), D(), D(), D(), D(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), D(), D(), 6000, new StatusBarPanel());
+        File.Delete(fa);
+        return kTre;
+    }
+
     [Fact]
     public void Tin_CreateCoversTheBorderedArea()
     {
-        double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D();
-        int kB, kSqu, kTre;
+        double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
+        int kB;
         int kPnt = Grid(10, xPnt, yPnt, zPnt, xB, yB, out kB);
-        int[] nTre = I(); double[] xTre = D(), yTre = D(), zTre = D();
-        string fa = Path.GetTempFileName();
-        SurveyGeometry.TinCreate(fa, kB, xB, yB, kPnt, I(), xPnt, yPnt, zPnt, out kSqu, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), out kTre, nTre, xTre, yTre, zTre,
-            I(), D(), D(), D(), I(), I(), I(), D(), D(), D(), D(), D(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), D(), D(), 6000, new StatusBarPanel());
-        File.Delete(fa);
+        int kTre = Create(kB, xB, yB, kPnt, xPnt, yPnt, zPnt, xTre, yTre, zTre);
         Assert.Equal(800, kTre);
         CheckTin(kTre, xTre, yTre, zTre, 20);
 
         // Fewer than six points: DivideArea refuses, no triangles.
-        fa = Path.GetTempFileName();
-        SurveyGeometry.TinCreate(fa, 4, new double[] { 0, 9, 9, 0, 0, 0 }, new double[] { 0, 0, 9, 9, 0, 0 }, 3, I(), new double[] { 0, 9, 9, 0, 0, 0 }, new double[] { 0, 0, 9, 9, 0, 0 }, D(), out kSqu, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), out kTre, nTre, xTre, yTre, zTre,
-            I(), D(), D(), D(), I(), I(), I(), D(), D(), D(), D(), D(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), D(), D(), 6000, new StatusBarPanel());
-        File.Delete(fa);
-        Assert.Equal(0, kTre);
+        double[] sq = { 0, 9, 9, 0, 0, 0 }, sy = { 0, 0, 9, 9, 0, 0 };
+        Assert.Equal(0, Create(4, sq, sy, 3, sq, sy, D(), xTre, yTre, zTre));
     }
 
     static void Delone(int kB, double[] xB, double[] yB, int kPnt, double[] xPnt, double[] yPnt, double[] zPnt,
@@ -141,5 +145,67 @@ public class GeneralDllDrawTests
         zLat[1] = -5;
         SurveyGeometry.LatticeHeight(3, tx, ty, tz, ref kLat, ref xLat, ref yLat, ref zLat);
         Assert.Equal(-5, zLat[1]);
+    }
+
+    [Fact]
+    public void Contours_FromTinToFileSmoothedAndClipped()
+    {
+        double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
+        int kB, kz;
+        int kPnt = Grid(10, xPnt, yPnt, zPnt, xB, yB, out kB);
+        int kTre = Create(kB, xB, yB, kPnt, xPnt, yPnt, zPnt, xTre, yTre, zTre);
+        double[] zcon = D(), xg = D(), yg = D();
+        int[] k1 = I(), k2 = I();
+        SurveyGeometry.ContSquare(10, kTre, xTre, yTre, zTre, I(), D(), D(), D(), D(), D(), D(), D(), D(), D(), D(), out kz, zcon, k1, k2, I(), xg, yg, new StatusBarPanel());
+        Assert.Equal(5, kz);
+
+        string fa = Path.GetTempFileName(), fc = Path.GetTempFileName();
+        SurveyGeometry.ContToDraw(fa, fc, 10, kz, zcon, k1, k2, xg, yg, I(), D(), D(), D(), D(), D(), D(), D(), D(), new StatusBarPanel(), 500);
+        using (var r = new BinaryReader(File.OpenRead(fc)))
+        {
+            Assert.Equal(10.0, r.ReadDouble());
+            Assert.Equal(5, r.ReadInt32());
+            for (int c = 1; c <= 5; c++)
+            {
+                int j = r.ReadInt32();
+                for (int q = 0; q <= 2 * j + 1; q++) r.ReadDouble();
+                double z = r.ReadDouble();
+                Assert.Equal(10.0 * c, z);
+                r.ReadDouble();
+                double lx = r.ReadDouble(), ly = r.ReadDouble();
+                // Only the index contour (5 x 10) is labelled.
+                Assert.Equal(c == 5, lx != 0 || ly != 0);
+                r.ReadInt32(); r.ReadInt32();
+                int m = r.ReadInt32();
+                Assert.True(m >= 2);
+                for (int q = 0; q <= m; q++)
+                {
+                    double x = r.ReadDouble(), y = r.ReadDouble();
+                    Assert.True(Math.Abs(x + 2 * y - z) < 1.0, "curve point off its height");
+                }
+            }
+        }
+        File.Delete(fa); File.Delete(fc);
+
+        // Smooth1 (hSect 0.5) pulls a curve halfway towards the line it was drawn from.
+        double[] lx0 = { 0, 10 }, ly0 = { 0, 0 };
+        double[] cx = { 0, 2, 4, 6, 8, 10 }, cy = { 0, 1, 2, 2, 1, 0 };
+        SurveyGeometry.Smooth1(0.5, 1, lx0, ly0, 5, cx, cy);
+        double[] half = { 0, 0.5, 1, 1, 0.5, 0 };
+        for (int i = 0; i <= 5; i++)
+        {
+            Assert.Equal(half[i], cy[i], 6);
+            Assert.Equal(2.0 * i, cx[i], 6);
+        }
+
+        // ContourClip keeps the segments whose middles fall inside the polygon, in parts.
+        double[] px = { 0, 10, 10, 0, 0, 0 }, py = { 0, 0, 10, 10, 0, 0 };
+        double[] tx = { -5, 2, 8, 15, 15, 8, 4 }, ty = { 5, 5, 5, 5, 7, 7, 7 };
+        double[] xc = D(20), yc = D(20);
+        int kc; int[] kp = I(20), c1 = I(20), c2 = I(20);
+        SurveyGeometry.ContourClip(4, px, py, 6, tx, ty, out kc, kp, c1, c2, xc, yc);
+        Assert.Equal(2, kc);
+        Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { c1[1], c2[1], c1[2], c2[2] });
+        Assert.Equal(new[] { 2.0, 8, 8, 4 }, new[] { xc[1], xc[2], xc[3], xc[4] });
     }
 }
