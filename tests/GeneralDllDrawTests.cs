@@ -208,4 +208,108 @@ public class GeneralDllDrawTests
         Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { c1[1], c2[1], c1[2], c2[2] });
         Assert.Equal(new[] { 2.0, 8, 8, 4 }, new[] { xc[1], xc[2], xc[3], xc[4] });
     }
+
+    // Screen drawing: a 200 x 200 white bitmap; map metres (x, y) land on pixels (10x, 200 - 10y).
+    static Bitmap Paint(Action<PaintEventArgs> draw)
+    {
+        var bmp = new Bitmap(200, 200);
+        using (Graphics g = Graphics.FromImage(bmp))
+        {
+            g.Clear(Color.White);
+            draw(new PaintEventArgs(g, new Rectangle(0, 0, 200, 200)));
+        }
+        return bmp;
+    }
+
+    static bool Ink(Bitmap b, int x, int y) { return b.GetPixel(x, y).ToArgb() != Color.White.ToArgb(); }
+    static bool Is(Bitmap b, int x, int y, Color c) { return b.GetPixel(x, y).ToArgb() == c.ToArgb(); }
+    static int InkIn(Bitmap b, int x1, int y1, int x2, int y2)
+    {
+        int n = 0;
+        for (int x = x1; x <= x2; x++)
+            for (int y = y1; y <= y2; y++)
+                if (Ink(b, x, y)) n++;
+        return n;
+    }
+
+    static Bitmap Line(int style, int symbol, Pen[] pens)
+    {
+        return Paint(e => SurveyGeometry.DrawLine(e, 1, new[] { 0, 0 }, new[] { 0, 1 }, new double[] { 2, 18 }, new double[] { 10, 10 },
+            new[] { 0, symbol }, D(5), D(5), D(5), D(5), 10, 0, 0, 0, 200, new[] { 0, 1 }, new[] { 0, 1 }, new[] { 0, 1 },
+            new[] { 0, style }, new[] { 0, style }, new[] { 0, 0 }, D(50), D(50), D(50), D(50), D(50), D(50), 0, new[] { 1 }, new[] { 0 },
+            new[] { 0, 0 }, new[] { "", "" }, new[] { new SolidBrush(Color.Black), new SolidBrush(Color.Red) }, pens));
+    }
+
+    [Fact]
+    public void Draw_LineInItsStyle()
+    {
+        // The line runs on row 100 from x 20 to 180 in the symbol's colour (red).
+        Pen[] pens = { new Pen(Color.Black), new Pen(Color.Red) };
+        Bitmap b = Line(1, 1, pens);
+        Assert.True(Is(b, 30, 100, Color.Red) && Is(b, 42, 100, Color.Red) && Is(b, 170, 100, Color.Red));
+        Assert.False(Ink(b, 10, 100) || Ink(b, 100, 95));
+        // Style 3: 20 px dashes with 5 px gaps.
+        b = Line(3, 1, pens);
+        Assert.True(Is(b, 30, 100, Color.Red) && Is(b, 50, 100, Color.Red));
+        Assert.False(Ink(b, 42, 100) || Ink(b, 43, 100));
+        // Style 7: 2 x 2 dots every 5 px.
+        b = Line(7, 1, pens);
+        Assert.True(Is(b, 25, 100, Color.Red) && Is(b, 30, 100, Color.Red));
+        Assert.False(Ink(b, 22, 100) || Ink(b, 27, 100));
+        // Style 14 (dotted, drawn by LineStyleSymbol): broken, and the shared pen is left solid.
+        b = Line(14, 1, pens);
+        int ink = InkIn(b, 20, 100, 179, 100);
+        Assert.True(ink > 20 && ink < 140);
+        Assert.Equal(System.Drawing.Drawing2D.DashStyle.Solid, pens[1].DashStyle);
+        // A line whose symbol is not in the list is drawn thin and black.
+        b = Line(3, 5, pens);
+        Assert.True(Is(b, 42, 100, Color.Black));
+    }
+
+    [Fact]
+    public void Draw_PointsSymbolsLabelsFillsAndTriangles()
+    {
+        // PointDraw (points 0..kPnt): the point mark, the symbol of its code (index 1 = circle of 8 px) and its name.
+        var brushes = new[] { new SolidBrush(Color.Black), new SolidBrush(Color.Blue) };
+        var pens = new[] { new Pen(Color.Black), new Pen(Color.Blue) };
+        Bitmap b = Paint(e => SurveyGeometry.PointDraw(e, 0, 1, new[] { "P1", "P2" }, new double[] { 10, 15 }, new double[] { 10, 15 }, new double[] { 5, 5 },
+            new double[] { 10, 15 }, new double[] { 10, 15 }, new[] { 0, 0 }, 10, 0, 0, 0, 200, 1, new[] { 0, 7 }, new[] { 0, 0 }, new[] { 7, 0 }, new[] { 0, 0 },
+            new[] { 0, 1 }, brushes, pens));
+        Assert.True(Ink(b, 100, 100));
+        Assert.True(Is(b, 104, 100, Color.Blue) || Is(b, 96, 100, Color.Blue));
+        Assert.True(InkIn(b, 106, 92, 140, 110) > 5);
+        // A code without a symbol draws the mark only.
+        b = Paint(e => SurveyGeometry.PointDraw(e, -1, 1, new[] { "P1", "P2" }, new double[] { 10, 15 }, new double[] { 10, 15 }, new double[] { 5, 5 },
+            new double[] { 10, 15 }, new double[] { 10, 15 }, new[] { 0, 0 }, 10, 0, 0, 0, 200, 1, new[] { 0, 7 }, new[] { 0, 0 }, new[] { 9, 0 }, new[] { 0, 0 },
+            new[] { 0, 1 }, brushes, pens));
+        Assert.True(Ink(b, 100, 100) && Ink(b, 150, 50));
+        Assert.Equal(4, InkIn(b, 90, 90, 110, 110));
+
+        // DrawSymbol: code 1 is a circle of 8 px with a dot, 10 px below the given point.
+        b = Paint(e => SurveyGeometry.DrawSymbol(1, 100, 90, e, brushes[1], pens[1]));
+        Assert.True(Ink(b, 96, 100) && Ink(b, 104, 100) && !Ink(b, 110, 100));
+
+        // LabelDraw: name and a 4 px square at the label point; iParam 3 draws a cross instead.
+        b = Paint(e => SurveyGeometry.LabelDraw(e, 1, new[] { "", "A1" }, new double[] { 0, 10 }, new double[] { 0, 10 }, new[] { 0, 0 },
+            10, 0, 0, 0, 200, brushes, 1));
+        Assert.True(Is(b, 99, 99, Color.Blue) && Is(b, 101, 101, Color.Blue));
+        Assert.True(InkIn(b, 103, 90, 130, 100) > 5);
+        b = Paint(e => SurveyGeometry.LabelDraw(e, 1, new[] { "", "A1" }, new double[] { 0, 10 }, new double[] { 0, 10 }, new[] { 0, 0 },
+            10, 0, 0, 0, 200, new[] { brushes[0], brushes[1], brushes[1], brushes[1] }, 3));
+        Assert.True(Is(b, 103, 103, Color.DarkGreen) && !Ink(b, 100, 103));
+
+        // PolyFill (pixel coordinates): dots inside the square 20..180, none in its hole 80..120.
+        double[] px = { 20, 180, 180, 20, 20, 0 }, py = { 20, 20, 180, 180, 20, 0 };
+        double[] hx = { 80, 120, 120, 80, 80, 0 }, hy = { 80, 80, 120, 120, 80, 0 };
+        b = Paint(e => SurveyGeometry.PolyFill(e, 4, px, py, 0, 0, 0, "", 0, 1, new[] { 0, 0 }, new[] { 0, 4 }, hx, hy, 4, 0,
+            brushes[1], pens[1], brushes[1], pens[1], brushes[1], pens[1], 0, 10, D(20), D(20)));
+        Assert.True(InkIn(b, 20, 20, 180, 180) > 100);
+        Assert.Equal(0, InkIn(b, 84, 84, 116, 116));
+        Assert.Equal(0, InkIn(b, 0, 0, 199, 15) + InkIn(b, 185, 0, 199, 199));
+
+        // DrawTre: the edges of two triangles over 0..10 m (pixels 50..150) and a centre mark.
+        b = Paint(e => SurveyGeometry.DrawTre(e, 8, tx, ty, 1, new double[] { 0, 5 }, new double[] { 0, 2 }, 10, -5, -5, 0, 200));
+        Assert.True(Is(b, 100, 100, Color.Blue) && Is(b, 50, 120, Color.Blue) && Is(b, 100, 150, Color.Blue));
+        Assert.True(Is(b, 100, 130, Color.Blue) && !Ink(b, 120, 75));
+    }
 }
