@@ -312,4 +312,71 @@ public class GeneralDllDrawTests
         Assert.True(Is(b, 100, 100, Color.Blue) && Is(b, 50, 120, Color.Blue) && Is(b, 100, 150, Color.Blue));
         Assert.True(Is(b, 100, 130, Color.Blue) && !Ink(b, 120, 75));
     }
+
+    // Printing: the PrintPage handler draws on a page printed to a PreviewPrintController; the
+    // preview's page image (827 x 1169, one pixel a page unit) is looked at.
+    static Bitmap Print(Action<PrintPageEventArgs> draw)
+    {
+        var doc = new PrintDocument();
+        var preview = new PreviewPrintController();
+        doc.PrintController = preview;
+        int ran = 0;
+        doc.PrintPage += (s, e) => { ran++; draw(e); };
+        doc.Print();
+        PreviewPageInfo[] pages = preview.GetPreviewPageInfo();
+        Assert.Equal(1, ran);
+        Assert.Single(pages);
+        return new Bitmap(pages[0].Image);
+    }
+
+    static int LowestInk(Bitmap b)
+    {
+        for (int y = b.Height - 1; y >= 0; y--)
+            for (int x = 0; x < b.Width; x += 2)
+                if (Ink(b, x, y)) return y;
+        return -1;
+    }
+
+    [Fact]
+    public void Print_PageFrameFillAndTables()
+    {
+        // Page_PrevPrint: frame 400 x 300 at (100, 100) for 0..300 m at 1:1000: ticks every
+        // 100 m (100 units), page number on top.
+        double[] xc = { 0, 0, 0, 400, 400 }, yc = { 0, 0, 300, 300, 0 };
+        Bitmap b = Print(e => SurveyGeometry.Page_PrevPrint(e, 1, 1000, xc, yc, 100, 100, 400, 300, 1));
+        Assert.True(Ink(b, 100, 250) && Ink(b, 500, 250) && Ink(b, 300, 100) && Ink(b, 300, 400));
+        Assert.True(Ink(b, 106, 300) && Ink(b, 106, 200) && !Ink(b, 106, 250) && !Ink(b, 300, 250));
+        Assert.True(Ink(b, 200, 395) && !Ink(b, 250, 395));
+        Assert.True(InkIn(b, 370, 10, 430, 30) > 10);
+
+        // Print_PolyFill: dots inside the parcel 100..400 but only where the sheet (100..250)
+        // lets them.
+        double[] px = { 100, 400, 400, 100, 100, 0 }, py = { 100, 100, 400, 400, 100, 0 };
+        double[] gx = { 100, 250, 250, 100, 100, 0 }, gy = { 90, 90, 410, 410, 90, 0 };
+        var br = new SolidBrush(Color.Blue);
+        var pn = new Pen(Color.Blue);
+        b = Print(e => SurveyGeometry.Print_PolyFill(e, 4, px, py, 0, 0, 0, "", 0, 0, I(2), I(2), D(2), D(2), 4, 0,
+            br, pn, br, pn, br, pn, 0, 10, D(20), D(20), 4, gx, gy));
+        Assert.True(InkIn(b, 100, 100, 250, 400) > 100);
+        Assert.Equal(0, InkIn(b, 260, 100, 400, 400) + InkIn(b, 0, 0, 99, 500));
+
+        // Print_Report: one division (code 210) makes one table.
+        string[] msg = { "", "Start", "210 Division", "F1500.00 x OLD", "1000.00 x P1", "500.00 x P2", "END", "END" };
+        int nTable = -1;
+        b = Print(e => SurveyGeometry.Print_Report(e, 1, 800, 1100, 10, 7, msg, 1, new[] { 0, 1 }, new[] { 0, 7 }, 1, 0, out nTable, 1, 2, new string[10]));
+        Assert.Equal(1, nTable);
+        int oneTable = LowestInk(b);
+        Assert.True(oneTable > 150);
+        // Plain lines only: the title and no table.
+        b = Print(e => SurveyGeometry.Print_Report(e, 1, 800, 1100, 10, 3, new[] { "", "a", "b", "c" }, 1, new[] { 0, 1 }, new[] { 0, 3 }, 1, 0, out nTable, 1, 2, new string[10]));
+        Assert.Equal(0, nTable);
+        Assert.True(LowestInk(b) < 80);
+
+        // Print_Area: a row per parcel, then the totals; a second parcel adds a row.
+        string[] area = { "", "P1 1000.25 1000.00", "P2 500.00 501.00" };
+        b = Print(e => SurveyGeometry.Print_Area(e, 1, 800, 1100, 10, 2, area, 1, new[] { 0, 1 }, new[] { 0, 1 }, 1, 1, 2, 0, new char[0]));
+        int oneRow = LowestInk(b);
+        b = Print(e => SurveyGeometry.Print_Area(e, 1, 800, 1100, 10, 2, area, 1, new[] { 0, 1 }, new[] { 0, 2 }, 1, 1, 2, 0, new char[0]));
+        Assert.True(LowestInk(b) >= oneRow + 14);
+    }
 }
