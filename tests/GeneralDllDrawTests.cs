@@ -198,6 +198,24 @@ public class GeneralDllDrawTests
             Assert.Equal(2.0 * i, cx[i], 6);
         }
 
+        // Smooth2 first drops line vertices more than 0.6 from the curve, then does the same.
+        double[] lx2 = { 0, 5, 10 }, ly2 = { 0, -3, 0 };
+        double[] cy2 = { 0, 1, 2, 2, 1, 0 };
+        SurveyGeometry.Smooth2(2, lx2, ly2, 5, new double[] { 0, 2, 4, 6, 8, 10 }, cy2);
+        Assert.Equal(10, lx2[1]);
+        for (int i = 0; i <= 5; i++)
+            Assert.Equal(half[i], cy2[i], 6);
+
+        // ClipLine cuts a line at the polygon's sides (pieces from index 0).
+        double[] sq = { 1, 11, 11, 1, 1, 0 }, sqy = { 1, 1, 11, 11, 1, 0 };
+        double[] xl = D(20), yl = D(20);
+        int kl; int[] l1 = I(20), l2 = I(20);
+        SurveyGeometry.ClipLine(4, sq, sqy, 1, new double[] { -5, 15 }, new double[] { 5, 5 }, 0, 0, 0, out kl, l1, l2, xl, yl, I(20), D(20), D(20));
+        Assert.Equal(0, kl);
+        Assert.Equal(new[] { 1.0, 5, 11, 5 }, new[] { xl[l1[0]], yl[l1[0]], xl[l2[0]], yl[l2[0]] });
+        SurveyGeometry.ClipLine(4, sq, sqy, 1, new double[] { -5, -5 }, new double[] { 5, 8 }, 0, 0, 0, out kl, l1, l2, xl, yl, I(20), D(20), D(20));
+        Assert.Equal(-1, kl);
+
         // ContourClip keeps the segments whose middles fall inside the polygon, in parts.
         double[] px = { 0, 10, 10, 0, 0, 0 }, py = { 0, 0, 10, 10, 0, 0 };
         double[] tx = { -5, 2, 8, 15, 15, 8, 4 }, ty = { 5, 5, 5, 5, 7, 7, 7 };
