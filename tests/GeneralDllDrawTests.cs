@@ -8,40 +8,44 @@ using Xunit;
 
 public class GeneralDllDrawTests
 {
-    static int[] I(int n = 6000) { return new int[n]; }
-    static double[] D(int n = 6000) { return new double[n]; }
+    static int[] I(int n = 12000) { return new int[n]; }
+    static double[] D(int n = 12000) { return new double[n]; }
 
-    // Points on an (n+1) x (n+1) grid of step 2 (inner ones slightly shifted), z = x + 2y; the
-    // border runs through all the outer points.
-    static int Grid(int n, double[] x, double[] y, double[] z, double[] xB, double[] yB, out int kB)
+    // Points on an (n+1) x (n+1) grid of step 2 (inner ones slightly shifted), z = x + 2y, less
+    // the corner i, j > h (an L when h < n); the border runs through all the outer points.
+    static int Grid(int n, int h, double[] x, double[] y, double[] z, double[] xB, double[] yB, out int kB)
     {
+        var path = new System.Collections.Generic.List<int[]>();
+        for (int i = 0; i < n; i++) path.Add(new[] { i, 0 });
+        for (int j = 0; j < h; j++) path.Add(new[] { n, j });
+        for (int i = n; i > h; i--) path.Add(new[] { i, h });
+        for (int j = h; j < n; j++) path.Add(new[] { h, j });
+        for (int i = h; i > 0; i--) path.Add(new[] { i, n });
+        for (int j = n; j >= 0; j--) path.Add(new[] { 0, j });
+        kB = -1;
+        foreach (int[] p in path)
+        {
+            kB++;
+            xB[kB] = 0.37 + 2 * p[0];
+            yB[kB] = 0.41 + 2 * p[1];
+        }
         int k = -1;
         for (int i = 0; i <= n; i++)
             for (int j = 0; j <= n; j++)
             {
+                if (i > h && j > h) continue;
+                bool edge = path.Exists(p => p[0] == i && p[1] == j);
                 k++;
-                bool edge = i == 0 || j == 0 || i == n || j == n;
                 x[k] = 0.37 + 2 * i + (edge ? 0 : 0.13 * ((i * 7 + j * 3) % 5) - 0.26);
                 y[k] = 0.41 + 2 * j + (edge ? 0 : 0.11 * ((i * 3 + j * 5) % 5) - 0.22);
                 z[k] = x[k] + 2 * y[k];
             }
-        kB = -1;
-        for (int i = 0; i < 4 * n; i++)
-        {
-            int s = i / n, r = i % n;
-            kB++;
-            xB[kB] = 0.37 + 2 * (s == 0 ? r : s == 1 ? n : s == 2 ? n - r : 0);
-            yB[kB] = 0.41 + 2 * (s == 0 ? 0 : s == 1 ? r : s == 2 ? n : n - r);
-        }
-        kB++;
-        xB[kB] = xB[0];
-        yB[kB] = yB[0];
         return k;
     }
 
-    // Triangles (four entries each, from index 1) must cover the square 0.37..20.37 x 0.41..20.41
-    // without overlap and carry z = x + 2y at every vertex.
-    static void CheckTin(int kTre, double[] x, double[] y, double[] z, double side)
+    // Triangles (four entries each, from index 1) must cover the bordered area without overlap
+    // (their areas add up to it) and carry z = x + 2y at every vertex.
+    static void CheckTin(int kTre, double[] x, double[] y, double[] z, double areaAll)
     {
         Assert.True(kTre > 0);
         double area = 0;
@@ -51,7 +55,7 @@ public class GeneralDllDrawTests
             for (int v = 0; v < 4; v++)
                 Assert.Equal(x[t + v] + 2 * y[t + v], z[t + v], 6);
         }
-        Assert.Equal(side * side, area, 3);
+        Assert.Equal(areaAll, area, 3);
     }
 
     static int Create(int kB, double[] xB, double[] yB, int kPnt, double[] xPnt, double[] yPnt, double[] zPnt,
@@ -70,10 +74,10 @@ public class GeneralDllDrawTests
     {
         double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
         int kB;
-        int kPnt = Grid(10, xPnt, yPnt, zPnt, xB, yB, out kB);
+        int kPnt = Grid(10, 10, xPnt, yPnt, zPnt, xB, yB, out kB);
         int kTre = Create(kB, xB, yB, kPnt, xPnt, yPnt, zPnt, xTre, yTre, zTre);
         Assert.Equal(800, kTre);
-        CheckTin(kTre, xTre, yTre, zTre, 20);
+        CheckTin(kTre, xTre, yTre, zTre, 400);
 
         // Fewer than six points: DivideArea refuses, no triangles.
         double[] sq = { 0, 9, 9, 0, 0, 0 }, sy = { 0, 0, 9, 9, 0, 0 };
@@ -92,14 +96,14 @@ public class GeneralDllDrawTests
     [Fact]
     public void Tin_DeloneCoversTheBorderedArea()
     {
-        // 121 points: a 3 x 3 lattice, so one horizontal strip, one vertical cut (TreIntersect)
-        // and four cells filled through PolyParallel.
+        // 341 points in an L: a 5 x 5 lattice, so horizontal strips, vertical cuts that leave and
+        // re-enter the border (TreIntersect) and cells filled through PolyParallel.
         double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
         int kB, kTre;
-        int kPnt = Grid(10, xPnt, yPnt, zPnt, xB, yB, out kB);
+        int kPnt = Grid(20, 10, xPnt, yPnt, zPnt, xB, yB, out kB);
         Delone(kB, xB, yB, kPnt, xPnt, yPnt, zPnt, out kTre, xTre, yTre, zTre);
-        Assert.Equal(800, kTre);
-        CheckTin(kTre, xTre, yTre, zTre, 20);
+        Assert.Equal(2400, kTre);
+        CheckTin(kTre, xTre, yTre, zTre, 1200);
 
         // Four points: one lattice cell, two triangles.
         double[] px = { 0.3, 10.3, 10.3, 0.3, 0.3, 0 }, py = { 0.4, 0.4, 10.4, 10.4, 0.4, 0 };
@@ -152,7 +156,7 @@ public class GeneralDllDrawTests
     {
         double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
         int kB, kz;
-        int kPnt = Grid(10, xPnt, yPnt, zPnt, xB, yB, out kB);
+        int kPnt = Grid(10, 10, xPnt, yPnt, zPnt, xB, yB, out kB);
         int kTre = Create(kB, xB, yB, kPnt, xPnt, yPnt, zPnt, xTre, yTre, zTre);
         double[] zcon = D(), xg = D(), yg = D();
         int[] k1 = I(), k2 = I();
