@@ -254,11 +254,11 @@ public class GeneralDllDrawTests
         return n;
     }
 
-    static Bitmap Line(int style, int symbol, Pen[] pens)
+    static Bitmap Line(int style, int symbol, Pen[] pens, double rad = 0, int nBase = 0)
     {
         return Paint(e => SurveyGeometry.DrawLine(e, 1, new[] { 0, 0 }, new[] { 0, 1 }, new double[] { 2, 18 }, new double[] { 10, 10 },
-            new[] { 0, symbol }, D(5), D(5), D(5), D(5), 10, 0, 0, 0, 200, new[] { 0, 1 }, new[] { 0, 1 }, new[] { 0, 1 },
-            new[] { 0, style }, new[] { 0, style }, new[] { 0, 0 }, D(50), D(50), D(50), D(50), D(50), D(50), 0, new[] { 1 }, new[] { 0 },
+            new[] { 0, symbol }, D(5), new double[] { 0, rad }, D(5), D(5), 10, 0, 0, 0, 200, new[] { 0, 1 }, new[] { 0, 1 }, new[] { 0, 1 },
+            new[] { 0, style }, new[] { 0, style }, new[] { 0, nBase }, D(50), D(50), D(50), D(50), D(50), D(50), 0, new[] { 1 }, new[] { 0 },
             new[] { 0, 0 }, new[] { "", "" }, new[] { new SolidBrush(Color.Black), new SolidBrush(Color.Red) }, pens));
     }
 
@@ -283,6 +283,12 @@ public class GeneralDllDrawTests
         int ink = InkIn(b, 20, 100, 179, 100);
         Assert.True(ink > 20 && ink < 140);
         Assert.Equal(System.Drawing.Drawing2D.DashStyle.Solid, pens[1].DashStyle);
+        // A line stored as an arc (radius > 1) is drawn through its points in the arc branch.
+        b = Line(8, 1, pens, 5);
+        Assert.True(Is(b, 42, 100, Color.Red) && Is(b, 170, 100, Color.Red));
+        // Base 15 (embankment): the two parallels 1 m (10 px) to each side, not the line itself.
+        b = Line(1, 1, pens, 0, 15);
+        Assert.True(Is(b, 100, 90, Color.Red) && Is(b, 100, 110, Color.Red) && !Ink(b, 100, 100));
         // A line whose symbol is not in the list is drawn thin and black.
         b = Line(3, 5, pens);
         Assert.True(Is(b, 42, 100, Color.Black));
