@@ -1,10 +1,67 @@
 using System;
+using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
+using System.Windows.Forms;
 using MyCadastre;
 using Xunit;
 
 public class CadastreTests
 {
+    // Points every empty path field of MyClass at a file of its own name in a new temp folder
+    static MyClass Temp(MyClass m = null)
+    {
+        m = m ?? new MyClass();
+        string dir = Path.Combine(Path.GetTempPath(), "cad" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        foreach (var f in typeof(MyClass).GetFields())
+            if (f.FieldType == typeof(string) && (((string)f.GetValue(m)) == "" || ((string)f.GetValue(m)).Contains("BrCadastre")))
+                f.SetValue(m, Path.Combine(dir, f.Name));
+        return m;
+    }
+
+    static void Write(string file, Action<BinaryWriter> body)
+    {
+        using (var bw = new BinaryWriter(File.Create(file))) body(bw);
+    }
+
+    // A closed square parcel n (1-based) with corners (x, y), (x + d, y + d), its points from index k
+    static void Square(MyClass m, int n, string name, double x, double y, double d, ref int k)
+    {
+        m.namePoly[n] = name; m.LabelX[n] = x + d / 2; m.LabelY[n] = y + d / 2; m.areaPol[n] = d * d;
+        m.KeyValues1[n] = k + 1;
+        double[] px = { x, x, x + d, x + d, x }, py = { y, y + d, y + d, y, y };
+        for (int i = 0; i < 5; i++) { k++; m.PolyPointX[k] = px[i]; m.PolyPointY[k] = py[i]; }
+        m.KeyValues2[n] = k;
+    }
+
+    // Answers the modal forms the job opens: a file dialog gets the file name and Open, a message box OK
+    static Timer Answer(string file)
+    {
+        var t = new Timer { Interval = 500 };
+        t.Tick += (s, e) =>
+        {
+            foreach (Form f in Application.OpenForms)
+            {
+                if (f is Cadastre || !f.Visible) continue;
+                ComboBox name = null; Button open = null, ok = null;
+                var all = new System.Collections.Generic.List<Control> { f };
+                for (int i = 0; i < all.Count; i++)
+                    foreach (Control c in all[i].Controls) all.Add(c);
+                foreach (Control c in all)
+                {
+                    if (c.GetType() == typeof(ComboBox) && c.Text == "") name = (ComboBox)c;
+                    if (c is Button && c.Text == "Open") open = (Button)c;
+                    if (c is Button && c.Text == "OK") ok = (Button)c;
+                }
+                if (open != null && name != null) { name.Text = file; open.PerformClick(); return; }
+                if (ok != null) { ok.PerformClick(); return; }
+            }
+        };
+        t.Start();
+        return t;
+    }
+
     static string[] ReadProj(string file)
     {
         using (var br = new BinaryReader(File.OpenRead(file)))
@@ -44,5 +101,304 @@ public class CadastreTests
         var mySub = new MyClass();
         mySub.FilePath();
         Assert.Equal("", mySub.cadPath);
+    }
+
+    [Fact]
+    public void Job1_DesignPoints_BadLinesReportedGoodLinesLoaded()
+    {
+        var win = new Cadastre();
+        win.NewProject("Design");
+        string txt = Path.Combine(Path.GetTempPath(), "design" + Guid.NewGuid().ToString("N") + ".txt");
+        File.WriteAllText(txt, "D1 100.0 200.0\nD2,150.0,200.0,1\nBAD 12.0\n100.0 260.0 5.5\n");
+        int iCond;
+        var t = Answer(txt);
+        win.mySub.PointsDesign(out iCond);
+        t.Stop();
+        Assert.Equal(-1, iCond);
+        win.mySub.PointProjLoad();
+        Assert.Equal(2, win.mySub.PointProjCount);
+        Assert.Equal("D2", win.mySub.nameProj[1]);
+        Assert.Equal(1, win.mySub.nProj1[1]);
+        Assert.Equal("4", win.mySub.nameProj[2]);
+        Assert.Equal(5.5, win.mySub.zProj[2]);
+        win.DeleteProject();
+    }
+
+    [Fact]
+    public void Job2_SurveyPointsFile_IsTheLayoutPointLoadReads()
+    {
+        var m = Temp();
+        string[] name = { "S1", "S2", "S3", "S4", "S5" };
+        for (int i = 0; i < 5; i++)
+        {
+            m.namePnt[i] = name[i]; m.PointX[i] = 10 * i; m.PointY[i] = 5 * i; m.PointZ[i] = 100 + i; m.nCode1[i] = i;
+            m.nameHeig[i] = name[i]; m.xHeig[i] = 10 * i; m.yHeig[i] = 5 * i; m.zHeig[i] = 100 + i;
+        }
+        int kHeight = 4;
+        CadastreFileStore.KeepPntHeig(m.filePnt, m.fileHeight, ref m.xmin, ref m.ymin, ref m.xmax, ref m.MaxY, ref m.zmin, ref m.MaxZ,
+            4, 4, m.namePnt, m.PointX, m.PointY, m.PointZ, m.nCode1, m.nCode2, ref kHeight, m.nameHeig, m.xHeig, m.yHeig, m.zHeig);
+        var r = Temp(); r.filePnt = m.filePnt; r.fileHeight = m.fileHeight;
+        r.PointLoad();
+        Assert.Equal(4, r.kPntPlus);
+        Assert.Equal("S4", r.namePnt[3]);
+        Assert.Equal(15.0, r.PointY[3]);
+        Assert.Equal(3, r.nCode1[3]);
+        Assert.Equal(40.0, r.xmax);
+        r.PointHeight();
+        Assert.Equal(4, r.kHeight);
+        Assert.Equal(104.0, r.zHeig[4]);
+    }
+
+    [Fact]
+    public void Job3_HeightSorting_SortsByYAndDropsNearRepeats()
+    {
+        var m = Temp();
+        Write(m.fileHeight, bw =>
+        {
+            double[,] p = { { 0, 30, 1 }, { 0, 10, 2 }, { 0.02, 10.02, 2.03 }, { 0, 20, 3 }, { 0, 0, 4 } };
+            bw.Write(4);
+            for (int i = 0; i < 5; i++) { bw.Write("H" + i); bw.Write(p[i, 0]); bw.Write(p[i, 1]); bw.Write(p[i, 2]); }
+        });
+        m.HeightSorting();
+        m.PointHeight();
+        Assert.Equal(3, m.kHeight);
+        Assert.Equal(new[] { "H4", "H1", "H3", "H0" }, new[] { m.nameHeig[0], m.nameHeig[1], m.nameHeig[2], m.nameHeig[3] });
+    }
+
+    [Fact]
+    public void Job4_Tin_FromHeightPoints_KeptAndReadBack()
+    {
+        var win = new Cadastre();
+        Temp(win.mySub);
+        Write(win.mySub.fileHeight, bw =>
+        {
+            bw.Write(8);
+            for (int i = 0; i < 9; i++) { bw.Write("H" + i); bw.Write(20.0 * (i % 3) + 0.3 * i); bw.Write(20.0 * (i / 3)); bw.Write(100.0 + i); }
+        });
+        win.TinBuild();
+        win.mySub.TriangInput(win.mySub.fileTrian);
+        Assert.True(win.mySub.kTriang >= 8 * 4);
+        Assert.Equal(0, win.mySub.kTriang % 4);
+        Assert.Equal(win.mySub.TreeX[1], win.mySub.TreeX[4]);
+    }
+
+    [Fact]
+    public void Job5_BlockSelect_PickedParcelsAndTheParcelInside()
+    {
+        var m = Temp();
+        int k = 0;
+        Square(m, 1, "P1", 0, 0, 10, ref k);
+        Square(m, 2, "P2", 10, 0, 10, ref k);
+        Square(m, 3, "P3", 2, 2, 3, ref k);
+        m.kPoly = 3;
+        m.LoadKeepPoly(2, m.ftmpPoly);
+        double[] xSel = { 0, 8, 12 }, ySel = { 0, 8, 5 };
+        m.BlockSelect(2, xSel, ySel, m.ftmpPoly, m.fblockPoly, new double[100], new double[100]);
+        Assert.Equal(1, m.kInter);
+        m.LoadKeepPoly(3, m.fblockPoly);
+        Assert.Equal(2, m.kPoly);
+        Assert.Equal("P1", m.namePolyFin[1]);
+        Assert.Equal("P2", m.namePolyFin[2]);
+        m.LoadKeepPoly(3, m.fpolyInter);
+        Assert.Equal("P3", m.namePolyFin[1]);
+    }
+
+    [Fact]
+    public void Job6_PrintSheet_FillsParcelAndDrawsPoint()
+    {
+        var m = Temp();
+        CadastreFileStore.SetColour(m.brColor, m.pnColor);
+        int k = 0;
+        Square(m, 1, "P1", 0, -20, 20, ref k);
+        m.nSymbPoly[1] = 7;
+        m.npSign1[1] = 7; m.npSign2[1] = 7; m.nBackCol[7] = 3;
+        double[] xc = { 0, 0, 0, 85, 85, 0 }, yc = { 0, -110, 0, 0, -110, -110 };
+        var bmp = new Bitmap(1000, 1200);
+        using (var g = Graphics.FromImage(bmp))
+        {
+            g.Clear(Color.White);
+            var e = new PrintPageEventArgs(g, new Rectangle(0, 0, 900, 1100), new Rectangle(0, 0, 1000, 1200), new PageSettings());
+            CadastreFileStore.Print_Polygons(e, m.fitemPoly, 1, m.namePoly, m.KeyValues1, m.KeyValues2, m.LabelX, m.LabelY, m.areaPol,
+                m.areaLeg, m.nSymbPoly, new int[10], m.PolyPointX, m.PolyPointY, new int[10], new int[10], new double[100], new double[100],
+                1, m.npSign1, m.npSign2, m.npItem, m.nBackCol, m.npTxtCol, m.hpFont, m.spInscr, m.nOneSymb, new int[100], new int[100],
+                m.nColorItm, m.brColor, m.pnColor, 0.254, 500, xc, yc, 50, 50, 1,
+                new double[100], new double[100], new double[100], new double[100], new int[100], new double[100], new double[100]);
+            m.namePnt[0] = "A"; m.PointX[0] = 40; m.PointY[0] = -60;
+            CadastreFileStore.Print_Points(e, m.PointSymbolFile, 0.254, 500, xc, yc, 0, m.namePnt, m.PointX, m.PointY, m.PointZ,
+                0, m.PointX, m.PointY, new int[10], m.nCode1, m.nCode2, 0, m.numRec, m.numbUser, new int[100], new int[100],
+                m.nColor, 50, 50, m.brColor, m.pnColor, 1);
+        }
+        // 10 m at 1:500 is 2 cm, 79 hundredths of an inch
+        Assert.Equal(m.brColor[3].Color.ToArgb(), bmp.GetPixel(50 + 79, 50 + 79).ToArgb());
+        Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(50 + 315, 50 + 472).ToArgb());
+        Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(50 + 79, 50 + 472 + 79).ToArgb());
+    }
+
+    static void PointSymbolFile(string file)
+    {
+        Write(file, bw =>
+        {
+            bw.Write("1"); bw.Write(0); bw.Write(7); bw.Write("Pole"); bw.Write(0.0); bw.Write(0.0);
+            bw.Write(5); bw.Write(6); bw.Write(0);
+            bw.Write(2); bw.Write(1); bw.Write(2); bw.Write(3); bw.Write(4); bw.Write(5); bw.Write(1);
+            bw.Write("2"); bw.Write(1); bw.Write(9); bw.Write(2); bw.Write("T"); bw.Write(8); bw.Write("Text"); bw.Write(0.0); bw.Write(0.0); bw.Write(1); bw.Write(1);
+        });
+    }
+
+    [Fact]
+    public void Job7_PointSymbol_OnPixelGridAndBack()
+    {
+        var m = Temp();
+        PointSymbolFile(m.PointSymbolFile);
+        CadastreFileStore.PointSymbLoad(m.PointSymbolFile, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
+        Assert.Equal(2, m.kSymbPnt);
+        int iLong, iWid, iHei, kPix, mClr, kPixel;
+        string sDscr, sTxt;
+        int[] ix = new int[10], iy = new int[10], col = new int[10];
+        CadastreFileStore.SelSymbPnt(m.PointSymbolFile, 7, m.kSymbPnt, m.numRec, m.numbUser,
+            out iLong, out iWid, out iHei, out sDscr, out kPix, ix, iy, col, out sTxt, out mClr);
+        Assert.Equal("Pole", sDscr);
+        Assert.Equal(2, kPix);
+        double[] xs = new double[20], ys = new double[20];
+        int[] nc = new int[20];
+        int kSqu = 0;
+        for (int j = 1; j <= kPix; j++)
+        {
+            double x = 100 + ix[j] * 8, y = 50 + iy[j] * 8;
+            double[] cx = { x, x, x + 8, x + 8, x }, cy = { y, y + 8, y + 8, y, y };
+            for (int c = 0; c < 5; c++) { kSqu++; xs[kSqu] = cx[c]; ys[kSqu] = cy[c]; nc[kSqu] = col[j]; }
+        }
+        int[] gx = new int[20], gy = new int[20], gc = new int[20];
+        CadastreFileStore.GridPixel(kSqu, xs, ys, nc, out kPixel, gx, gy, gc, 100, 50);
+        Assert.Equal(2, kPixel);
+        Assert.Equal(new[] { 1, 2, 3, 4, 5, 1 }, new[] { gx[1], gy[1], gc[1], gx[2], gy[2], gc[2] });
+    }
+
+    [Fact]
+    public void Job8_ProjectStore_PointsLinesAndParcelsWithInnerRings()
+    {
+        var m = Temp();
+        m.kPntPlus = 1; m.kPntInput = 1;
+        m.namePnt[0] = "A"; m.PointX[0] = 1; m.PointY[0] = 2; m.PointZ[0] = 3; m.nCode1[0] = 4; m.nCode2[0] = 5;
+        m.namePnt[1] = "B"; m.PointX[1] = 6; m.PointY[1] = 7;
+        m.KeepPoint();
+        m.kLineInput = 1; m.nLineCode[1] = 9; m.Index1[1] = 1; m.Index2[1] = 2;
+        m.LineX[1] = 0; m.LineY[1] = 0; m.LineX[2] = 5; m.LineY[2] = 5;
+        m.KeepLine();
+        int k = 0;
+        Square(m, 1, "P1", 0, 0, 10, ref k);
+        Square(m, 2, "P2", 20, 0, 10, ref k);
+        m.kPoly = 2;
+        m.kPolyInside[1] = 1; m.kPolyInside[2] = 1;
+        m.sInter[1] = 1.5; m.NodeKey1[1] = 1; m.NodeKey2[1] = 2;
+        m.sInter[2] = 2.5; m.NodeKey1[2] = 3; m.NodeKey2[2] = 4;
+        for (int i = 1; i <= 4; i++) { m.xInter[i] = i; m.yInter[i] = 10 * i; }
+        m.KeepPoly();
+
+        var r = Temp(); r.filePnt = m.filePnt; r.fileLine = m.fileLine; r.filePoly = m.filePoly;
+        r.PointLoad();
+        Assert.Equal(1, r.kPntPlus);
+        Assert.Equal(5, r.nCode2[0]);
+        Assert.Equal("B", r.namePnt[1]);
+        r.LineLoad();
+        Assert.Equal(9, r.nLineCode[1]);
+        Assert.Equal(5.0, r.LineY[2]);
+        r.PolygonLoad(ref r.kPolyInside);
+        Assert.Equal(2, r.kPoly);
+        Assert.Equal(20.0, r.PolyPointX[r.KeyValues1[2]]);
+        Assert.Equal(new[] { 1, 1 }, new[] { r.kPolyInside[1], r.kPolyInside[2] });
+        Assert.Equal(new[] { 1.5, 2.5 }, new[] { r.sInter[1], r.sInter[2] });
+        Assert.Equal(new[] { 3, 4 }, new[] { r.NodeKey1[2], r.NodeKey2[2] });
+        Assert.Equal(40.0, r.yInter[4]);
+    }
+
+    [Fact]
+    public void Job9_UndoHistory_SnapshotReloadAndRemove()
+    {
+        var m = Temp();
+        int k = 0;
+        Square(m, 1, "Big", 0, 0, 10, ref k);
+        Square(m, 2, "Small", 2, 2, 3, ref k);
+        m.kPoly = 2;
+        m.nAction = 0;
+        m.KeepActionZero();
+        m.kPoly = 1;
+        m.nAction = 1;
+        m.KeepActionZero();
+        m.KeepLoadAction(2);
+
+        var r = Temp(); r.factPoly = m.factPoly; r.fileAction = m.fileAction; r.factNode = m.factNode; r.factLine = m.factLine;
+        r.KeepLoadAction(1);
+        Assert.Equal(1, r.nAction);
+        r.PolyActLoad(0);
+        Assert.Equal(2, r.kPolyAct);
+        Assert.Equal("Small", r.nameAct[2]);
+        Assert.Equal(new[] { 1, 0 }, new[] { r.kPolyActInt[1], r.kPolyActInt[2] });
+        Assert.Equal(new[] { 1, 1, 2 }, new[] { r.kIntAct, r.kIndexAct1[1], r.kIndexAct2[1] });
+        r.PolyActLoad(1);
+        Assert.Equal(1, r.kPolyAct);
+        r.AllActionRemove();
+        Assert.False(File.Exists(m.factPoly + ".0"));
+        Assert.False(File.Exists(m.factPoly + ".1"));
+        Assert.False(File.Exists(m.fileAction));
+    }
+
+    [Fact]
+    public void Job10_LineFinal_TakesTheNearSourceCodeElseCode1()
+    {
+        int[] cod1 = { 0, 5 }, long1 = new int[2], k11 = { 0, 1 }, k12 = { 0, 2 };
+        double[] wid1 = { 0, 0.5 }, dist1 = new double[2], rad1 = new double[2], xr1 = new double[2], yr1 = new double[2];
+        double[] x1 = { 0, 0, 10 }, y1 = { 0, 0, 0 };
+        int[] k21 = { 0, 1, 3 }, k22 = { 0, 2, 4 };
+        double[] rad2 = new double[3], x2 = { 0, 0, 10, 0, 10 }, y2 = { 0, 0.001, 0.001, 50, 50 };
+        int kLine;
+        int[] cod = new int[5], lng = new int[5], k1 = new int[5], k2 = new int[5], kt = new int[5];
+        double[] wid = new double[5], dst = new double[5], rad = new double[5], xr = new double[5], yr = new double[5];
+        double[] x = new double[10], y = new double[10], xd = new double[10], yd = new double[10];
+        CadastreFileStore.LineFinal(1, cod1, long1, wid1, dist1, rad1, xr1, yr1, k11, k12, x1, y1, 2, rad2, k21, k22, x2, y2,
+            out kLine, cod, lng, wid, dst, rad, xr, yr, k1, k2, x, y, kt, xd, yd, 0.01);
+        Assert.Equal(2, kLine);
+        Assert.Equal(new[] { 5, 1 }, new[] { cod[1], cod[2] });
+        Assert.Equal(0.5, wid[1]);
+        Assert.Equal(new[] { 3, 4 }, new[] { k1[2], k2[2] });
+        Assert.Equal(50.0, y[4]);
+    }
+
+    [Fact]
+    public void Job11_PointSymbolLibrary_CopyReadsBack()
+    {
+        var m = Temp();
+        PointSymbolFile(m.fPointPixel);
+        CadastreFileStore.PointSymbolCopy(m.fPointPixel, m.PointSymbolFile);
+        CadastreFileStore.PointSymbLoad(m.PointSymbolFile, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
+        Assert.Equal(2, m.kSymbPnt);
+        Assert.Equal(new[] { 7, 8 }, new[] { m.numbUser[1], m.numbUser[2] });
+        Assert.Equal(new[] { 6, 9 }, new[] { m.heiSymb[1], m.heiSymb[2] });
+        string sOrder, sUser, sDescript;
+        int iLong;
+        CadastreFileStore.SymbolSelect(m.PointSymbolFile, 2, out sOrder, out sUser, out sDescript, out iLong);
+        Assert.Equal("Text", sDescript);
+    }
+
+    [Fact]
+    public void Job12_ContoursInput_KeepsEveryContour()
+    {
+        var m = Temp();
+        Write(m.fileContour, bw =>
+        {
+            bw.Write(0.5); bw.Write(2);
+            for (int c = 1; c <= 2; c++)
+            {
+                bw.Write(1 + c);
+                for (int i = 0; i <= 1 + c; i++) { bw.Write(100.0 * c + i); bw.Write(1.0 * i); }
+                bw.Write(0.5 * c); bw.Write(0.0); bw.Write(0.0); bw.Write(0.0); bw.Write(0); bw.Write(0);
+                bw.Write(0); bw.Write(0.0); bw.Write(0.0);
+            }
+        });
+        m.ContoursInput();
+        Assert.Equal(2, m.kCavei);
+        Assert.Equal(0.5, m.hSect);
+        Assert.Equal(new[] { 1, 3, 4, 7 }, new[] { m.kCont1[1], m.kCont2[1], m.kCont1[2], m.kCont2[2] });
+        Assert.Equal(new[] { 100.0, 102.0, 200.0, 203.0 }, new[] { m.xCont[1], m.xCont[3], m.xCont[4], m.xCont[7] });
     }
 }

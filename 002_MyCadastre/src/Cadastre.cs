@@ -48,7 +48,6 @@ namespace MyCadastre
         private int[] nZero = new int[0x1d4c0];
         private double[] rZero = new double[0x4e20];
 
-        private int[] kPolInside = new int[0x4e20];
         private int[] iHorVer = new int[0x4e20];
 
         protected override void Dispose(bool disposing)
@@ -230,7 +229,7 @@ namespace MyCadastre
                 isPoint = File.Exists(mySub.filePnt);
                 mySub.PointProjLoad();
                 mySub.LineLoad();
-                mySub.PolygonLoad(ref kPolInside);
+                mySub.PolygonLoad(ref mySub.kPolyInside);
                 mySub.PointHeight();
                 mySub.TriangInput(mySub.fileTrian);
                 }
@@ -386,6 +385,13 @@ namespace MyCadastre
         private void Tin_Click(object sender, System.EventArgs e)
             {
             if(mySub.cadPath == "") return;
+            TinBuild();
+            DataLoad();
+            panel1.Text = String.Format("TIN: {0} triangles", mySub.kTriang / 4);
+            }
+
+        internal void TinBuild()
+            {
             mySub.PointHeight();
             if(mySub.kHeight < 3) return;
             int kPnt = mySub.kHeight;
@@ -409,8 +415,6 @@ namespace MyCadastre
                          mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.nParc, mySub.xParc, mySub.yParc, mySub.zParc,
                          mySub.pWork, mySub.rWork, new double[n], new double[n], n - 10, panel1);
             CadastreFileStore.KeepTriang(mySub.fileTrian, xmin, ymin, xmax, ymax, kTriang, nTre, xTre, yTre, zTre);
-            DataLoad();
-            panel1.Text = String.Format("TIN: {0} triangles", mySub.kTriang / 4);
             }
 
         // Job 5: pick points on the panel, then the parcels around them make the block

@@ -563,7 +563,7 @@ namespace MyCadastre
         // ------------------ToolStripMenuItem.ЗагрузкаДелТЗКадПоляги ---------
         public void PolygonLoad(ref int[] kPolInside )
         { 
-            int k1, k2, k;
+            int k1, k2, k, kRing = 0;
             k1 = k2 = k = 0;
             kPoly = 0;
 
@@ -599,7 +599,7 @@ namespace MyCadastre
                         kPolInside[n] = kInter;
                         if (kInter > 0)
                         {
-                            for (int i = 1; i <= kInter; i++)
+                            for (int i = kRing + 1; i <= kRing + kInter; i++)
                             {
                                 sInter[i] = Reader.ReadDouble();
                                 NodeKey1[i] = Reader.ReadInt32();
@@ -612,6 +612,7 @@ namespace MyCadastre
                                     yInter[k] = Reader.ReadDouble();
                                 }
                             }
+                            kRing = kRing + kInter;
                         }
                     }
                 }

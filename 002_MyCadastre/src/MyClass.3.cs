@@ -594,7 +594,7 @@ namespace MyCadastre
         } 
         public void KeepPoly()
         {
-            int k1, k2;
+            int k1, k2, kRing = 0;
             if (kPoly < 1)
                 return;
             if (File.Exists(filePoly))
@@ -628,16 +628,16 @@ namespace MyCadastre
                     w.Write(PolyPointY[j]);
                 }
 
-                w.Write(kInter);
-                if (kInter > 0)
+                w.Write(kPolyInside[i]);
+                if (kPolyInside[i] > 0)
                 {
-                    for (int j = 1; j <= kInter; j++)
+                    for (int j = kRing + 1; j <= kRing + kPolyInside[i]; j++)
                     {
                         w.Write(sInter[j]);
-                        w.Write(NodeKey1[i]);
-                        w.Write(NodeKey2[i]);
-                        k1 = NodeKey1[i];
-                        k2 = NodeKey2[i];
+                        w.Write(NodeKey1[j]);
+                        w.Write(NodeKey2[j]);
+                        k1 = NodeKey1[j];
+                        k2 = NodeKey2[j];
                         for (int k = k1; k <= k2; k++)
                         {
                             w.Write(xInter[k]);
@@ -645,6 +645,7 @@ namespace MyCadastre
                         }
 
                     }
+                    kRing = kRing + kPolyInside[i];
                 }
             }
             w.Close();

@@ -541,10 +541,12 @@ namespace MyCadastre
                     for (int k = 1; k <= kCavei; k++)
                     {
                         nCavei = reader.ReadInt32();
-                        for (int m = 0; m <= nCavei; m++)
+                        kCont1[k] = kCont2[k - 1] + 1;
+                        kCont2[k] = kCont2[k - 1] + nCavei + 1;
+                        for (int m = kCont1[k]; m <= kCont2[k]; m++)
                         {
-                            xAdd[m] = reader.ReadDouble();
-                            yAdd[m] = reader.ReadDouble();
+                            xCont[m] = reader.ReadDouble();
+                            yCont[m] = reader.ReadDouble();
                         }
                         double dTemp1 = reader.ReadDouble();
                         double dTemp2 = reader.ReadDouble();

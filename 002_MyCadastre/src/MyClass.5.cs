@@ -357,6 +357,8 @@ namespace MyCadastre
         public double[] xCont = new double[0x30d40];
         public double[] yCont = new double[0x30d40];
         public double[] zCont = new double[0x30d40];
+        public int[] kCont1 = new int[0x4e20];
+        public int[] kCont2 = new int[0x4e20];
         public int[] nSpot = new int[0x30d40];
         public double[] zSpot = new double[0x30d40];
         public double[] zVert = new double[0x2710];
