@@ -116,7 +116,9 @@ namespace MyCadastre
 
         private void PrintPage_Click(object sender, System.EventArgs e)
         {
-            docToPreview.Print();
+            PrintDocument docToPrint = new PrintDocument();
+            docToPrint.PrintPage += new PrintPageEventHandler(docToPreview_PrintPage);
+            docToPrint.Print();
         }
 
         private void CloseDialog_Click(object sender, System.EventArgs e)
