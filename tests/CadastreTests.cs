@@ -43,7 +43,7 @@ public class CadastreTests
         {
             foreach (Form f in Application.OpenForms)
             {
-                if (f is Cadastre || !f.Visible) continue;
+                if (f.Text != "Input Points File" && f.Text != "Points File Input") continue;
                 ComboBox name = null; Button open = null, ok = null;
                 var all = new System.Collections.Generic.List<Control> { f };
                 for (int i = 0; i < all.Count; i++)

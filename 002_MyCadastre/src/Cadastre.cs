@@ -221,7 +221,7 @@ namespace MyCadastre
         // Loads what the current project holds and sets the window's scale
         private void DataLoad()
             {
-            mySub.kPoly = 0; mySub.kLineInput = 0; mySub.PointProjCount = -1;
+            mySub.kPoly = 0; mySub.kLineInput = 0; mySub.PointProjCount = -1; mySub.kTriang = 0;
             isPoint = false;
             if(mySub.cadPath != "")
                 {
@@ -565,6 +565,7 @@ namespace MyCadastre
 
             mySub.cadPath = "";
             mySub.curProject = "";
+            nControl = 0; kBlock = 0; kHeightShow = 0;
             DataLoad();
             }
 
