@@ -576,5 +576,168 @@ namespace MyMining
 			myMin.ObjectRemove(n, out numLoad);
 			ArchiveList();
 		}
+
+		//----------------------------------------------------------
+		// Job 10: photogrammetry, one menu item a step, in the order the files require
+		string[] tmpName = new string[20000];
+		double[] xDif = new double[20000], yDif = new double[20000], zDif = new double[20000];
+		// camera: a camera file copied into the camera store
+		private void Camera_Click(object sender, EventArgs e)
+		{
+			if (myMin.comPath == "") return;
+			OpenFileDialog openFileDialog1 = new OpenFileDialog();
+			openFileDialog1.Title = "Camera";
+			openFileDialog1.Filter = "All files (*.*)|*.*";
+			if (openFileDialog1.ShowDialog() != DialogResult.OK) return;
+			myMin.CameraCopy(openFileDialog1.FileName, myMin.fstoreCam);
+			ShowStatus("Cameras in the store: " + myMin.kCamera);
+		}
+		// stereo measurements of the strips ("Stereoscopic Data")
+		private void StereoInput_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "") return;
+			myMin.StereoInput(out iCond, 1, myMin.fileAero, myMin.aeroStrip);
+			if (iCond < 0 || !File.Exists(myMin.aeroStrip)) return;
+			FileStream fs = new FileStream(myMin.aeroStrip, FileMode.Open, FileAccess.Read);
+			BinaryReader br = new BinaryReader(fs);
+			int kStrip = br.ReadInt32(), kModel = 0;
+			for (int i = 1; i <= kStrip; i++) { kModel += br.ReadInt32(); br.ReadInt64(); }
+			br.Close();
+			fs.Close();
+			ShowStatus("Stereo measurements: " + kStrip + " strips, " + kModel + " models");
+		}
+		// interior orientation by the fiducial marks, photo deformations
+		private void Interior_Click(object sender, EventArgs e)
+		{
+			int iCond, kMod, kInter;
+			if (myMin.minPath == "" || !File.Exists(myMin.fileAero)) return;
+			myMin.DifInterior(out iCond, out kMod);
+			if (iCond < 0) return;
+			myMin.InteriorOrient(out kInter, tmpName, xDif, yDif);
+			myMin.StereoDeform(out iCond, myMin.fileAero);
+			ShowStatus("Interior orientation: " + kMod + " models, " + kInter + " differences");
+		}
+		// relative orientation of every model (RelOrient), read back (RelativeOrient)
+		private void Relative_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "" || !File.Exists(myMin.fileAero)) return;
+			if (File.Exists(myMin.frelOrient)) File.Delete(myMin.frelOrient);
+			myMin.RelOrient(out iCond);
+			ShowStatus("Relative orientation: " + (File.Exists(myMin.frelOrient) ? "models oriented" : "failed"));
+		}
+		// models (ModelPhoto) joined along the strips (ModelsJoin), shown
+		private void Models_Click(object sender, EventArgs e)
+		{
+			int iCond, kDiffer;
+			if (myMin.minPath == "" || !File.Exists(myMin.frelOrient)) return;
+			myMin.ModelPhoto(out iCond);
+			if (iCond < 0) return;
+			myMin.ModelsJoin(out iCond);
+			if (iCond < 0) return;
+			myMin.ModelStripJoin(1, out kDiffer, tmpName, xDif, yDif, zDif);
+			ShowModels(kDiffer);
+		}
+		// model points of the joined strips (coord.fot)
+		void ShowModels(int kDiffer)
+		{
+			ShowClear();
+			int kModel = 0;
+			if (File.Exists(myMin.fotoAero))
+			{
+				FileStream fs = new FileStream(myMin.fotoAero, FileMode.Open, FileAccess.Read);
+				BinaryReader br = new BinaryReader(fs);
+				try
+				{
+					while (br.PeekChar() != -1)
+					{
+						br.ReadInt32(); br.ReadInt64();
+						int k = br.ReadInt32();
+						double xb = br.ReadDouble(), yb = br.ReadDouble(), zb = br.ReadDouble();
+						for (int i = 1; i <= k; i++)
+						{
+							br.ReadString();
+							AddPoint(br.ReadDouble(), br.ReadDouble());
+							br.ReadDouble();
+						}
+						kModel++;
+					}
+				}
+				catch (Exception)
+				{
+					Console.WriteLine("The Read operation failed as expected.");
+				}
+				br.Close();
+				fs.Close();
+			}
+			ShowStatus("Models: " + kModel + " joined, " + (kPnt + 1) + " model points, " + kDiffer + " differences");
+			WindowCompute();
+		}
+		// strips joined into the block, block and strips to the control (geodetic) system
+		private void Block_Click(object sender, EventArgs e)
+		{
+			int iCond, kControl, kPhoto, kRelate;
+			double dx, dy, dz;
+			if (myMin.minPath == "" || !File.Exists(myMin.fotoStrip)) return;
+			myMin.StripsJoin(out iCond);
+			if (iCond < 0) return;
+			myMin.BlockToGeo(out iCond, 0);
+			if (iCond < 0) return;
+			myMin.StripToGeo(out iCond, 0);
+			myMin.DifStrips(1, myMin.GeoCount, myMin.nameFin, myMin.FinalX, myMin.FinalY, myMin.FinalZ, out iCond);
+			myMin.DifControl();
+			myMin.LoadControl(2, out kControl, tmpName, xDif, yDif, zDif, out dx, out dy, out dz);
+			myMin.RelativeOrient(out kPhoto, myMin.numPhoto, myMin.xsPhoto, myMin.ysPhoto, out kRelate,
+				myMin.modLeft, myMin.modRight, myMin.xBase, myMin.yBase);
+			ShowBlock();
+			ShowStatus("Block: " + (kPnt + 1) + " points, " + kPhoto + " photos; control " + kControl +
+				", mean differences " + dx.ToString("F3") + " " + dy.ToString("F3") + " " + dz.ToString("F3"));
+		}
+		void ShowBlock()
+		{
+			ShowClear();
+			if (File.Exists(myMin.aeroBlock))
+			{
+				FileStream fs = new FileStream(myMin.aeroBlock, FileMode.Open, FileAccess.Read);
+				BinaryReader br = new BinaryReader(fs);
+				for (int i = 1; i <= 6; i++) br.ReadDouble();
+				int n = br.ReadInt32();
+				for (int i = 1; i <= n; i++)
+				{
+					br.ReadString();
+					AddPoint(br.ReadDouble(), br.ReadDouble());
+					br.ReadDouble();
+				}
+				br.Close();
+				fs.Close();
+			}
+			ShowStatus("Block: " + (kPnt + 1) + " points");
+			WindowCompute();
+		}
+		// control points ("Control Points File") into the project's control file, their differences
+		private void Control_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "") return;
+			myMin.ControlInput(out iCond, myMin.fstoreGeo);
+			if (iCond < 0) return;
+			myMin.GeoSelect(out iCond);
+			ShowStatus("Control points stored" + (File.Exists(myMin.fileGeo) ? ", selected for the block" : ""));
+		}
+		// back computation: photo orientation from the block, stereo to mono measurements
+		private void Back_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "" || !File.Exists(myMin.aeroBlock)) return;
+			myMin.StereoToMono(out iCond);
+			if (iCond < 0) return;
+			myMin.BaseOrient();
+			myMin.BackDirect(out iCond, 1);
+			if (iCond < 0) return;
+			myMin.ParallaxToCoord(2, myMin.fileAero, myMin.aeroStrip);
+			ShowStatus("Back computation: photos " + (File.Exists(myMin.aerialPhoto) ? "written" : "missing") +
+				", differences " + (File.Exists(myMin.difTarget) ? "written" : "missing"));
+		}
 	}
 }

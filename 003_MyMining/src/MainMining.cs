@@ -16,6 +16,7 @@ namespace MyMining
 		MenuItem menuSurvey, menuTraverse;
 		MenuItem menuInitial, menuOperate, menuSep1, menuAllPoints, menuPointsInput, menuHeights;
 		MenuItem menuMining, menuLinesMining, menuArchiveKeep, menuArchiveRemove;
+		MenuItem menuPhoto, menuCamera, menuStereo, menuInterior, menuRelative, menuModels, menuBlock, menuControl, menuBack;
 		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit, menuGrid, menuMerge, menuCross;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
@@ -66,6 +67,15 @@ namespace MyMining
 			this.menuPointsInput = new MenuItem();
 			this.menuHeights = new MenuItem();
 			this.menuDtm = new MenuItem();
+			this.menuPhoto = new MenuItem();
+			this.menuCamera = new MenuItem();
+			this.menuStereo = new MenuItem();
+			this.menuInterior = new MenuItem();
+			this.menuRelative = new MenuItem();
+			this.menuModels = new MenuItem();
+			this.menuBlock = new MenuItem();
+			this.menuControl = new MenuItem();
+			this.menuBack = new MenuItem();
 			this.menuMining = new MenuItem();
 			this.menuLinesMining = new MenuItem();
 			this.menuArchiveKeep = new MenuItem();
@@ -93,7 +103,7 @@ namespace MyMining
 			//
 			// mainMenu1
 			//
-			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuDtm, this.menuMining, this.menuPrint });
+			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuDtm, this.menuMining, this.menuPhoto, this.menuPrint });
 			this.menuProject.Text = "Project";
 			this.menuProject.MenuItems.AddRange(new MenuItem[] { this.menuNewProject, this.menuDeleteProject, this.menuExit });
 			this.menuNewProject.Text = "New project";
@@ -129,6 +139,25 @@ namespace MyMining
 			this.menuArchiveKeep.Click += new EventHandler(this.ArchiveKeep_Click);
 			this.menuArchiveRemove.Text = "Remove object from archive";
 			this.menuArchiveRemove.Click += new EventHandler(this.ArchiveRemove_Click);
+			this.menuPhoto.Text = "Photogrammetry";
+			this.menuPhoto.MenuItems.AddRange(new MenuItem[] { this.menuCamera, this.menuStereo, this.menuControl,
+				this.menuInterior, this.menuRelative, this.menuModels, this.menuBlock, this.menuBack });
+			this.menuCamera.Text = "Camera";
+			this.menuCamera.Click += new EventHandler(this.Camera_Click);
+			this.menuStereo.Text = "Stereo measurements";
+			this.menuStereo.Click += new EventHandler(this.StereoInput_Click);
+			this.menuInterior.Text = "Interior orientation";
+			this.menuInterior.Click += new EventHandler(this.Interior_Click);
+			this.menuRelative.Text = "Relative orientation";
+			this.menuRelative.Click += new EventHandler(this.Relative_Click);
+			this.menuModels.Text = "Models and strips";
+			this.menuModels.Click += new EventHandler(this.Models_Click);
+			this.menuControl.Text = "Control points";
+			this.menuControl.Click += new EventHandler(this.Control_Click);
+			this.menuBlock.Text = "Block to control";
+			this.menuBlock.Click += new EventHandler(this.Block_Click);
+			this.menuBack.Text = "Back computation";
+			this.menuBack.Click += new EventHandler(this.Back_Click);
 			this.menuDtm.Text = "DTM";
 			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd,
 				this.menuContours, this.menuSplit, this.menuGrid, this.menuMerge, this.menuCross });
