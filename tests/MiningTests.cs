@@ -256,4 +256,115 @@ public class MiningTests
         m.DeleteProject(dir);
         Assert.False(Directory.Exists(dir));
     }
+
+    // image coordinates of ground point p on a photo at o with angles a (DirCosin convention), focal f
+    static void Image(double[] o, double[] a, double[] p, double f, out double x, out double y)
+    {
+        MiningGeometry.DirCosin(a[0], a[1], a[2], out double r11, out double r12, out double r13,
+            out double r21, out double r22, out double r23, out double r31, out double r32, out double r33);
+        double dx = p[0] - o[0], dy = p[1] - o[1], dz = p[2] - o[2];
+        double u1 = r11 * dx + r21 * dy + r31 * dz, u2 = r12 * dx + r22 * dy + r32 * dz, u3 = r13 * dx + r23 * dy + r33 * dz;
+        x = -f * u1 / u3;
+        y = -f * u2 / u3;
+    }
+
+    [Fact]
+    public void Photogrammetry_RelativeOrientationRecoversThePairAndModelsJoinIntoOneStrip()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mf" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass
+            {
+                aeroStrip = dir + "/strip.fot", fileAero = dir + "/measure.mea", fstoreCam = dir + "/brcamera.dat",
+                frelOrient = dir + "/forient.rel", aeroBlock = dir + "/block.geo", fotoAero = dir + "/coord.fot",
+                fotoStrip = dir + "/fstrip.fot", fileAdd = dir + "/bradd.dat"
+            };
+            using (var bw = new BinaryWriter(File.Create(m.fstoreCam)))
+                foreach (var s in new[] { "1", "0", "Camera", "100.0", "0.0", "0.0", "0", "0" }) bw.Write(s);
+            using (var bw = new BinaryWriter(File.Create(m.aeroStrip))) { bw.Write(1); bw.Write(2); bw.Write(0L); }
+            // three photos 600 m apart, 1000 m above a 13 x 3 grid; models 1-2 and 2-3 share the middle columns
+            double[][] o = { new[] { 0.0, 0, 0 }, new[] { 600.0, 0, 0 }, new[] { 1200.0, 0, 0 } };
+            double[][] a = { new[] { 0.01, 0, 0.02 }, new[] { -0.015, 0.01, 0.01 }, new[] { 0.005, -0.012, -0.015 } };
+            using (var bw = new BinaryWriter(File.Create(m.fileAero)))
+                for (int mod = 0; mod < 2; mod++)
+                {
+                    int n = 0;
+                    for (int ix = 0; ix <= 12; ix++) if (ix >= 5 * mod && ix <= 7 + 5 * mod) n += 3;
+                    bw.Write((mod + 1) * 10000L + mod + 2); bw.Write(mod + 1); bw.Write(mod + 2); bw.Write(0); bw.Write(n);
+                    for (int ix = 0; ix <= 12; ix++)
+                        for (int iy = -1; iy <= 1; iy++)
+                        {
+                            if (ix < 5 * mod || ix > 7 + 5 * mod) continue;
+                            double[] p = { 100.0 * ix, 250.0 * iy, -1000 + 10 * Math.Sin(ix + iy) };
+                            Image(o[mod], a[mod], p, 100, out double xl, out double yl);
+                            Image(o[mod + 1], a[mod + 1], p, 100, out double xr, out double yr);
+                            bw.Write("g" + ix + "_" + iy); bw.Write(xl); bw.Write(yl); bw.Write(xr); bw.Write(yr);
+                        }
+                }
+
+            m.RelOrient(out int iCond);
+            using (var br = new BinaryReader(File.OpenRead(m.frelOrient)))
+            {
+                Assert.Equal(10002L, br.ReadInt64());
+                br.ReadInt32(); br.ReadInt32();
+                double[] el = { br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
+                double[] truth = { 0.01, 0.02, -0.015, 0.01, 0.01 };
+                for (int i = 0; i < 5; i++) Assert.Equal(truth[i], el[i], 6);
+            }
+
+            m.ModelPhoto(out iCond);
+            m.ModelsJoin(out iCond);
+            Assert.Equal(0, iCond);
+            // in the joined strip a point common to both models has one place (to 1 % of the height: the join
+            // scales and shifts the models, it does not turn them)
+            var pos = new System.Collections.Generic.Dictionary<string, double[]>();
+            using (var br = new BinaryReader(File.OpenRead(m.fotoAero)))
+                for (int mod = 0; mod < 2; mod++)
+                {
+                    br.ReadInt32(); br.ReadInt64();
+                    int k = br.ReadInt32();
+                    br.ReadDouble(); br.ReadDouble(); br.ReadDouble();
+                    for (int i = 0; i < k; i++)
+                    {
+                        string name = br.ReadString();
+                        double[] p = { br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
+                        if (pos.TryGetValue(name, out double[] q))
+                            for (int c = 0; c < 3; c++) Assert.InRange(p[c] - q[c], -17, 17);
+                        pos[name] = p;
+                    }
+                }
+            Assert.Equal(39, pos.Count);
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void PhotogrammetryRules_FailureValuesAndStripsOfStations()
+    {
+        // fewer than five points: no orientation (all elements zero, which RelOrient and OneStereo stop on)
+        var x = new double[10];
+        MiningGeometry.Relative(100, 4, x, x, x, x, out double a1, out double a2, out double a3, out double om,
+            out double ka, new double[10], out double bx, out double by);
+        Assert.True(a1 == 0 && a2 == 0 && a3 == 0 && om == 0 && ka == 0);
+        // a zero base: no next station (ModelsJoin stops on 0, 0, 0)
+        MiningGeometry.Basis(1, 2, 3, out double x2, out double y2, out double z2, 0, 0, 0, 1, 1, 0,
+            x, x, x, ref x, ref x, ref x);
+        Assert.True(x2 == 0 && y2 == 0 && z2 == 0);
+        // photo stations are the points named by negated photo numbers; a gap in the numbers starts a strip
+        string[] name = { "", "a", "-2", "-1", "-3", "b", "-7", "-8" };
+        double[] c = { 0, 5, 20, 10, 30, 6, 70, 80 };
+        int[] kt = new int[10], k1 = new int[10], k2 = new int[10];
+        string[] np = new string[10];
+        double[] e1 = new double[10], e2 = new double[10], e3 = new double[10];
+        MiningGeometry.BaseDefine(7, name, c, c, c, out int k, ref kt, ref k1, ref k2, ref np, ref e1, ref e2, ref e3);
+        Assert.Equal(2, k);
+        Assert.Equal(3, kt[1]);
+        Assert.Equal(2, kt[2]);
+        Assert.Equal(new[] { "-1", "-2", "-3" }, new[] { np[k1[1]], np[k1[1] + 1], np[k2[1]] });
+        Assert.Equal(70.0, e1[k1[2]]);
+        MiningGeometry.BaseDefine(2, new[] { "", "a", "b" }, c, c, c, out k, ref kt, ref k1, ref k2, ref np, ref e1, ref e2, ref e3);
+        Assert.Equal(0, k);
+    }
 }
