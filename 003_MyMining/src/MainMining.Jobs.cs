@@ -630,17 +630,16 @@ namespace MyMining
 		// models (ModelPhoto) joined along the strips (ModelsJoin), shown
 		private void Models_Click(object sender, EventArgs e)
 		{
-			int iCond, kDiffer;
+			int iCond;
 			if (myMin.minPath == "" || !File.Exists(myMin.frelOrient)) return;
 			myMin.ModelPhoto(out iCond);
 			if (iCond < 0) return;
 			myMin.ModelsJoin(out iCond);
 			if (iCond < 0) return;
-			myMin.ModelStripJoin(1, out kDiffer, tmpName, xDif, yDif, zDif);
-			ShowModels(kDiffer);
+			ShowModels();
 		}
 		// model points of the joined strips (coord.fot)
-		void ShowModels(int kDiffer)
+		void ShowModels()
 		{
 			ShowClear();
 			int kModel = 0;
@@ -671,13 +670,13 @@ namespace MyMining
 				br.Close();
 				fs.Close();
 			}
-			ShowStatus("Models: " + kModel + " joined, " + (kPnt + 1) + " model points, " + kDiffer + " differences");
+			ShowStatus("Models: " + kModel + " joined, " + (kPnt + 1) + " model points");
 			WindowCompute();
 		}
 		// strips joined into the block, block and strips to the control (geodetic) system
 		private void Block_Click(object sender, EventArgs e)
 		{
-			int iCond, kControl, kPhoto, kRelate;
+			int iCond, kControl, kPhoto, kRelate, kDiffer;
 			double dx, dy, dz;
 			if (myMin.minPath == "" || !File.Exists(myMin.fotoStrip)) return;
 			myMin.StripsJoin(out iCond);
@@ -685,13 +684,13 @@ namespace MyMining
 			myMin.BlockToGeo(out iCond, 0);
 			if (iCond < 0) return;
 			myMin.StripToGeo(out iCond, 0);
-			myMin.DifStrips(1, myMin.GeoCount, myMin.nameFin, myMin.FinalX, myMin.FinalY, myMin.FinalZ, out iCond);
+			myMin.ModelStripJoin(1, out kDiffer, tmpName, xDif, yDif, zDif);
 			myMin.DifControl();
 			myMin.LoadControl(2, out kControl, tmpName, xDif, yDif, zDif, out dx, out dy, out dz);
 			myMin.RelativeOrient(out kPhoto, myMin.numPhoto, myMin.xsPhoto, myMin.ysPhoto, out kRelate,
 				myMin.modLeft, myMin.modRight, myMin.xBase, myMin.yBase);
 			ShowBlock();
-			ShowStatus("Block: " + (kPnt + 1) + " points, " + kPhoto + " photos; control " + kControl +
+			ShowStatus("Block: " + (kPnt + 1) + " points, " + kPhoto + " photos, " + kDiffer + " model differences; control " + kControl +
 				", mean differences " + dx.ToString("F3") + " " + dy.ToString("F3") + " " + dz.ToString("F3"));
 		}
 		void ShowBlock()
@@ -738,6 +737,24 @@ namespace MyMining
 			myMin.ParallaxToCoord(2, myMin.fileAero, myMin.aeroStrip);
 			ShowStatus("Back computation: photos " + (File.Exists(myMin.aerialPhoto) ? "written" : "missing") +
 				", differences " + (File.Exists(myMin.difTarget) ? "written" : "missing"));
+		}
+
+		// one stereo model oriented by the block's photos, inserted and merged into the stereo DTM
+		private void OneModel_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "" || !File.Exists(myMin.aeroBlock)) return;
+			myMin.StereoInput(out iCond, 1, myMin.stereoModel, myMin.modelStrip);
+			if (iCond < 0 || !File.Exists(myMin.stereoModel)) return;
+			myMin.OneStereo(out iCond, myMin.modelStrip, myMin.stereoModel, myMin.modelPhoto, myMin.modRelative, myMin.fotoModel);
+			if (iCond < 0) return;
+			myMin.ModelOrient(out iCond);
+			if (iCond < 0) return;
+			myMin.InsertModel(out iCond);
+			if (iCond < 0) return;
+			myMin.MergeDtm();
+			ShowStatus("Stereo model: " + (File.Exists(myMin.fileModel) ? "oriented" : "not oriented") +
+				", stereo DTM " + (File.Exists(myMin.fbaseDtm) ? "written" : "missing"));
 		}
 	}
 }

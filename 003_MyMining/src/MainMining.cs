@@ -16,7 +16,7 @@ namespace MyMining
 		MenuItem menuSurvey, menuTraverse;
 		MenuItem menuInitial, menuOperate, menuSep1, menuAllPoints, menuPointsInput, menuHeights;
 		MenuItem menuMining, menuLinesMining, menuArchiveKeep, menuArchiveRemove;
-		MenuItem menuPhoto, menuCamera, menuStereo, menuInterior, menuRelative, menuModels, menuBlock, menuControl, menuBack;
+		MenuItem menuPhoto, menuCamera, menuStereo, menuInterior, menuRelative, menuModels, menuBlock, menuControl, menuBack, menuOneModel;
 		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit, menuGrid, menuMerge, menuCross;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
@@ -76,6 +76,7 @@ namespace MyMining
 			this.menuBlock = new MenuItem();
 			this.menuControl = new MenuItem();
 			this.menuBack = new MenuItem();
+			this.menuOneModel = new MenuItem();
 			this.menuMining = new MenuItem();
 			this.menuLinesMining = new MenuItem();
 			this.menuArchiveKeep = new MenuItem();
@@ -141,7 +142,7 @@ namespace MyMining
 			this.menuArchiveRemove.Click += new EventHandler(this.ArchiveRemove_Click);
 			this.menuPhoto.Text = "Photogrammetry";
 			this.menuPhoto.MenuItems.AddRange(new MenuItem[] { this.menuCamera, this.menuStereo, this.menuControl,
-				this.menuInterior, this.menuRelative, this.menuModels, this.menuBlock, this.menuBack });
+				this.menuInterior, this.menuRelative, this.menuModels, this.menuBlock, this.menuBack, this.menuOneModel });
 			this.menuCamera.Text = "Camera";
 			this.menuCamera.Click += new EventHandler(this.Camera_Click);
 			this.menuStereo.Text = "Stereo measurements";
@@ -158,6 +159,8 @@ namespace MyMining
 			this.menuBlock.Click += new EventHandler(this.Block_Click);
 			this.menuBack.Text = "Back computation";
 			this.menuBack.Click += new EventHandler(this.Back_Click);
+			this.menuOneModel.Text = "One stereo model into the DTM";
+			this.menuOneModel.Click += new EventHandler(this.OneModel_Click);
 			this.menuDtm.Text = "DTM";
 			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd,
 				this.menuContours, this.menuSplit, this.menuGrid, this.menuMerge, this.menuCross });
