@@ -185,7 +185,7 @@ namespace MyMining
 		private void Heights_Click(object sender, EventArgs e)
 		{
 			if (myMin.minPath == "" || !File.Exists(CurHeig)) return;
-			myMin.HeightSorting(CurHeig, panelX);
+			myMin.HeightSorting(CurHeig, panelJob);
 			myMin.PointHeight(CurHeig);
 			ShowClear();
 			for (int i = 0; i <= myMin.kHeight; i++) AddPoint(myMin.xHeig[i], myMin.yHeig[i]);
@@ -293,9 +293,9 @@ namespace MyMining
 			myMin.ContNumber(myMin.kTriang, myMin.TriangleZ, out sSech);
 			if (sSech == 0) return;
 			MiningGeometry.ContSquare(sSech, myMin.kTriang, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ, nd, xd, yd,
-				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelX);
+				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelJob);
 			MiningGeometry.ContToDraw(myMin.fileAdd, CurHoriz, sSech, kzap, zcon, k1Cont, k2Cont, xg, yg,
-				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelX, 10000);
+				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelJob, 10000);
 			myMin.ContoursInput(CurHoriz, out hSect, out kCavei);
 			ShowContours(CurHoriz);
 			ShowStatus("Contours: " + kCavei + " lines, interval " + hSect);
@@ -330,7 +330,7 @@ namespace MyMining
 			int kOut, kSqu, kk = kPnt1;
 			for (int i = 0; i <= kPnt1; i++) { myMin.xWork[i] = xPnt1[i]; myMin.yWork[i] = yPnt1[i]; }
 			MiningGeometry.BorderBuilding(ref kk, ref myMin.xWork, ref myMin.yWork, out kOut, myMin.xOut, myMin.yOut,
-				na, xa, ya, azim, myMin.nOut, nIndex, panelX);
+				na, xa, ya, azim, myMin.nOut, nIndex, panelJob);
 			if (kOut < 3) return false;
 			myMin.kBorder = kOut;
 			for (int i = 0; i <= kOut; i++) { myMin.xBorder[i] = myMin.xOut[i]; myMin.yBorder[i] = myMin.yOut[i]; }
@@ -342,7 +342,7 @@ namespace MyMining
 				myMin.ySpot, myMin.zSpot, myMin.xOut, myMin.yOut, myMin.nWork2, np1, np2, xDop, yDop,
 				zDop, myMin.nCent, myMin.xCent, myMin.yCent, myMin.zCent, xPol, yPol, myMin.nWork,
 				myMin.xWork, myMin.yWork, myMin.zWork, myMin.nParc, myMin.xParc, myMin.yParc, myMin.zParc, myMin.pWork,
-				myMin.rWork, xSel, ySel, myMin.kMaxTre, panelX);
+				myMin.rWork, xSel, ySel, myMin.kMaxTre, panelJob);
 			return myMin.kTriang >= 4;
 		}
 		// contours of a TIN with interval hSect into fContour
@@ -350,9 +350,9 @@ namespace MyMining
 		{
 			int kzap;
 			MiningGeometry.ContSquare(hSect, kTri, xTri, yTri, zTri, nd, xd, yd,
-				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelX);
+				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelJob);
 			MiningGeometry.ContToDraw(myMin.fileAdd, fContour, hSect, kzap, zcon, k1Cont, k2Cont, xg, yg,
-				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelX, 10000);
+				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelJob, 10000);
 			return kzap;
 		}
 		//----------------------------------------------------------

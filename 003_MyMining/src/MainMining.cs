@@ -21,7 +21,7 @@ namespace MyMining
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
 		StatusBar statusBar1;
-		StatusBarPanel panelProject, panelX, panelY;
+		StatusBarPanel panelProject, panelJob, panelX, panelY;
 
 		internal MyClass myMin = new MyClass();
 
@@ -99,6 +99,7 @@ namespace MyMining
 			this.panel1 = new Panel();
 			this.statusBar1 = new StatusBar();
 			this.panelProject = new StatusBarPanel();
+			this.panelJob = new StatusBarPanel();
 			this.panelX = new StatusBarPanel();
 			this.panelY = new StatusBarPanel();
 			//
@@ -208,10 +209,11 @@ namespace MyMining
 			//
 			// statusBar1
 			//
-			this.panelProject.AutoSize = StatusBarPanelAutoSize.Spring;
+			this.panelProject.AutoSize = StatusBarPanelAutoSize.Contents;
+			this.panelJob.AutoSize = StatusBarPanelAutoSize.Spring;
 			this.panelX.Width = 150;
 			this.panelY.Width = 150;
-			this.statusBar1.Panels.AddRange(new StatusBarPanel[] { this.panelProject, this.panelX, this.panelY });
+			this.statusBar1.Panels.AddRange(new StatusBarPanel[] { this.panelProject, this.panelJob, this.panelX, this.panelY });
 			this.statusBar1.ShowPanels = true;
 			//
 			// MainMining
@@ -246,10 +248,9 @@ namespace MyMining
 		// Points and lines of the current project (initial survey, else operational) and the window
 		internal void LoadProject()
 		{
-			kPnt = -1;
-			kLine = 0;
+			ShowClear();
 			iGraphic = 1;
-			panelProject.Text = "Project: " + (myMin.minPath == "" ? "none" : myMin.sTmp + " " + myMin.curProject);
+			panelProject.Text = "Project: " + (myMin.minPath == "" ? "none" : myMin.curProject + " (" + myMin.curDirect + ")");
 			if (myMin.minPath == "") { panel1.Invalidate(); return; }
 			string fPnt = myMin.finitPnt, fHeig = myMin.finitHeight, fLine = myMin.finitLine;
 			if (!File.Exists(fPnt))
@@ -332,7 +333,7 @@ namespace MyMining
 		}
 		internal void ShowStatus(string sText)
 		{
-			panelProject.Text = sText;
+			panelJob.Text = sText;
 		}
 		//----------------------------------------------------------
 		private void panel1_Paint(object sender, PaintEventArgs e)
