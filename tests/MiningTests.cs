@@ -367,4 +367,28 @@ public class MiningTests
         MiningGeometry.BaseDefine(2, new[] { "", "a", "b" }, c, c, c, out k, ref kt, ref k1, ref k2, ref np, ref e1, ref e2, ref e3);
         Assert.Equal(0, k);
     }
+
+    [Fact]
+    public void PatternEditor_RectangleOnA5x5GridGivesItsBorderPixels()
+    {
+        int[] ixPix = new int[100], iyPix = new int[100];
+        double[] x1 = new double[100], y1 = new double[100], x2 = new double[100], y2 = new double[100];
+        MiningGeometry.GridCreate(1, 600, 600, 5, 5, 1, out int kx, ixPix, out int ky, iyPix, out int kPxy,
+            x1, y1, x2, y2, out int ix1, out int iy1, out int ix2, out int iy2, 600, 600);
+        Assert.Equal(6, kx);
+        Assert.Equal(6, ky);
+        Assert.Equal(25, kPxy);
+        double[] xCell = new double[1000], yCell = new double[1000];
+        MiningGeometry.GridRectangle(1, kx, ixPix, ky, iyPix, out int kCell, xCell, yCell);
+        int[] ixSqu = new int[1000], iySqu = new int[1000], nColor = new int[1000];
+        MiningGeometry.GridPixel(kCell, xCell, yCell, new int[1000], out int kPixel, ixSqu, iySqu, nColor, ix1, iy1);
+        var border = new System.Collections.Generic.HashSet<int>();
+        for (int i = 1; i <= kPixel; i++)
+        {
+            Assert.True(ixSqu[i] == ixSqu[1] || iySqu[i] == iySqu[1] || ixSqu[i] == ixSqu[1] + 4 || iySqu[i] == iySqu[1] + 4,
+                "pixel " + ixSqu[i] + "," + iySqu[i]);
+            border.Add(10 * ixSqu[i] + iySqu[i]);
+        }
+        Assert.Equal(16, border.Count);
+    }
 }
