@@ -1130,7 +1130,7 @@ namespace MyMining
 
 		private void CloseDialog_Click(object sender, System.EventArgs e)
 		{
-			Form aForm = Form.ActiveForm;
+			Form aForm = this;
 			aForm.Close();
 		}
 	}
