@@ -78,4 +78,317 @@ public class MiningTests
             }
         });
     }
+
+    // A main window whose project files lie in a temp folder (the program's own settings under "/" stay untouched).
+    static MainMining TempWindow(out string dir)
+    {
+        dir = Path.Combine(Path.GetTempPath(), "mm" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        var w = new MainMining();
+        MyClass m = w.myMin;
+        m.minPath = dir;
+        m.fileAdd = dir + "/bradd.dat";
+        m.finitHeight = dir + "/finitHeight.pnt"; m.foperHeig = dir + "/foperate.hgt";
+        m.finitTrian = dir + "/finitTrian.tin"; m.foperTrian = dir + "/fopertin.tin";
+        m.finitBorder = dir + "/fInitBorder.lin"; m.foperBorder = dir + "/foperbord.lin";
+        m.finitHoriz = dir + "/finitHoriz.lin"; m.fIzoline = dir + "/fizoline.lin"; m.fContour = dir + "/fcontour.lin";
+        m.fPntGrid = dir + "/fpntgrid.pnt"; m.fTinGrid = dir + "/ftingrid.tin"; m.fInfoGrid = dir + "/finfogrid.dat";
+        m.fMergePnt = dir + "/fmerge.pnt"; m.fMergeTin = dir + "/fmerge.tin"; m.fMergeLine = dir + "/fmerge.lin";
+        m.finitLine = dir + "/fInitLine.lin"; m.foperLine = dir + "/foperate.lin"; m.fileModel = dir + "/fmodel.mod";
+        return w;
+    }
+
+    // heights file (PointHeight layout): a 5 x 5 grid on a slope, lowered by pit metres in its middle
+    static void WriteHeights(string f, double pit)
+    {
+        using (var bw = new BinaryWriter(File.Create(f)))
+        {
+            bw.Write(24);
+            for (int i = 0; i < 5; i++)
+                for (int j = 0; j < 5; j++)
+                {
+                    double x = 1000 + 10 * i + 0.3 * j, y = 2000 + 10 * j + 0.2 * i;
+                    double z = 100 + 0.05 * i + 0.03 * j - (i > 0 && i < 4 && j > 0 && j < 4 ? pit : 0);
+                    bw.Write("h" + (5 * i + j)); bw.Write(x); bw.Write(y); bw.Write(z);
+                }
+        }
+    }
+
+    static void Click(MainMining w, string handler) =>
+        typeof(MainMining).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(w, new object[] { null, EventArgs.Empty });
+
+    [Fact]
+    public void Tin_ClosedTrianglesOverHeights_AndContours()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            WriteHeights(w.myMin.finitHeight, 0);
+            Click(w, "Tin_Click");
+            var m = new MyClass();
+            m.TriangInput(w.myMin.finitTrian);
+            Assert.True(m.kTriang >= 4 * 16, "a 5 x 5 grid gives at least 16 triangles");
+            Assert.Equal(0, m.kTriang % 4);
+            for (int k = 1; k <= m.kTriang; k += 4)
+                Assert.Equal(m.TriangleX[k], m.TriangleX[k + 3]);
+            Assert.True(File.Exists(w.myMin.finitBorder));
+
+            Click(w, "Contours_Click");
+            m.ContoursInput(w.myMin.finitHoriz, out double hSect, out int kCont);
+            Assert.True(hSect > 0 && kCont > 0);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void GridOfDifferences_FindsThePit_MergeJoinsBothSurveys()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            WriteHeights(w.myMin.finitHeight, 0);
+            Click(w, "Tin_Click");
+            Click(w, "Operate_Click");
+            WriteHeights(w.myMin.foperHeig, 2.0);
+            Click(w, "Tin_Click");
+            Click(w, "Grid_Click");
+            var m = new MyClass { fPntGrid = w.myMin.fPntGrid, fInfoGrid = w.myMin.fInfoGrid };
+            m.KeepLoadPntGrid(2);
+            Assert.True(m.kPntGrid > 0);
+            double dzMin = 0;
+            for (int i = 0; i <= m.kPntGrid; i++) dzMin = Math.Min(dzMin, m.dzGrid[i]);
+            Assert.InRange(dzMin, -2.01, -0.5);
+            m.KeepLoadInfoGrid(2);
+            MiningGeometry.Volume(m.shagGrid, m.kPntGrid, m.dzGrid, out double volMinus, out double volPlus);
+            Assert.True(volMinus < 0);
+            Assert.Equal(0.0, volPlus);
+
+            Click(w, "Merge_Click");
+            m.fMergePnt = w.myMin.fMergePnt;
+            m.KeepLoadPntMerge(2);
+            Assert.True(m.kPntMerge >= 24);
+            Assert.True(File.Exists(w.myMin.fMergeTin));
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void SymbolLibrary_KeptCopiedAndLoaded()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "ms" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass();
+            m.sSymbLine[1] = "Edge"; m.n1Sign[1] = 1; m.n2Sign[1] = 7; m.iStyle1[1] = 1; m.iWidth1[1] = 2; m.sInscr[1] = ""; m.iDensity[1] = 3;
+            MiningGeometry.LineSymbolKeep(dir + "/a.lin", 1, 18, m.sSymbLine, m.x1Line, m.y1Line, m.x2Line, m.y2Line,
+                m.xDescr, m.yDescr, m.x1Dens, m.y1Dens, m.x1Sign, m.y1Sign, m.x2Sign, m.y2Sign, m.n1Sign, m.n2Sign,
+                m.iStyle1, m.iStyle2, m.iWidth1, m.iWidth2, m.nColLine, m.nItem, m.itemLoc, m.nBaseSymb,
+                m.sInscr, m.hInscr, m.iColInscr, m.iDensity);
+            m.LineSymbolCopy(dir + "/a.lin", dir + "/b.lin");
+            var r = new MyClass();
+            r.LineSymbolLoad(dir + "/b.lin", out int kSymb, out int hSymb, r.sSymbLine, r.x1Line, r.y1Line, r.x2Line, r.y2Line,
+                r.xDescr, r.yDescr, r.x1Dens, r.y1Dens, r.x1Sign, r.y1Sign, r.x2Sign, r.y2Sign, r.n1Sign, r.n2Sign,
+                r.iStyle1, r.iStyle2, r.iWidth1, r.iWidth2, r.nColLine, r.nItem, r.itemLoc, r.nBaseSymb,
+                r.sInscr, r.hInscr, r.iColInscr, r.iDensity);
+            Assert.Equal(1, kSymb);
+            Assert.Equal(18, hSymb);
+            Assert.Equal("Edge", r.sSymbLine[1]);
+            Assert.Equal(7, r.n2Sign[1]);
+            Assert.Equal(2, r.iWidth1[1]);
+            Assert.Equal(3, r.iDensity[1]);
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void LineGeometry_ResectionsPerpendicularAndNames()
+    {
+        // point (3, 4) at 5 from (0, 0) and sqrt(65) from (10, 0), left of the base
+        MiningGeometry.LinearResect(1, 0, 0, 10, 0, 5, Math.Sqrt(65), out double xt, out double yt);
+        Assert.Equal(3.0, xt, 6);
+        Assert.Equal(4.0, yt, 6);
+        MiningGeometry.LinearResect(2, 0, 0, 10, 0, 5, Math.Sqrt(65), out xt, out yt);
+        Assert.Equal(-4.0, yt, 6);
+        // distances that do not reach each other give no point
+        MiningGeometry.LinearResect(1, 0, 0, 10, 0, 3, 4, out xt, out yt);
+        Assert.Equal(0.0, xt);
+        Assert.Equal(0.0, yt);
+
+        MiningGeometry.SelPoint(2, new double[] { 0, 5, 9 }, new double[] { 0, 5, 9 }, 6, 4, out int indx);
+        Assert.Equal(1, indx);
+        var names = new string[10];
+        names[0] = "p7"; names[1] = ""; names[2] = "12a";
+        MiningGeometry.NewPointName(2, names, out int nName, out string sName);
+        Assert.Equal(13, nName);
+        Assert.Equal("13", sName);
+    }
+
+    [Fact]
+    public void ProjectFiles_LinesAndItemsKeptAndLoaded_ProjectDeleted()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mp" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        WriteSurvey(dir + "/p.pnt", dir + "/l.lin");
+        var m = new MyClass();
+        m.LineLoad(dir + "/l.lin");
+        Assert.Equal(1, m.kLine);
+        m.KeepLine(dir + "/l2.lin");
+        var r = new MyClass();
+        r.LineLoad(dir + "/l2.lin");
+        Assert.Equal(1, r.kLine);
+        Assert.Equal(4, r.LineEnd[1] - r.LineStart[1] + 1);
+        Assert.Equal(2080.0, r.LineY[r.LineEnd[1]]);
+
+        m.kItemCoord = 1; m.numSign[1] = 1; m.numItem[1] = 2; m.xItem[1] = 5; m.yItem[1] = 6; m.azItem[1] = 0.5;
+        m.ItemLoadKeep(2, dir + "/i.itm");
+        r.ItemLoadKeep(1, dir + "/i.itm");
+        Assert.Equal(1, r.kItemCoord);
+        Assert.Equal(0.5, r.azItem[1]);
+
+        // PointLoad keeps the heights of points with Z in the heights file
+        r.PointLoad(dir + "/p.pnt", dir + "/h.pnt");
+        Assert.Equal(4, r.kPntPlus);
+        r.PointHeight(dir + "/h.pnt");
+        Assert.Equal(4, r.kHeight);
+
+        m.DeleteProject(dir);
+        Assert.False(Directory.Exists(dir));
+    }
+
+    // image coordinates of ground point p on a photo at o with angles a (DirCosin convention), focal f
+    static void Image(double[] o, double[] a, double[] p, double f, out double x, out double y)
+    {
+        MiningGeometry.DirCosin(a[0], a[1], a[2], out double r11, out double r12, out double r13,
+            out double r21, out double r22, out double r23, out double r31, out double r32, out double r33);
+        double dx = p[0] - o[0], dy = p[1] - o[1], dz = p[2] - o[2];
+        double u1 = r11 * dx + r21 * dy + r31 * dz, u2 = r12 * dx + r22 * dy + r32 * dz, u3 = r13 * dx + r23 * dy + r33 * dz;
+        x = -f * u1 / u3;
+        y = -f * u2 / u3;
+    }
+
+    [Fact]
+    public void Photogrammetry_RelativeOrientationRecoversThePairAndModelsJoinIntoOneStrip()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mf" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass
+            {
+                aeroStrip = dir + "/strip.fot", fileAero = dir + "/measure.mea", fstoreCam = dir + "/brcamera.dat",
+                frelOrient = dir + "/forient.rel", aeroBlock = dir + "/block.geo", fotoAero = dir + "/coord.fot",
+                fotoStrip = dir + "/fstrip.fot", fileAdd = dir + "/bradd.dat"
+            };
+            using (var bw = new BinaryWriter(File.Create(m.fstoreCam)))
+                foreach (var s in new[] { "1", "0", "Camera", "100.0", "0.0", "0.0", "0", "0" }) bw.Write(s);
+            using (var bw = new BinaryWriter(File.Create(m.aeroStrip))) { bw.Write(1); bw.Write(2); bw.Write(0L); }
+            // three photos 600 m apart, 1000 m above a 13 x 3 grid; models 1-2 and 2-3 share the middle columns
+            double[][] o = { new[] { 0.0, 0, 0 }, new[] { 600.0, 0, 0 }, new[] { 1200.0, 0, 0 } };
+            double[][] a = { new[] { 0.01, 0, 0.02 }, new[] { -0.015, 0.01, 0.01 }, new[] { 0.005, -0.012, -0.015 } };
+            using (var bw = new BinaryWriter(File.Create(m.fileAero)))
+                for (int mod = 0; mod < 2; mod++)
+                {
+                    int n = 0;
+                    for (int ix = 0; ix <= 12; ix++) if (ix >= 5 * mod && ix <= 7 + 5 * mod) n += 3;
+                    bw.Write((mod + 1) * 10000L + mod + 2); bw.Write(mod + 1); bw.Write(mod + 2); bw.Write(0); bw.Write(n);
+                    for (int ix = 0; ix <= 12; ix++)
+                        for (int iy = -1; iy <= 1; iy++)
+                        {
+                            if (ix < 5 * mod || ix > 7 + 5 * mod) continue;
+                            double[] p = { 100.0 * ix, 250.0 * iy, -1000 + 10 * Math.Sin(ix + iy) };
+                            Image(o[mod], a[mod], p, 100, out double xl, out double yl);
+                            Image(o[mod + 1], a[mod + 1], p, 100, out double xr, out double yr);
+                            bw.Write("g" + ix + "_" + iy); bw.Write(xl); bw.Write(yl); bw.Write(xr); bw.Write(yr);
+                        }
+                }
+
+            m.RelOrient(out int iCond);
+            using (var br = new BinaryReader(File.OpenRead(m.frelOrient)))
+            {
+                Assert.Equal(10002L, br.ReadInt64());
+                br.ReadInt32(); br.ReadInt32();
+                double[] el = { br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
+                double[] truth = { 0.01, 0.02, -0.015, 0.01, 0.01 };
+                for (int i = 0; i < 5; i++) Assert.Equal(truth[i], el[i], 6);
+            }
+
+            m.ModelPhoto(out iCond);
+            m.ModelsJoin(out iCond);
+            Assert.Equal(0, iCond);
+            // in the joined strip a point common to both models has one place (to 1 % of the height: the join
+            // scales and shifts the models, it does not turn them)
+            var pos = new System.Collections.Generic.Dictionary<string, double[]>();
+            using (var br = new BinaryReader(File.OpenRead(m.fotoAero)))
+                for (int mod = 0; mod < 2; mod++)
+                {
+                    br.ReadInt32(); br.ReadInt64();
+                    int k = br.ReadInt32();
+                    br.ReadDouble(); br.ReadDouble(); br.ReadDouble();
+                    for (int i = 0; i < k; i++)
+                    {
+                        string name = br.ReadString();
+                        double[] p = { br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
+                        if (pos.TryGetValue(name, out double[] q))
+                            for (int c = 0; c < 3; c++) Assert.InRange(p[c] - q[c], -17, 17);
+                        pos[name] = p;
+                    }
+                }
+            Assert.Equal(39, pos.Count);
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void PhotogrammetryRules_FailureValuesAndStripsOfStations()
+    {
+        // fewer than five points: no orientation (all elements zero, which RelOrient and OneStereo stop on)
+        var x = new double[10];
+        MiningGeometry.Relative(100, 4, x, x, x, x, out double a1, out double a2, out double a3, out double om,
+            out double ka, new double[10], out double bx, out double by);
+        Assert.True(a1 == 0 && a2 == 0 && a3 == 0 && om == 0 && ka == 0);
+        // a zero base: no next station (ModelsJoin stops on 0, 0, 0)
+        MiningGeometry.Basis(1, 2, 3, out double x2, out double y2, out double z2, 0, 0, 0, 1, 1, 0,
+            x, x, x, ref x, ref x, ref x);
+        Assert.True(x2 == 0 && y2 == 0 && z2 == 0);
+        // photo stations are the points named by negated photo numbers; a gap in the numbers starts a strip
+        string[] name = { "", "a", "-2", "-1", "-3", "b", "-7", "-8" };
+        double[] c = { 0, 5, 20, 10, 30, 6, 70, 80 };
+        int[] kt = new int[10], k1 = new int[10], k2 = new int[10];
+        string[] np = new string[10];
+        double[] e1 = new double[10], e2 = new double[10], e3 = new double[10];
+        MiningGeometry.BaseDefine(7, name, c, c, c, out int k, ref kt, ref k1, ref k2, ref np, ref e1, ref e2, ref e3);
+        Assert.Equal(2, k);
+        Assert.Equal(3, kt[1]);
+        Assert.Equal(2, kt[2]);
+        Assert.Equal(new[] { "-1", "-2", "-3" }, new[] { np[k1[1]], np[k1[1] + 1], np[k2[1]] });
+        Assert.Equal(70.0, e1[k1[2]]);
+        MiningGeometry.BaseDefine(2, new[] { "", "a", "b" }, c, c, c, out k, ref kt, ref k1, ref k2, ref np, ref e1, ref e2, ref e3);
+        Assert.Equal(0, k);
+    }
+
+    [Fact]
+    public void PatternEditor_RectangleOnA5x5GridGivesItsBorderPixels()
+    {
+        int[] ixPix = new int[100], iyPix = new int[100];
+        double[] x1 = new double[100], y1 = new double[100], x2 = new double[100], y2 = new double[100];
+        MiningGeometry.GridCreate(1, 600, 600, 5, 5, 1, out int kx, ixPix, out int ky, iyPix, out int kPxy,
+            x1, y1, x2, y2, out int ix1, out int iy1, out int ix2, out int iy2, 600, 600);
+        Assert.Equal(6, kx);
+        Assert.Equal(6, ky);
+        Assert.Equal(25, kPxy);
+        double[] xCell = new double[1000], yCell = new double[1000];
+        MiningGeometry.GridRectangle(1, kx, ixPix, ky, iyPix, out int kCell, xCell, yCell);
+        int[] ixSqu = new int[1000], iySqu = new int[1000], nColor = new int[1000];
+        MiningGeometry.GridPixel(kCell, xCell, yCell, new int[1000], out int kPixel, ixSqu, iySqu, nColor, ix1, iy1);
+        var border = new System.Collections.Generic.HashSet<int>();
+        for (int i = 1; i <= kPixel; i++)
+        {
+            Assert.True(ixSqu[i] == ixSqu[1] || iySqu[i] == iySqu[1] || ixSqu[i] == ixSqu[1] + 4 || iySqu[i] == iySqu[1] + 4,
+                "pixel " + ixSqu[i] + "," + iySqu[i]);
+            border.Add(10 * ixSqu[i] + iySqu[i]);
+        }
+        Assert.Equal(16, border.Count);
+    }
 }

@@ -185,7 +185,7 @@ namespace MyMining
 		private void Heights_Click(object sender, EventArgs e)
 		{
 			if (myMin.minPath == "" || !File.Exists(CurHeig)) return;
-			myMin.HeightSorting(CurHeig, panelX);
+			myMin.HeightSorting(CurHeig, panelJob);
 			myMin.PointHeight(CurHeig);
 			ShowClear();
 			for (int i = 0; i <= myMin.kHeight; i++) AddPoint(myMin.xHeig[i], myMin.yHeig[i]);
@@ -293,9 +293,9 @@ namespace MyMining
 			myMin.ContNumber(myMin.kTriang, myMin.TriangleZ, out sSech);
 			if (sSech == 0) return;
 			MiningGeometry.ContSquare(sSech, myMin.kTriang, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ, nd, xd, yd,
-				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelX);
+				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelJob);
 			MiningGeometry.ContToDraw(myMin.fileAdd, CurHoriz, sSech, kzap, zcon, k1Cont, k2Cont, xg, yg,
-				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelX, 10000);
+				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelJob, 10000);
 			myMin.ContoursInput(CurHoriz, out hSect, out kCavei);
 			ShowContours(CurHoriz);
 			ShowStatus("Contours: " + kCavei + " lines, interval " + hSect);
@@ -330,7 +330,7 @@ namespace MyMining
 			int kOut, kSqu, kk = kPnt1;
 			for (int i = 0; i <= kPnt1; i++) { myMin.xWork[i] = xPnt1[i]; myMin.yWork[i] = yPnt1[i]; }
 			MiningGeometry.BorderBuilding(ref kk, ref myMin.xWork, ref myMin.yWork, out kOut, myMin.xOut, myMin.yOut,
-				na, xa, ya, azim, myMin.nOut, nIndex, panelX);
+				na, xa, ya, azim, myMin.nOut, nIndex, panelJob);
 			if (kOut < 3) return false;
 			myMin.kBorder = kOut;
 			for (int i = 0; i <= kOut; i++) { myMin.xBorder[i] = myMin.xOut[i]; myMin.yBorder[i] = myMin.yOut[i]; }
@@ -342,7 +342,7 @@ namespace MyMining
 				myMin.ySpot, myMin.zSpot, myMin.xOut, myMin.yOut, myMin.nWork2, np1, np2, xDop, yDop,
 				zDop, myMin.nCent, myMin.xCent, myMin.yCent, myMin.zCent, xPol, yPol, myMin.nWork,
 				myMin.xWork, myMin.yWork, myMin.zWork, myMin.nParc, myMin.xParc, myMin.yParc, myMin.zParc, myMin.pWork,
-				myMin.rWork, xSel, ySel, myMin.kMaxTre, panelX);
+				myMin.rWork, xSel, ySel, myMin.kMaxTre, panelJob);
 			return myMin.kTriang >= 4;
 		}
 		// contours of a TIN with interval hSect into fContour
@@ -350,9 +350,9 @@ namespace MyMining
 		{
 			int kzap;
 			MiningGeometry.ContSquare(hSect, kTri, xTri, yTri, zTri, nd, xd, yd,
-				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelX);
+				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelJob);
 			MiningGeometry.ContToDraw(myMin.fileAdd, fContour, hSect, kzap, zcon, k1Cont, k2Cont, xg, yg,
-				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelX, 10000);
+				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelJob, 10000);
 			return kzap;
 		}
 		//----------------------------------------------------------
@@ -575,6 +575,186 @@ namespace MyMining
 			if (n < 1 || n > myMin.kArchive) return;
 			myMin.ObjectRemove(n, out numLoad);
 			ArchiveList();
+		}
+
+		//----------------------------------------------------------
+		// Job 10: photogrammetry, one menu item a step, in the order the files require
+		string[] tmpName = new string[20000];
+		double[] xDif = new double[20000], yDif = new double[20000], zDif = new double[20000];
+		// camera: a camera file copied into the camera store
+		private void Camera_Click(object sender, EventArgs e)
+		{
+			if (myMin.comPath == "") return;
+			OpenFileDialog openFileDialog1 = new OpenFileDialog();
+			openFileDialog1.Title = "Camera";
+			openFileDialog1.Filter = "All files (*.*)|*.*";
+			if (openFileDialog1.ShowDialog() != DialogResult.OK) return;
+			myMin.CameraCopy(openFileDialog1.FileName, myMin.fstoreCam);
+			ShowStatus("Cameras in the store: " + myMin.kCamera);
+		}
+		// stereo measurements of the strips ("Stereoscopic Data")
+		private void StereoInput_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "") return;
+			myMin.StereoInput(out iCond, 1, myMin.fileAero, myMin.aeroStrip);
+			if (iCond < 0 || !File.Exists(myMin.aeroStrip)) return;
+			FileStream fs = new FileStream(myMin.aeroStrip, FileMode.Open, FileAccess.Read);
+			BinaryReader br = new BinaryReader(fs);
+			int kStrip = br.ReadInt32(), kModel = 0;
+			for (int i = 1; i <= kStrip; i++) { kModel += br.ReadInt32(); br.ReadInt64(); }
+			br.Close();
+			fs.Close();
+			ShowStatus("Stereo measurements: " + kStrip + " strips, " + kModel + " models");
+		}
+		// interior orientation by the fiducial marks, photo deformations
+		private void Interior_Click(object sender, EventArgs e)
+		{
+			int iCond, kMod, kInter;
+			if (myMin.minPath == "" || !File.Exists(myMin.fileAero)) return;
+			myMin.DifInterior(out iCond, out kMod);
+			if (iCond < 0) return;
+			myMin.InteriorOrient(out kInter, tmpName, xDif, yDif);
+			myMin.StereoDeform(out iCond, myMin.fileAero);
+			ShowStatus("Interior orientation: " + kMod + " models, " + kInter + " differences");
+		}
+		// relative orientation of every model (RelOrient), read back (RelativeOrient)
+		private void Relative_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "" || !File.Exists(myMin.fileAero)) return;
+			if (File.Exists(myMin.frelOrient)) File.Delete(myMin.frelOrient);
+			myMin.RelOrient(out iCond);
+			ShowStatus("Relative orientation: " + (File.Exists(myMin.frelOrient) ? "models oriented" : "failed"));
+		}
+		// models (ModelPhoto) joined along the strips (ModelsJoin), shown
+		private void Models_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "" || !File.Exists(myMin.frelOrient)) return;
+			myMin.ModelPhoto(out iCond);
+			if (iCond < 0) return;
+			myMin.ModelsJoin(out iCond);
+			if (iCond < 0) return;
+			ShowModels();
+		}
+		// model points of the joined strips (coord.fot)
+		void ShowModels()
+		{
+			ShowClear();
+			int kModel = 0;
+			if (File.Exists(myMin.fotoAero))
+			{
+				FileStream fs = new FileStream(myMin.fotoAero, FileMode.Open, FileAccess.Read);
+				BinaryReader br = new BinaryReader(fs);
+				try
+				{
+					while (br.PeekChar() != -1)
+					{
+						br.ReadInt32(); br.ReadInt64();
+						int k = br.ReadInt32();
+						double xb = br.ReadDouble(), yb = br.ReadDouble(), zb = br.ReadDouble();
+						for (int i = 1; i <= k; i++)
+						{
+							br.ReadString();
+							AddPoint(br.ReadDouble(), br.ReadDouble());
+							br.ReadDouble();
+						}
+						kModel++;
+					}
+				}
+				catch (Exception)
+				{
+					Console.WriteLine("The Read operation failed as expected.");
+				}
+				br.Close();
+				fs.Close();
+			}
+			ShowStatus("Models: " + kModel + " joined, " + (kPnt + 1) + " model points");
+			WindowCompute();
+		}
+		// strips joined into the block, block and strips to the control (geodetic) system
+		private void Block_Click(object sender, EventArgs e)
+		{
+			int iCond, kControl, kPhoto, kRelate, kDiffer;
+			double dx, dy, dz;
+			if (myMin.minPath == "" || !File.Exists(myMin.fotoStrip)) return;
+			myMin.StripsJoin(out iCond);
+			if (iCond < 0) return;
+			myMin.BlockToGeo(out iCond, 0);
+			if (iCond < 0) return;
+			myMin.StripToGeo(out iCond, 0);
+			myMin.ModelStripJoin(1, out kDiffer, tmpName, xDif, yDif, zDif);
+			myMin.DifControl();
+			myMin.LoadControl(2, out kControl, tmpName, xDif, yDif, zDif, out dx, out dy, out dz);
+			myMin.RelativeOrient(out kPhoto, myMin.numPhoto, myMin.xsPhoto, myMin.ysPhoto, out kRelate,
+				myMin.modLeft, myMin.modRight, myMin.xBase, myMin.yBase);
+			ShowBlock();
+			ShowStatus("Block: " + (kPnt + 1) + " points, " + kPhoto + " photos, " + kDiffer + " model differences; control " + kControl +
+				", mean differences " + dx.ToString("F3") + " " + dy.ToString("F3") + " " + dz.ToString("F3"));
+		}
+		void ShowBlock()
+		{
+			ShowClear();
+			if (File.Exists(myMin.aeroBlock))
+			{
+				FileStream fs = new FileStream(myMin.aeroBlock, FileMode.Open, FileAccess.Read);
+				BinaryReader br = new BinaryReader(fs);
+				for (int i = 1; i <= 6; i++) br.ReadDouble();
+				int n = br.ReadInt32();
+				for (int i = 1; i <= n; i++)
+				{
+					br.ReadString();
+					AddPoint(br.ReadDouble(), br.ReadDouble());
+					br.ReadDouble();
+				}
+				br.Close();
+				fs.Close();
+			}
+			ShowStatus("Block: " + (kPnt + 1) + " points");
+			WindowCompute();
+		}
+		// control points ("Control Points File") into the project's control file, their differences
+		private void Control_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "") return;
+			myMin.ControlInput(out iCond, myMin.fstoreGeo);
+			if (iCond < 0) return;
+			myMin.GeoSelect(out iCond);
+			ShowStatus("Control points stored" + (File.Exists(myMin.fileGeo) ? ", selected for the block" : ""));
+		}
+		// back computation: photo orientation from the block, stereo to mono measurements
+		private void Back_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "" || !File.Exists(myMin.aeroBlock)) return;
+			myMin.StereoToMono(out iCond);
+			if (iCond < 0) return;
+			myMin.BaseOrient();
+			myMin.BackDirect(out iCond, 1);
+			if (iCond < 0) return;
+			myMin.ParallaxToCoord(2, myMin.fileAero, myMin.aeroStrip);
+			ShowStatus("Back computation: photos " + (File.Exists(myMin.aerialPhoto) ? "written" : "missing") +
+				", differences " + (File.Exists(myMin.difTarget) ? "written" : "missing"));
+		}
+
+		// one stereo model oriented by the block's photos, inserted and merged into the stereo DTM
+		private void OneModel_Click(object sender, EventArgs e)
+		{
+			int iCond;
+			if (myMin.minPath == "" || !File.Exists(myMin.aeroBlock)) return;
+			myMin.StereoInput(out iCond, 1, myMin.stereoModel, myMin.modelStrip);
+			if (iCond < 0 || !File.Exists(myMin.stereoModel)) return;
+			myMin.OneStereo(out iCond, myMin.modelStrip, myMin.stereoModel, myMin.modelPhoto, myMin.modRelative, myMin.fotoModel);
+			if (iCond < 0) return;
+			myMin.ModelOrient(out iCond);
+			if (iCond < 0) return;
+			myMin.InsertModel(out iCond);
+			if (iCond < 0) return;
+			myMin.MergeDtm();
+			ShowStatus("Stereo model: " + (File.Exists(myMin.fileModel) ? "oriented" : "not oriented") +
+				", stereo DTM " + (File.Exists(myMin.fbaseDtm) ? "written" : "missing"));
 		}
 	}
 }

@@ -16,11 +16,12 @@ namespace MyMining
 		MenuItem menuSurvey, menuTraverse;
 		MenuItem menuInitial, menuOperate, menuSep1, menuAllPoints, menuPointsInput, menuHeights;
 		MenuItem menuMining, menuLinesMining, menuArchiveKeep, menuArchiveRemove;
+		MenuItem menuPhoto, menuCamera, menuStereo, menuInterior, menuRelative, menuModels, menuBlock, menuControl, menuBack, menuOneModel;
 		MenuItem menuDtm, menuTin, menuTreDelete, menuTreAdd, menuContours, menuSplit, menuGrid, menuMerge, menuCross;
 		MenuItem menuPrint, menuPrint10, menuPrint20, menuPrint30, menuPrint40, menuPrint50, menuPrint60;
 		Panel panel1;
 		StatusBar statusBar1;
-		StatusBarPanel panelProject, panelX, panelY;
+		StatusBarPanel panelProject, panelJob, panelX, panelY;
 
 		internal MyClass myMin = new MyClass();
 
@@ -66,6 +67,16 @@ namespace MyMining
 			this.menuPointsInput = new MenuItem();
 			this.menuHeights = new MenuItem();
 			this.menuDtm = new MenuItem();
+			this.menuPhoto = new MenuItem();
+			this.menuCamera = new MenuItem();
+			this.menuStereo = new MenuItem();
+			this.menuInterior = new MenuItem();
+			this.menuRelative = new MenuItem();
+			this.menuModels = new MenuItem();
+			this.menuBlock = new MenuItem();
+			this.menuControl = new MenuItem();
+			this.menuBack = new MenuItem();
+			this.menuOneModel = new MenuItem();
 			this.menuMining = new MenuItem();
 			this.menuLinesMining = new MenuItem();
 			this.menuArchiveKeep = new MenuItem();
@@ -88,12 +99,13 @@ namespace MyMining
 			this.panel1 = new Panel();
 			this.statusBar1 = new StatusBar();
 			this.panelProject = new StatusBarPanel();
+			this.panelJob = new StatusBarPanel();
 			this.panelX = new StatusBarPanel();
 			this.panelY = new StatusBarPanel();
 			//
 			// mainMenu1
 			//
-			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuDtm, this.menuMining, this.menuPrint });
+			this.mainMenu1.MenuItems.AddRange(new MenuItem[] { this.menuProject, this.menuSurvey, this.menuDtm, this.menuMining, this.menuPhoto, this.menuPrint });
 			this.menuProject.Text = "Project";
 			this.menuProject.MenuItems.AddRange(new MenuItem[] { this.menuNewProject, this.menuDeleteProject, this.menuExit });
 			this.menuNewProject.Text = "New project";
@@ -129,6 +141,27 @@ namespace MyMining
 			this.menuArchiveKeep.Click += new EventHandler(this.ArchiveKeep_Click);
 			this.menuArchiveRemove.Text = "Remove object from archive";
 			this.menuArchiveRemove.Click += new EventHandler(this.ArchiveRemove_Click);
+			this.menuPhoto.Text = "Photogrammetry";
+			this.menuPhoto.MenuItems.AddRange(new MenuItem[] { this.menuCamera, this.menuStereo, this.menuControl,
+				this.menuInterior, this.menuRelative, this.menuModels, this.menuBlock, this.menuBack, this.menuOneModel });
+			this.menuCamera.Text = "Camera";
+			this.menuCamera.Click += new EventHandler(this.Camera_Click);
+			this.menuStereo.Text = "Stereo measurements";
+			this.menuStereo.Click += new EventHandler(this.StereoInput_Click);
+			this.menuInterior.Text = "Interior orientation";
+			this.menuInterior.Click += new EventHandler(this.Interior_Click);
+			this.menuRelative.Text = "Relative orientation";
+			this.menuRelative.Click += new EventHandler(this.Relative_Click);
+			this.menuModels.Text = "Models and strips";
+			this.menuModels.Click += new EventHandler(this.Models_Click);
+			this.menuControl.Text = "Control points";
+			this.menuControl.Click += new EventHandler(this.Control_Click);
+			this.menuBlock.Text = "Block to control";
+			this.menuBlock.Click += new EventHandler(this.Block_Click);
+			this.menuBack.Text = "Back computation";
+			this.menuBack.Click += new EventHandler(this.Back_Click);
+			this.menuOneModel.Text = "One stereo model into the DTM";
+			this.menuOneModel.Click += new EventHandler(this.OneModel_Click);
 			this.menuDtm.Text = "DTM";
 			this.menuDtm.MenuItems.AddRange(new MenuItem[] { this.menuTin, this.menuTreDelete, this.menuTreAdd,
 				this.menuContours, this.menuSplit, this.menuGrid, this.menuMerge, this.menuCross });
@@ -176,10 +209,11 @@ namespace MyMining
 			//
 			// statusBar1
 			//
-			this.panelProject.AutoSize = StatusBarPanelAutoSize.Spring;
+			this.panelProject.AutoSize = StatusBarPanelAutoSize.Contents;
+			this.panelJob.AutoSize = StatusBarPanelAutoSize.Spring;
 			this.panelX.Width = 150;
 			this.panelY.Width = 150;
-			this.statusBar1.Panels.AddRange(new StatusBarPanel[] { this.panelProject, this.panelX, this.panelY });
+			this.statusBar1.Panels.AddRange(new StatusBarPanel[] { this.panelProject, this.panelJob, this.panelX, this.panelY });
 			this.statusBar1.ShowPanels = true;
 			//
 			// MainMining
@@ -214,10 +248,9 @@ namespace MyMining
 		// Points and lines of the current project (initial survey, else operational) and the window
 		internal void LoadProject()
 		{
-			kPnt = -1;
-			kLine = 0;
+			ShowClear();
 			iGraphic = 1;
-			panelProject.Text = "Project: " + (myMin.minPath == "" ? "none" : myMin.sTmp + " " + myMin.curProject);
+			panelProject.Text = "Project: " + (myMin.minPath == "" ? "none" : myMin.curProject + " (" + myMin.curDirect + ")");
 			if (myMin.minPath == "") { panel1.Invalidate(); return; }
 			string fPnt = myMin.finitPnt, fHeig = myMin.finitHeight, fLine = myMin.finitLine;
 			if (!File.Exists(fPnt))
@@ -300,7 +333,7 @@ namespace MyMining
 		}
 		internal void ShowStatus(string sText)
 		{
-			panelProject.Text = sText;
+			panelJob.Text = sText;
 		}
 		//----------------------------------------------------------
 		private void panel1_Paint(object sender, PaintEventArgs e)
