@@ -133,4 +133,46 @@ public class ProfileTests : IDisposable
         Assert.Equal(2050.0, my.yHole[2]);
         main.DeleteProject();
     }
+
+    // a main window whose MyClass keeps the project's files in the temporary folder
+    MainProfile TempProject()
+    {
+        MainProfile main = new MainProfile();
+        MyClass my = main.mySub;
+        my.cadPath = dir;
+        my.filePnt = dir + "/dtm.pnt";
+        my.fileHeight = dir + "/fheight.pnt";
+        my.fileTrian = dir + "/ftriang.tin";
+        my.fileAdd = dir + "/bradd.dat";
+        return main;
+    }
+
+    [Fact]
+    public void Tin_OfTheProjectPoints_KeptAndCorrected()
+    {
+        MainProfile main = TempProject();
+        MyClass my = main.mySub;
+        double[] x = { 3, 97, 104, 1, 52, 30, 75, 28, 71, 50 }, y = { 2, 6, 95, 101, 47, 20, 25, 80, 77, 99 }, z = { 10, 12, 14, 12, 20, 13, 13, 13, 13, 12 };
+        int kHeight = 9;
+        for (int i = 0; i <= 9; i++)
+        {
+            my.namePnt[i] = "P" + i; my.PointX[i] = x[i]; my.PointY[i] = y[i]; my.PointZ[i] = z[i];
+        }
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
+            ref my.zmin, ref my.MaxZ, 9, 9, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+            ref kHeight, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
+
+        main.TinBuild();
+        int kTri = my.kTriang;
+        Assert.True(kTri >= 4 * 10 && kTri % 4 == 0);      // triangles of 4 vertices (the first repeated)
+        for (int i = 1; i <= kTri; i++)
+        {
+            int k = Array.FindIndex(x, v => Math.Abs(v - my.TreX[i]) < 0.01);
+            Assert.True(k >= 0 && Math.Abs(y[k] - my.TreY[i]) < 0.01 && z[k] == my.TreZ[i]);
+        }
+        Assert.Equal(4 * 8 + 4 + kTri * (4 + 3 * 8), new FileInfo(my.fileTrian).Length);
+
+        main.TinCorrect(0.5);
+        Assert.Equal(kTri, my.kTriang);                     // turning diagonals keeps the number of triangles
+    }
 }

@@ -23,6 +23,10 @@ namespace MyProfile
         private System.Windows.Forms.MenuItem menuArchive;
         private System.Windows.Forms.MenuItem menuArchWells;
         private System.Windows.Forms.MenuItem menuArchLayers;
+        private System.Windows.Forms.MenuItem menuPoints;
+        private System.Windows.Forms.MenuItem menuImportPoints;
+        private System.Windows.Forms.MenuItem menuTin;
+        private System.Windows.Forms.MenuItem menuTinCorrect;
         private System.Windows.Forms.Panel panel7;
 
         private int iWidth, iHeight;
@@ -34,7 +38,7 @@ namespace MyProfile
         private int xBegWin, yBegWin, xEndWin, yEndWin;
         private int iCond, iGraphic;
 
-        int kWell, kProfSymb, hSymbProf;
+        int kWell, kPnt, kProfSymb, hSymbProf;
         double xCur, yCur;
 
         private StatusBar statusBar1 = new StatusBar();
@@ -73,13 +77,17 @@ namespace MyProfile
             this.menuArchive = new System.Windows.Forms.MenuItem();
             this.menuArchWells = new System.Windows.Forms.MenuItem();
             this.menuArchLayers = new System.Windows.Forms.MenuItem();
+            this.menuPoints = new System.Windows.Forms.MenuItem();
+            this.menuImportPoints = new System.Windows.Forms.MenuItem();
+            this.menuTin = new System.Windows.Forms.MenuItem();
+            this.menuTinCorrect = new System.Windows.Forms.MenuItem();
             this.panel7 = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
             // mainMenu1
             // 
             this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-                this.menuProject, this.menuWells, this.menuArchive});
+                this.menuProject, this.menuWells, this.menuArchive, this.menuPoints});
             // 
             // menuProject
             // 
@@ -119,6 +127,22 @@ namespace MyProfile
             this.menuArchLayers.Index = 1;
             this.menuArchLayers.Text = "Layer lines";
             this.menuArchLayers.Click += new System.EventHandler(this.ArchLayers_Click);
+            // 
+            // menuPoints
+            // 
+            this.menuPoints.Index = 3;
+            this.menuPoints.Text = "Points";
+            this.menuPoints.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuImportPoints, this.menuTin, this.menuTinCorrect});
+            this.menuImportPoints.Index = 0;
+            this.menuImportPoints.Text = "Import points";
+            this.menuImportPoints.Click += new System.EventHandler(this.ImportPoints_Click);
+            this.menuTin.Index = 1;
+            this.menuTin.Text = "Create TIN";
+            this.menuTin.Click += new System.EventHandler(this.Tin_Click);
+            this.menuTinCorrect.Index = 2;
+            this.menuTinCorrect.Text = "Correct TIN";
+            this.menuTinCorrect.Click += new System.EventHandler(this.TinCorrect_Click);
             // 
             // panel7
             // 
@@ -196,7 +220,13 @@ namespace MyProfile
                 mySub.ArchiveLoad(mySub.fArchive, "", out kWell, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole, mySub.pWork,
                                   out wellName, out xWell, out yWell, out zWell, out subSoil, out kLayer, mySub.nLayer, mySub.hLayer);
                 }
-            if (kWell == 0)
+            kPnt = 0;
+            if (mySub.cadPath != "" && File.Exists(mySub.filePnt))
+                {
+                mySub.PointLoad();
+                kPnt = mySub.kPntPlus + 1;
+                }
+            if (kWell == 0 && kPnt == 0)
                 {
                 return;
                 }
@@ -211,6 +241,13 @@ namespace MyProfile
                 if (mySub.yHole[i] < ymin) ymin = mySub.yHole[i];
                 if (mySub.xHole[i] > xmax) xmax = mySub.xHole[i];
                 if (mySub.yHole[i] > ymax) ymax = mySub.yHole[i];
+                }
+            for (int i = 0; i < kPnt; i++)
+                {
+                if (mySub.PointX[i] < xmin) xmin = mySub.PointX[i];
+                if (mySub.PointY[i] < ymin) ymin = mySub.PointY[i];
+                if (mySub.PointX[i] > xmax) xmax = mySub.PointX[i];
+                if (mySub.PointY[i] > ymax) ymax = mySub.PointY[i];
                 }
             xmin -= 10; ymin -= 10; xmax += 10; ymax += 10;
 
@@ -242,7 +279,7 @@ namespace MyProfile
                 {
                 number++;
                 }
-            string name = ProjectName(String.Format("Project {0}", number));
+            string name = AskText("New project", String.Format("Project {0}", number));
             if (name == "")
                 {
                 return;
@@ -267,12 +304,12 @@ namespace MyProfile
             mySub.FilePath();
             }
 
-        private string ProjectName(string sName)
+        private string AskText(string title, string sName)
             {
             Form form1 = new Form();
             TextBox txtBox1 = new TextBox();
             Button okBtn = new Button();
-            form1.Text = "New project";
+            form1.Text = title;
             form1.Size = new Size(300, 120);
             form1.StartPosition = FormStartPosition.CenterParent;
             form1.FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -399,11 +436,121 @@ namespace MyProfile
             panel7.Invalidate();
             }
 
-        private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+        // Job 1: points of the project (name x y z) -> filePnt, fileHeight
+        private void ImportPoints_Click(object sender, System.EventArgs e)
             {
-            if (kWell == 0 || iGraphic > 0)
+            int kPntPlus, kPntInput, kHeight, iCnd;
+            double zmax;
+            if (mySub.cadPath == "")
                 {
                 return;
+                }
+            BorderPointMerger.PointsInput(out kPntPlus, out kPntInput, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
+                                          mySub.nCode1, mySub.nCode2, out kHeight, mySub.nameHeig, mySub.xHeig, mySub.yHeig,
+                                          mySub.zHeig, out mySub.xmin, out mySub.ymin, out mySub.xmax, out mySub.MaxY,
+                                          out mySub.zmin, out zmax, out iCnd);
+            if (iCnd < 0 || kPntPlus < 0)
+                {
+                return;
+                }
+            mySub.MaxZ = zmax;
+            BorderPointMerger.KeepPntHeig(mySub.filePnt, mySub.fileHeight, ref mySub.xmin, ref mySub.ymin, ref mySub.xmax,
+                                          ref mySub.MaxY, ref mySub.zmin, ref mySub.MaxZ, kPntPlus, kPntInput, mySub.namePnt,
+                                          mySub.PointX, mySub.PointY, mySub.PointZ, mySub.nCode1, mySub.nCode2, ref kHeight,
+                                          mySub.nameHeig, mySub.xHeig, mySub.yHeig, mySub.zHeig);
+            FormLoad();
+            panel1.Text = String.Format("Points: {0}", kPntPlus + 1);
+            panel7.Invalidate();
+            }
+
+        // Job 1: TIN over the height points inside their border -> fileTrian
+        private void Tin_Click(object sender, System.EventArgs e)
+            {
+            if (mySub.cadPath == "")
+                {
+                return;
+                }
+            TinBuild();
+            FormLoad();
+            panel1.Text = String.Format("TIN: {0} triangles", mySub.kTriang / 4);
+            panel7.Invalidate();
+            }
+
+        internal void TinBuild()
+            {
+            mySub.kTriang = 0;
+            mySub.PointHeight();
+            if (mySub.kHeight < 2)
+                {
+                return;
+                }
+            int kp = mySub.kHeight;
+            int n = mySub.kMaxTre;
+            double[] xc = (double[])mySub.xHeig.Clone();
+            double[] yc = (double[])mySub.yHeig.Clone();
+            BorderPointMerger.BorderBuilding(ref kp, ref xc, ref yc, out mySub.kBorder, mySub.xBorder, mySub.yBorder,
+                                             new int[n], new double[n], new double[n], new double[n], new int[n], new int[n], panel1);
+
+            int kSqu;
+            BorderPointMerger.TinCreate(mySub.fileAdd, mySub.kBorder, mySub.xBorder, mySub.yBorder, mySub.kHeight, mySub.nHeig,
+                         mySub.xHeig, mySub.yHeig, mySub.zHeig, out kSqu, mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2,
+                         new int[n], new int[n], new int[n], new int[n], new double[n], new double[n], new double[n],
+                         out mySub.kTriang, mySub.nTre, mySub.TreX, mySub.TreY, mySub.TreZ, mySub.nWork1, mySub.xAdd, mySub.yAdd, mySub.zAdd,
+                         new int[n], new int[n], mySub.nSpot, mySub.xSpot, mySub.ySpot, mySub.zSpot, mySub.xOut, mySub.yOut,
+                         mySub.nWork2, new int[n], new int[n], new double[n], new double[n], new double[n],
+                         mySub.nCent, mySub.xCent, mySub.yCent, mySub.zCent, new double[n], new double[n],
+                         mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.nParc, mySub.xParc, mySub.yParc, mySub.zParc,
+                         mySub.pWork, mySub.rWork, new double[n], new double[n], n - 10, panel1);
+            mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.MaxY, mySub.kTriang, mySub.nTre,
+                             mySub.TreX, mySub.TreY, mySub.TreZ);
+            }
+
+        // Job 1: diagonals of the TIN turned where the surface of the neighbours fits better
+        private void TinCorrect_Click(object sender, System.EventArgs e)
+            {
+            double sRel;
+            if (mySub.kTriang == 0)
+                {
+                return;
+                }
+            string s = AskText("Height tolerance of the correction", "1.0");
+            if (s == "" || !Double.TryParse(s, System.Globalization.NumberStyles.Float,
+                                             System.Globalization.CultureInfo.InvariantCulture, out sRel))
+                {
+                return;
+                }
+            int kChange = TinCorrect(sRel);
+            panel1.Text = String.Format("TIN: {0} triangles, {1} diagonals changed", mySub.kTriang / 4, kChange);
+            panel7.Invalidate();
+            }
+
+        internal int TinCorrect(double sRel)
+            {
+            int kChange;
+            int n = mySub.kMaxTre;
+            BorderPointMerger.TinCorrect(1, sRel, ref mySub.kTriang, mySub.nTre, mySub.TreX, mySub.TreY, mySub.TreZ,
+                                         new double[n], new double[n], new double[n], new double[n], out kChange);
+            mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.MaxY, mySub.kTriang, mySub.nTre,
+                             mySub.TreX, mySub.TreY, mySub.TreZ);
+            return kChange;
+            }
+
+        private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+            {
+            if ((kWell == 0 && kPnt == 0) || iGraphic > 0)
+                {
+                return;
+                }
+            if (mySub.kTriang > 0)
+                {
+                BorderPointMerger.DrawTre(e, mySub.kTriang, mySub.TreX, mySub.TreY, 0, mySub.xCent, mySub.yCent,
+                                          scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
+                }
+            for (int i = 0; i < kPnt; i++)
+                {
+                int xw, yw;
+                BorderPointMerger.XYtoWIN(mySub.PointX[i], mySub.PointY[i], scaleToWin, xBegX, yBegY, xBegWin, yBegWin, out xw, out yw);
+                e.Graphics.DrawRectangle(mySub.pnColor[1], xw - 1, yw - 1, 2, 2);
                 }
             BorderPointMerger.WellHoleDraw(e, mySub.fitemProf, kWell, 0, mySub.listWell, mySub.xHole, mySub.yHole,
                                            scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.SquareX, mySub.SquareY,
@@ -412,7 +559,7 @@ namespace MyProfile
 
         private void panel7_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
             {
-            if (kWell == 0)
+            if (kWell == 0 && kPnt == 0)
                 {
                 panel2.Text = String.Format("{0}", e.X);
                 panel3.Text = String.Format("{0}", e.Y);
