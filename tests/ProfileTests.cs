@@ -175,4 +175,69 @@ public class ProfileTests : IDisposable
         main.TinCorrect(0.5);
         Assert.Equal(kTri, my.kTriang);                     // turning diagonals keeps the number of triangles
     }
+
+    // Job 6: section data of an editing session round-trips through its files
+    [Fact]
+    public void SectionData_KeepLoadRoundTrips()
+    {
+        MyClass my = new MyClass();
+        string add = dir + "/bradd.dat";
+        int[] k1 = { 0, 1, 3 }, k2 = { 0, 2, 5 };
+        double[] xs = { 0, 0, 10, 0, 5, 10 }, ys = { 0, 100, 98, 95, 94, 93 };
+        int kLine = 2;
+
+        // layer borders by well pair: a pair kept again replaces its old record, in either order of the names
+        string fBord = dir + "/fbordSide.lin";
+        my.KeepBordSide(fBord, add, "W1", "W2", ref kLine, k1, k2, xs, ys, my.xWork, my.yWork, my.nWork1, my.nWork2);
+        kLine = 1;
+        my.KeepBordSide(fBord, add, "W2", "W3", ref kLine, k1, k2, xs, ys, my.xWork, my.yWork, my.nWork1, my.nWork2);
+        kLine = 1;
+        my.KeepBordSide(fBord, add, "W2", "W1", ref kLine, new[] { 0, 1 }, new[] { 0, 3 }, new double[] { 0, 1, 2, 3 }, new double[] { 0, 7, 8, 9 },
+                        my.xWork, my.yWork, my.nWork1, my.nWork2);
+        int kl, kl3;
+        int[] n1 = new int[10], n2 = new int[10];
+        double[] xl = new double[10], yl = new double[10];
+        my.LoadBordSide(fBord, "W1", "W2", out kl, n1, n2, xl, yl);
+        Assert.Equal(1, kl);
+        Assert.Equal(new double[] { 7, 8, 9 }, new[] { yl[1], yl[2], yl[3] });
+        my.LoadBordSide(fBord, "W3", "W2", out kl3, n1, n2, xl, yl);
+        Assert.Equal(1, kl3);
+        my.LoadBordSide(fBord, "W1", "W3", out kl, n1, n2, xl, yl);
+        Assert.Equal(0, kl);
+
+        // polygons of the full section
+        string fFull = dir + "/fprFull.lin";
+        my.KeepProfFull(fFull, 1, new[] { 0, 12 }, new[] { 0, 5.0 }, new[] { 0, 97.0 }, new[] { 0, 1 }, new[] { 0, 4 },
+                        new double[] { 0, 0, 10, 10, 0 }, new double[] { 0, 100, 98, 90, 100 });
+        int kFull;
+        int[] lab = new int[5], p1 = new int[5], p2 = new int[5];
+        double[] xlab = new double[5], ylab = new double[5], xp = new double[10], yp = new double[10];
+        my.LoadProfFull(fFull, out kFull, lab, xlab, ylab, p1, p2, xp, yp);
+        Assert.Equal(1, kFull);
+        Assert.Equal(12, lab[1]);
+        Assert.Equal(90.0, yp[3]);
+
+        // named profile points, radius points and top line: fewer than two points are not kept
+        string fProf = dir + "/fPntProf.pnt";
+        int kProf = 2;
+        my.KeepLoadProf(1, fProf, ref kProf, new[] { "", "a", "b" }, new[] { 0, 1.0, 2.0 }, new[] { 0, 3.0, 4.0 });
+        string[] nm = new string[5];
+        double[] xa = new double[5], ya = new double[5];
+        kProf = 0;
+        my.KeepLoadProf(2, fProf, ref kProf, nm, xa, ya);
+        Assert.Equal(2, kProf);
+        Assert.Equal("b", nm[2]);
+        Assert.Equal(4.0, ya[2]);
+        kProf = 1;
+        my.KeepLoadProf(1, dir + "/one.pnt", ref kProf, nm, xa, ya);
+        Assert.False(File.Exists(dir + "/one.pnt"));
+
+        string fRad = dir + "/fradius.rad";
+        int kRad = 3;
+        my.KeepLoadRad(1, fRad, ref kRad, new[] { 0, 1.0, 2.0, 3.0 }, new[] { 0, 4.0, 5.0, 6.0 });
+        kRad = 0;
+        my.KeepLoadRad(2, fRad, ref kRad, xa, ya);
+        Assert.Equal(3, kRad);
+        Assert.Equal(6.0, ya[3]);
+    }
 }
