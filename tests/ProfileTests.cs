@@ -240,4 +240,52 @@ public class ProfileTests : IDisposable
         Assert.Equal(3, kRad);
         Assert.Equal(6.0, ya[3]);
     }
+
+    // Job 7: the project's well file
+    [Fact]
+    public void WellFile_KeepSelectChangeDelete()
+    {
+        MyClass my = new MyClass();
+        my.fileWell = dir + "/fwell.pnt";
+        my.fileAdd = dir + "/bradd.dat";
+        my.KeepWellGeo(my.fileWell, "W1", 0, 0, 100, 98, 2, new[] { 0, 1, 2 }, new[] { 0, 3.0, 4.0 });
+        my.KeepWellGeo(my.fileWell, "W2", 30, 40, 102, 99, 1, new[] { 0, 1 }, new[] { 0, 5.0 });
+        my.KeepWellGeo(my.fileWell, "W3", 60, 0, 101, 97, 0, new int[1], new double[1]);
+
+        string s1 = "W1", s2 = "W2";
+        double x1, y1, z1, w1, x2, y2, z2, w2;
+        int k1, k2, kSide;
+        int[] n1 = new int[10], n2 = new int[10];
+        double[] h1 = new double[10], h2 = new double[10], xs = new double[20], ys = new double[20];
+        my.SelectWell(my.fileWell, ref s1, ref s2, my.nLayer, my.hLayer, out x1, out y1, out z1, out w1, out k1, n1, h1,
+                      out x2, out y2, out z2, out w2, out k2, n2, h2, out kSide, xs, ys);
+        Assert.Equal(2, k1);
+        Assert.Equal(5.0, h2[1]);
+        Assert.Equal(5, kSide);                              // two columns: top and layer bottoms
+        Assert.Equal(new[] { 0, 0, 0, 50.0, 50.0 }, new[] { xs[1], xs[2], xs[3], xs[4], xs[5] });
+        Assert.Equal(new[] { 100, 97, 93, 102, 97.0 }, new[] { ys[1], ys[2], ys[3], ys[4], ys[5] });
+
+        my.nLayer[1] = 4; my.hLayer[1] = 6.0;
+        my.KeepChange(my.fileWell, 2, "W2", 30, 40, 105, 99, 1, my.nLayer, my.hLayer);
+        my.WellDelete(1, my.nLayer, my.hLayer);
+        int kWell = 0, kLayer = 0;
+        string name = "";
+        double x = 0, y = 0, z = 0, w = 0;
+        my.LoadWell(my.fileWell, "", out kWell, my.listWell, my.xHole, my.yHole, my.zHole,
+                    ref name, ref x, ref y, ref z, ref w, ref kLayer, my.nLayer, my.hLayer);
+        Assert.Equal(2, kWell);
+        Assert.Equal(new[] { "W2", "W3" }, new[] { my.listWell[1], my.listWell[2] });
+        Assert.Equal(105.0, my.zHole[1]);
+        my.LoadWell(my.fileWell, "W2", out kWell, my.listWell, my.xHole, my.yHole, my.zHole,
+                    ref name, ref x, ref y, ref z, ref w, ref kLayer, my.nLayer, my.hLayer);
+        Assert.Equal(1, kLayer);
+        Assert.Equal(4, my.nLayer[1]);
+
+        // the two wells of the well network around a point: the ones facing its nearest sides
+        string[] sTre = { "", "A", "B", "C", "A", "B", "D", "C", "B" };
+        double[] xTre = { 0, 0, 10, 0, 0, 10, 10, 0, 10 }, yTre = { 0, 0, 0, 10, 0, 0, 10, 10, 0 };
+        string sw1, sw2;
+        BorderPointMerger.DepthWell(2, 1, 8, sTre, xTre, yTre, new double[9], out sw1, out sw2);
+        Assert.Equal("C D", sw1 + " " + sw2);
+    }
 }
