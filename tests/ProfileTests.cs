@@ -288,4 +288,39 @@ public class ProfileTests : IDisposable
         BorderPointMerger.DepthWell(2, 1, 8, sTre, xTre, yTre, new double[9], out sw1, out sw2);
         Assert.Equal("C D", sw1 + " " + sw2);
     }
+
+    // Job 8: section geometry of BorderPointMerger
+    [Fact]
+    public void SectionGeometry_AzimuthLabelsMirror()
+    {
+        string az;
+        int iCond;
+        BorderPointMerger.SetAzimut("45", "7", "", out az, out iCond);
+        Assert.Equal("45" + "07" + "00", az);
+        BorderPointMerger.SetAzimut("360", "0", "0", out az, out iCond);
+        Assert.Equal(1, iCond);
+        BorderPointMerger.SetAzimut("10", "60", "0", out az, out iCond);
+        Assert.Equal(2, iCond);
+        BorderPointMerger.SetAzimut("10", "5", "75", out az, out iCond);
+        Assert.Equal(3, iCond);
+
+        // polygons without a label are dropped, the others packed
+        int kPoly = 3;
+        int[] lab = { 0, 5, 0, 7 }, p1 = { 0, 1, 4, 7 }, p2 = { 0, 3, 6, 9 };
+        double[] xl = { 0, 1, 2, 3 }, yl = new double[4];
+        double[] xp = { 0, 1, 1, 1, 2, 2, 2, 3, 3, 3 }, yp = new double[10];
+        BorderPointMerger.ZeroPolyDel(ref kPoly, lab, xl, yl, p1, p2, xp, yp, new int[5], new double[5], new double[5],
+                                      new double[10], new double[10], new int[5]);
+        Assert.Equal(2, kPoly);
+        Assert.Equal(new[] { 5, 7 }, new[] { lab[1], lab[2] });
+        Assert.Equal(new[] { 4, 6 }, new[] { p1[2], p2[2] });
+        Assert.Equal(3.0, xp[4]);
+
+        // the section turned over: x mirrored at its largest x
+        int kLine = 1;
+        double[] xs = { 0, 0, 40, 100 }, ys = { 0, 9, 8, 7 };
+        BorderPointMerger.LayerTurnOver(ref kLine, new[] { 0, 1 }, new[] { 0, 3 }, xs, ys, new double[5], new double[5]);
+        Assert.Equal(new[] { 100, 60, 0.0 }, new[] { xs[1], xs[2], xs[3] });
+        Assert.Equal(8.0, ys[2]);
+    }
 }
