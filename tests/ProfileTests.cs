@@ -323,4 +323,28 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 100, 60, 0.0 }, new[] { xs[1], xs[2], xs[3] });
         Assert.Equal(8.0, ys[2]);
     }
+
+    // Job 9: COGO of BorderPointMerger
+    [Fact]
+    public void Cogo_PerpendicularAndLinearResection()
+    {
+        double xt, yt;
+        // 30 along the base (0,0)-(100,0), then 10 to the left (1) or the right (2)
+        BorderPointMerger.Perpendicular(1, 0, 0, 100, 0, 30, 10, out xt, out yt);
+        Assert.Equal(30.0, xt, 4);
+        Assert.Equal(10.0, yt, 4);
+        BorderPointMerger.Perpendicular(2, 0, 0, 100, 0, 30, 10, out xt, out yt);
+        Assert.Equal(-10.0, yt, 4);
+
+        // distances 3 and 4 from the ends of a base of 5: the 3-4-5 triangle
+        BorderPointMerger.LinearResect(1, 0, 0, 5, 0, 3, 4, out xt, out yt);
+        Assert.Equal(1.8, xt, 4);
+        Assert.Equal(2.4, yt, 4);
+        BorderPointMerger.LinearResect(2, 0, 0, 5, 0, 3, 4, out xt, out yt);
+        Assert.Equal(-2.4, yt, 4);
+        // distances that do not reach each other: no point
+        BorderPointMerger.LinearResect(1, 0, 0, 10, 0, 3, 4, out xt, out yt);
+        Assert.Equal(0.0, xt);
+        Assert.Equal(0.0, yt);
+    }
 }
