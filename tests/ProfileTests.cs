@@ -347,4 +347,40 @@ public class ProfileTests : IDisposable
         Assert.Equal(0.0, xt);
         Assert.Equal(0.0, yt);
     }
+
+    // Job 11: project data of the cadastre kind
+    [Fact]
+    public void ProjectData_PointsAndNodesRoundTrip()
+    {
+        MyClass my = new MyClass();
+        my.filePnt = dir + "/dtm.pnt";
+        my.fileNode = dir + "/fnode.nod";
+        my.kPntPlus = 2;
+        my.kPntInput = 2;
+        double[] x = { 10, 30, 20 }, y = { 5, 15, 40 }, z = { 0, 101.5, 99.0 };
+        for (int i = 0; i <= 2; i++)
+        {
+            my.namePnt[i] = "P" + i; my.PointX[i] = x[i]; my.PointY[i] = y[i]; my.PointZ[i] = z[i];
+            my.nCode1[i] = i; my.nCode2[i] = 0;
+        }
+        my.KeepPoint();
+        Assert.Equal(99.0, my.zmin);                          // points without a height are left out of the range
+        my.kPntPlus = 0;
+        my.PointX[1] = 0;
+        my.PointLoad();
+        Assert.Equal(2, my.kPntPlus);
+        Assert.Equal("P2", my.namePnt[2]);
+        Assert.Equal(30.0, my.PointX[1]);
+        Assert.Equal(new[] { 10, 5, 99.0, 30, 40, 101.5 }, new[] { my.xmin, my.ymin, my.zmin, my.xmax, my.MaxY, my.MaxZ });
+
+        my.kNodeTopo = 2;
+        my.nameNode[1] = "N1"; my.xNode[1] = 1; my.yNode[1] = 2;
+        my.nameNode[2] = "N2"; my.xNode[2] = 3; my.yNode[2] = 4;
+        my.KeepNode();
+        my.kNodeTopo = 0;
+        my.LoadNode();
+        Assert.Equal(2, my.kNodeTopo);
+        Assert.Equal("N2", my.nameNode[2]);
+        Assert.Equal(4.0, my.yNode[2]);
+    }
 }
