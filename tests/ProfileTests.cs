@@ -23,10 +23,12 @@ public class ProfileTests : IDisposable
     {
         foreach (string f in saved)
         {
-            if (File.Exists(f)) File.Delete(f);
             string s = dir + "/saved_" + Path.GetFileName(f);
-            if (File.Exists(s)) File.Copy(s, f);
+            if (File.Exists(s)) File.Copy(s, f, true);
+            else if (File.Exists(f)) File.Delete(f);
         }
+        foreach (string p in new[] { "/BrProfile/BrProj9901", "/BrProfile/BrProj9902" })
+            if (Directory.Exists(p)) Directory.Delete(p, true);
         Directory.Delete(dir, true);
     }
 
@@ -382,5 +384,25 @@ public class ProfileTests : IDisposable
         Assert.Equal(2, my.kNodeTopo);
         Assert.Equal("N2", my.nameNode[2]);
         Assert.Equal(4.0, my.yNode[2]);
+    }
+
+    // Job 5: the section symbol library is made from the description, kept and loaded again
+    [Fact]
+    public void ProfSymbols_DescriptionKeptAndLoaded()
+    {
+        ProfSymbols form = new ProfSymbols();
+        MyClass my = form.mySub;
+        my.fsymbProf = dir + "/brsymb.crs";
+        form.Description();
+        my.ProfSymbolKeep(form.kProfSymb, my.fsymbProf, form.hSymbProf);
+
+        MyClass other = new MyClass();
+        int kProf = 0, hProf;
+        other.ProfSymbolLoad(ref kProf, my.fsymbProf, out hProf);
+        Assert.Equal(5, kProf);
+        Assert.Equal(20, hProf);
+        Assert.Equal(new[] { 95, 99 }, new[] { other.nprSign2[1], other.nprSign2[5] });
+        Assert.Equal(new[] { 20, 100 }, new[] { other.yprSign1[1], other.yprSign1[5] });   // one row of hProf a symbol
+        Assert.Equal(275, other.xprSign2[3]);
     }
 }

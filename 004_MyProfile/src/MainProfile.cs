@@ -27,6 +27,8 @@ namespace MyProfile
         private System.Windows.Forms.MenuItem menuImportPoints;
         private System.Windows.Forms.MenuItem menuTin;
         private System.Windows.Forms.MenuItem menuTinCorrect;
+        private System.Windows.Forms.MenuItem menuSymbols;
+        private System.Windows.Forms.MenuItem menuProfSymbols;
         private System.Windows.Forms.Panel panel7;
 
         private int iWidth, iHeight;
@@ -81,13 +83,15 @@ namespace MyProfile
             this.menuImportPoints = new System.Windows.Forms.MenuItem();
             this.menuTin = new System.Windows.Forms.MenuItem();
             this.menuTinCorrect = new System.Windows.Forms.MenuItem();
+            this.menuSymbols = new System.Windows.Forms.MenuItem();
+            this.menuProfSymbols = new System.Windows.Forms.MenuItem();
             this.panel7 = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
             // mainMenu1
             // 
             this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-                this.menuProject, this.menuWells, this.menuArchive, this.menuPoints});
+                this.menuProject, this.menuWells, this.menuArchive, this.menuPoints, this.menuSymbols});
             // 
             // menuProject
             // 
@@ -143,6 +147,16 @@ namespace MyProfile
             this.menuTinCorrect.Index = 2;
             this.menuTinCorrect.Text = "Correct TIN";
             this.menuTinCorrect.Click += new System.EventHandler(this.TinCorrect_Click);
+            // 
+            // menuSymbols
+            // 
+            this.menuSymbols.Index = 4;
+            this.menuSymbols.Text = "Symbols";
+            this.menuSymbols.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuProfSymbols});
+            this.menuProfSymbols.Index = 0;
+            this.menuProfSymbols.Text = "Section symbols";
+            this.menuProfSymbols.Click += new System.EventHandler(this.ProfSymbols_Click);
             // 
             // panel7
             // 
@@ -533,6 +547,14 @@ namespace MyProfile
             mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.MaxY, mySub.kTriang, mySub.nTre,
                              mySub.TreX, mySub.TreY, mySub.TreZ);
             return kChange;
+            }
+
+        // Job 5: the section symbol library
+        private void ProfSymbols_Click(object sender, System.EventArgs e)
+            {
+            ProfSymbols profSymbols = new ProfSymbols();
+            profSymbols.ShowDialog(this);
+            mySub.ProfSymbolLoad(ref kProfSymb, mySub.fsymbProf, out hSymbProf);
             }
 
         private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
