@@ -405,4 +405,31 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 20, 100 }, new[] { other.yprSign1[1], other.yprSign1[5] });   // one row of hProf a symbol
         Assert.Equal(275, other.xprSign2[3]);
     }
+
+    // Job 10: a polygon symbol library copied and loaded
+    [Fact]
+    public void PolySymbols_CopiedAndLoaded()
+    {
+        string f1 = dir + "/brsymb.pol", f2 = dir + "/copy.pol";
+        using (BinaryWriter w = new BinaryWriter(File.Create(f1)))
+        {
+            w.Write(2); w.Write(18);
+            for (int i = 1; i <= 2; i++)
+            {
+                w.Write("Poly " + i);
+                for (int k = 1; k <= 15; k++) w.Write(100 * i + k);
+            }
+        }
+        MyClass my = new MyClass();
+        my.PolySymbolCopy(f1, f2);
+        MyClass other = new MyClass();
+        int kPoly, hPoly;
+        other.PolySymbolLoad(f2, out kPoly, out hPoly);
+        Assert.Equal(2, kPoly);
+        Assert.Equal(18, hPoly);
+        Assert.Equal("Poly 2", other.sPolySymb[2]);
+        Assert.Equal(201, other.npSign1[2]);
+        Assert.Equal(215, other.nOneSymb[2]);
+        Assert.Equal(File.ReadAllBytes(f1), File.ReadAllBytes(f2));
+    }
 }
