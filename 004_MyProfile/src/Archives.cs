@@ -760,7 +760,7 @@ namespace MyProfile
 
         private void Exit_Click(object sender, System.EventArgs e)
             {
-            ActiveForm.Close();
+            Close();
             }
 
         private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)

@@ -29,6 +29,9 @@ namespace MyProfile
         private System.Windows.Forms.MenuItem menuTinCorrect;
         private System.Windows.Forms.MenuItem menuSymbols;
         private System.Windows.Forms.MenuItem menuProfSymbols;
+        private System.Windows.Forms.MenuItem menuSection;
+        private System.Windows.Forms.MenuItem menuWellNet;
+        private System.Windows.Forms.MenuItem menuSectionPoint;
         private System.Windows.Forms.Panel panel7;
 
         private int iWidth, iHeight;
@@ -40,7 +43,8 @@ namespace MyProfile
         private int xBegWin, yBegWin, xEndWin, yEndWin;
         private int iCond, iGraphic;
 
-        int kWell, kPnt, kProfSymb, hSymbProf;
+        int kWell, kPnt, kProfSymb, hSymbProf, nControl;
+        internal int kWellTre, kCent;
         double xCur, yCur;
 
         private StatusBar statusBar1 = new StatusBar();
@@ -85,13 +89,16 @@ namespace MyProfile
             this.menuTinCorrect = new System.Windows.Forms.MenuItem();
             this.menuSymbols = new System.Windows.Forms.MenuItem();
             this.menuProfSymbols = new System.Windows.Forms.MenuItem();
+            this.menuSection = new System.Windows.Forms.MenuItem();
+            this.menuWellNet = new System.Windows.Forms.MenuItem();
+            this.menuSectionPoint = new System.Windows.Forms.MenuItem();
             this.panel7 = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
             // mainMenu1
             // 
             this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-                this.menuProject, this.menuWells, this.menuArchive, this.menuPoints, this.menuSymbols});
+                this.menuProject, this.menuWells, this.menuArchive, this.menuPoints, this.menuSection, this.menuSymbols});
             // 
             // menuProject
             // 
@@ -148,9 +155,22 @@ namespace MyProfile
             this.menuTinCorrect.Text = "Correct TIN";
             this.menuTinCorrect.Click += new System.EventHandler(this.TinCorrect_Click);
             // 
+            // menuSection
+            // 
+            this.menuSection.Index = 4;
+            this.menuSection.Text = "Section";
+            this.menuSection.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuWellNet, this.menuSectionPoint});
+            this.menuWellNet.Index = 0;
+            this.menuWellNet.Text = "Well network";
+            this.menuWellNet.Click += new System.EventHandler(this.WellNet_Click);
+            this.menuSectionPoint.Index = 1;
+            this.menuSectionPoint.Text = "Section at point";
+            this.menuSectionPoint.Click += new System.EventHandler(this.SectionPoint_Click);
+            // 
             // menuSymbols
             // 
-            this.menuSymbols.Index = 4;
+            this.menuSymbols.Index = 5;
             this.menuSymbols.Text = "Symbols";
             this.menuSymbols.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
                 this.menuProfSymbols});
@@ -168,6 +188,7 @@ namespace MyProfile
             this.panel7.TabIndex = 1;
             this.panel7.Paint += new System.Windows.Forms.PaintEventHandler(this.panel7_Paint);
             this.panel7.MouseMove += new System.Windows.Forms.MouseEventHandler(this.panel7_MouseMove);
+            this.panel7.MouseUp += new System.Windows.Forms.MouseEventHandler(this.panel7_MouseUp);
             // 
             // MainProfile
             // 
@@ -233,6 +254,12 @@ namespace MyProfile
                 {
                 mySub.ArchiveLoad(mySub.fArchive, "", out kWell, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole, mySub.pWork,
                                   out wellName, out xWell, out yWell, out zWell, out subSoil, out kLayer, mySub.nLayer, mySub.hLayer);
+                }
+            kWellTre = 0;
+            if (mySub.cadPath != "")
+                {
+                mySub.KeepLoadWellTre(2, mySub.fWellTre, ref kWellTre, mySub.sWellTre, mySub.xWellTre, mySub.yWellTre,
+                                      mySub.zWellTre, ref kCent, mySub.xCent, mySub.yCent);
                 }
             kPnt = 0;
             if (mySub.cadPath != "" && File.Exists(mySub.filePnt))
@@ -557,6 +584,114 @@ namespace MyProfile
             mySub.ProfSymbolLoad(ref kProfSymb, mySub.fsymbProf, out hSymbProf);
             }
 
+        // Job 2: the network of the project's wells (a TIN of the wells) -> fWellTre
+        private void WellNet_Click(object sender, System.EventArgs e)
+            {
+            if (mySub.cadPath == "")
+                {
+                return;
+                }
+            WellNetwork();
+            panel1.Text = String.Format("Well network: {0} triangles", kWellTre / 4);
+            panel7.Invalidate();
+            }
+
+        internal void WellNetwork()
+            {
+            string wellName = "";
+            double xWell = 0, yWell = 0, zWell = 0, subSoil = 0;
+            int kLayer = 0, kw, kSqu, kTri, kp;
+            int n = 20000;
+
+            mySub.LoadWell(mySub.fileWell, "", out kw, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole,
+                           ref wellName, ref xWell, ref yWell, ref zWell, ref subSoil, ref kLayer, mySub.nLayer, mySub.hLayer);
+            kWellTre = 0;
+            if (kw < 3)
+                {
+                return;
+                }
+            int[] nw = new int[n];
+            double[] xw = new double[n], yw = new double[n], zw = new double[n];
+            for (int i = 1; i <= kw; i++)
+                {
+                nw[i - 1] = i; xw[i - 1] = mySub.xHole[i]; yw[i - 1] = mySub.yHole[i]; zw[i - 1] = mySub.zHole[i];
+                }
+            kp = kw - 1;
+            double[] xc = (double[])xw.Clone();
+            double[] yc = (double[])yw.Clone();
+            int kBorder;
+            double[] xBorder = new double[n], yBorder = new double[n];
+            BorderPointMerger.BorderBuilding(ref kp, ref xc, ref yc, out kBorder, xBorder, yBorder,
+                                             new int[n], new double[n], new double[n], new double[n], new int[n], new int[n], panel1);
+            int[] nTre = new int[n];
+            double[] xTre = new double[n], yTre = new double[n], zTre = new double[n];
+            BorderPointMerger.TinCreate(mySub.fileAdd, kBorder, xBorder, yBorder, kw - 1, nw, xw, yw, zw,
+                         out kSqu, mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2,
+                         new int[n], new int[n], new int[n], new int[n], new double[n], new double[n], new double[n],
+                         out kTri, nTre, xTre, yTre, zTre, mySub.nWork1, mySub.xAdd, mySub.yAdd, mySub.zAdd,
+                         new int[n], new int[n], mySub.nSpot, mySub.xSpot, mySub.ySpot, mySub.zSpot, mySub.xOut, mySub.yOut,
+                         mySub.nWork2, new int[n], new int[n], new double[n], new double[n], new double[n],
+                         new int[n], new double[n], new double[n], new double[n], new double[n], new double[n],
+                         mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.nParc, mySub.xParc, mySub.yParc, mySub.zParc,
+                         mySub.pWork, mySub.rWork, new double[n], new double[n], n - 10, panel1);
+            // the vertices of the network carry the names of their wells
+            for (int i = 1; i <= kTri; i++)
+                {
+                for (int j = 1; j <= kw; j++)
+                    {
+                    if (Math.Abs(mySub.xHole[j] - xTre[i]) < 0.01 && Math.Abs(mySub.yHole[j] - yTre[i]) < 0.01)
+                        {
+                        mySub.sWellTre[i] = mySub.listWell[j];
+                        break;
+                        }
+                    }
+                mySub.xWellTre[i] = xTre[i];
+                mySub.yWellTre[i] = yTre[i];
+                mySub.zWellTre[i] = zTre[i];
+                }
+            kWellTre = kTri;
+            kCent = 0;
+            mySub.KeepLoadWellTre(1, mySub.fWellTre, ref kWellTre, mySub.sWellTre, mySub.xWellTre, mySub.yWellTre,
+                                  mySub.zWellTre, ref kCent, mySub.xCent, mySub.yCent);
+            }
+
+        private void SectionPoint_Click(object sender, System.EventArgs e)
+            {
+            if (kWellTre == 0)
+                {
+                panel1.Text = "Section: make the well network first";
+                return;
+                }
+            nControl = 1;
+            panel1.Text = "Section: pick a point between the wells";
+            }
+
+        private void panel7_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+            {
+            if (nControl != 1)
+                {
+                return;
+                }
+            nControl = 0;
+            BorderPointMerger.WINtoXY(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
+            int kLayerCol = Section(xCur, yCur);
+            SectionView sectionView = new SectionView(mySub, kLayerCol);
+            sectionView.ShowDialog(this);
+            }
+
+        // GeolPointDat at (x, y): the section from the nearest well of the network through the point,
+        // kept in fColonka, and the layer column at the point; distMin as in Archives
+        internal int Section(double x, double y)
+            {
+            int kLayerCol;
+            string selName;
+            double distMin = 5;
+            mySub.LineLoad();
+            mySub.GeolPointDat(x, y, kWellTre / 4, 0, 0, out kLayerCol, mySub.nLayerCol, mySub.hLayerCol,
+                               0.01, 0, distMin, out selName);
+            return kLayerCol;
+            }
+
         private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
             {
             if ((kWell == 0 && kPnt == 0) || iGraphic > 0)
@@ -567,6 +702,11 @@ namespace MyProfile
                 {
                 BorderPointMerger.DrawTre(e, mySub.kTriang, mySub.TreX, mySub.TreY, 0, mySub.xCent, mySub.yCent,
                                           scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
+                }
+            if (kWellTre > 0)
+                {
+                BorderPointMerger.DrawWellTre(e, kWellTre, mySub.xWellTre, mySub.yWellTre, 0, mySub.xCent, mySub.yCent,
+                                              scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
                 }
             for (int i = 0; i < kPnt; i++)
                 {

@@ -1,0 +1,235 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.IO;
+
+
+namespace MyProfile
+{
+    // The geological section that GeolPointDat built at a picked point (kept in fColonka by
+    // KeepLoadProcess): the two well columns, the layers between them and the layer column at the point.
+    public class SectionView : System.Windows.Forms.Form
+    {
+        private System.ComponentModel.IContainer components;
+
+        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Panel panel7;
+        private System.Windows.Forms.Panel panel8;
+
+        private int iWidth, iHeight;
+
+        private double xmin, ymin, xmax, ymax;
+        private double xBegX, yBegY, xEndX, yEndY;
+        private double scaleToWin, scaleToGeo;
+        private int xBegWin, yBegWin, xEndWin, yEndWin;
+        private int iCond, iGraphic;
+
+        internal double xInput, yInput, z1Well, z2Well, x1Well, y1Well, x2Well, y2Well, s1Soil, s2Soil;
+        internal string sName1 = "", sName2 = "";
+        internal int k1Layer, k2Layer, kPntProf, kPntSide, kPntSign, kLineSide, kPoly, kLayerCol;
+        internal int[] n1Layer = new int[90], n2Layer = new int[90];
+        internal double[] h1Layer = new double[90], h2Layer = new double[90];
+        int kProfSymb, hSymbProf;
+        double xCur, yCur;
+
+        private StatusBar statusBar1 = new StatusBar();
+        private StatusBarPanel panel1 = new StatusBarPanel();
+        private StatusBarPanel panel2 = new StatusBarPanel();
+        private StatusBarPanel panel3 = new StatusBarPanel();
+
+        MyClass mySub;
+
+        protected override void Dispose(bool disposing)
+            {
+            if (disposing)
+                {
+                if (components != null)
+                    {
+                    components.Dispose();
+                    }
+                }
+            base.Dispose(disposing);
+            }
+        private void InitializeComponent()
+            {
+            this.button1 = new System.Windows.Forms.Button();
+            this.panel7 = new System.Windows.Forms.Panel();
+            this.panel8 = new System.Windows.Forms.Panel();
+            this.SuspendLayout();
+            // 
+            // button1
+            // 
+            this.button1.BackColor = System.Drawing.Color.Black;
+            this.button1.ForeColor = System.Drawing.Color.White;
+            this.button1.Location = new System.Drawing.Point(900, 630);
+            this.button1.Name = "button1";
+            this.button1.Size = new System.Drawing.Size(87, 23);
+            this.button1.TabIndex = 0;
+            this.button1.Text = "Close dialog";
+            this.button1.UseVisualStyleBackColor = false;
+            this.button1.Click += new System.EventHandler(this.Exit_Click);
+            // 
+            // panel7
+            // 
+            this.panel7.BackColor = System.Drawing.Color.White;
+            this.panel7.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            this.panel7.Location = new System.Drawing.Point(12, 12);
+            this.panel7.Name = "panel7";
+            this.panel7.Size = new System.Drawing.Size(680, 641);
+            this.panel7.TabIndex = 1;
+            this.panel7.Paint += new System.Windows.Forms.PaintEventHandler(this.panel7_Paint);
+            this.panel7.MouseMove += new System.Windows.Forms.MouseEventHandler(this.panel7_MouseMove);
+            // 
+            // panel8
+            // 
+            this.panel8.BackColor = System.Drawing.Color.White;
+            this.panel8.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            this.panel8.Location = new System.Drawing.Point(703, 12);
+            this.panel8.Name = "panel8";
+            this.panel8.Size = new System.Drawing.Size(304, 600);
+            this.panel8.TabIndex = 2;
+            this.panel8.Paint += new System.Windows.Forms.PaintEventHandler(this.panel8_Paint);
+            // 
+            // SectionView
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackColor = System.Drawing.Color.Gray;
+            this.ClientSize = new System.Drawing.Size(1019, 697);
+            this.Controls.Add(this.panel8);
+            this.Controls.Add(this.panel7);
+            this.Controls.Add(this.button1);
+            this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "SectionView";
+            this.Text = "Geological section";
+            this.ResumeLayout(false);
+            }
+
+        public SectionView(MyClass mySub, int kLayerCol)
+            {
+            InitializeComponent();
+            StartPosition = FormStartPosition.Manual;
+            this.mySub = mySub;
+            this.kLayerCol = kLayerCol;
+
+            iWidth = panel7.Bounds.Width;
+            iHeight = panel7.Bounds.Height;
+
+            panel1.BorderStyle = StatusBarPanelBorderStyle.Raised;
+            panel2.BorderStyle = StatusBarPanelBorderStyle.Raised;
+            panel3.BorderStyle = StatusBarPanelBorderStyle.Raised;
+            panel1.AutoSize = StatusBarPanelAutoSize.Spring;
+            panel2.AutoSize = StatusBarPanelAutoSize.Contents;
+            panel3.AutoSize = StatusBarPanelAutoSize.Contents;
+            statusBar1.Font = new Font(Font, FontStyle.Bold);
+            statusBar1.ShowPanels = true;
+            statusBar1.Panels.Add(panel1);
+            statusBar1.Panels.Add(panel2);
+            statusBar1.Panels.Add(panel3);
+            Controls.Add(statusBar1);
+
+            FormLoad();
+            }
+
+        internal void FormLoad()
+            {
+            mySub.ProfSymbolLoad(ref kProfSymb, mySub.fsymbProf, out hSymbProf);
+
+            mySub.KeepLoadProcess(2, mySub.fColonka, ref xInput, ref yInput, ref sName1, ref x1Well, ref y1Well, ref z1Well,
+                                  ref k1Layer, n1Layer, h1Layer, ref sName2, ref x2Well, ref y2Well, ref z2Well, ref k2Layer,
+                                  n2Layer, h2Layer, ref kPntProf, mySub.xPntProf, mySub.yPntProf, ref kPntSide, mySub.xPntSide,
+                                  mySub.yPntSide, ref kPntSign, mySub.nPntSign, mySub.xPntSign, mySub.yPntSign, ref kLineSide,
+                                  mySub.kSide1, mySub.kSide2, mySub.xSideLine, mySub.ySideLine);
+            if (kPntSide == 0)
+                {
+                return;
+                }
+
+            panel1.Text = sName1 + " - " + sName2 + String.Format("   X = {0:F2}  Y = {1:F2}", xInput, yInput);
+
+            BorderPointMerger.PolyLayerBuild(kPntSide, mySub.xPntSide, mySub.yPntSide, ref kLineSide, mySub.kSide1, mySub.kSide2,
+                                             mySub.xSideLine, mySub.ySideLine, kPntSign, mySub.nPntSign, mySub.xPntSign,
+                                             mySub.yPntSign, mySub.nWork, mySub.xWork, mySub.yWork, out kPoly, mySub.nWork1,
+                                             mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2, mySub.zAdd, mySub.ExtraZ,
+                                             ref mySub.DopFirstIndices, ref mySub.DopIndex2, mySub.ExtraIndex3, mySub.kParc,
+                                             mySub.kParc1, mySub.kParc2);
+
+            xmin = 9.9999999E6;
+            ymin = 9.9999999E6;
+            xmax = -9.9999999E6;
+            ymax = -9.9999999E6;
+            for (int i = 1; i <= kPntSide; i++)
+                {
+                if (mySub.xPntSide[i] < xmin) xmin = mySub.xPntSide[i];
+                if (mySub.yPntSide[i] < ymin) ymin = mySub.yPntSide[i];
+                if (mySub.xPntSide[i] > xmax) xmax = mySub.xPntSide[i];
+                if (mySub.yPntSide[i] > ymax) ymax = mySub.yPntSide[i];
+                }
+            for (int i = 1; i <= kPntProf; i++)
+                {
+                if (mySub.yPntProf[i] > ymax) ymax = mySub.yPntProf[i];
+                }
+            dx = xmax - xmin;
+            BorderPointMerger.CoorWin(xmin - 0.15 * dx, ymin - 0.15 * dx, xmax + 0.15 * dx, ymax + 0.15 * dx, iWidth, iHeight,
+                                      out scaleToWin, out scaleToGeo, out xBegX, out yBegY, out xEndX, out yEndY, out xBegWin,
+                                      out yBegWin, out xEndWin, out yEndWin, out iCond);
+            if (iCond < 0)
+                {
+                iGraphic = 1;
+                }
+            }
+        double dx;
+
+        private void Exit_Click(object sender, System.EventArgs e)
+            {
+            Close();
+            }
+
+        private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+            {
+            if (kPntSide == 0 || iGraphic > 0)
+                {
+                return;
+                }
+            int xw, yw, xw2, yw2;
+            if (kPoly > 0)
+                {
+                mySub.DrawProfilGeo(e, 2, kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.DopFirstIndices, mySub.DopIndex2,
+                                    mySub.xWork2, mySub.yWork2, kProfSymb, mySub.sProfSymb, mySub.nprSign2, mySub.nprItem,
+                                    mySub.nprBackCol, scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.brColor, mySub.pnColor,
+                                    mySub.xAdd, mySub.yAdd);
+                }
+            for (int i = 2; i <= kPntProf; i++)
+                {
+                BorderPointMerger.XYtoWIN(mySub.xPntProf[i - 1], mySub.yPntProf[i - 1], scaleToWin, xBegX, yBegY, xBegWin, yBegWin, out xw, out yw);
+                BorderPointMerger.XYtoWIN(mySub.xPntProf[i], mySub.yPntProf[i], scaleToWin, xBegX, yBegY, xBegWin, yBegWin, out xw2, out yw2);
+                e.Graphics.DrawLine(new Pen(Color.Green, 2), xw, yw, xw2, yw2);
+                }
+            mySub.SideWellDraw(e, xmin, ymin, xmax, ymax, scaleToWin, xBegX, yBegY, xBegWin, yBegWin,
+                               sName1, x1Well, y1Well, z1Well, s1Soil, k1Layer, n1Layer, h1Layer,
+                               sName2, x2Well, y2Well, z2Well, s2Soil, k2Layer, n2Layer, h2Layer);
+            }
+
+        // the layer column at the picked point
+        private void panel8_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+            {
+            if (kLayerCol == 0)
+                {
+                return;
+                }
+            mySub.ColomnDraw(e, mySub.fitemProf, 10, 80, 40, 480, 8, xInput, yInput, kLayerCol, mySub.nLayerCol, mySub.hLayerCol,
+                             mySub.brColor, kProfSymb, mySub.sProfSymb, mySub.nprSign1, mySub.nprSign2, mySub.nprItem,
+                             mySub.nColor, mySub.kOneProf, mySub.SquareX, mySub.SquareY, mySub.nWork2, mySub.pWork);
+            }
+
+        private void panel7_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+            {
+            BorderPointMerger.WINtoXY(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
+            panel2.Text = String.Format("{0:F3}", xCur);
+            panel3.Text = String.Format("{0:F3}", yCur);
+            }
+    }
+}
