@@ -146,6 +146,11 @@ public class ProfileTests : IDisposable
         my.fileHeight = dir + "/fheight.pnt";
         my.fileTrian = dir + "/ftriang.tin";
         my.fileAdd = dir + "/bradd.dat";
+        my.fileWell = dir + "/fwell.pnt";
+        my.fWellTre = dir + "/fwelltre.pnt";
+        my.fColonka = dir + "/fColonka.lay";
+        my.fPolyLayer = dir + "/fpLayer.pol";
+        my.fileLine = dir + "/dtm.lin";
         return main;
     }
 
@@ -431,5 +436,91 @@ public class ProfileTests : IDisposable
         Assert.Equal(201, other.npSign1[2]);
         Assert.Equal(215, other.nOneSymb[2]);
         Assert.Equal(File.ReadAllBytes(f1), File.ReadAllBytes(f2));
+    }
+
+    // Job 2: the section at a point between two wells of the well network, and its layer column
+    [Fact]
+    public void Section_AtPointNearWellEdge_GivesInterpolatedColumn()
+    {
+        MainProfile main = TempProject();
+        MyClass my = main.mySub;
+        // ground: a plane z = 150 + 0.04 (x - 990) on a 10 m grid
+        int k = -1;
+        for (int gx = 980; gx <= 1080; gx += 10)
+            for (int gy = 1975; gy <= 2055; gy += 10)
+            {
+                k++;
+                my.namePnt[k] = "P" + k; my.PointX[k] = gx + 0.1 * (k % 3); my.PointY[k] = gy + 0.1 * (k % 2);
+                my.PointZ[k] = 150 + 0.04 * (my.PointX[k] - 990);
+            }
+        int kh = k;
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
+            ref my.zmin, ref my.MaxZ, k, k, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+            ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
+        main.TinBuild();
+
+        // wells: W1 and W2 have layers 1, 2, 3; W2 lacks layer 2
+        double[,] w = { { 1000, 2000 }, { 1030, 2008 }, { 1015, 2035 }, { 1045, 2040 }, { 995, 2030 }, { 1040, 1985 }, { 1060, 2015 } };
+        for (int i = 0; i < 7; i++)
+        {
+            double z = 150 + 0.04 * (w[i, 0] - 990);
+            if (i == 1)
+                my.KeepWellGeo(my.fileWell, "W2", w[i, 0], w[i, 1], z, z - 2, 2, new[] { 0, 1, 3 }, new[] { 0, 4.0, 6.0 });
+            else
+                my.KeepWellGeo(my.fileWell, "W" + (i + 1), w[i, 0], w[i, 1], z, z - 2, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 3.0, 4.5, 6.5 });
+        }
+        main.WellNetwork();
+        Assert.True(main.kWellTre >= 16);
+
+        // a point on the edge W1-W2, a third of the way from W1
+        int kCol = main.Section(1010, 2002.7);
+        Assert.Equal(3, kCol);
+        Assert.Equal(new[] { 1, 2, 3 }, new[] { my.nLayerCol[1], my.nLayerCol[2], my.nLayerCol[3] });
+        Assert.Equal(3.33, my.hLayerCol[1], 1);                      // 3 at W1, 4 at W2
+        Assert.Equal(12.67, my.hLayerCol[1] + my.hLayerCol[2] + my.hLayerCol[3], 1);  // 14 at W1, 10 at W2
+
+        SectionView view = new SectionView(my, kCol);
+        Assert.Equal(3, view.k1Layer + view.k2Layer - 2);            // the section's two columns: 2 and 3 layers
+        Assert.True(view.kPoly >= 3);
+    }
+
+    // the two pieces GeolPointDat rests on: crossings with water lines, and the layer borders
+    [Fact]
+    public void LineLakeAndBorderBuild_Rules()
+    {
+        // a stream (code 96) and a road (code 5) both cross the section (0,0)-(100,0)
+        int kw;
+        int[] nw = new int[10];
+        string[] s1 = new string[10], s2 = new string[10];
+        double[] xw = new double[10], yw = new double[10], zw = new double[10];
+        BorderPointMerger.LineLake(2, new[] { 0, 1, 3 }, new[] { 0, 2, 4 }, new[] { 0, 96, 5 },
+            new double[] { 0, 25, 25, 60, 60 }, new double[] { 0, -10, 10, -10, 10 },
+            "A", 0, 0, 100, "B", 100, 0, 80, out kw, nw, s1, s2, xw, yw, zw);
+        Assert.Equal(1, kw);
+        Assert.Equal(96, nw[1]);
+        Assert.Equal(25.0, xw[1], 6);
+        Assert.Equal(95.0, zw[1], 6);
+        Assert.Equal("A B", s1[1] + " " + s2[1]);
+
+        // well 1 (x 0): layers 1, 2, 3; well 2 (x 100): layers 1, 3 and a layer 4 below
+        int kLine, kCol;
+        int[] k1 = new int[20], k2 = new int[20], nSign = new int[20];
+        double[] xs = new double[40], ys = new double[40], xSign = new double[20], ySign = new double[20];
+        BorderPointMerger.BorderBuild("A", 0, 0, 100, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 2.0, 3.0, 5.0 },
+            "B", 100, 0, 90, 3, new[] { 0, 1, 3, 4 }, new[] { 0, 4.0, 6.0, 2.0 }, 0, new double[1], new double[1],
+            out kLine, k1, k2, xs, ys, out kCol, nSign, xSign, ySign, new int[20], new int[20], new int[20],
+            new double[20], new double[20], 0.01);
+        Assert.Equal(4, kLine);
+        Assert.Equal(6, kCol);
+        // bottom of layer 1: from 98 at well 1 over 92 at the middle to 86 at well 2
+        Assert.Equal(new[] { 0, 98, 50, 92, 100, 86.0 }, new[] { xs[k1[1]], ys[k1[1]], xs[k1[1] + 1], ys[k1[1] + 1], xs[k2[1]], ys[k2[1]] });
+        // layer 2 (well 1 only) thins out at the middle of the border above it
+        Assert.Equal(new[] { 0, 95, 50, 92.0 }, new[] { xs[k1[2]], ys[k1[2]], xs[k2[2]], ys[k2[2]] });
+        // bottom of layer 3 from 90 to 80; layer 4 (well 2 only) thins out at its middle, 85
+        Assert.Equal(new[] { 90, 85, 80.0 }, new[] { ys[k1[3]], ys[k1[3] + 1], ys[k2[3]] });
+        Assert.Equal(new[] { 100, 78, 50, 85.0 }, new[] { xs[k1[4]], ys[k1[4]], xs[k2[4]], ys[k2[4]] });
+        // the layer codes sit in the middle of each layer of each column
+        Assert.Equal(new[] { 2, 96.5 }, new[] { nSign[2], ySign[2] });
+        Assert.Equal(new[] { 100, 79.0 }, new[] { xSign[6], ySign[6] });
     }
 }
