@@ -151,6 +151,9 @@ public class ProfileTests : IDisposable
         my.fColonka = dir + "/fColonka.lay";
         my.fPolyLayer = dir + "/fpLayer.pol";
         my.fileLine = dir + "/dtm.lin";
+        my.GeoFile700 = dir + "/f700Geo.geo";
+        my.fProfLayer = dir + "/fprLayer.pol";
+        my.fArchLayer = dir + "/brarchlay.arh";
         return main;
     }
 
@@ -481,7 +484,56 @@ public class ProfileTests : IDisposable
 
         SectionView view = new SectionView(my, kCol);
         Assert.Equal(3, view.k1Layer + view.k2Layer - 2);            // the section's two columns: 2 and 3 layers
-        Assert.True(view.kPoly >= 3);
+        int kPoly = view.kPoly;
+        Assert.True(kPoly >= 3);
+
+        // Job 3: the section archived (task 700), found again by number, and removed
+        view.ArchiveSection();
+        int kArch;
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(2, kArch);                                       // one section: its two end nodes
+        Assert.Equal(new[] { view.sName1, view.sName2 }, new[] { my.nameNode[1], my.nameNode[2] });
+        Assert.Equal(700, my.nExter[1]);
+        int kSel, nProc;
+        string sw1, sw2;
+        double x1, y1, z1, w1, x2, y2, z2, w2;
+        my.SelArchProf(my.fArchLayer, 1, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                       out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
+        Assert.Equal(kPoly, kSel);
+        Assert.Equal(view.sName1, sw1);
+        my.indPol[1] = 1;
+        my.DelArchProf(my.fArchLayer, my.fileAdd, 1, my.indPol, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2,
+                       my.xWork2, my.yWork2);
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(0, kArch);
+    }
+
+    // DelArchProf removes the picked sections only, keeping the others in their order
+    [Fact]
+    public void DelArchProf_KeepsTheOtherSections()
+    {
+        MyClass my = new MyClass();
+        string fArch = dir + "/brarchlay.arh", add = dir + "/bradd.dat";
+        for (int i = 1; i <= 3; i++)
+        {
+            int k = 1;
+            int[] p1 = { 0, 1 }, p2 = { 0, 4 };
+            my.KeepArchLayer(fArch, add, "A" + i, 10 * i, 0, 100, 99, "B" + i, 10 * i, 50, 101, 99, ref k, new[] { 0, i },
+                             new[] { 0, 1.0 }, new[] { 0, 2.0 }, ref p1, ref p2, new double[] { 0, 0, 5, 5, 0 },
+                             new double[] { 0, 100, 100, 90, 100 }, new int[10], new int[10], new int[10], new double[10],
+                             new double[10], new double[10], new double[10], new double[10], 700 + i);
+        }
+        my.DelArchProf(fArch, add, 1, new[] { 0, 2 }, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2,
+                       my.xWork2, my.yWork2);
+        int kArch;
+        my.LoadArchLayer(fArch, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(4, kArch);
+        Assert.Equal(new[] { "A1", "B1", "A3", "B3" }, new[] { my.nameNode[1], my.nameNode[2], my.nameNode[3], my.nameNode[4] });
+        Assert.Equal(703, my.nExter[3]);
+        Assert.Equal(3, my.nWork1[1]);                                // the last section read back whole
     }
 
     // the two pieces GeolPointDat rests on: crossings with water lines, and the layer borders

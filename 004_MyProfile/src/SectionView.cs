@@ -14,6 +14,7 @@ namespace MyProfile
         private System.ComponentModel.IContainer components;
 
         private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button button2;
         private System.Windows.Forms.Panel panel7;
         private System.Windows.Forms.Panel panel8;
 
@@ -54,6 +55,7 @@ namespace MyProfile
         private void InitializeComponent()
             {
             this.button1 = new System.Windows.Forms.Button();
+            this.button2 = new System.Windows.Forms.Button();
             this.panel7 = new System.Windows.Forms.Panel();
             this.panel8 = new System.Windows.Forms.Panel();
             this.SuspendLayout();
@@ -69,6 +71,17 @@ namespace MyProfile
             this.button1.Text = "Close dialog";
             this.button1.UseVisualStyleBackColor = false;
             this.button1.Click += new System.EventHandler(this.Exit_Click);
+            // 
+            // button2
+            // 
+            this.button2.BackColor = System.Drawing.Color.White;
+            this.button2.Location = new System.Drawing.Point(703, 630);
+            this.button2.Name = "button2";
+            this.button2.Size = new System.Drawing.Size(120, 23);
+            this.button2.TabIndex = 3;
+            this.button2.Text = "Archive section";
+            this.button2.UseVisualStyleBackColor = false;
+            this.button2.Click += new System.EventHandler(this.ArchiveSection_Click);
             // 
             // panel7
             // 
@@ -99,6 +112,7 @@ namespace MyProfile
             this.ClientSize = new System.Drawing.Size(1019, 697);
             this.Controls.Add(this.panel8);
             this.Controls.Add(this.panel7);
+            this.Controls.Add(this.button2);
             this.Controls.Add(this.button1);
             this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.MaximizeBox = false;
@@ -186,6 +200,33 @@ namespace MyProfile
         private void Exit_Click(object sender, System.EventArgs e)
             {
             Close();
+            }
+
+        // Job 3: the section's wells (GeoFile700) and layers (fProfLayer) -> ForthArchive -> brarchlay.arh (task 700)
+        private void ArchiveSection_Click(object sender, System.EventArgs e)
+            {
+            if (kPoly == 0)
+                {
+                return;
+                }
+            ArchiveSection();
+            panel1.Text = sName1 + " - " + sName2 + ": archived (task 700)";
+            }
+
+        internal void ArchiveSection()
+            {
+            if (File.Exists(mySub.GeoFile700))
+                {
+                File.Delete(mySub.GeoFile700);
+                }
+            mySub.KeepWellGeo(mySub.GeoFile700, sName1, x1Well, y1Well, z1Well, s1Soil, k1Layer, n1Layer, h1Layer);
+            mySub.KeepWellGeo(mySub.GeoFile700, sName2, x2Well, y2Well, z2Well, s2Soil, k2Layer, n2Layer, h2Layer);
+            mySub.KeepProfLayer(mySub.fProfLayer, sName1, sName2, ref kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.zAdd,
+                                ref mySub.DopFirstIndices, ref mySub.DopIndex2, mySub.xWork2, mySub.yWork2, mySub.kParc1,
+                                mySub.kParc2, mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.xAdd, mySub.yAdd);
+            mySub.ForthArchive();
+            FormLoad();
+            panel7.Invalidate();
             }
 
         private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
