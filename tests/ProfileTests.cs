@@ -487,6 +487,22 @@ public class ProfileTests : IDisposable
         int kPoly = view.kPoly;
         Assert.True(kPoly >= 3);
 
+        // Job 4: the section printed on one A4 page
+        using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        {
+            g.Clear(System.Drawing.Color.White);
+            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 827, 1169),
+                new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
+            view.PrintSection(null, ev);
+            Assert.False(ev.HasMorePages);
+            int dark = 0;
+            for (int x = 0; x < 827; x += 2)
+                for (int y = 0; y < 1169; y += 2)
+                    if (page.GetPixel(x, y).GetBrightness() < 0.5) dark++;
+            Assert.True(dark > 1000, "dark pixels: " + dark);
+        }
+
         // Job 3: the section archived (task 700), found again by number, and removed
         view.ArchiveSection();
         int kArch;

@@ -15,6 +15,7 @@ namespace MyProfile
 
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button button3;
         private System.Windows.Forms.Panel panel7;
         private System.Windows.Forms.Panel panel8;
 
@@ -56,6 +57,7 @@ namespace MyProfile
             {
             this.button1 = new System.Windows.Forms.Button();
             this.button2 = new System.Windows.Forms.Button();
+            this.button3 = new System.Windows.Forms.Button();
             this.panel7 = new System.Windows.Forms.Panel();
             this.panel8 = new System.Windows.Forms.Panel();
             this.SuspendLayout();
@@ -82,6 +84,17 @@ namespace MyProfile
             this.button2.Text = "Archive section";
             this.button2.UseVisualStyleBackColor = false;
             this.button2.Click += new System.EventHandler(this.ArchiveSection_Click);
+            // 
+            // button3
+            // 
+            this.button3.BackColor = System.Drawing.Color.White;
+            this.button3.Location = new System.Drawing.Point(830, 630);
+            this.button3.Name = "button3";
+            this.button3.Size = new System.Drawing.Size(60, 23);
+            this.button3.TabIndex = 4;
+            this.button3.Text = "Print";
+            this.button3.UseVisualStyleBackColor = false;
+            this.button3.Click += new System.EventHandler(this.Print_Click);
             // 
             // panel7
             // 
@@ -112,6 +125,7 @@ namespace MyProfile
             this.ClientSize = new System.Drawing.Size(1019, 697);
             this.Controls.Add(this.panel8);
             this.Controls.Add(this.panel7);
+            this.Controls.Add(this.button3);
             this.Controls.Add(this.button2);
             this.Controls.Add(this.button1);
             this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -227,6 +241,93 @@ namespace MyProfile
             mySub.ForthArchive();
             FormLoad();
             panel7.Invalidate();
+            }
+
+        // Job 4: print preview of the section on an A4 sheet (mm; printer units of 1/100 inch)
+        private void Print_Click(object sender, System.EventArgs e)
+            {
+            if (kPoly == 0)
+                {
+                return;
+                }
+            System.Drawing.Printing.PrintDocument printDocument = new System.Drawing.Printing.PrintDocument();
+            printDocument.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.PrintSection);
+            PrintPreviewDialog printPreview = new PrintPreviewDialog();
+            printPreview.Document = printDocument;
+            printPreview.Width = 900;
+            printPreview.Height = 1000;
+            printPreview.ShowDialog(this);
+            }
+
+        internal int kPrintPage;
+
+        internal void PrintSection(object sender, System.Drawing.Printing.PrintPageEventArgs e)
+            {
+            double sPixInch = 0.254, pikZero = 0, heiFont = 2.5, hLevel;
+            int dxSheet = 210, dySheet = 297, dxPage = 200, dyPage = 287;
+            int iScaleHor = 200, iScaleVer = 100, xNet = 45, yNet = 30;
+            int ixBeg, iyBeg, ixPixel, iyPixel, kPage, iCnd;
+            int kNet = 3;
+            int[] rNet = { 0, 3, 4, 5 }, nNet = new int[4], iNet = { 0, 15, 15, 15 };
+            string[] sNet = { "", "Heights", "Distances", "Pickets" };
+            double[] pk1 = new double[50], pk2 = new double[50];
+            double[] xp = new double[kPntProf + 2], yp = new double[kPntProf + 2];
+            for (int i = 1; i <= kPntProf; i++)
+                {
+                xp[i] = mySub.xPntProf[i];
+                yp[i] = mySub.yPntProf[i];
+                }
+
+            // the two well columns: picket, bottom, top and their layers
+            int kFake = 2;
+            string[] nameFake = { "", sName1, sName2 };
+            double[] xFake = { 0, 0, xp[kPntProf] }, zFake = { 0, z1Well, z2Well }, yFake = { 0, z1Well, z2Well };
+            int[] kFake1 = { 0, 1, k1Layer + 1 }, kFake2 = { 0, k1Layer, k1Layer + k2Layer }, nFake = new int[k1Layer + k2Layer + 1];
+            double[] hFake = new double[k1Layer + k2Layer + 1];
+            for (int i = 1; i <= k1Layer; i++)
+                {
+                nFake[i] = n1Layer[i]; hFake[i] = h1Layer[i]; yFake[1] -= h1Layer[i];
+                }
+            for (int i = 1; i <= k2Layer; i++)
+                {
+                nFake[k1Layer + i] = n2Layer[i]; hFake[k1Layer + i] = h2Layer[i]; yFake[2] -= h2Layer[i];
+                }
+
+            BorderPointMerger.Size_ProfPage(sPixInch, dxSheet, dySheet, dxPage, dyPage, out ixBeg, out iyBeg, out ixPixel, out iyPixel);
+            BorderPointMerger.ProfPage(pikZero, dxPage, dyPage, iScaleHor, iScaleVer, xNet, yNet, kPntProf, xp, yp, out kPage, pk1, pk2);
+            kPrintPage++;
+            BorderPointMerger.CheckPage(pikZero, pk1[kPrintPage], pk2[kPrintPage], dxPage, dyPage, iScaleHor, iScaleVer, xNet, yNet,
+                                        kPntProf, xp, yp, kFake, xFake, zFake, yFake, out hLevel, out iCnd);
+
+            BorderPointMerger.PrintProfPage(e, pikZero, sPixInch, kPrintPage, pk1[kPrintPage], pk2[kPrintPage], dxSheet, dySheet,
+                                            ixBeg, iyBeg, iScaleHor, iScaleVer, xNet, yNet, hLevel, kPntProf, xp, yp, heiFont,
+                                            kNet, rNet, sNet, nNet, iNet, 0, mySub.nameAdd, mySub.xAdd, mySub.yAdd, mySub.zAdd,
+                                            mySub.xWork, mySub.yWork, mySub.zWork, mySub.pWork, mySub.rWork, mySub.xSpot,
+                                            mySub.ySpot, mySub.zSpot, mySub.xCent, mySub.yCent, mySub.zCent, mySub.xOut,
+                                            0, mySub.DopX, mySub.DopY, 0, mySub.nLineCode, mySub.LineStartIndex, mySub.LineEndIndex,
+                                            mySub.LineX, mySub.LineY, mySub.xParc, mySub.yParc, mySub.nSour1, mySub.nSour2,
+                                            mySub.xWork1, mySub.yWork1, mySub.nSpot, mySub.xWork2, mySub.yWork2, 0, mySub.nWork,
+                                            mySub.nameDop, mySub.brColor, mySub.pnColor);
+            mySub.PrintLayers(e, mySub.fitemProf, pikZero, sPixInch, ixBeg, iyBeg, xNet, yNet, iScaleHor, iScaleVer, kPrintPage,
+                              pk1[kPrintPage], pk2[kPrintPage], hLevel, heiFont, kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1,
+                              mySub.DopFirstIndices, mySub.DopIndex2, mySub.xWork2, mySub.yWork2, kProfSymb, mySub.sProfSymb,
+                              mySub.nprSign1, mySub.nprSign2, mySub.nprItem, mySub.nprBackCol, mySub.kOneProf, mySub.SquareX,
+                              mySub.SquareY, mySub.nColor, 0, mySub.nWork2, mySub.xAdd, mySub.yAdd, 0, mySub.xCent, mySub.yCent,
+                              mySub.nSour1, mySub.nameAdd, mySub.xWork, mySub.yWork, mySub.xOut, mySub.yOut, mySub.nParc,
+                              mySub.xParc, mySub.yParc, mySub.brColor, mySub.pnColor);
+            BorderPointMerger.Print_FakeWell(e, pikZero, sPixInch, pk1[kPrintPage], pk2[kPrintPage], ixBeg, iyBeg, kPrintPage, xNet,
+                                             yNet, hLevel, heiFont, iScaleHor, iScaleVer, kFake, nameFake, xFake, yFake, zFake,
+                                             kFake1, kFake2, nFake, hFake, mySub.brColor, mySub.pnColor);
+            // the layer column at the picked point, beside the section
+            mySub.PrintColonka(e, ixBeg + ixPixel / 2, iyBeg + 2 * iyPixel / 3, ixPixel / 8, iyPixel / 4, sPixInch, xInput, yInput,
+                               kLayerCol, mySub.nLayerCol, mySub.hLayerCol, 0, mySub.nWork2, mySub.zWork, mySub.pWork,
+                               n1Layer, h1Layer, kProfSymb, mySub.sProfSymb, mySub.nprSign1, mySub.nprSign2, mySub.nprItem,
+                               mySub.nColor, mySub.kOneProf, mySub.SquareX, mySub.SquareY, mySub.brColor, mySub.pnColor);
+            e.HasMorePages = kPrintPage < kPage;
+            if (!e.HasMorePages)
+                {
+                kPrintPage = 0;
+                }
             }
 
         private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
