@@ -151,6 +151,7 @@ public class ProfileTests : IDisposable
         my.fColonka = dir + "/fColonka.lay";
         my.fPolyLayer = dir + "/fpLayer.pol";
         my.fileLine = dir + "/dtm.lin";
+        my.fWaterLevel = dir + "/fWater.lin";
         my.GeoFile700 = dir + "/f700Geo.geo";
         my.fProfLayer = dir + "/fprLayer.pol";
         my.fArchLayer = dir + "/brarchlay.arh";
@@ -486,6 +487,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(3, view.k1Layer + view.k2Layer - 2);            // the section's two columns: 2 and 3 layers
         int kPoly = view.kPoly;
         Assert.True(kPoly >= 3);
+        Assert.Equal(1, view.kWaterLine);                            // the water level of the two wells, 2 m down
 
         // Job 4: the section printed on one A4 page
         using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))

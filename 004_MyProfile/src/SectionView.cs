@@ -34,6 +34,11 @@ namespace MyProfile
         internal double[] h1Layer = new double[90], h2Layer = new double[90];
         int kProfSymb, hSymbProf;
         double xCur, yCur;
+        // the water level between the two wells (KeepLoadWater -> fWaterLevel)
+        internal int kWaterLine;
+        int[] kWat1 = new int[10], kWat2 = new int[10], kWat = new int[10];
+        double[] xWaterLine = new double[10], yWaterLine = new double[10];
+        double[] xFake = new double[3], zFake = new double[3], dFake = new double[3];
 
         private StatusBar statusBar1 = new StatusBar();
         private StatusBarPanel panel1 = new StatusBarPanel();
@@ -178,6 +183,17 @@ namespace MyProfile
 
             panel1.Text = sName1 + " - " + sName2 + String.Format("   X = {0:F2}  Y = {1:F2}", xInput, yInput);
 
+            kWaterLine = 0;
+            s1Soil = WaterLevel(sName1, x1Well, y1Well);
+            s2Soil = WaterLevel(sName2, x2Well, y2Well);
+            if (s1Soil > 0 && s2Soil > 0)
+                {
+                xFake[1] = 0; zFake[1] = z1Well; dFake[1] = z1Well - s1Soil;
+                xFake[2] = mySub.xPntProf[kPntProf]; zFake[2] = z2Well; dFake[2] = z2Well - s2Soil;
+                mySub.KeepLoadWater(mySub.fWaterLevel, 0, 2, xFake, zFake, dFake, ref kWaterLine, kWat1, kWat2, xWaterLine,
+                                    yWaterLine, kWat);
+                }
+
             BorderPointMerger.PolyLayerBuild(kPntSide, mySub.xPntSide, mySub.yPntSide, ref kLineSide, mySub.kSide1, mySub.kSide2,
                                              mySub.xSideLine, mySub.ySideLine, kPntSign, mySub.nPntSign, mySub.xPntSign,
                                              mySub.yPntSign, mySub.nWork, mySub.xWork, mySub.yWork, out kPoly, mySub.nWork1,
@@ -210,6 +226,33 @@ namespace MyProfile
                 }
             }
         double dx;
+
+        // water level of the well at an end of the section: the well of that name, else the well
+        // GeolPointDat took the end's column from (within its distMin of 5); 0 when there is none
+        double WaterLevel(string name, double x0, double y0)
+            {
+            string wellName = "";
+            double x = 0, y = 0, z = 0, w = 0;
+            int kw, kLayer = 0;
+            mySub.LoadWell(mySub.fileWell, "", out kw, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole, ref wellName,
+                           ref x, ref y, ref z, ref w, ref kLayer, mySub.nLayer, mySub.hLayer);
+            string near = "";
+            for (int i = 1; i <= kw; i++)
+                {
+                double d = Math.Sqrt((mySub.xHole[i] - x0) * (mySub.xHole[i] - x0) + (mySub.yHole[i] - y0) * (mySub.yHole[i] - y0));
+                if (mySub.listWell[i] == name || (near == "" && d <= 5))
+                    {
+                    near = mySub.listWell[i];
+                    }
+                }
+            if (near == "")
+                {
+                return 0;
+                }
+            mySub.LoadWell(mySub.fileWell, near, out kw, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole, ref wellName,
+                           ref x, ref y, ref z, ref w, ref kLayer, mySub.nLayer, mySub.hLayer);
+            return w;
+            }
 
         private void Exit_Click(object sender, System.EventArgs e)
             {
@@ -318,6 +361,14 @@ namespace MyProfile
             BorderPointMerger.Print_FakeWell(e, pikZero, sPixInch, pk1[kPrintPage], pk2[kPrintPage], ixBeg, iyBeg, kPrintPage, xNet,
                                              yNet, hLevel, heiFont, iScaleHor, iScaleVer, kFake, nameFake, xFake, yFake, zFake,
                                              kFake1, kFake2, nFake, hFake, mySub.brColor, mySub.pnColor);
+            if (kWaterLine > 0)
+                {
+                BorderPointMerger.Print_Water(e, pikZero, sPixInch, ixBeg, iyBeg, xNet, yNet, iScaleHor, iScaleVer, kPrintPage,
+                                              pk1[kPrintPage], pk2[kPrintPage], hLevel, heiFont, kFake, xFake, yFake, zFake,
+                                              ref kWaterLine, kWat1, kWat2, xWaterLine, yWaterLine, mySub.xWork, mySub.yWork,
+                                              mySub.xOut, mySub.yOut, mySub.nParc, mySub.xParc, mySub.yParc, mySub.nWork1,
+                                              mySub.nWork2, mySub.brColor, mySub.pnColor);
+                }
             // the layer column at the picked point, beside the section
             mySub.PrintColonka(e, ixBeg + ixPixel / 2, iyBeg + 2 * iyPixel / 3, ixPixel / 8, iyPixel / 4, sPixInch, xInput, yInput,
                                kLayerCol, mySub.nLayerCol, mySub.hLayerCol, 0, mySub.nWork2, mySub.zWork, mySub.pWork,
@@ -349,6 +400,12 @@ namespace MyProfile
                 BorderPointMerger.XYtoWIN(mySub.xPntProf[i - 1], mySub.yPntProf[i - 1], scaleToWin, xBegX, yBegY, xBegWin, yBegWin, out xw, out yw);
                 BorderPointMerger.XYtoWIN(mySub.xPntProf[i], mySub.yPntProf[i], scaleToWin, xBegX, yBegY, xBegWin, yBegWin, out xw2, out yw2);
                 e.Graphics.DrawLine(new Pen(Color.Green, 2), xw, yw, xw2, yw2);
+                }
+            if (kWaterLine > 0)
+                {
+                mySub.DrawWaterLevel(e, 0, mySub.fWaterLevel, 2, new string[3], zFake, dFake, new int[3], new int[3], xFake,
+                                     new int[3], new double[3], ref kWaterLine, kWat1, kWat2, xWaterLine, yWaterLine, kWat,
+                                     scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.brColor, mySub.pnColor);
                 }
             mySub.SideWellDraw(e, xmin, ymin, xmax, ymax, scaleToWin, xBegX, yBegY, xBegWin, yBegWin,
                                sName1, x1Well, y1Well, z1Well, s1Soil, k1Layer, n1Layer, h1Layer,
