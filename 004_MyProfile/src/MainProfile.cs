@@ -23,6 +23,8 @@ namespace MyProfile
         private System.Windows.Forms.MenuItem menuArchive;
         private System.Windows.Forms.MenuItem menuArchWells;
         private System.Windows.Forms.MenuItem menuArchLayers;
+        private System.Windows.Forms.MenuItem menuArchNumbered;
+        private System.Windows.Forms.MenuItem menuArchNodes;
         private System.Windows.Forms.MenuItem menuPoints;
         private System.Windows.Forms.MenuItem menuImportPoints;
         private System.Windows.Forms.MenuItem menuTin;
@@ -83,6 +85,8 @@ namespace MyProfile
             this.menuArchive = new System.Windows.Forms.MenuItem();
             this.menuArchWells = new System.Windows.Forms.MenuItem();
             this.menuArchLayers = new System.Windows.Forms.MenuItem();
+            this.menuArchNumbered = new System.Windows.Forms.MenuItem();
+            this.menuArchNodes = new System.Windows.Forms.MenuItem();
             this.menuPoints = new System.Windows.Forms.MenuItem();
             this.menuImportPoints = new System.Windows.Forms.MenuItem();
             this.menuTin = new System.Windows.Forms.MenuItem();
@@ -131,13 +135,19 @@ namespace MyProfile
             this.menuArchive.Index = 2;
             this.menuArchive.Text = "Archive";
             this.menuArchive.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-                this.menuArchWells, this.menuArchLayers});
+                this.menuArchWells, this.menuArchLayers, this.menuArchNumbered, this.menuArchNodes});
             this.menuArchWells.Index = 0;
             this.menuArchWells.Text = "Wells";
             this.menuArchWells.Click += new System.EventHandler(this.ArchWells_Click);
             this.menuArchLayers.Index = 1;
             this.menuArchLayers.Text = "Layer lines";
             this.menuArchLayers.Click += new System.EventHandler(this.ArchLayers_Click);
+            this.menuArchNumbered.Index = 2;
+            this.menuArchNumbered.Text = "Numbered layer lines (160)";
+            this.menuArchNumbered.Click += new System.EventHandler(this.ArchNumbered_Click);
+            this.menuArchNodes.Index = 3;
+            this.menuArchNodes.Text = "Numbered layer lines (180)";
+            this.menuArchNodes.Click += new System.EventHandler(this.ArchNodes_Click);
             // 
             // menuPoints
             // 
@@ -453,24 +463,31 @@ namespace MyProfile
 
         private void ArchWells_Click(object sender, System.EventArgs e)
             {
-            if (mySub.cadPath == "")
-                {
-                return;
-                }
-            ArchiveTask(60);
-            Archives archives = new Archives();
-            archives.ShowDialog(this);
-            FormLoad();
-            panel7.Invalidate();
+            OpenArchives(60);
             }
 
         private void ArchLayers_Click(object sender, System.EventArgs e)
+            {
+            OpenArchives(700);
+            }
+
+        private void ArchNumbered_Click(object sender, System.EventArgs e)
+            {
+            OpenArchives(160);
+            }
+
+        private void ArchNodes_Click(object sender, System.EventArgs e)
+            {
+            OpenArchives(180);
+            }
+
+        private void OpenArchives(int nTask)
             {
             if (mySub.cadPath == "")
                 {
                 return;
                 }
-            ArchiveTask(700);
+            ArchiveTask(nTask);
             Archives archives = new Archives();
             archives.ShowDialog(this);
             FormLoad();
