@@ -593,4 +593,45 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 2, 96.5 }, new[] { nSign[2], ySign[2] });
         Assert.Equal(new[] { 100, 79.0 }, new[] { xSign[6], ySign[6] });
     }
+
+    // Job 3: the 700, 750 and 900 sets of a route (its wells and the layers between them) archived with their task codes
+    [Fact]
+    public void ArchiveSets_700_750_900()
+    {
+        MyClass my = new MyClass();
+        my.fileAdd = dir + "/bradd.dat";
+        my.fArchLayer = dir + "/brarchlay.arh";
+        my.GeoFile700 = dir + "/f700Geo.geo"; my.fProfLayer = dir + "/fprLayer.pol";
+        my.GeoFile750 = dir + "/f750Geo.geo"; my.PolyFile750 = dir + "/f750Poly.lin";
+        my.GeoFile900 = dir + "/f900Geo.geo"; my.f900Layer = dir + "/f900Layer.pol";
+        string[] geo = { my.GeoFile700, my.GeoFile750, my.GeoFile900 }, lay = { my.fProfLayer, my.PolyFile750, my.f900Layer };
+        for (int i = 0; i < 3; i++)
+        {
+            string a = "A" + i, b = "B" + i;
+            my.KeepWellGeo(geo[i], a, 100 * i, 0, 100, 98, 1, new[] { 0, 1 }, new[] { 0, 5.0 });
+            my.KeepWellGeo(geo[i], b, 100 * i, 40, 101, 99, 1, new[] { 0, 1 }, new[] { 0, 6.0 });
+            int k = 1;
+            int[] p1 = { 0, 1 }, p2 = { 0, 5 };
+            my.KeepProfLayer(lay[i], a, b, ref k, new[] { 0, 1 }, new[] { 0, 20.0 }, new[] { 0, 97.0 }, new[] { 0, 200.0 }, ref p1, ref p2,
+                             new double[] { 0, 0, 40, 40, 0, 0 }, new double[] { 0, 100, 101, 95, 95, 100 },
+                             new int[5], new int[5], new int[5], new double[5], new double[5], new double[5], new double[10], new double[10]);
+        }
+        my.ForthArchive();
+        my.SeventhArchive();
+        my.SixthArchive();
+        int kArch;
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(6, kArch);
+        Assert.Equal(new[] { 700, 750, 900 }, new[] { my.nExter[1], my.nExter[3], my.nExter[5] });
+        Assert.Equal(new[] { "A2", "B2" }, new[] { my.nameNode[5], my.nameNode[6] });
+        Assert.Equal(95.0, my.yWork2[3]);                             // the layer polygon of the last section
+
+        // archiving a section between the same wells again replaces it
+        my.ForthArchive();
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(6, kArch);
+        Assert.Equal(700, my.nExter[5]);
+    }
 }
