@@ -634,4 +634,60 @@ public class ProfileTests : IDisposable
         Assert.Equal(6, kArch);
         Assert.Equal(700, my.nExter[5]);
     }
+
+    // Job 6/3: the "800" set of a well net: geology, full section and texts kept per net, then archived (task 800)
+    [Fact]
+    public void Set800_KeptLoadedAndArchived()
+    {
+        MyClass my = new MyClass();
+        my.fileAdd = dir + "/bradd.dat";
+        my.fArchLayer = dir + "/brarchlay.arh";
+        my.GeoCacheFile = dir + "/f800Geo.geo";
+        my.FullFile800 = dir + "/f800Full.lin";
+        my.TextFilePath = dir + "/f800Text.tex";
+
+        foreach (string net in new[] { "N1", "N2" })
+        {
+            double x0 = net == "N1" ? 0 : 500;
+            my.Keep800Geo(my.GeoCacheFile, my.fileAdd, net, 2, new[] { "", net + "a", net + "b" }, new[] { 0, x0, x0 + 50 },
+                          new[] { 0, 10.0, 20.0 }, new[] { 0, 100.0, 102.0 }, new[] { 0, 1.5, 2.0 }, new[] { 0, 1, 2 }, new[] { 0, 1, 2 },
+                          new[] { 0, 1, 1 }, new[] { 0, 4.0, 5.0 }, new int[5], new double[5]);
+            my.Keep800Full(my.FullFile800, my.fileAdd, net, 2, new[] { "", "a", "b" }, new[] { 0, 0, 50.0 }, new[] { 0, 100, 102.0 },
+                           1, new[] { 0, 1 }, new[] { 0, 25.0 }, new[] { 0, 99.0 }, new[] { 0, 1 }, new[] { 0, 5 },
+                           new double[] { 0, 0, 50, 50, 0, 0 }, new double[] { 0, 100, 102, 97, 96, 100 });
+        }
+        int kFake;
+        string[] sf = new string[5];
+        double[] xf = new double[5], yf = new double[5], zf = new double[5], df = new double[5], hf = new double[5];
+        int[] k1 = new int[5], k2 = new int[5], nf = new int[5];
+        my.Load800Geo(my.GeoCacheFile, "N1", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
+        Assert.Equal(2, kFake);
+        Assert.Equal("N1b", sf[2]);
+        Assert.Equal(5.0, hf[2]);
+
+        // texts: the latest of a net is the one removed
+        my.Keep800Text(my.TextFilePath, my.fileAdd, "N1", 10, 100, 1, "sand", 2.0);
+        my.Keep800Text(my.TextFilePath, my.fileAdd, "N2", 20, 100, 1, "clay", 2.0);
+        my.Keep800Text(my.TextFilePath, my.fileAdd, "N1", 30, 99, 2, "loam", 2.0);
+        int kText;
+        double[] xt = new double[5], yt = new double[5];
+        int[] it = new int[5];
+        string[] st = new string[5];
+        my.Load800Text(my.TextFilePath, "N1", out kText, xt, yt, it, st, 1);
+        Assert.Equal(2, kText);
+        Assert.Equal(60.0, xt[2]);                                    // x stretched by the factor
+        my.Text800Del(my.TextFilePath, my.fileAdd, "N1");
+        my.Load800Text(my.TextFilePath, "N1", out kText, xt, yt, it, st, 0);
+        Assert.Equal(1, kText);
+        Assert.Equal("sand", st[1]);
+
+        my.FifthArchive();
+        int kArch;
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(4, kArch);
+        Assert.Equal(new[] { "N1a", "N1b", "N2a", "N2b" }, new[] { my.nameNode[1], my.nameNode[2], my.nameNode[3], my.nameNode[4] });
+        Assert.Equal(800, my.nExter[4]);
+        Assert.Equal(550.0, my.xNode[4]);
+    }
 }
