@@ -357,6 +357,15 @@ public class ProfileTests : IDisposable
         BorderPointMerger.LinearResect(1, 0, 0, 10, 0, 3, 4, out xt, out yt);
         Assert.Equal(0.0, xt);
         Assert.Equal(0.0, yt);
+
+        // the area tolerance formula: A is the area; a character outside the formula's set gives 0
+        double toler;
+        char[] f = "Sqrt(A)/10 ".ToCharArray();
+        BorderPointMerger.TolerFormula(ref f, 400, out toler);
+        Assert.Equal(2.0, toler, 6);
+        f = "Sqrt(A)/x10 ".ToCharArray();
+        BorderPointMerger.TolerFormula(ref f, 400, out toler);
+        Assert.Equal(0.0, toler);
     }
 
     // Job 11: project data of the cadastre kind
