@@ -308,11 +308,21 @@ namespace MyProfile
             {
             double sPixInch = 0.254, pikZero = 0, heiFont = 2.5, hLevel;
             int dxSheet = 210, dySheet = 297, dxPage = 200, dyPage = 287;
-            int iScaleHor = 200, iScaleVer = 100, xNet = 45, yNet = 30;
-            int ixBeg, iyBeg, ixPixel, iyPixel, kPage, iCnd;
-            int kNet = 3;
-            int[] rNet = { 0, 3, 4, 5 }, nNet = new int[4], iNet = { 0, 15, 15, 15 };
-            string[] sNet = { "", "Heights", "Distances", "Pickets" };
+            int iScaleHor = 200, iScaleVer = 100, xNet = 82, yNet = 30;
+            int ixBeg, iyBeg, ixPixel, iyPixel, kPage, iCnd, kCurve;
+            int kNet = 5;
+            int[] rNet = { 0, 3, 4, 5, 2, 6 }, nNet = new int[6], iNet = { 0, 15, 15, 15, 25, 12 };
+            string[] sNet = { "", "Heights", "Distances", "Pickets", "Plan", "Curves" };
+            // the section as a route of two tops: its ends in plan, their pickets and curve data
+            int kTop = 2;
+            string[] nameTop = { "", sName1, sName2 };
+            double[] xTop = { 0, x1Well, x2Well }, yTop = { 0, y1Well, y2Well }, pikTop = { 0, 0, mySub.xPntProf[kPntProf] };
+            double[] radTop = new double[3], angTop = new double[3], tanTop = new double[3], curTop = new double[3];
+            double[] domTop = new double[3], bisTop = new double[3], begTop = new double[3], endTop = new double[3];
+            double[] xBegTop = new double[3], yBegTop = new double[3], xEndTop = new double[3], yEndTop = new double[3];
+            BorderPointMerger.CurveData(pikZero, kTop, xTop, yTop, radTop, angTop, tanTop, curTop, domTop, bisTop, pikTop, begTop,
+                                        xBegTop, yBegTop, endTop, xEndTop, yEndTop, out kCurve, mySub.xWork, mySub.yWork,
+                                        mySub.xOut, mySub.yOut, mySub.xParc, mySub.yParc);
             double[] pk1 = new double[50], pk2 = new double[50];
             double[] xp = new double[kPntProf + 2], yp = new double[kPntProf + 2];
             for (int i = 1; i <= kPntProf; i++)
@@ -344,10 +354,10 @@ namespace MyProfile
 
             BorderPointMerger.PrintProfPage(e, pikZero, sPixInch, kPrintPage, pk1[kPrintPage], pk2[kPrintPage], dxSheet, dySheet,
                                             ixBeg, iyBeg, iScaleHor, iScaleVer, xNet, yNet, hLevel, kPntProf, xp, yp, heiFont,
-                                            kNet, rNet, sNet, nNet, iNet, 0, mySub.nameAdd, mySub.xAdd, mySub.yAdd, mySub.zAdd,
-                                            mySub.xWork, mySub.yWork, mySub.zWork, mySub.pWork, mySub.rWork, mySub.xSpot,
-                                            mySub.ySpot, mySub.zSpot, mySub.xCent, mySub.yCent, mySub.zCent, mySub.xOut,
-                                            0, mySub.DopX, mySub.DopY, 0, mySub.nLineCode, mySub.LineStartIndex, mySub.LineEndIndex,
+                                            kNet, rNet, sNet, nNet, iNet, kTop, nameTop, xTop, yTop, pikTop,
+                                            angTop, radTop, tanTop, curTop, domTop, bisTop, begTop,
+                                            xBegTop, yBegTop, endTop, xEndTop, yEndTop,
+                                            0, mySub.DopX, mySub.DopY, mySub.kLineInput, mySub.nLineCode, mySub.LineStartIndex, mySub.LineEndIndex,
                                             mySub.LineX, mySub.LineY, mySub.xParc, mySub.yParc, mySub.nSour1, mySub.nSour2,
                                             mySub.xWork1, mySub.yWork1, mySub.nSpot, mySub.xWork2, mySub.yWork2, 0, mySub.nWork,
                                             mySub.nameDop, mySub.brColor, mySub.pnColor);
