@@ -485,6 +485,9 @@ public class ProfileTests : IDisposable
         main.WellNetwork();
         Assert.True(main.kWellTre >= 16);
 
+        // outside the well network there is no section
+        Assert.Equal(-1, main.Section(1070, 2050));
+
         // a point on the edge W1-W2, a third of the way from W1
         int kCol = main.Section(1010, 2002.7);
         Assert.Equal(3, kCol);

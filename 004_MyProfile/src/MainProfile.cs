@@ -692,17 +692,37 @@ namespace MyProfile
             nControl = 0;
             BorderPointMerger.WINtoXY(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
             int kLayerCol = Section(xCur, yCur);
+            if (kLayerCol < 0)
+                {
+                panel1.Text = "Section: the point is outside the well network";
+                return;
+                }
             SectionView sectionView = new SectionView(mySub, kLayerCol);
             sectionView.ShowDialog(this);
             }
 
         // GeolPointDat at (x, y): the section from the nearest well of the network through the point,
-        // kept in fColonka, and the layer column at the point; distMin as in Archives
+        // kept in fColonka, and the layer column at the point; distMin as in Archives.
+        // -1 when the point lies in no triangle of the well network (GeolPointDat needs one)
         internal int Section(double x, double y)
             {
-            int kLayerCol;
+            int kLayerCol, inside = 0;
             string selName;
             double distMin = 5;
+            double[] xt = new double[5], yt = new double[5];
+            for (int i = 1; i + 3 <= kWellTre && inside == 0; i += 4)
+                {
+                for (int j = 0; j < 4; j++)
+                    {
+                    xt[j] = mySub.xWellTre[i + j];
+                    yt[j] = mySub.yWellTre[i + j];
+                    }
+                inside = BorderPointMerger.InOut(3, ref xt, ref yt, x, y);
+                }
+            if (inside == 0)
+                {
+                return -1;
+                }
             mySub.LineLoad();
             mySub.GeolPointDat(x, y, kWellTre / 4, 0, 0, out kLayerCol, mySub.nLayerCol, mySub.hLayerCol,
                                0.01, 0, distMin, out selName);
