@@ -638,6 +638,15 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 700, 750, 900 }, new[] { my.nExter[1], my.nExter[3], my.nExter[5] });
         Assert.Equal(new[] { "A2", "B2" }, new[] { my.nameNode[5], my.nameNode[6] });
         Assert.Equal(95.0, my.yWork2[3]);                             // the layer polygon of the last section
+        for (int i = 1; i <= 3; i++)
+        {
+            int kSel, nProc;
+            string sw1, sw2;
+            double x1, y1, z1, w1, x2, y2, z2, w2;
+            my.SelArchProf(my.fArchLayer, i, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                           out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
+            Assert.Equal(new[] { 98, 99.0 }, new[] { w1, w2 });       // the wells' water levels go with every set
+        }
 
         // archiving a section between the same wells again replaces it
         my.ForthArchive();

@@ -31,6 +31,7 @@ namespace MyProfile
                 xBeg = PickX[nWell - 1];
                 yBeg = PickY[nWell - 1];
                 zBeg = PickZ[nWell - 1];
+                pBeg = pWork[nWell - 1];
                 nFromBase = DopFirstIndices[nWell - 1];
                 nLastBase = DopIndex2[nWell - 1];
 
@@ -47,6 +48,7 @@ namespace MyProfile
                 xEnd = PickX[nWell];
                 yEnd = PickY[nWell];
                 zEnd = PickZ[nWell];
+                pEnd = pWork[nWell];
                 nFromBase = DopFirstIndices[nWell];
                 nLastBase = DopIndex2[nWell];
 
@@ -181,6 +183,7 @@ namespace MyProfile
                 xBeg = PickX[nWell - 1];
                 yBeg = PickY[nWell - 1];
                 zBeg = PickZ[nWell - 1];
+                pBeg = pWork[nWell - 1];
                 nFromBase = DopFirstIndices[nWell - 1];
                 nLastBase = DopIndex2[nWell - 1];
 
@@ -197,6 +200,7 @@ namespace MyProfile
                 xEnd = PickX[nWell];
                 yEnd = PickY[nWell];
                 zEnd = PickZ[nWell];
+                pEnd = pWork[nWell];
                 nFromBase = DopFirstIndices[nWell];
                 nLastBase = DopIndex2[nWell];
 
