@@ -23,10 +23,12 @@ public class ProfileTests : IDisposable
     {
         foreach (string f in saved)
         {
-            if (File.Exists(f)) File.Delete(f);
             string s = dir + "/saved_" + Path.GetFileName(f);
-            if (File.Exists(s)) File.Copy(s, f);
+            if (File.Exists(s)) File.Copy(s, f, true);
+            else if (File.Exists(f)) File.Delete(f);
         }
+        foreach (string p in new[] { "/BrProfile/BrProj9901", "/BrProfile/BrProj9902" })
+            if (Directory.Exists(p)) Directory.Delete(p, true);
         Directory.Delete(dir, true);
     }
 
@@ -132,5 +134,581 @@ public class ProfileTests : IDisposable
         Assert.Equal("W1", my.listWell[1]);
         Assert.Equal(2050.0, my.yHole[2]);
         main.DeleteProject();
+    }
+
+    // a main window whose MyClass keeps the project's files in the temporary folder
+    MainProfile TempProject()
+    {
+        MainProfile main = new MainProfile();
+        MyClass my = main.mySub;
+        my.cadPath = dir;
+        my.filePnt = dir + "/dtm.pnt";
+        my.fileHeight = dir + "/fheight.pnt";
+        my.fileTrian = dir + "/ftriang.tin";
+        my.fileAdd = dir + "/bradd.dat";
+        my.fileWell = dir + "/fwell.pnt";
+        my.fWellTre = dir + "/fwelltre.pnt";
+        my.fColonka = dir + "/fColonka.lay";
+        my.fPolyLayer = dir + "/fpLayer.pol";
+        my.fileLine = dir + "/dtm.lin";
+        my.fWaterLevel = dir + "/fWater.lin";
+        my.GeoFile700 = dir + "/f700Geo.geo";
+        my.fProfLayer = dir + "/fprLayer.pol";
+        my.fArchLayer = dir + "/brarchlay.arh";
+        return main;
+    }
+
+    [Fact]
+    public void Tin_OfTheProjectPoints_KeptAndCorrected()
+    {
+        MainProfile main = TempProject();
+        MyClass my = main.mySub;
+        double[] x = { 3, 97, 104, 1, 52, 30, 75, 28, 71, 50 }, y = { 2, 6, 95, 101, 47, 20, 25, 80, 77, 99 }, z = { 10, 12, 14, 12, 20, 13, 13, 13, 13, 12 };
+        int kHeight = 9;
+        for (int i = 0; i <= 9; i++)
+        {
+            my.namePnt[i] = "P" + i; my.PointX[i] = x[i]; my.PointY[i] = y[i]; my.PointZ[i] = z[i];
+        }
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
+            ref my.zmin, ref my.MaxZ, 9, 9, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+            ref kHeight, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
+
+        main.TinBuild();
+        int kTri = my.kTriang;
+        Assert.True(kTri >= 4 * 10 && kTri % 4 == 0);      // triangles of 4 vertices (the first repeated)
+        for (int i = 1; i <= kTri; i++)
+        {
+            int k = Array.FindIndex(x, v => Math.Abs(v - my.TreX[i]) < 0.01);
+            Assert.True(k >= 0 && Math.Abs(y[k] - my.TreY[i]) < 0.01 && z[k] == my.TreZ[i]);
+        }
+        Assert.Equal(4 * 8 + 4 + kTri * (4 + 3 * 8), new FileInfo(my.fileTrian).Length);
+
+        main.TinCorrect(0.5);
+        Assert.Equal(kTri, my.kTriang);                     // turning diagonals keeps the number of triangles
+    }
+
+    // Job 6: section data of an editing session round-trips through its files
+    [Fact]
+    public void SectionData_KeepLoadRoundTrips()
+    {
+        MyClass my = new MyClass();
+        string add = dir + "/bradd.dat";
+        int[] k1 = { 0, 1, 3 }, k2 = { 0, 2, 5 };
+        double[] xs = { 0, 0, 10, 0, 5, 10 }, ys = { 0, 100, 98, 95, 94, 93 };
+        int kLine = 2;
+
+        // layer borders by well pair: a pair kept again replaces its old record, in either order of the names
+        string fBord = dir + "/fbordSide.lin";
+        my.KeepBordSide(fBord, add, "W1", "W2", ref kLine, k1, k2, xs, ys, my.xWork, my.yWork, my.nWork1, my.nWork2);
+        kLine = 1;
+        my.KeepBordSide(fBord, add, "W2", "W3", ref kLine, k1, k2, xs, ys, my.xWork, my.yWork, my.nWork1, my.nWork2);
+        kLine = 1;
+        my.KeepBordSide(fBord, add, "W2", "W1", ref kLine, new[] { 0, 1 }, new[] { 0, 3 }, new double[] { 0, 1, 2, 3 }, new double[] { 0, 7, 8, 9 },
+                        my.xWork, my.yWork, my.nWork1, my.nWork2);
+        int kl, kl3;
+        int[] n1 = new int[10], n2 = new int[10];
+        double[] xl = new double[10], yl = new double[10];
+        my.LoadBordSide(fBord, "W1", "W2", out kl, n1, n2, xl, yl);
+        Assert.Equal(1, kl);
+        Assert.Equal(new double[] { 7, 8, 9 }, new[] { yl[1], yl[2], yl[3] });
+        my.LoadBordSide(fBord, "W3", "W2", out kl3, n1, n2, xl, yl);
+        Assert.Equal(1, kl3);
+        my.LoadBordSide(fBord, "W1", "W3", out kl, n1, n2, xl, yl);
+        Assert.Equal(0, kl);
+
+        // polygons of the full section
+        string fFull = dir + "/fprFull.lin";
+        my.KeepProfFull(fFull, 1, new[] { 0, 12 }, new[] { 0, 5.0 }, new[] { 0, 97.0 }, new[] { 0, 1 }, new[] { 0, 4 },
+                        new double[] { 0, 0, 10, 10, 0 }, new double[] { 0, 100, 98, 90, 100 });
+        int kFull;
+        int[] lab = new int[5], p1 = new int[5], p2 = new int[5];
+        double[] xlab = new double[5], ylab = new double[5], xp = new double[10], yp = new double[10];
+        my.LoadProfFull(fFull, out kFull, lab, xlab, ylab, p1, p2, xp, yp);
+        Assert.Equal(1, kFull);
+        Assert.Equal(12, lab[1]);
+        Assert.Equal(90.0, yp[3]);
+
+        // named profile points, radius points and top line: fewer than two points are not kept
+        string fProf = dir + "/fPntProf.pnt";
+        int kProf = 2;
+        my.KeepLoadProf(1, fProf, ref kProf, new[] { "", "a", "b" }, new[] { 0, 1.0, 2.0 }, new[] { 0, 3.0, 4.0 });
+        string[] nm = new string[5];
+        double[] xa = new double[5], ya = new double[5];
+        kProf = 0;
+        my.KeepLoadProf(2, fProf, ref kProf, nm, xa, ya);
+        Assert.Equal(2, kProf);
+        Assert.Equal("b", nm[2]);
+        Assert.Equal(4.0, ya[2]);
+        kProf = 1;
+        my.KeepLoadProf(1, dir + "/one.pnt", ref kProf, nm, xa, ya);
+        Assert.False(File.Exists(dir + "/one.pnt"));
+
+        string fRad = dir + "/fradius.rad";
+        int kRad = 3;
+        my.KeepLoadRad(1, fRad, ref kRad, new[] { 0, 1.0, 2.0, 3.0 }, new[] { 0, 4.0, 5.0, 6.0 });
+        kRad = 0;
+        my.KeepLoadRad(2, fRad, ref kRad, xa, ya);
+        Assert.Equal(3, kRad);
+        Assert.Equal(6.0, ya[3]);
+    }
+
+    // Job 7: the project's well file
+    [Fact]
+    public void WellFile_KeepSelectChangeDelete()
+    {
+        MyClass my = new MyClass();
+        my.fileWell = dir + "/fwell.pnt";
+        my.fileAdd = dir + "/bradd.dat";
+        my.KeepWellGeo(my.fileWell, "W1", 0, 0, 100, 98, 2, new[] { 0, 1, 2 }, new[] { 0, 3.0, 4.0 });
+        my.KeepWellGeo(my.fileWell, "W2", 30, 40, 102, 99, 1, new[] { 0, 1 }, new[] { 0, 5.0 });
+        my.KeepWellGeo(my.fileWell, "W3", 60, 0, 101, 97, 0, new int[1], new double[1]);
+
+        string s1 = "W1", s2 = "W2";
+        double x1, y1, z1, w1, x2, y2, z2, w2;
+        int k1, k2, kSide;
+        int[] n1 = new int[10], n2 = new int[10];
+        double[] h1 = new double[10], h2 = new double[10], xs = new double[20], ys = new double[20];
+        my.SelectWell(my.fileWell, ref s1, ref s2, my.nLayer, my.hLayer, out x1, out y1, out z1, out w1, out k1, n1, h1,
+                      out x2, out y2, out z2, out w2, out k2, n2, h2, out kSide, xs, ys);
+        Assert.Equal(2, k1);
+        Assert.Equal(5.0, h2[1]);
+        Assert.Equal(5, kSide);                              // two columns: top and layer bottoms
+        Assert.Equal(new[] { 0, 0, 0, 50.0, 50.0 }, new[] { xs[1], xs[2], xs[3], xs[4], xs[5] });
+        Assert.Equal(new[] { 100, 97, 93, 102, 97.0 }, new[] { ys[1], ys[2], ys[3], ys[4], ys[5] });
+
+        my.nLayer[1] = 4; my.hLayer[1] = 6.0;
+        my.KeepChange(my.fileWell, 2, "W2", 30, 40, 105, 99, 1, my.nLayer, my.hLayer);
+        my.WellDelete(1, my.nLayer, my.hLayer);
+        int kWell = 0, kLayer = 0;
+        string name = "";
+        double x = 0, y = 0, z = 0, w = 0;
+        my.LoadWell(my.fileWell, "", out kWell, my.listWell, my.xHole, my.yHole, my.zHole,
+                    ref name, ref x, ref y, ref z, ref w, ref kLayer, my.nLayer, my.hLayer);
+        Assert.Equal(2, kWell);
+        Assert.Equal(new[] { "W2", "W3" }, new[] { my.listWell[1], my.listWell[2] });
+        Assert.Equal(105.0, my.zHole[1]);
+        my.LoadWell(my.fileWell, "W2", out kWell, my.listWell, my.xHole, my.yHole, my.zHole,
+                    ref name, ref x, ref y, ref z, ref w, ref kLayer, my.nLayer, my.hLayer);
+        Assert.Equal(1, kLayer);
+        Assert.Equal(4, my.nLayer[1]);
+
+        // the two wells of the well network around a point: the ones facing its nearest sides
+        string[] sTre = { "", "A", "B", "C", "A", "B", "D", "C", "B" };
+        double[] xTre = { 0, 0, 10, 0, 0, 10, 10, 0, 10 }, yTre = { 0, 0, 0, 10, 0, 0, 10, 10, 0 };
+        string sw1, sw2;
+        BorderPointMerger.DepthWell(2, 1, 8, sTre, xTre, yTre, new double[9], out sw1, out sw2);
+        Assert.Equal("C D", sw1 + " " + sw2);
+    }
+
+    // Job 8: section geometry of BorderPointMerger
+    [Fact]
+    public void SectionGeometry_AzimuthLabelsMirror()
+    {
+        string az;
+        int iCond;
+        BorderPointMerger.SetAzimut("45", "7", "", out az, out iCond);
+        Assert.Equal("45" + "07" + "00", az);
+        BorderPointMerger.SetAzimut("360", "0", "0", out az, out iCond);
+        Assert.Equal(1, iCond);
+        BorderPointMerger.SetAzimut("10", "60", "0", out az, out iCond);
+        Assert.Equal(2, iCond);
+        BorderPointMerger.SetAzimut("10", "5", "75", out az, out iCond);
+        Assert.Equal(3, iCond);
+
+        // polygons without a label are dropped, the others packed
+        int kPoly = 3;
+        int[] lab = { 0, 5, 0, 7 }, p1 = { 0, 1, 4, 7 }, p2 = { 0, 3, 6, 9 };
+        double[] xl = { 0, 1, 2, 3 }, yl = new double[4];
+        double[] xp = { 0, 1, 1, 1, 2, 2, 2, 3, 3, 3 }, yp = new double[10];
+        BorderPointMerger.ZeroPolyDel(ref kPoly, lab, xl, yl, p1, p2, xp, yp, new int[5], new double[5], new double[5],
+                                      new double[10], new double[10], new int[5]);
+        Assert.Equal(2, kPoly);
+        Assert.Equal(new[] { 5, 7 }, new[] { lab[1], lab[2] });
+        Assert.Equal(new[] { 4, 6 }, new[] { p1[2], p2[2] });
+        Assert.Equal(3.0, xp[4]);
+
+        // the section turned over: x mirrored at its largest x
+        int kLine = 1;
+        double[] xs = { 0, 0, 40, 100 }, ys = { 0, 9, 8, 7 };
+        BorderPointMerger.LayerTurnOver(ref kLine, new[] { 0, 1 }, new[] { 0, 3 }, xs, ys, new double[5], new double[5]);
+        Assert.Equal(new[] { 100, 60, 0.0 }, new[] { xs[1], xs[2], xs[3] });
+        Assert.Equal(8.0, ys[2]);
+    }
+
+    // Job 9: COGO of BorderPointMerger
+    [Fact]
+    public void Cogo_PerpendicularAndLinearResection()
+    {
+        double xt, yt;
+        // 30 along the base (0,0)-(100,0), then 10 to the left (1) or the right (2)
+        BorderPointMerger.Perpendicular(1, 0, 0, 100, 0, 30, 10, out xt, out yt);
+        Assert.Equal(30.0, xt, 4);
+        Assert.Equal(10.0, yt, 4);
+        BorderPointMerger.Perpendicular(2, 0, 0, 100, 0, 30, 10, out xt, out yt);
+        Assert.Equal(-10.0, yt, 4);
+
+        // distances 3 and 4 from the ends of a base of 5: the 3-4-5 triangle
+        BorderPointMerger.LinearResect(1, 0, 0, 5, 0, 3, 4, out xt, out yt);
+        Assert.Equal(1.8, xt, 4);
+        Assert.Equal(2.4, yt, 4);
+        BorderPointMerger.LinearResect(2, 0, 0, 5, 0, 3, 4, out xt, out yt);
+        Assert.Equal(-2.4, yt, 4);
+        // distances that do not reach each other: no point
+        BorderPointMerger.LinearResect(1, 0, 0, 10, 0, 3, 4, out xt, out yt);
+        Assert.Equal(0.0, xt);
+        Assert.Equal(0.0, yt);
+
+        // the area tolerance formula: A is the area; a character outside the formula's set gives 0
+        double toler;
+        char[] f = "Sqrt(A)/10 ".ToCharArray();
+        BorderPointMerger.TolerFormula(ref f, 400, out toler);
+        Assert.Equal(2.0, toler, 6);
+        f = "Sqrt(A)/x10 ".ToCharArray();
+        BorderPointMerger.TolerFormula(ref f, 400, out toler);
+        Assert.Equal(0.0, toler);
+    }
+
+    // Job 11: project data of the cadastre kind
+    [Fact]
+    public void ProjectData_PointsAndNodesRoundTrip()
+    {
+        MyClass my = new MyClass();
+        my.filePnt = dir + "/dtm.pnt";
+        my.fileNode = dir + "/fnode.nod";
+        my.kPntPlus = 2;
+        my.kPntInput = 2;
+        double[] x = { 10, 30, 20 }, y = { 5, 15, 40 }, z = { 0, 101.5, 99.0 };
+        for (int i = 0; i <= 2; i++)
+        {
+            my.namePnt[i] = "P" + i; my.PointX[i] = x[i]; my.PointY[i] = y[i]; my.PointZ[i] = z[i];
+            my.nCode1[i] = i; my.nCode2[i] = 0;
+        }
+        my.KeepPoint();
+        Assert.Equal(99.0, my.zmin);                          // points without a height are left out of the range
+        my.kPntPlus = 0;
+        my.PointX[1] = 0;
+        my.PointLoad();
+        Assert.Equal(2, my.kPntPlus);
+        Assert.Equal("P2", my.namePnt[2]);
+        Assert.Equal(30.0, my.PointX[1]);
+        Assert.Equal(new[] { 10, 5, 99.0, 30, 40, 101.5 }, new[] { my.xmin, my.ymin, my.zmin, my.xmax, my.MaxY, my.MaxZ });
+
+        my.kNodeTopo = 2;
+        my.nameNode[1] = "N1"; my.xNode[1] = 1; my.yNode[1] = 2;
+        my.nameNode[2] = "N2"; my.xNode[2] = 3; my.yNode[2] = 4;
+        my.KeepNode();
+        my.kNodeTopo = 0;
+        my.LoadNode();
+        Assert.Equal(2, my.kNodeTopo);
+        Assert.Equal("N2", my.nameNode[2]);
+        Assert.Equal(4.0, my.yNode[2]);
+    }
+
+    // Job 5: the section symbol library is made from the description, kept and loaded again
+    [Fact]
+    public void ProfSymbols_DescriptionKeptAndLoaded()
+    {
+        ProfSymbols form = new ProfSymbols();
+        MyClass my = form.mySub;
+        my.fsymbProf = dir + "/brsymb.crs";
+        form.Description();
+        my.ProfSymbolKeep(form.kProfSymb, my.fsymbProf, form.hSymbProf);
+
+        MyClass other = new MyClass();
+        int kProf = 0, hProf;
+        other.ProfSymbolLoad(ref kProf, my.fsymbProf, out hProf);
+        Assert.Equal(5, kProf);
+        Assert.Equal(20, hProf);
+        Assert.Equal(new[] { 95, 99 }, new[] { other.nprSign2[1], other.nprSign2[5] });
+        Assert.Equal(new[] { 20, 100 }, new[] { other.yprSign1[1], other.yprSign1[5] });   // one row of hProf a symbol
+        Assert.Equal(275, other.xprSign2[3]);
+    }
+
+    // Job 10: a polygon symbol library copied and loaded
+    [Fact]
+    public void PolySymbols_CopiedAndLoaded()
+    {
+        string f1 = dir + "/brsymb.pol", f2 = dir + "/copy.pol";
+        using (BinaryWriter w = new BinaryWriter(File.Create(f1)))
+        {
+            w.Write(2); w.Write(18);
+            for (int i = 1; i <= 2; i++)
+            {
+                w.Write("Poly " + i);
+                for (int k = 1; k <= 15; k++) w.Write(100 * i + k);
+            }
+        }
+        MyClass my = new MyClass();
+        my.PolySymbolCopy(f1, f2);
+        MyClass other = new MyClass();
+        int kPoly, hPoly;
+        other.PolySymbolLoad(f2, out kPoly, out hPoly);
+        Assert.Equal(2, kPoly);
+        Assert.Equal(18, hPoly);
+        Assert.Equal("Poly 2", other.sPolySymb[2]);
+        Assert.Equal(201, other.npSign1[2]);
+        Assert.Equal(215, other.nOneSymb[2]);
+        Assert.Equal(File.ReadAllBytes(f1), File.ReadAllBytes(f2));
+    }
+
+    // Job 2: the section at a point between two wells of the well network, and its layer column
+    [Fact]
+    public void Section_AtPointNearWellEdge_GivesInterpolatedColumn()
+    {
+        MainProfile main = TempProject();
+        MyClass my = main.mySub;
+        // ground: a plane z = 150 + 0.04 (x - 990) on a 10 m grid
+        int k = -1;
+        for (int gx = 980; gx <= 1080; gx += 10)
+            for (int gy = 1975; gy <= 2055; gy += 10)
+            {
+                k++;
+                my.namePnt[k] = "P" + k; my.PointX[k] = gx + 0.1 * (k % 3); my.PointY[k] = gy + 0.1 * (k % 2);
+                my.PointZ[k] = 150 + 0.04 * (my.PointX[k] - 990);
+            }
+        int kh = k;
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
+            ref my.zmin, ref my.MaxZ, k, k, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+            ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
+        main.TinBuild();
+
+        // wells: W1 and W2 have layers 1, 2, 3; W2 lacks layer 2
+        double[,] w = { { 1000, 2000 }, { 1030, 2008 }, { 1015, 2035 }, { 1045, 2040 }, { 995, 2030 }, { 1040, 1985 }, { 1060, 2015 } };
+        for (int i = 0; i < 7; i++)
+        {
+            double z = 150 + 0.04 * (w[i, 0] - 990);
+            if (i == 1)
+                my.KeepWellGeo(my.fileWell, "W2", w[i, 0], w[i, 1], z, z - 2, 2, new[] { 0, 1, 3 }, new[] { 0, 4.0, 6.0 });
+            else
+                my.KeepWellGeo(my.fileWell, "W" + (i + 1), w[i, 0], w[i, 1], z, z - 2, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 3.0, 4.5, 6.5 });
+        }
+        main.WellNetwork();
+        Assert.True(main.kWellTre >= 16);
+
+        // outside the well network there is no section
+        Assert.Equal(-1, main.Section(1070, 2050));
+
+        // a point on the edge W1-W2, a third of the way from W1
+        int kCol = main.Section(1010, 2002.7);
+        Assert.Equal(3, kCol);
+        Assert.Equal(new[] { 1, 2, 3 }, new[] { my.nLayerCol[1], my.nLayerCol[2], my.nLayerCol[3] });
+        Assert.Equal(3.33, my.hLayerCol[1], 1);                      // 3 at W1, 4 at W2
+        Assert.Equal(12.67, my.hLayerCol[1] + my.hLayerCol[2] + my.hLayerCol[3], 1);  // 14 at W1, 10 at W2
+
+        SectionView view = new SectionView(my, kCol);
+        Assert.Equal(3, view.k1Layer + view.k2Layer - 2);            // the section's two columns: 2 and 3 layers
+        int kPoly = view.kPoly;
+        Assert.True(kPoly >= 3);
+        Assert.Equal(1, view.kWaterLine);                            // the water level of the two wells, 2 m down
+
+        // Job 4: the section printed on one A4 page
+        using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        {
+            g.Clear(System.Drawing.Color.White);
+            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 827, 1169),
+                new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
+            view.PrintSection(null, ev);
+            Assert.False(ev.HasMorePages);
+            int dark = 0;
+            for (int x = 0; x < 827; x += 2)
+                for (int y = 0; y < 1169; y += 2)
+                    if (page.GetPixel(x, y).GetBrightness() < 0.5) dark++;
+            Assert.True(dark > 1000, "dark pixels: " + dark);
+        }
+
+        // Job 3: the section archived (task 700), found again by number, and removed
+        view.ArchiveSection();
+        int kArch;
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(2, kArch);                                       // one section: its two end nodes
+        Assert.Equal(new[] { view.sName1, view.sName2 }, new[] { my.nameNode[1], my.nameNode[2] });
+        Assert.Equal(700, my.nExter[1]);
+        int kSel, nProc;
+        string sw1, sw2;
+        double x1, y1, z1, w1, x2, y2, z2, w2;
+        my.SelArchProf(my.fArchLayer, 1, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                       out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
+        Assert.Equal(kPoly, kSel);
+        Assert.Equal(view.sName1, sw1);
+        my.indPol[1] = 1;
+        my.DelArchProf(my.fArchLayer, my.fileAdd, 1, my.indPol, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2,
+                       my.xWork2, my.yWork2);
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(0, kArch);
+    }
+
+    // DelArchProf removes the picked sections only, keeping the others in their order
+    [Fact]
+    public void DelArchProf_KeepsTheOtherSections()
+    {
+        MyClass my = new MyClass();
+        string fArch = dir + "/brarchlay.arh", add = dir + "/bradd.dat";
+        for (int i = 1; i <= 3; i++)
+        {
+            int k = 1;
+            int[] p1 = { 0, 1 }, p2 = { 0, 4 };
+            my.KeepArchLayer(fArch, add, "A" + i, 10 * i, 0, 100, 99, "B" + i, 10 * i, 50, 101, 99, ref k, new[] { 0, i },
+                             new[] { 0, 1.0 }, new[] { 0, 2.0 }, ref p1, ref p2, new double[] { 0, 0, 5, 5, 0 },
+                             new double[] { 0, 100, 100, 90, 100 }, new int[10], new int[10], new int[10], new double[10],
+                             new double[10], new double[10], new double[10], new double[10], 700 + i);
+        }
+        my.DelArchProf(fArch, add, 1, new[] { 0, 2 }, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2,
+                       my.xWork2, my.yWork2);
+        int kArch;
+        my.LoadArchLayer(fArch, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(4, kArch);
+        Assert.Equal(new[] { "A1", "B1", "A3", "B3" }, new[] { my.nameNode[1], my.nameNode[2], my.nameNode[3], my.nameNode[4] });
+        Assert.Equal(703, my.nExter[3]);
+        Assert.Equal(3, my.nWork1[1]);                                // the last section read back whole
+    }
+
+    // the two pieces GeolPointDat rests on: crossings with water lines, and the layer borders
+    [Fact]
+    public void LineLakeAndBorderBuild_Rules()
+    {
+        // a stream (code 96) and a road (code 5) both cross the section (0,0)-(100,0)
+        int kw;
+        int[] nw = new int[10];
+        string[] s1 = new string[10], s2 = new string[10];
+        double[] xw = new double[10], yw = new double[10], zw = new double[10];
+        BorderPointMerger.LineLake(2, new[] { 0, 1, 3 }, new[] { 0, 2, 4 }, new[] { 0, 96, 5 },
+            new double[] { 0, 25, 25, 60, 60 }, new double[] { 0, -10, 10, -10, 10 },
+            "A", 0, 0, 100, "B", 100, 0, 80, out kw, nw, s1, s2, xw, yw, zw);
+        Assert.Equal(1, kw);
+        Assert.Equal(96, nw[1]);
+        Assert.Equal(25.0, xw[1], 6);
+        Assert.Equal(95.0, zw[1], 6);
+        Assert.Equal("A B", s1[1] + " " + s2[1]);
+
+        // well 1 (x 0): layers 1, 2, 3; well 2 (x 100): layers 1, 3 and a layer 4 below
+        int kLine, kCol;
+        int[] k1 = new int[20], k2 = new int[20], nSign = new int[20];
+        double[] xs = new double[40], ys = new double[40], xSign = new double[20], ySign = new double[20];
+        BorderPointMerger.BorderBuild("A", 0, 0, 100, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 2.0, 3.0, 5.0 },
+            "B", 100, 0, 90, 3, new[] { 0, 1, 3, 4 }, new[] { 0, 4.0, 6.0, 2.0 }, 0, new double[1], new double[1],
+            out kLine, k1, k2, xs, ys, out kCol, nSign, xSign, ySign, new int[20], new int[20], new int[20],
+            new double[20], new double[20], 0.01);
+        Assert.Equal(4, kLine);
+        Assert.Equal(6, kCol);
+        // bottom of layer 1: from 98 at well 1 over 92 at the middle to 86 at well 2
+        Assert.Equal(new[] { 0, 98, 50, 92, 100, 86.0 }, new[] { xs[k1[1]], ys[k1[1]], xs[k1[1] + 1], ys[k1[1] + 1], xs[k2[1]], ys[k2[1]] });
+        // layer 2 (well 1 only) thins out at the middle of the border above it
+        Assert.Equal(new[] { 0, 95, 50, 92.0 }, new[] { xs[k1[2]], ys[k1[2]], xs[k2[2]], ys[k2[2]] });
+        // bottom of layer 3 from 90 to 80; layer 4 (well 2 only) thins out at its middle, 85
+        Assert.Equal(new[] { 90, 85, 80.0 }, new[] { ys[k1[3]], ys[k1[3] + 1], ys[k2[3]] });
+        Assert.Equal(new[] { 100, 78, 50, 85.0 }, new[] { xs[k1[4]], ys[k1[4]], xs[k2[4]], ys[k2[4]] });
+        // the layer codes sit in the middle of each layer of each column
+        Assert.Equal(new[] { 2, 96.5 }, new[] { nSign[2], ySign[2] });
+        Assert.Equal(new[] { 100, 79.0 }, new[] { xSign[6], ySign[6] });
+    }
+
+    // Job 3: the 700, 750 and 900 sets of a route (its wells and the layers between them) archived with their task codes
+    [Fact]
+    public void ArchiveSets_700_750_900()
+    {
+        MyClass my = new MyClass();
+        my.fileAdd = dir + "/bradd.dat";
+        my.fArchLayer = dir + "/brarchlay.arh";
+        my.GeoFile700 = dir + "/f700Geo.geo"; my.fProfLayer = dir + "/fprLayer.pol";
+        my.GeoFile750 = dir + "/f750Geo.geo"; my.PolyFile750 = dir + "/f750Poly.lin";
+        my.GeoFile900 = dir + "/f900Geo.geo"; my.f900Layer = dir + "/f900Layer.pol";
+        string[] geo = { my.GeoFile700, my.GeoFile750, my.GeoFile900 }, lay = { my.fProfLayer, my.PolyFile750, my.f900Layer };
+        for (int i = 0; i < 3; i++)
+        {
+            string a = "A" + i, b = "B" + i;
+            my.KeepWellGeo(geo[i], a, 100 * i, 0, 100, 98, 1, new[] { 0, 1 }, new[] { 0, 5.0 });
+            my.KeepWellGeo(geo[i], b, 100 * i, 40, 101, 99, 1, new[] { 0, 1 }, new[] { 0, 6.0 });
+            int k = 1;
+            int[] p1 = { 0, 1 }, p2 = { 0, 5 };
+            my.KeepProfLayer(lay[i], a, b, ref k, new[] { 0, 1 }, new[] { 0, 20.0 }, new[] { 0, 97.0 }, new[] { 0, 200.0 }, ref p1, ref p2,
+                             new double[] { 0, 0, 40, 40, 0, 0 }, new double[] { 0, 100, 101, 95, 95, 100 },
+                             new int[5], new int[5], new int[5], new double[5], new double[5], new double[5], new double[10], new double[10]);
+        }
+        my.ForthArchive();
+        my.SeventhArchive();
+        my.SixthArchive();
+        int kArch;
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(6, kArch);
+        Assert.Equal(new[] { 700, 750, 900 }, new[] { my.nExter[1], my.nExter[3], my.nExter[5] });
+        Assert.Equal(new[] { "A2", "B2" }, new[] { my.nameNode[5], my.nameNode[6] });
+        Assert.Equal(95.0, my.yWork2[3]);                             // the layer polygon of the last section
+        for (int i = 1; i <= 3; i++)
+        {
+            int kSel, nProc;
+            string sw1, sw2;
+            double x1, y1, z1, w1, x2, y2, z2, w2;
+            my.SelArchProf(my.fArchLayer, i, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                           out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
+            Assert.Equal(new[] { 98, 99.0 }, new[] { w1, w2 });       // the wells' water levels go with every set
+        }
+
+        // archiving a section between the same wells again replaces it
+        my.ForthArchive();
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(6, kArch);
+        Assert.Equal(700, my.nExter[5]);
+    }
+
+    // Job 6/3: the "800" set of a well net: geology, full section and texts kept per net, then archived (task 800)
+    [Fact]
+    public void Set800_KeptLoadedAndArchived()
+    {
+        MyClass my = new MyClass();
+        my.fileAdd = dir + "/bradd.dat";
+        my.fArchLayer = dir + "/brarchlay.arh";
+        my.GeoCacheFile = dir + "/f800Geo.geo";
+        my.FullFile800 = dir + "/f800Full.lin";
+        my.TextFilePath = dir + "/f800Text.tex";
+
+        foreach (string net in new[] { "N1", "N2" })
+        {
+            double x0 = net == "N1" ? 0 : 500;
+            my.Keep800Geo(my.GeoCacheFile, my.fileAdd, net, 2, new[] { "", net + "a", net + "b" }, new[] { 0, x0, x0 + 50 },
+                          new[] { 0, 10.0, 20.0 }, new[] { 0, 100.0, 102.0 }, new[] { 0, 1.5, 2.0 }, new[] { 0, 1, 2 }, new[] { 0, 1, 2 },
+                          new[] { 0, 1, 1 }, new[] { 0, 4.0, 5.0 }, new int[5], new double[5]);
+            my.Keep800Full(my.FullFile800, my.fileAdd, net, 2, new[] { "", "a", "b" }, new[] { 0, 0, 50.0 }, new[] { 0, 100, 102.0 },
+                           1, new[] { 0, 1 }, new[] { 0, 25.0 }, new[] { 0, 99.0 }, new[] { 0, 1 }, new[] { 0, 5 },
+                           new double[] { 0, 0, 50, 50, 0, 0 }, new double[] { 0, 100, 102, 97, 96, 100 });
+        }
+        int kFake;
+        string[] sf = new string[5];
+        double[] xf = new double[5], yf = new double[5], zf = new double[5], df = new double[5], hf = new double[5];
+        int[] k1 = new int[5], k2 = new int[5], nf = new int[5];
+        my.Load800Geo(my.GeoCacheFile, "N1", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
+        Assert.Equal(2, kFake);
+        Assert.Equal("N1b", sf[2]);
+        Assert.Equal(5.0, hf[2]);
+
+        // texts: the latest of a net is the one removed
+        my.Keep800Text(my.TextFilePath, my.fileAdd, "N1", 10, 100, 1, "sand", 2.0);
+        my.Keep800Text(my.TextFilePath, my.fileAdd, "N2", 20, 100, 1, "clay", 2.0);
+        my.Keep800Text(my.TextFilePath, my.fileAdd, "N1", 30, 99, 2, "loam", 2.0);
+        int kText;
+        double[] xt = new double[5], yt = new double[5];
+        int[] it = new int[5];
+        string[] st = new string[5];
+        my.Load800Text(my.TextFilePath, "N1", out kText, xt, yt, it, st, 1);
+        Assert.Equal(2, kText);
+        Assert.Equal(60.0, xt[2]);                                    // x stretched by the factor
+        my.Text800Del(my.TextFilePath, my.fileAdd, "N1");
+        my.Load800Text(my.TextFilePath, "N1", out kText, xt, yt, it, st, 0);
+        Assert.Equal(1, kText);
+        Assert.Equal("sand", st[1]);
+
+        my.FifthArchive();
+        int kArch;
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                         out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+        Assert.Equal(4, kArch);
+        Assert.Equal(new[] { "N1a", "N1b", "N2a", "N2b" }, new[] { my.nameNode[1], my.nameNode[2], my.nameNode[3], my.nameNode[4] });
+        Assert.Equal(800, my.nExter[4]);
+        Assert.Equal(550.0, my.xNode[4]);
     }
 }

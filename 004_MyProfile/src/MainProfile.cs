@@ -23,6 +23,17 @@ namespace MyProfile
         private System.Windows.Forms.MenuItem menuArchive;
         private System.Windows.Forms.MenuItem menuArchWells;
         private System.Windows.Forms.MenuItem menuArchLayers;
+        private System.Windows.Forms.MenuItem menuArchNumbered;
+        private System.Windows.Forms.MenuItem menuArchNodes;
+        private System.Windows.Forms.MenuItem menuPoints;
+        private System.Windows.Forms.MenuItem menuImportPoints;
+        private System.Windows.Forms.MenuItem menuTin;
+        private System.Windows.Forms.MenuItem menuTinCorrect;
+        private System.Windows.Forms.MenuItem menuSymbols;
+        private System.Windows.Forms.MenuItem menuProfSymbols;
+        private System.Windows.Forms.MenuItem menuSection;
+        private System.Windows.Forms.MenuItem menuWellNet;
+        private System.Windows.Forms.MenuItem menuSectionPoint;
         private System.Windows.Forms.Panel panel7;
 
         private int iWidth, iHeight;
@@ -34,7 +45,8 @@ namespace MyProfile
         private int xBegWin, yBegWin, xEndWin, yEndWin;
         private int iCond, iGraphic;
 
-        int kWell, kProfSymb, hSymbProf;
+        int kWell, kPnt, kProfSymb, hSymbProf, nControl;
+        internal int kWellTre, kCent;
         double xCur, yCur;
 
         private StatusBar statusBar1 = new StatusBar();
@@ -73,13 +85,24 @@ namespace MyProfile
             this.menuArchive = new System.Windows.Forms.MenuItem();
             this.menuArchWells = new System.Windows.Forms.MenuItem();
             this.menuArchLayers = new System.Windows.Forms.MenuItem();
+            this.menuArchNumbered = new System.Windows.Forms.MenuItem();
+            this.menuArchNodes = new System.Windows.Forms.MenuItem();
+            this.menuPoints = new System.Windows.Forms.MenuItem();
+            this.menuImportPoints = new System.Windows.Forms.MenuItem();
+            this.menuTin = new System.Windows.Forms.MenuItem();
+            this.menuTinCorrect = new System.Windows.Forms.MenuItem();
+            this.menuSymbols = new System.Windows.Forms.MenuItem();
+            this.menuProfSymbols = new System.Windows.Forms.MenuItem();
+            this.menuSection = new System.Windows.Forms.MenuItem();
+            this.menuWellNet = new System.Windows.Forms.MenuItem();
+            this.menuSectionPoint = new System.Windows.Forms.MenuItem();
             this.panel7 = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
             // mainMenu1
             // 
             this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-                this.menuProject, this.menuWells, this.menuArchive});
+                this.menuProject, this.menuWells, this.menuArchive, this.menuPoints, this.menuSection, this.menuSymbols});
             // 
             // menuProject
             // 
@@ -112,13 +135,58 @@ namespace MyProfile
             this.menuArchive.Index = 2;
             this.menuArchive.Text = "Archive";
             this.menuArchive.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-                this.menuArchWells, this.menuArchLayers});
+                this.menuArchWells, this.menuArchLayers, this.menuArchNumbered, this.menuArchNodes});
             this.menuArchWells.Index = 0;
             this.menuArchWells.Text = "Wells";
             this.menuArchWells.Click += new System.EventHandler(this.ArchWells_Click);
             this.menuArchLayers.Index = 1;
             this.menuArchLayers.Text = "Layer lines";
             this.menuArchLayers.Click += new System.EventHandler(this.ArchLayers_Click);
+            this.menuArchNumbered.Index = 2;
+            this.menuArchNumbered.Text = "Numbered layer lines (160)";
+            this.menuArchNumbered.Click += new System.EventHandler(this.ArchNumbered_Click);
+            this.menuArchNodes.Index = 3;
+            this.menuArchNodes.Text = "Numbered layer lines (180)";
+            this.menuArchNodes.Click += new System.EventHandler(this.ArchNodes_Click);
+            // 
+            // menuPoints
+            // 
+            this.menuPoints.Index = 3;
+            this.menuPoints.Text = "Points";
+            this.menuPoints.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuImportPoints, this.menuTin, this.menuTinCorrect});
+            this.menuImportPoints.Index = 0;
+            this.menuImportPoints.Text = "Import points";
+            this.menuImportPoints.Click += new System.EventHandler(this.ImportPoints_Click);
+            this.menuTin.Index = 1;
+            this.menuTin.Text = "Create TIN";
+            this.menuTin.Click += new System.EventHandler(this.Tin_Click);
+            this.menuTinCorrect.Index = 2;
+            this.menuTinCorrect.Text = "Correct TIN";
+            this.menuTinCorrect.Click += new System.EventHandler(this.TinCorrect_Click);
+            // 
+            // menuSection
+            // 
+            this.menuSection.Index = 4;
+            this.menuSection.Text = "Section";
+            this.menuSection.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuWellNet, this.menuSectionPoint});
+            this.menuWellNet.Index = 0;
+            this.menuWellNet.Text = "Well network";
+            this.menuWellNet.Click += new System.EventHandler(this.WellNet_Click);
+            this.menuSectionPoint.Index = 1;
+            this.menuSectionPoint.Text = "Section at point";
+            this.menuSectionPoint.Click += new System.EventHandler(this.SectionPoint_Click);
+            // 
+            // menuSymbols
+            // 
+            this.menuSymbols.Index = 5;
+            this.menuSymbols.Text = "Symbols";
+            this.menuSymbols.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                this.menuProfSymbols});
+            this.menuProfSymbols.Index = 0;
+            this.menuProfSymbols.Text = "Section symbols";
+            this.menuProfSymbols.Click += new System.EventHandler(this.ProfSymbols_Click);
             // 
             // panel7
             // 
@@ -130,6 +198,7 @@ namespace MyProfile
             this.panel7.TabIndex = 1;
             this.panel7.Paint += new System.Windows.Forms.PaintEventHandler(this.panel7_Paint);
             this.panel7.MouseMove += new System.Windows.Forms.MouseEventHandler(this.panel7_MouseMove);
+            this.panel7.MouseUp += new System.Windows.Forms.MouseEventHandler(this.panel7_MouseUp);
             // 
             // MainProfile
             // 
@@ -196,7 +265,19 @@ namespace MyProfile
                 mySub.ArchiveLoad(mySub.fArchive, "", out kWell, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole, mySub.pWork,
                                   out wellName, out xWell, out yWell, out zWell, out subSoil, out kLayer, mySub.nLayer, mySub.hLayer);
                 }
-            if (kWell == 0)
+            kWellTre = 0;
+            if (mySub.cadPath != "")
+                {
+                mySub.KeepLoadWellTre(2, mySub.fWellTre, ref kWellTre, mySub.sWellTre, mySub.xWellTre, mySub.yWellTre,
+                                      mySub.zWellTre, ref kCent, mySub.xCent, mySub.yCent);
+                }
+            kPnt = 0;
+            if (mySub.cadPath != "" && File.Exists(mySub.filePnt))
+                {
+                mySub.PointLoad();
+                kPnt = mySub.kPntPlus + 1;
+                }
+            if (kWell == 0 && kPnt == 0)
                 {
                 return;
                 }
@@ -211,6 +292,13 @@ namespace MyProfile
                 if (mySub.yHole[i] < ymin) ymin = mySub.yHole[i];
                 if (mySub.xHole[i] > xmax) xmax = mySub.xHole[i];
                 if (mySub.yHole[i] > ymax) ymax = mySub.yHole[i];
+                }
+            for (int i = 0; i < kPnt; i++)
+                {
+                if (mySub.PointX[i] < xmin) xmin = mySub.PointX[i];
+                if (mySub.PointY[i] < ymin) ymin = mySub.PointY[i];
+                if (mySub.PointX[i] > xmax) xmax = mySub.PointX[i];
+                if (mySub.PointY[i] > ymax) ymax = mySub.PointY[i];
                 }
             xmin -= 10; ymin -= 10; xmax += 10; ymax += 10;
 
@@ -242,7 +330,7 @@ namespace MyProfile
                 {
                 number++;
                 }
-            string name = ProjectName(String.Format("Project {0}", number));
+            string name = AskText("New project", String.Format("Project {0}", number));
             if (name == "")
                 {
                 return;
@@ -267,12 +355,12 @@ namespace MyProfile
             mySub.FilePath();
             }
 
-        private string ProjectName(string sName)
+        private string AskText(string title, string sName)
             {
             Form form1 = new Form();
             TextBox txtBox1 = new TextBox();
             Button okBtn = new Button();
-            form1.Text = "New project";
+            form1.Text = title;
             form1.Size = new Size(300, 120);
             form1.StartPosition = FormStartPosition.CenterParent;
             form1.FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -375,35 +463,293 @@ namespace MyProfile
 
         private void ArchWells_Click(object sender, System.EventArgs e)
             {
-            if (mySub.cadPath == "")
-                {
-                return;
-                }
-            ArchiveTask(60);
-            Archives archives = new Archives();
-            archives.ShowDialog(this);
-            FormLoad();
-            panel7.Invalidate();
+            OpenArchives(60);
             }
 
         private void ArchLayers_Click(object sender, System.EventArgs e)
             {
+            OpenArchives(700);
+            }
+
+        private void ArchNumbered_Click(object sender, System.EventArgs e)
+            {
+            OpenArchives(160);
+            }
+
+        private void ArchNodes_Click(object sender, System.EventArgs e)
+            {
+            OpenArchives(180);
+            }
+
+        private void OpenArchives(int nTask)
+            {
             if (mySub.cadPath == "")
                 {
                 return;
                 }
-            ArchiveTask(700);
+            ArchiveTask(nTask);
             Archives archives = new Archives();
             archives.ShowDialog(this);
             FormLoad();
             panel7.Invalidate();
             }
 
-        private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+        // Job 1: points of the project (name x y z) -> filePnt, fileHeight
+        private void ImportPoints_Click(object sender, System.EventArgs e)
             {
-            if (kWell == 0 || iGraphic > 0)
+            int kPntPlus, kPntInput, kHeight, iCnd;
+            double zmax;
+            if (mySub.cadPath == "")
                 {
                 return;
+                }
+            BorderPointMerger.PointsInput(out kPntPlus, out kPntInput, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
+                                          mySub.nCode1, mySub.nCode2, out kHeight, mySub.nameHeig, mySub.xHeig, mySub.yHeig,
+                                          mySub.zHeig, out mySub.xmin, out mySub.ymin, out mySub.xmax, out mySub.MaxY,
+                                          out mySub.zmin, out zmax, out iCnd);
+            if (iCnd < 0 || kPntPlus < 0)
+                {
+                return;
+                }
+            mySub.MaxZ = zmax;
+            BorderPointMerger.KeepPntHeig(mySub.filePnt, mySub.fileHeight, ref mySub.xmin, ref mySub.ymin, ref mySub.xmax,
+                                          ref mySub.MaxY, ref mySub.zmin, ref mySub.MaxZ, kPntPlus, kPntInput, mySub.namePnt,
+                                          mySub.PointX, mySub.PointY, mySub.PointZ, mySub.nCode1, mySub.nCode2, ref kHeight,
+                                          mySub.nameHeig, mySub.xHeig, mySub.yHeig, mySub.zHeig);
+            FormLoad();
+            panel1.Text = String.Format("Points: {0}", kPntPlus + 1);
+            panel7.Invalidate();
+            }
+
+        // Job 1: TIN over the height points inside their border -> fileTrian
+        private void Tin_Click(object sender, System.EventArgs e)
+            {
+            if (mySub.cadPath == "")
+                {
+                return;
+                }
+            TinBuild();
+            FormLoad();
+            panel1.Text = String.Format("TIN: {0} triangles", mySub.kTriang / 4);
+            panel7.Invalidate();
+            }
+
+        internal void TinBuild()
+            {
+            mySub.kTriang = 0;
+            mySub.PointHeight();
+            if (mySub.kHeight < 2)
+                {
+                return;
+                }
+            int kp = mySub.kHeight;
+            int n = mySub.kMaxTre;
+            double[] xc = (double[])mySub.xHeig.Clone();
+            double[] yc = (double[])mySub.yHeig.Clone();
+            BorderPointMerger.BorderBuilding(ref kp, ref xc, ref yc, out mySub.kBorder, mySub.xBorder, mySub.yBorder,
+                                             new int[n], new double[n], new double[n], new double[n], new int[n], new int[n], panel1);
+
+            int kSqu;
+            BorderPointMerger.TinCreate(mySub.fileAdd, mySub.kBorder, mySub.xBorder, mySub.yBorder, mySub.kHeight, mySub.nHeig,
+                         mySub.xHeig, mySub.yHeig, mySub.zHeig, out kSqu, mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2,
+                         new int[n], new int[n], new int[n], new int[n], new double[n], new double[n], new double[n],
+                         out mySub.kTriang, mySub.nTre, mySub.TreX, mySub.TreY, mySub.TreZ, mySub.nWork1, mySub.xAdd, mySub.yAdd, mySub.zAdd,
+                         new int[n], new int[n], mySub.nSpot, mySub.xSpot, mySub.ySpot, mySub.zSpot, mySub.xOut, mySub.yOut,
+                         mySub.nWork2, new int[n], new int[n], new double[n], new double[n], new double[n],
+                         mySub.nCent, mySub.xCent, mySub.yCent, mySub.zCent, new double[n], new double[n],
+                         mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.nParc, mySub.xParc, mySub.yParc, mySub.zParc,
+                         mySub.pWork, mySub.rWork, new double[n], new double[n], n - 10, panel1);
+            mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.MaxY, mySub.kTriang, mySub.nTre,
+                             mySub.TreX, mySub.TreY, mySub.TreZ);
+            }
+
+        // Job 1: diagonals of the TIN turned where the surface of the neighbours fits better
+        private void TinCorrect_Click(object sender, System.EventArgs e)
+            {
+            double sRel;
+            if (mySub.kTriang == 0)
+                {
+                return;
+                }
+            string s = AskText("Height tolerance of the correction", "1.0");
+            if (s == "" || !Double.TryParse(s, System.Globalization.NumberStyles.Float,
+                                             System.Globalization.CultureInfo.InvariantCulture, out sRel))
+                {
+                return;
+                }
+            int kChange = TinCorrect(sRel);
+            panel1.Text = String.Format("TIN: {0} triangles, {1} diagonals changed", mySub.kTriang / 4, kChange);
+            panel7.Invalidate();
+            }
+
+        internal int TinCorrect(double sRel)
+            {
+            int kChange;
+            int n = mySub.kMaxTre;
+            BorderPointMerger.TinCorrect(1, sRel, ref mySub.kTriang, mySub.nTre, mySub.TreX, mySub.TreY, mySub.TreZ,
+                                         new double[n], new double[n], new double[n], new double[n], out kChange);
+            mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.MaxY, mySub.kTriang, mySub.nTre,
+                             mySub.TreX, mySub.TreY, mySub.TreZ);
+            return kChange;
+            }
+
+        // Job 5: the section symbol library
+        private void ProfSymbols_Click(object sender, System.EventArgs e)
+            {
+            ProfSymbols profSymbols = new ProfSymbols();
+            profSymbols.ShowDialog(this);
+            mySub.ProfSymbolLoad(ref kProfSymb, mySub.fsymbProf, out hSymbProf);
+            }
+
+        // Job 2: the network of the project's wells (a TIN of the wells) -> fWellTre
+        private void WellNet_Click(object sender, System.EventArgs e)
+            {
+            if (mySub.cadPath == "")
+                {
+                return;
+                }
+            WellNetwork();
+            panel1.Text = String.Format("Well network: {0} triangles", kWellTre / 4);
+            panel7.Invalidate();
+            }
+
+        internal void WellNetwork()
+            {
+            string wellName = "";
+            double xWell = 0, yWell = 0, zWell = 0, subSoil = 0;
+            int kLayer = 0, kw, kSqu, kTri, kp;
+            int n = 20000;
+
+            mySub.LoadWell(mySub.fileWell, "", out kw, mySub.listWell, mySub.xHole, mySub.yHole, mySub.zHole,
+                           ref wellName, ref xWell, ref yWell, ref zWell, ref subSoil, ref kLayer, mySub.nLayer, mySub.hLayer);
+            kWellTre = 0;
+            if (kw < 3)
+                {
+                return;
+                }
+            int[] nw = new int[n];
+            double[] xw = new double[n], yw = new double[n], zw = new double[n];
+            for (int i = 1; i <= kw; i++)
+                {
+                nw[i - 1] = i; xw[i - 1] = mySub.xHole[i]; yw[i - 1] = mySub.yHole[i]; zw[i - 1] = mySub.zHole[i];
+                }
+            kp = kw - 1;
+            double[] xc = (double[])xw.Clone();
+            double[] yc = (double[])yw.Clone();
+            int kBorder;
+            double[] xBorder = new double[n], yBorder = new double[n];
+            BorderPointMerger.BorderBuilding(ref kp, ref xc, ref yc, out kBorder, xBorder, yBorder,
+                                             new int[n], new double[n], new double[n], new double[n], new int[n], new int[n], panel1);
+            int[] nTre = new int[n];
+            double[] xTre = new double[n], yTre = new double[n], zTre = new double[n];
+            BorderPointMerger.TinCreate(mySub.fileAdd, kBorder, xBorder, yBorder, kw - 1, nw, xw, yw, zw,
+                         out kSqu, mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2,
+                         new int[n], new int[n], new int[n], new int[n], new double[n], new double[n], new double[n],
+                         out kTri, nTre, xTre, yTre, zTre, mySub.nWork1, mySub.xAdd, mySub.yAdd, mySub.zAdd,
+                         new int[n], new int[n], mySub.nSpot, mySub.xSpot, mySub.ySpot, mySub.zSpot, mySub.xOut, mySub.yOut,
+                         mySub.nWork2, new int[n], new int[n], new double[n], new double[n], new double[n],
+                         new int[n], new double[n], new double[n], new double[n], new double[n], new double[n],
+                         mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.nParc, mySub.xParc, mySub.yParc, mySub.zParc,
+                         mySub.pWork, mySub.rWork, new double[n], new double[n], n - 10, panel1);
+            // the vertices of the network carry the names of their wells
+            for (int i = 1; i <= kTri; i++)
+                {
+                for (int j = 1; j <= kw; j++)
+                    {
+                    if (Math.Abs(mySub.xHole[j] - xTre[i]) < 0.01 && Math.Abs(mySub.yHole[j] - yTre[i]) < 0.01)
+                        {
+                        mySub.sWellTre[i] = mySub.listWell[j];
+                        break;
+                        }
+                    }
+                mySub.xWellTre[i] = xTre[i];
+                mySub.yWellTre[i] = yTre[i];
+                mySub.zWellTre[i] = zTre[i];
+                }
+            kWellTre = kTri;
+            kCent = 0;
+            mySub.KeepLoadWellTre(1, mySub.fWellTre, ref kWellTre, mySub.sWellTre, mySub.xWellTre, mySub.yWellTre,
+                                  mySub.zWellTre, ref kCent, mySub.xCent, mySub.yCent);
+            }
+
+        private void SectionPoint_Click(object sender, System.EventArgs e)
+            {
+            if (kWellTre == 0)
+                {
+                panel1.Text = "Section: make the well network first";
+                return;
+                }
+            nControl = 1;
+            panel1.Text = "Section: pick a point between the wells";
+            }
+
+        private void panel7_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+            {
+            if (nControl != 1)
+                {
+                return;
+                }
+            nControl = 0;
+            BorderPointMerger.WINtoXY(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
+            int kLayerCol = Section(xCur, yCur);
+            if (kLayerCol < 0)
+                {
+                panel1.Text = "Section: the point is outside the well network";
+                return;
+                }
+            SectionView sectionView = new SectionView(mySub, kLayerCol);
+            sectionView.ShowDialog(this);
+            }
+
+        // GeolPointDat at (x, y): the section from the nearest well of the network through the point,
+        // kept in fColonka, and the layer column at the point; distMin as in Archives.
+        // -1 when the point lies in no triangle of the well network (GeolPointDat needs one)
+        internal int Section(double x, double y)
+            {
+            int kLayerCol, inside = 0;
+            string selName;
+            double distMin = 5;
+            double[] xt = new double[5], yt = new double[5];
+            for (int i = 1; i + 3 <= kWellTre && inside == 0; i += 4)
+                {
+                for (int j = 0; j < 4; j++)
+                    {
+                    xt[j] = mySub.xWellTre[i + j];
+                    yt[j] = mySub.yWellTre[i + j];
+                    }
+                inside = BorderPointMerger.InOut(3, ref xt, ref yt, x, y);
+                }
+            if (inside == 0)
+                {
+                return -1;
+                }
+            mySub.LineLoad();
+            mySub.GeolPointDat(x, y, kWellTre / 4, 0, 0, out kLayerCol, mySub.nLayerCol, mySub.hLayerCol,
+                               0.01, 0, distMin, out selName);
+            return kLayerCol;
+            }
+
+        private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+            {
+            if ((kWell == 0 && kPnt == 0) || iGraphic > 0)
+                {
+                return;
+                }
+            if (mySub.kTriang > 0)
+                {
+                BorderPointMerger.DrawTre(e, mySub.kTriang, mySub.TreX, mySub.TreY, 0, mySub.xCent, mySub.yCent,
+                                          scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
+                }
+            if (kWellTre > 0)
+                {
+                BorderPointMerger.DrawWellTre(e, kWellTre, mySub.xWellTre, mySub.yWellTre, 0, mySub.xCent, mySub.yCent,
+                                              scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
+                }
+            for (int i = 0; i < kPnt; i++)
+                {
+                int xw, yw;
+                BorderPointMerger.XYtoWIN(mySub.PointX[i], mySub.PointY[i], scaleToWin, xBegX, yBegY, xBegWin, yBegWin, out xw, out yw);
+                e.Graphics.DrawRectangle(mySub.pnColor[1], xw - 1, yw - 1, 2, 2);
                 }
             BorderPointMerger.WellHoleDraw(e, mySub.fitemProf, kWell, 0, mySub.listWell, mySub.xHole, mySub.yHole,
                                            scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.SquareX, mySub.SquareY,
@@ -412,7 +758,7 @@ namespace MyProfile
 
         private void panel7_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
             {
-            if (kWell == 0)
+            if (kWell == 0 && kPnt == 0)
                 {
                 panel2.Text = String.Format("{0}", e.X);
                 panel3.Text = String.Format("{0}", e.Y);
