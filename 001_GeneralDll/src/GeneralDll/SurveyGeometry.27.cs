@@ -384,13 +384,13 @@ namespace GeneralDll
 
 					// Merge
 					nMerge = 0;
-					MergeGvul(1, kk, nDop, xp, yp, xp1, yp1, xp2, yp2, out nMerge, kt, kt1, kt2, xLat, yLat, xPntFin, yPntFin, xtr, ytr, nRel, xRel, yRel);
+					MergeGvul(2, kk, nDop, xp, yp, xp1, yp1, xp2, yp2, out nMerge, kt, kt1, kt2, xLat, yLat, xPntFin, yPntFin, xtr, ytr, nRel, xRel, yRel);
 
 					if (nMerge != 0)
 					{
 						for (i1 = 1; i1 <= kPnt; i1++)
 						{
-							k4 = 0;
+							k4 = kt2[nMerge];
 							k3 = 0;
 							for (k = 1; k <= nMerge; k++)
 							{
@@ -519,8 +519,8 @@ namespace GeneralDll
 								break;
 							}
 
-							kt1[1] = 1;
-							kt2[1] = kt[1];
+							kt1[1] = kt2[nMerge] + 1;
+							kt2[1] = kt2[nMerge] + kt[1];
 							if (k3 > 1)
 							{
 								for (k = 2; k <= k3; k++)
