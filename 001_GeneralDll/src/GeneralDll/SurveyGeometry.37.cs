@@ -1530,7 +1530,8 @@ ref int iLong, ref double[] xa, ref double[] ya)
                             // vertex, TwoLine is tried on the lines from p1[a] and p2[a] to the
                             // other two vertices. If p and q come back nonzero, the triangle
                             // becomes p1[a], the remaining vertex and p2[a]. j counts such
-                            // rebuilds, and any rebuild writes the triangle and ends the section.
+                            // rebuilds, and a rebuild writes the triangle over the one just written
+                            // (whose apex lay past p1[a]-p2[a]) and ends the section.
                             j = 0;
                             k = xp1[a];
                             l = yp1[a];
@@ -1573,6 +1574,7 @@ ref int iLong, ref double[] xa, ref double[] ya)
                             }
                             if (j > 0)
                             {
+                                e = e - 4;
                                 nTriang[4] = nTriang[1];
                                 xTriang[4] = xTriang[1];
                                 yTriang[4] = yTriang[1];
