@@ -391,4 +391,153 @@ public class MiningTests
         }
         Assert.Equal(16, border.Count);
     }
+
+    // runs a menu handler whose OpenFileDialog a timer answers: the file name typed in, Open pressed
+    static void ClickWithFile(MainMining w, string handler, string file)
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 500 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+            {
+                if (f == w) continue;
+                var all = new System.Collections.Generic.List<System.Windows.Forms.Control>();
+                var todo = new System.Collections.Generic.Stack<System.Windows.Forms.Control>();
+                todo.Push(f);
+                while (todo.Count > 0)
+                {
+                    var c = todo.Pop();
+                    all.Add(c);
+                    foreach (System.Windows.Forms.Control d in c.Controls) todo.Push(d);
+                }
+                var name = all.Find(c => c.GetType() == typeof(System.Windows.Forms.ComboBox) && !c.Text.StartsWith("All files"));
+                var open = all.Find(c => c is System.Windows.Forms.Button && c.Text.Replace("&", "") == "Open");
+                if (name == null || open == null) continue;
+                timer.Stop();
+                name.Text = file;
+                ((System.Windows.Forms.Button)open).PerformClick();
+                return;
+            }
+        };
+        timer.Start();
+        Click(w, handler);
+        timer.Dispose();
+    }
+
+    // main window of a temp project in which the traverse A-P1-C (control A, B, C) has been computed from field data
+    static MainMining TraverseWindow(out string dir)
+    {
+        var w = TempWindow(out dir);
+        MyClass m = w.myMin;
+        foreach (var f in new[] { "fileSource", "GeoGeoFile", "fileLine", "fileDifer", "fileNode", "fileForm", "flineTopo",
+            "ferrorNode", "fgeoPoly", "filePoints", "flineLine", "faddFile", "flineFile", "fDoubtful", "fpointFile",
+            "fileCheck", "fileInscr", "ftahPoint", "fGeoInscr", "fGeoAll", "finitPnt", "finitVertex" })
+            typeof(MyClass).GetField(f).SetValue(m, dir + "/" + f);
+        // angles in degrees.minutes seconds, left and right face
+        File.WriteAllLines(dir + "/trav.txt", new[] {
+            "A 1000.000 1000.000 100.000", "B 1100.000 1000.000 100.000", "C 1100.000 1100.000 100.000",
+            "A 1.5", "B L 100.000 0.0000 0.0000 1.5", "B R 100.000 180.0000 180.0000 1.5",
+            "P1 L 100.000 90.0000 0.0000 1.5", "P1 R 100.000 270.0000 180.0000 1.5",
+            "P1 1.5", "A L 100.000 270.0000 0.0000 1.5", "A R 100.000 90.0000 180.0000 1.5",
+            "C L 100.000 0.0000 0.0000 1.5", "C R 100.000 180.0000 180.0000 1.5",
+            "C 1.5", "P1 L 100.000 180.0000 0.0000 1.5", "P1 R 100.000 0.0000 180.0000 1.5",
+            "B L 100.000 270.0000 0.0000 1.5", "B R 100.000 90.0000 180.0000 1.5" });
+        ClickWithFile(w, "Traverse_Click", dir + "/trav.txt");
+        return w;
+    }
+
+    [Fact]
+    public void Traverse_FromFieldMeasurements_ComputesTheUnknownStation()
+    {
+        var w = TraverseWindow(out string dir);
+        try
+        {
+            using (var br = new BinaryReader(File.OpenRead(w.myMin.flineFile)))
+            {
+                Assert.Equal(1, br.ReadInt32());
+                br.ReadInt32();
+                int n = br.ReadInt32();
+                bool found = false;
+                for (int i = 0; i < n; i++)
+                {
+                    string name = br.ReadString();
+                    double x = br.ReadDouble(), y = br.ReadDouble();
+                    br.ReadDouble();
+                    if (name != "P1") continue;
+                    found = true;
+                    Assert.Equal(1000.0, x, 3);
+                    Assert.Equal(1100.0, y, 3);
+                }
+                Assert.True(found);
+            }
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void AllPoints_FromTheTraverseStations_BecomeTheSurveysPoints()
+    {
+        var w = TraverseWindow(out string dir);
+        try
+        {
+            // station P1 oriented on A (reading 270 = its azimuth); q1 10 m at azimuth 0, q2 20 m at 90, 1 m higher
+            File.WriteAllLines(dir + "/pts.txt", new[] { "P1 1.5 A 270.0000", "q1 10.000 0.0000 0.0000 1.5",
+                "q2 20.025 90.0000 2.5156 1.5" });
+            ClickWithFile(w, "AllPoints_Click", dir + "/pts.txt");
+            var m = new MyClass();
+            m.PointLoad(w.myMin.finitPnt, dir + "/h.pnt");
+            Assert.Equal(1, m.kPntPlus);
+            Assert.Equal("q1", m.namePnt[0]);
+            Assert.Equal(1010.0, m.PointX[0], 3);
+            Assert.Equal(1100.0, m.PointY[0], 3);
+            Assert.Equal(1000.0, m.PointX[1], 2);
+            Assert.Equal(1120.0, m.PointY[1], 2);
+            Assert.Equal(1.0, m.PointZ[1] - m.PointZ[0], 2);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void Heights_SortedByY_RepeatedPointDropped()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            using (var bw = new BinaryWriter(File.Create(w.myMin.finitHeight)))
+            {
+                bw.Write(3);
+                foreach (var p in new[] { ("a", 0.0, 30.0, 5.0), ("b", 0.0, 10.0, 6.0), ("c", 0.0, 20.0, 7.0), ("d", 0.01, 10.0, 6.01) })
+                { bw.Write(p.Item1); bw.Write(p.Item2); bw.Write(p.Item3); bw.Write(p.Item4); }
+            }
+            Click(w, "Heights_Click");
+            var m = new MyClass();
+            m.PointHeight(w.myMin.finitHeight);
+            Assert.Equal(2, m.kHeight);
+            Assert.Equal(new[] { "b", "c", "a" }, new[] { m.nameHeig[0], m.nameHeig[1], m.nameHeig[2] });
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void MiningLines_ByPointNames_KeptForTheSurvey()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            MyClass m = w.myMin;
+            m.finitPnt = dir + "/fInitPnt.pnt"; m.finitVertex = dir + "/finitVertex.pnt";
+            WriteSurvey(m.finitPnt, dir + "/unused.lin");
+            File.WriteAllLines(dir + "/lines.txt", new[] { "1", "1 2 3", "2", "4 5 1" });
+            ClickWithFile(w, "LinesMining_Click", dir + "/lines.txt");
+            var r = new MyClass();
+            r.LineLoad(m.finitLine);
+            Assert.Equal(2, r.kLine);
+            Assert.Equal(1, r.nLineCode[1]);
+            Assert.Equal(0.0, r.rRadLine[1]);
+            Assert.Equal(1.0, r.rRadLine[2]);
+            Assert.Equal(2080.0, r.LineY[r.LineEnd[1]]);
+            Assert.Equal(1050.0, r.LineX[r.LineStart[2] + 1]);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
 }

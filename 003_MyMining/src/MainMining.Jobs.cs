@@ -512,10 +512,13 @@ namespace MyMining
 			myMin.KeepLine(CurLine);
 			MiningGeometry.DistanceMining(kLine1, myMin.nLineCode, myMin.LineStart, myMin.LineEnd, myMin.LineX, myMin.LineY,
 				myMin.LinePointZ2, out sDist, myMin.rWork);
-			MiningGeometry.VertexPlus(sDist, kLine1, myMin.rRadLine, myMin.LineStart, myMin.LineEnd, myMin.nameLin,
-				myMin.LineX, myMin.LineY, myMin.LinePointZ2, myMin.kPntPlus, myMin.PointX, myMin.PointY, myMin.PointZ,
-				myMin.xWork, myMin.yWork, myMin.zWork, myMin.pWork, myMin.rWork, myMin.nameWork,
-				xDop, yDop, zDop, xPik, yPik, zPik, out kVertex, myMin.nameVert, myMin.xVert, myMin.yVert, myMin.zVert);
+			// vertices every sDist along the lines; lines that touch give no spacing (0) and no vertices
+			kVertex = 0;
+			if (sDist > 0)
+				MiningGeometry.VertexPlus(sDist, kLine1, myMin.rRadLine, myMin.LineStart, myMin.LineEnd, myMin.nameLin,
+					myMin.LineX, myMin.LineY, myMin.LinePointZ2, myMin.kPntPlus, myMin.PointX, myMin.PointY, myMin.PointZ,
+					myMin.xWork, myMin.yWork, myMin.zWork, myMin.pWork, myMin.rWork, myMin.nameWork,
+					xDop, yDop, zDop, xPik, yPik, zPik, out kVertex, myMin.nameVert, myMin.xVert, myMin.yVert, myMin.zVert);
 			myMin.kVertex = kVertex;
 			myMin.KeepLoadVertex(1, CurVertex);
 			LoadProject(CurPnt, CurHeig, CurLine);
