@@ -32,6 +32,8 @@ public class MiningTests
         var main = new MainMining();
         string fProj = main.myMin.fileProj;
         byte[] saved = File.Exists(fProj) ? File.ReadAllBytes(fProj) : null;
+        string[] made = { main.myMin.fmainProc, main.myMin.fPntLine, main.myMin.fileAdd };
+        bool[] had = Array.ConvertAll(made, File.Exists);
         try
         {
             main.NewProject(number, "Test " + number);
@@ -41,6 +43,7 @@ public class MiningTests
         {
             main.myMin.DeleteProject(main.myMin.minPath);
             if (saved != null) File.WriteAllBytes(fProj, saved); else File.Delete(fProj);
+            for (int i = 0; i < made.Length; i++) if (!had[i]) File.Delete(made[i]);
             main.Dispose();
         }
     }
@@ -94,6 +97,7 @@ public class MiningTests
         m.finitHoriz = dir + "/finitHoriz.lin"; m.fIzoline = dir + "/fizoline.lin"; m.fContour = dir + "/fcontour.lin";
         m.fPntGrid = dir + "/fpntgrid.pnt"; m.fTinGrid = dir + "/ftingrid.tin"; m.fInfoGrid = dir + "/finfogrid.dat";
         m.fMergePnt = dir + "/fmerge.pnt"; m.fMergeTin = dir + "/fmerge.tin"; m.fMergeLine = dir + "/fmerge.lin";
+        m.fstoreMining = dir + "/brmining.dat"; m.fileCross = dir + "/brcross.dat";
         m.finitLine = dir + "/fInitLine.lin"; m.foperLine = dir + "/foperate.lin"; m.fileModel = dir + "/fmodel.mod";
         return w;
     }
@@ -169,6 +173,19 @@ public class MiningTests
             m.KeepLoadPntMerge(2);
             Assert.True(m.kPntMerge >= 24);
             Assert.True(File.Exists(w.myMin.fMergeTin));
+
+            // the grid and the merged DTM kept twice as archive objects, the first removed again
+            ClickWithOk(w, "ArchiveKeep_Click");
+            ClickWithOk(w, "ArchiveKeep_Click");
+            Assert.Equal(2, w.myMin.kArchive);
+            ClickWithOk(w, "ArchiveRemove_Click");
+            Assert.Equal(1, w.myMin.kArchive);
+            Assert.Equal(m.kPntGrid, w.myMin.kPntGrid);
+
+            // cross-sections every 10 m across the operational TIN
+            ClickWithOk(w, "Cross_Click");
+            Assert.InRange(w.myMin.kCrossSect, 3, 6);
+            Assert.True(File.Exists(w.myMin.fileCross));
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }
@@ -390,6 +407,20 @@ public class MiningTests
             border.Add(10 * ixSqu[i] + iySqu[i]);
         }
         Assert.Equal(16, border.Count);
+    }
+
+    // runs a menu handler whose value dialog a timer confirms as it stands
+    static void ClickWithOk(MainMining w, string handler)
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 300 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                if (f != w && f.AcceptButton is System.Windows.Forms.Button ok) { timer.Stop(); ok.PerformClick(); return; }
+        };
+        timer.Start();
+        Click(w, handler);
+        timer.Dispose();
     }
 
     // runs a menu handler whose OpenFileDialog a timer answers: the file name typed in, Open pressed
