@@ -11,6 +11,12 @@ public class ProfileTests : IDisposable
 {
     readonly string dir = Path.Combine(Path.GetTempPath(), "p004_" + Guid.NewGuid().ToString("N"));
     readonly string[] saved = { "/BrProfile/brproj.dat", "/BrProfile/brarchive.arh", "/BrProfile/brarchlay.arh" };
+    // forms are disposed on the test's thread (a finalizer thread must not reach the X server)
+    readonly System.Collections.Generic.List<Form> forms = new System.Collections.Generic.List<Form>();
+    T Own<T>(T f) where T : Form { forms.Add(f); return f; }
+    // a project number and well names of this run's own (other runs may share the folder under "/")
+    readonly int number = 9000 + new Random().Next(900);
+    string Tag => "_" + number;
 
     public ProfileTests()
     {
@@ -21,14 +27,15 @@ public class ProfileTests : IDisposable
 
     public void Dispose()
     {
+        foreach (Form f in forms) f.Dispose();
         foreach (string f in saved)
         {
             string s = dir + "/saved_" + Path.GetFileName(f);
             if (File.Exists(s)) File.Copy(s, f, true);
             else if (File.Exists(f)) File.Delete(f);
         }
-        foreach (string p in new[] { "/BrProfile/BrProj9901", "/BrProfile/BrProj9902" })
-            if (Directory.Exists(p)) Directory.Delete(p, true);
+        string project = "/BrProfile/BrProj" + number;
+        if (Directory.Exists(project)) Directory.Delete(project, true);
         Directory.Delete(dir, true);
     }
 
@@ -76,12 +83,12 @@ public class ProfileTests : IDisposable
     [Fact]
     public void NewProject_IsReadBackByFilePath()
     {
-        MainProfile main = new MainProfile();
-        main.NewProject(9901, "Test section");
+        MainProfile main = Own(new MainProfile());
+        main.NewProject(number, "Test section");
         MyClass my = new MyClass();
         my.FilePath();
         Assert.Equal("Test section", my.curProject);
-        Assert.EndsWith("BrProj9901", my.cadPath);
+        Assert.EndsWith("BrProj" + number, my.cadPath);
         Assert.True(Directory.Exists(my.cadPath));
 
         main.DeleteProject();
@@ -92,10 +99,10 @@ public class ProfileTests : IDisposable
     [Fact]
     public void ImportWells_FillsArchive_AndArchivesTask60WritesFileWell()
     {
-        MainProfile main = new MainProfile();
-        main.NewProject(9902, "Wells");
+        MainProfile main = Own(new MainProfile());
+        main.NewProject(number, "Wells");
         string wellFile = dir + "/wells.txt";
-        File.WriteAllText(wellFile, WellText);
+        File.WriteAllText(wellFile, WellText.Replace("W1", "W1" + Tag).Replace("W2", "W2" + Tag));
         if (File.Exists(main.mySub.fArchive)) File.Delete(main.mySub.fArchive);
 
         int kw, iCnd;
@@ -109,9 +116,9 @@ public class ProfileTests : IDisposable
         int kWell, kLayer;
         string name;
         double x, y, z, w;
-        my.ArchiveLoad(my.fArchive, "W2", out kWell, my.listWell, my.xHole, my.yHole, my.zHole, my.pWork,
+        my.ArchiveLoad(my.fArchive, "W2" + Tag, out kWell, my.listWell, my.xHole, my.yHole, my.zHole, my.pWork,
                        out name, out x, out y, out z, out w, out kLayer, my.nLayer, my.hLayer);
-        Assert.Equal("W2", name);
+        Assert.Equal("W2" + Tag, name);
         Assert.Equal(3, kLayer);
         Assert.Equal(5.5, my.hLayer[2]);
         Assert.Equal(149.5, w);
@@ -120,18 +127,18 @@ public class ProfileTests : IDisposable
         main.ImportWells(1);
         my.ArchiveLoad(my.fArchive, "", out kWell, my.listWell, my.xHole, my.yHole, my.zHole, my.pWork,
                        out name, out x, out y, out z, out w, out kLayer, my.nLayer, my.hLayer);
-        Assert.Equal(2, kWell);
+        Assert.Equal("archive 2", "archive " + kWell);
 
         main.ArchiveTask(60);
         using (CloseForm<Archives>())
-            new Archives().ShowDialog();
+            Own(new Archives()).ShowDialog();
         string wellName = "";
         double xw = 0, yw = 0, zw = 0, sw = 0;
         int kl = 0;
         my.LoadWell(my.fileWell, "", out kWell, my.listWell, my.xHole, my.yHole, my.zHole,
                     ref wellName, ref xw, ref yw, ref zw, ref sw, ref kl, my.nLayer, my.hLayer);
-        Assert.Equal(2, kWell);
-        Assert.Equal("W1", my.listWell[1]);
+        Assert.Equal("fileWell 2", "fileWell " + kWell);
+        Assert.Equal("W1" + Tag, my.listWell[1]);
         Assert.Equal(2050.0, my.yHole[2]);
         main.DeleteProject();
     }
@@ -139,7 +146,7 @@ public class ProfileTests : IDisposable
     // a main window whose MyClass keeps the project's files in the temporary folder
     MainProfile TempProject()
     {
-        MainProfile main = new MainProfile();
+        MainProfile main = Own(new MainProfile());
         MyClass my = main.mySub;
         my.cadPath = dir;
         my.filePnt = dir + "/dtm.pnt";
@@ -408,7 +415,7 @@ public class ProfileTests : IDisposable
     [Fact]
     public void ProfSymbols_DescriptionKeptAndLoaded()
     {
-        ProfSymbols form = new ProfSymbols();
+        ProfSymbols form = Own(new ProfSymbols());
         MyClass my = form.mySub;
         my.fsymbProf = dir + "/brsymb.crs";
         form.Description();
@@ -495,7 +502,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(3.33, my.hLayerCol[1], 1);                      // 3 at W1, 4 at W2
         Assert.Equal(12.67, my.hLayerCol[1] + my.hLayerCol[2] + my.hLayerCol[3], 1);  // 14 at W1, 10 at W2
 
-        SectionView view = new SectionView(my, kCol);
+        SectionView view = Own(new SectionView(my, kCol));
         Assert.Equal(3, view.k1Layer + view.k2Layer - 2);            // the section's two columns: 2 and 3 layers
         int kPoly = view.kPoly;
         Assert.True(kPoly >= 3);
