@@ -25,6 +25,15 @@ public class CadastreTests
         using (var bw = new BinaryWriter(File.Create(file))) body(bw);
     }
 
+    // A fresh MyClass reading the files of m
+    static MyClass Reader(MyClass m)
+    {
+        var r = new MyClass();
+        foreach (var f in typeof(MyClass).GetFields())
+            if (f.FieldType == typeof(string)) f.SetValue(r, f.GetValue(m));
+        return r;
+    }
+
     // A closed square parcel n (1-based) with corners (x, y), (x + d, y + d), its points from index k
     static void Square(MyClass m, int n, string name, double x, double y, double d, ref int k)
     {
@@ -310,6 +319,44 @@ public class CadastreTests
         Assert.Equal(new[] { 1.5, 2.5 }, new[] { r.sInter[1], r.sInter[2] });
         Assert.Equal(new[] { 3, 4 }, new[] { r.NodeKey1[2], r.NodeKey2[2] });
         Assert.Equal(40.0, r.yInter[4]);
+    }
+
+    [Fact]
+    public void Job8_ProjectStore_SourceNodesInscriptionsVerticesDesign()
+    {
+        var m = Temp();
+        m.kPntSource = 1; m.kNodeTopo = 2; m.kPntPlus = 1; m.FinalPointCount = 1; m.kVert = 2; m.PointProjCount = 1; m.kProjInput = 1;
+        for (int i = 0; i <= 2; i++)
+        {
+            m.nameSour[i] = "S" + i; m.xSour[i] = i; m.ySour[i] = 2 * i; m.zSour[i] = 3 * i; m.nSour1[i] = 4 * i; m.nSour2[i] = 5 * i;
+            m.nameNode[i] = "N" + i; m.xNode[i] = 6 * i; m.yNode[i] = 7 * i;
+            m.xPntInscr[i] = 8 * i; m.yPntInscr[i] = 9 * i; m.PointHorVerFlags[i] = i;
+            m.nVert[i] = 10 * i; m.nameVert[i] = "V" + i; m.xVert[i] = i; m.yVert[i] = i; m.zVert[i] = 11 * i;
+            m.nameProj[i] = "D" + i; m.xProj[i] = i; m.yProj[i] = i; m.zProj[i] = 12 * i; m.nProj1[i] = i; m.nProj2[i] = 13 * i;
+        }
+        m.KeepPntSour(); m.KeepNode(); m.LoadKeepInscr(2); m.VertexLoadKeep(2); m.KeepPointProj();
+        var r = Reader(m);
+        r.LoadPntSour(); r.LoadNode(); r.LoadKeepInscr(1); r.VertexLoadKeep(1); r.PointProjLoad();
+        Assert.Equal(new[] { 1, 2, 1, 2, 1, 1 }, new[] { r.kPntSource, r.kNodeTopo, r.kPntPlus, r.kVert, r.PointProjCount, r.kProjInput });
+        Assert.Equal(new object[] { "S1", 3.0, 5, "N2", 14.0, 9.0, 1, 20, "V2", 22.0, "D1", 12.0, 13 },
+            new object[] { r.nameSour[1], r.zSour[1], r.nSour2[1], r.nameNode[2], r.yNode[2], r.yPntInscr[1], r.PointHorVerFlags[1],
+                r.nVert[2], r.nameVert[2], r.zVert[2], r.nameProj[1], r.zProj[1], r.nProj2[1] });
+        m.xPntInscr[1] = 99; m.InscriptionFin(2);
+        r.InscriptionFin(1);
+        Assert.Equal(new[] { 1.0, 99.0 }, new[] { (double)r.FinalPointCount, r.xPntInscr[1] });
+
+        // files only other parts write: design nodes, added inscriptions, final points
+        Write(m.fnodeProj, bw => { bw.Write(2); bw.Write(1.0); bw.Write(2.0); bw.Write(3.0); bw.Write(4.0); });
+        Write(m.fAddInscr, bw => { bw.Write(1); bw.Write("Txt"); bw.Write(5.0); bw.Write(6.0); bw.Write(1); bw.Write(3); bw.Write(7); });
+        Write(m.fpointFinal, bw =>
+        {
+            bw.Write(1); for (int i = 0; i < 6; i++) bw.Write(1.0 * i);
+            for (int i = 0; i <= 1; i++) { bw.Write("F" + i); bw.Write(1.0); bw.Write(2.0); bw.Write(3.0 + i); bw.Write(i); bw.Write(2 * i); }
+        });
+        r.NodeProjLoad(); r.AddInscrLoad(); r.PointLoadFin();
+        Assert.Equal(new object[] { 2, 4.0, 1, "Txt", 6.0, 3, 7, 1, "F1", 4.0, 2, 5.0 },
+            new object[] { r.kNodeProj, r.yNodeProj[2], r.kAddInscript, r.sAddInscr[1], r.yAddInscr[1], r.nInsCol[1], r.kProjInput,
+                r.FinalPointCount, r.namePntFin[1], r.FinalPointZ[1], r.nCode2Fin[1], r.MaxZ });
     }
 
     [Fact]
