@@ -360,6 +360,47 @@ public class CadastreTests
     }
 
     [Fact]
+    public void Job8_ProjectStore_TopologyDesignLinesItemsBorder()
+    {
+        var m = Temp();
+        m.kLineTopo = 2; m.kLineProj = 1; m.kTopoProj = 1; m.kItemCoord = 2; m.kBorder = 2; m.sArea = 7.5; m.arExter = 8.5;
+        for (int n = 1; n <= 2; n++)
+        {
+            m.radLine[n] = n; m.LineKey1[n] = 2 * n - 1; m.LineKey2[n] = 2 * n;
+            m.numSign[n] = n; m.numItem[n] = 3 * n; m.xItem[n] = n; m.yItem[n] = 4 * n; m.azItem[n] = 0.5 * n;
+        }
+        for (int i = 0; i <= 4; i++)
+        {
+            m.LineZ[i] = i; m.PikZ[i] = 10 * i; m.xLinProj[i] = 2 * i; m.yLinProj[i] = 20 * i;
+            m.xLinTopo[i] = 3 * i; m.yLinTopo[i] = 30 * i; m.xBorder[i] = 4 * i; m.yBorder[i] = 40 * i;
+        }
+        m.iLongProj[1] = 1; m.RadProj[1] = 5; m.xRadProj[1] = 6; m.yRadProj[1] = 7; m.LineStartIndex[1] = 1; m.LineEndIndex[1] = 3;
+        m.RadTopo[1] = 9; m.ProjectTopoKey1[1] = 1; m.ProjectTopoKey2[1] = 2;
+        m.KeepLineTopo(); m.KeepProjLine(); m.KeepTopoProj(); m.ItemLoadKeep(2); m.KeepLoadBorder(1);
+        var r = Reader(m);
+        r.LineTopoLoad(); r.LineProjLoad(); r.TopoProjLoad(); r.ItemLoadKeep(1); r.KeepLoadBorder(2);
+        Assert.Equal(new[] { 2, 1, 1, 2, 2 }, new[] { r.kLineTopo, r.kLineProj, r.kTopoProj, r.kItemCoord, r.kBorder });
+        Assert.Equal(new[] { 2.0, 3, 4, 4, 40, 6, 7, 3, 6, 60, 9, 2, 3, 60, 6, 8, 1, 7.5, 8.5, 80 },
+            new[] { r.radLine[2], r.LineKey1[2], r.LineKey2[2], r.LineZ[4], r.PikZ[4], r.xRadProj[1], r.yRadProj[1], r.LineEndIndex[1],
+                r.xLinProj[3], r.yLinProj[3], r.RadTopo[1], r.ProjectTopoKey2[1], r.xLinTopo[1], r.yLinTopo[2], r.numItem[2], r.yItem[2],
+                r.azItem[2], r.sArea, r.arExter, r.yBorder[2] });
+        m.sArea = 1.5; m.arExter = 2.5; m.KeepExter();
+        r.ExterLoad();
+        Assert.Equal(new[] { 1.5, 2.5 }, new[] { r.sArea, r.arExter });
+
+        // files only other parts write: dangles, final lines
+        Write(m.fileDangle, bw => { bw.Write(1); bw.Write(0.5); bw.Write(1); bw.Write(2); bw.Write(1.0); bw.Write(2.0); bw.Write(3.0); bw.Write(4.0); });
+        Write(m.flineFinal, bw =>
+        {
+            bw.Write(1); bw.Write(6); bw.Write(1); bw.Write(0.3); bw.Write(0.0); bw.Write(0.0); bw.Write(0.0); bw.Write(0.0);
+            bw.Write(1); bw.Write(2); bw.Write(1.0); bw.Write(2.0); bw.Write(3.0); bw.Write(4.0);
+        });
+        r.DangleLoad(); r.LineLoadFin();
+        Assert.Equal(new[] { 1, 2, 1, 6, 2 }, new[] { r.kDangle, r.IndexInside2[1], r.kLineFinal, r.nCodeFin[1], r.FinalIndex2[1] });
+        Assert.Equal(new[] { 0.5, 4.0, 0.3, 4.0 }, new[] { r.zParc[1], r.IntersectY[2], r.FinalWidths[1], r.FinalY[2] });
+    }
+
+    [Fact]
     public void Job9_UndoHistory_SnapshotReloadAndRemove()
     {
         var m = Temp();
