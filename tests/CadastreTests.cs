@@ -401,6 +401,38 @@ public class CadastreTests
     }
 
     [Fact]
+    public void Job8_ProjectStore_DesignSourceAndFinalParcels()
+    {
+        var m = Temp();
+        m.kPolyProj = 2; m.kPolySource = 1; m.kPoly = 1;
+        m.PolyKey1[1] = 1; m.PolyEnd[1] = 3; m.PolyKey1[2] = 4; m.PolyEnd[2] = 5;
+        m.nameSource[1] = "Src"; m.xLabSource[1] = 1; m.yLabSource[1] = 2; m.arCalcSource[1] = 3; m.arLegSource[1] = 4;
+        m.k1Source[1] = 1; m.k2Source[1] = 2;
+        m.namePolyFin[1] = "Fin"; m.FinalLabelX[1] = 5; m.FinalLabelY[1] = 6; m.arCalcFin[1] = 7; m.FinalPolyKey1[1] = 1; m.FinalEndIndex[1] = 2;
+        for (int i = 1; i <= 5; i++)
+        {
+            m.xPolProj[i] = i; m.yPolProj[i] = 10 * i; m.xSource[i] = 2 * i; m.ySource[i] = 20 * i; m.FinalPolyX[i] = 3 * i; m.FinalPolyY[i] = 30 * i;
+        }
+        m.KeepPolyProj(); m.LoadKeepSource(2); m.LoadKeepPoly(1, m.fpolyFinal + ".blk");
+        var r = Reader(m);
+        r.PolyProjLoad(); r.LoadKeepSource(1); r.LoadKeepPoly(3, m.fpolyFinal + ".blk");
+        Assert.Equal(new[] { 2, 4, 5, 3, 1, 2, 1, 2 },
+            new[] { r.kPolyProj, r.PolyKey1[2], r.PolyEnd[2], r.PolyPointCount[1], r.kPolySource, r.k2Source[1], r.kPoly, r.FinalEndIndex[1] });
+        Assert.Equal(new object[] { 5.0, 50.0, "Src", 4.0, 40.0, "Fin", 7.0, 60.0 },
+            new object[] { r.xPolProj[5], r.yPolProj[5], r.nameSource[1], r.arLegSource[1], r.ySource[2], r.namePolyFin[1], r.arCalcFin[1], r.FinalPolyY[2] });
+
+        // final parcels: written only by another part
+        Write(m.fpolyFinal, bw =>
+        {
+            bw.Write(1); bw.Write("F1"); bw.Write(1.0); bw.Write(2.0); bw.Write(3.0); bw.Write(4.0); bw.Write(5); bw.Write(1);
+            bw.Write(1); bw.Write(2); bw.Write(7.0); bw.Write(8.0); bw.Write(9.0); bw.Write(10.0);
+        });
+        r.PolyLoadFin();
+        Assert.Equal(new object[] { 1, "F1", 4.0, 5, 1, 2, 10.0 },
+            new object[] { r.kPolyFinal, r.namePolyFin[1], r.FinalPolyLegendArea[1], r.nSymbFin[1], r.HorVerFlags[1], r.FinalEndIndex[1], r.FinalPolyY[2] });
+    }
+
+    [Fact]
     public void Job9_UndoHistory_SnapshotReloadAndRemove()
     {
         var m = Temp();
