@@ -464,6 +464,62 @@ public class CadastreTests
     }
 
     [Fact]
+    public void Job9_UndoHistory_TopologyNodesPrevAndCancelledLines()
+    {
+        var m = Temp();
+        int k = 0;
+        Square(m, 1, "Big", 0, 0, 10, ref k);
+        Square(m, 2, "Small", 2, 2, 3, ref k);
+        m.kPoly = 2; m.kLineTopo = 1; m.radLine[1] = 4; m.LineKey1[1] = 1; m.LineKey2[1] = 2;
+        m.LineZ[1] = 1; m.PikZ[1] = 2; m.LineZ[2] = 3; m.PikZ[2] = 4;
+        m.kNodeTopo = 1; m.nameNode[1] = "N1"; m.xNode[1] = 5; m.yNode[1] = 6;
+        m.nAction = 0;
+        m.KeepActionZero();
+        // two actions each cancelling a line and a parcel, one adding a line
+        for (int a = 1; a <= 2; a++)
+        {
+            m.kLineCancel = 1; m.kLinCanc1[1] = 1; m.kLinCanc2[1] = a + 1; m.RadCanc[1] = a;
+            for (int i = 1; i <= a + 1; i++) { m.xLinCanc[i] = 10 * a + i; m.yLinCanc[i] = -i; }
+            m.KeepLineCancel(a);
+            m.kPolyCancel = 1; m.nameCanc[1] = "C" + a; m.xLabCanc[1] = a; m.yLabCanc[1] = 2 * a; m.aCalcCanc[1] = 3 * a; m.aLegCanc[1] = 4 * a;
+            m.KeepPolyCancel(a);
+        }
+        m.kLineNew = 1; m.kLinNew1[1] = 1; m.kLinNew2[1] = 2; m.RadNew[1] = 7; m.xLinNew[2] = 8; m.yLinNew[2] = 9;
+        m.KeepLineNew(1);
+
+        var r = Reader(m);
+        r.TopoActLoad(0); r.NodeActLoad(0); r.PolyActPrev(ref r.kPolyInside, 0);
+        Assert.Equal(new object[] { 1, 4.0, 2, 3.0, 4.0, 1, "N1", 6.0, 2, "Small", 5.0, 6, 1, 1, 1, 2 },
+            new object[] { r.kLineAct, r.radAct[1], r.kActLine2[1], r.xLineAct[2], r.yLineAct[2], r.kNodeAct, r.nameNodeAct[1], r.yNodeAct[1],
+                r.kPolyPrev, r.namePoly[2], r.LabelX[1], r.KeyValues1[2], r.kPolyInside[1], r.kInter, r.PolyIndex[1], r.indInter[1] });
+        r.LineCancelLoad(2); r.PolyCancelLoad(2); r.LineNewLoad(1);
+        Assert.Equal(new object[] { 1, 3, 23.0, "C2", 8.0, 1, 7.0, 9.0 },
+            new object[] { r.kLineCancel, r.kLinCanc2[1], r.xLinCanc[3], r.nameCanc[1], r.aLegCanc[1], r.kLineNew, r.RadNew[1], r.yLinNew[2] });
+        // the cancelled lines and parcels of all actions in one file, lines renumbered one after another
+        r.CancLineFin(2); r.CancPolyFin(2);
+        r.CancLineFinLoad(); r.CancPolyFinLoad();
+        Assert.Equal(new object[] { 2, 3, 5, 2.0, 11.0, 23.0, 2, "C1", "C2", 6.0 },
+            new object[] { r.kLineCancel, r.kLinCanc1[2], r.kLinCanc2[2], r.RadCanc[2], r.xLinCanc[1], r.xLinCanc[5],
+                r.kPolyCancel, r.nameCanc[1], r.nameCanc[2], r.aCalcCanc[2] });
+    }
+
+    [Fact]
+    public void Job9_KeepListing_CutsBeforeTheLastMark()
+    {
+        var m = Temp();
+        string[] rec = { "Open", "11 Move", "Add", "12 Move", "Del" };
+        Write(m.flistAction, bw => { foreach (var s in rec) bw.Write(s); });
+        m.KeepListing(new string[10], new int[10]);
+        var back = new System.Collections.Generic.List<string>();
+        using (var br = new BinaryReader(File.OpenRead(m.flistAction)))
+            while (br.BaseStream.Position < br.BaseStream.Length) back.Add(br.ReadString());
+        Assert.Equal(new[] { "Open", "11 Move", "Add" }, back);
+        m.KeepListing(new string[10], new int[10]);
+        using (var br = new BinaryReader(File.OpenRead(m.flistAction)))
+            Assert.Equal("0", br.ReadString());
+    }
+
+    [Fact]
     public void Job10_LineFinal_TakesTheNearSourceCodeElseCode1()
     {
         int[] cod1 = { 0, 5 }, long1 = new int[2], k11 = { 0, 1 }, k12 = { 0, 2 };
