@@ -541,6 +541,74 @@ public class CadastreTests
     }
 
     [Fact]
+    public void Job10_ParcelAndLineGeometry_FinalCodesNamesItemsParts()
+    {
+        var m = Temp();
+        int k = 0;
+        Square(m, 1, "P1", 0, 0, 10, ref k);
+        Square(m, 2, "P2", 10, 0, 10, ref k);
+        m.areaLeg[2] = 99;
+        CadastreFileStore.PolyFinal(2, m.namePoly, m.LabelX, m.LabelY, m.areaPol, m.areaLeg, m.KeyValues1, m.KeyValues2, m.PolyPointX, m.PolyPointY,
+            out m.kPolyFinal, m.namePolyFin, m.FinalLabelX, m.FinalLabelY, m.arCalcFin, m.FinalPolyLegendArea, m.nSymbFin,
+            m.FinalPolyKey1, m.FinalEndIndex, m.FinalPolyX, m.FinalPolyY);
+        Assert.Equal(new object[] { 2, "P2", 99.0, 6, 10, 20.0 },
+            new object[] { m.kPolyFinal, m.namePolyFin[2], m.FinalPolyLegendArea[2], m.FinalPolyKey1[2], m.FinalEndIndex[2], m.FinalPolyX[8] });
+
+        // topology lines without a code take the code of the nearest source line; a coded one keeps its own
+        int[] code = { 0, 5, 6 }, k1 = { 0, 1, 3 }, k2 = { 0, 2, 4 }, topo = { 0, 0, 0, 3 }, t1 = { 0, 1, 3, 5 }, t2 = { 0, 2, 4, 6 };
+        double[] rad = new double[4], x = { 0, 0, 10, 0, 10 }, y = { 0, 0, 0, 10, 10 };
+        double[] xt = { 0, 0, 10, 0, 10, 0, 10 }, yt = { 0, 9.9, 9.9, 0.1, 0.1, 5, 5 };
+        CadastreFileStore.SymbolTrans(2, code, rad, k1, k2, x, y, 3, topo, rad, t1, t2, xt, yt, 0.01);
+        Assert.Equal(new[] { 6, 5, 3 }, new[] { topo[1], topo[2], topo[3] });
+
+        // nodes on a point take its name, the others a new number or "no" and their index
+        string[] pn = { "A" }, nn = new string[3];
+        double[] px = { 1 }, py = { 1 }, nx = { 0, 5, 1.001 }, ny = { 0, 5, 1 };
+        int kNode = 2;
+        CadastreFileStore.NameNode(100, 0, pn, px, py, ref kNode, ref nn, ref nx, ref ny);
+        Assert.Equal(new[] { "101", "A" }, new[] { nn[1], nn[2] });
+        CadastreFileStore.NameActNode(0, pn, px, py, ref kNode, ref nn, ref nx, ref ny);
+        Assert.Equal(new[] { "no1", "A" }, new[] { nn[1], nn[2] });
+
+        // items inside a final parcel and away from its border are dropped
+        int kItem = 4;
+        int[] sign = { 0, 1, 2, 3, 4 }, item = { 0, 1, 2, 3, 4 };
+        double[] xi = { 0, 0.1, 5, 25, 9.95 }, yi = { 0, 5, 5, 25, 5 }, az = { 0, 1, 2, 3, 4 };
+        CadastreFileStore.LineItemOut(ref kItem, sign, item, xi, yi, az, 1, m.FinalPolyKey1, m.FinalEndIndex, m.FinalPolyX, m.FinalPolyY,
+            new double[20], new double[20]);
+        Assert.Equal(3, kItem);
+        Assert.Equal(new[] { 1, 3, 4 }, new[] { sign[1], sign[2], sign[3] });
+        Assert.Equal(new[] { 0.1, 25, 9.95, 4 }, new[] { xi[1], xi[2], xi[3], az[3] });
+
+        int kp = 2, kl = 1;
+        double[] xp = { 0, 1, 2 }, yp = { 0, 3, 4 }, xa = { 0, 5 }, ya = { 0, 6 }, xb = { 0, 7 }, yb = { 0, 8 };
+        int[] np = { 0, 9, 10 }, nw = { 0, 11 }, nc = { 0, 12 };
+        CadastreFileStore.KeepLoadParts(1, m.fPntLine, ref kp, xp, yp, np, ref kl, xa, ya, xb, yb, nw, nc);
+        double[] d = new double[20]; int[] n = new int[20];
+        kp = kl = 0;
+        CadastreFileStore.KeepLoadParts(2, m.fPntLine, ref kp, d, d, n, ref kl, d, d, d, d, n, n);
+        Assert.Equal(new[] { 2, 1, 12 }, new[] { kp, kl, n[1] });
+        Assert.Equal(8.0, d[1]);
+    }
+
+    [Fact]
+    public void Job10_LineItemCoor_ItemsEveryStepAlongTheLine()
+    {
+        var m = Temp();
+        Write(m.fitemLine, bw => { bw.Write("Dot"); bw.Write(0); bw.Write(0.0); bw.Write(0.0); bw.Write(10); bw.Write(4); bw.Write(0); });
+        int kItem;
+        int[] num = new int[50], itm = new int[50];
+        double[] xi = new double[50], yi = new double[50], az = new double[50];
+        // line code 21 is symbol 1, drawn with item 1 at density 5 (a step of one item width)
+        CadastreFileStore.LineItemCoor(m.fitemLine, new int[10], new int[10], new int[10], 1, new double[2], new[] { 0, 1 }, new[] { 0, 2 },
+            new[] { 0, 0, 100.0 }, new[] { 0, 0, 0.0 }, new[] { 0, 21 }, 1, new[] { 0, 1 }, new[] { 0, 1 }, new[] { 0, 21 }, new[] { 0, 5 },
+            out kItem, num, itm, xi, yi, az, new double[10], new double[10], new double[10], new double[10], 1, 0, 0, 0, 100, 1);
+        Assert.Equal(10, kItem);
+        Assert.Equal(new[] { 5.0, 15, 95, 0 }, new[] { xi[1], xi[2], xi[10], yi[10] });
+        Assert.Equal(new[] { 1, 1 }, new[] { num[10], itm[10] });
+    }
+
+    [Fact]
     public void Job11_PointSymbolLibrary_CopyReadsBack()
     {
         var m = Temp();
