@@ -625,6 +625,77 @@ public class CadastreTests
     }
 
     [Fact]
+    public void Job11_LineAndPolygonSymbolLibraries_DefaultLayoutKeptCopiedAndRead()
+    {
+        var m = Temp();
+        int kLine, kPoly;
+        m.LineDescription(out kLine, m.sSymbLine);
+        CadastreFileStore.LineSymbCoord(10, 20, 100, 200, kLine, 25, ref m.x1Line, ref m.y1Line, ref m.x2Line, ref m.y2Line, ref m.xDescr, ref m.yDescr,
+            ref m.x1Dens, ref m.y1Dens, ref m.x1Sign, ref m.y1Sign, ref m.x2Sign, ref m.y2Sign, ref m.n1Sign, ref m.n2Sign, ref m.iStyle1, ref m.iStyle2,
+            ref m.iWidth1, ref m.iWidth2, ref m.nColLine, ref m.nItem, ref m.itemLoc, ref m.nBaseSymb, ref m.sInscr, ref m.hInscr, ref m.iColInscr, ref m.iDensity);
+        CadastreFileStore.LineSymbolKeep(m.fsymbLine, kLine, 25, m.sSymbLine, m.x1Line, m.y1Line, m.x2Line, m.y2Line, m.xDescr, m.yDescr,
+            m.x1Dens, m.y1Dens, m.x1Sign, m.y1Sign, m.x2Sign, m.y2Sign, m.n1Sign, m.n2Sign, m.iStyle1, m.iStyle2, m.iWidth1, m.iWidth2,
+            m.nColLine, m.nItem, m.itemLoc, m.nBaseSymb, m.sInscr, m.hInscr, m.iColInscr, m.iDensity);
+        m.LineSymbolCopy(m.fsymbLine, m.fsymbLine + ".copy");
+        var r = Temp();
+        int hLine;
+        CadastreFileStore.LineSymbolLoad(m.fsymbLine + ".copy", out kLine, out hLine, r.sSymbLine, r.x1Line, r.y1Line, r.x2Line, r.y2Line, r.xDescr,
+            r.yDescr, r.x1Dens, r.y1Dens, r.x1Sign, r.y1Sign, r.x2Sign, r.y2Sign, r.n1Sign, r.n2Sign, r.iStyle1, r.iStyle2, r.iWidth1, r.iWidth2,
+            r.nColLine, r.nItem, r.itemLoc, r.nBaseSymb, r.sInscr, r.hInscr, r.iColInscr, r.iDensity);
+        Assert.Equal(new object[] { 8, 25, "User description", 10, 70, 100, 8, 7, 2, 3, 1, "abcd", 2.0 },
+            new object[] { kLine, hLine, r.sSymbLine[8], r.x1Line[3], r.y1Line[3], r.x2Line[3], r.n2Sign[8], r.iStyle1[7], r.iWidth2[7],
+                r.iStyle1[8], r.iStyle2[8], r.sInscr[8], r.hInscr[8] });
+
+        CadastreFileStore.PolyDescription(out kPoly, m.sPolySymb, m.npSign1, m.npItem, m.npSign2, m.nBackCol, m.npTxtCol, m.hpFont, m.spInscr, m.nOneSymb);
+        CadastreFileStore.PolySymbCoord(30, 20, kPoly, ref m.xpSign1, ref m.ypSign1, ref m.xpSymb, ref m.ypSymb, ref m.xpItem, ref m.ypItem,
+            ref m.xpDescr, ref m.ypDescr, ref m.xpSign2, ref m.ypSign2);
+        CadastreFileStore.PolySymbolKeep(m.fsymbPoly, kPoly, 20, m.sPolySymb, m.npSign1, m.xpSign1, m.ypSign1, m.xpSymb, m.ypSymb, m.npItem,
+            m.xpItem, m.ypItem, m.xpDescr, m.ypDescr, m.npSign2, m.xpSign2, m.ypSign2, m.nBackCol, m.nOneSymb);
+        m.PolySymbolCopy(m.fsymbPoly, m.fsymbPoly + ".copy");
+        int hPoly;
+        r.PolySymbolLoad(m.fsymbPoly + ".copy", out kPoly, out hPoly);
+        Assert.Equal(new object[] { 1, 20, "User's description", 1, 10, 30, 120, 275 },
+            new object[] { kPoly, hPoly, r.sPolySymb[1], r.npSign2[1], r.nBackCol[1], r.ypSymb[1], r.xpDescr[1], r.xpSign2[1] });
+    }
+
+    [Fact]
+    public void Job11_ItemAndPointLibraries_LastRecordDroppedCopiesRead()
+    {
+        var m = Temp();
+        // two items: a pixel item and a text item; the pixel files hold the library being edited
+        Action<BinaryWriter> items = bw =>
+        {
+            bw.Write("Dot"); bw.Write(0); bw.Write(0.0); bw.Write(0.0); bw.Write(6); bw.Write(4); bw.Write(1); bw.Write(1); bw.Write(2); bw.Write(3);
+            bw.Write("Txt"); bw.Write(1); bw.Write(0); bw.Write(5); bw.Write("T"); bw.Write(0.0); bw.Write(0.0); bw.Write(8); bw.Write(9);
+        };
+        Write(m.fLinePixel, items);
+        Write(m.fPolyPixel, items);
+        PointSymbolFile(m.fPointPixel);
+        int kL = 3, kP = 3, kS = 2;
+        CadastreFileStore.LastLineItem(ref kL, m.fitemLine, m.fLinePixel);
+        CadastreFileStore.PolyLastItem(ref kP, m.fitemPoly, m.fPolyPixel);
+        CadastreFileStore.LastDelete(m.PointSymbolFile, m.fPointPixel, ref kS);
+        CadastreFileStore.LineItemCopy(m.fitemLine, m.fitemLine + ".copy");
+        CadastreFileStore.PolyItemCopy(m.fitemPoly, m.fitemPoly + ".copy");
+        Assert.Equal(new[] { 2, 2, 1 }, new[] { kL, kP, kS });
+        int iLong, iWid, iHei, kPix, mClr;
+        string sTxt;
+        int[] ix = new int[5], iy = new int[5], col = new int[5];
+        CadastreFileStore.SelItemLine(m.fitemLine + ".copy", 1, out iLong, out iWid, out iHei, out kPix, ix, iy, col, out sTxt, out mClr);
+        Assert.Equal(new[] { 0, 6, 4, 1, 3 }, new[] { iLong, iWid, iHei, kPix, col[1] });
+        CadastreFileStore.SelItemPoly(m.fitemPoly + ".copy", 2, out iLong, out iWid, out iHei, out kPix, ix, iy, col, out sTxt, out mClr);
+        Assert.Equal(new object[] { 1, 8, 9, 5, "T" }, new object[] { iLong, iWid, iHei, mClr, sTxt });
+        CadastreFileStore.PointSymbLoad(m.PointSymbolFile, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
+        Assert.Equal(new[] { 1, 7 }, new[] { m.kSymbPnt, m.numbUser[1] });
+
+        // the last one deleted removes the library
+        kL = 1;
+        CadastreFileStore.LastLineItem(ref kL, m.fitemLine, m.fLinePixel);
+        Assert.Equal(0, kL);
+        Assert.False(File.Exists(m.fitemLine));
+    }
+
+    [Fact]
     public void Job12_ContoursInput_KeepsEveryContour()
     {
         var m = Temp();
