@@ -571,4 +571,34 @@ public class MiningTests
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }
+
+    [Fact]
+    public void CopiedFaults_TriangleFilletAndMinutesSecondsSplit()
+    {
+        // 3-4-5 triangle on the base (0,0)-(3,0): the point (3,4) lies 5 from the first end, 4 from the second
+        MiningGeometry.LinearResect(1, 0, 0, 3, 0, 5, 4, out double xp, out double yp);
+        Assert.Equal(3.0, xp, 6); Assert.Equal(4.0, yp, 6);
+
+        double[] xa = new double[3000], ya = new double[3000], xt = new double[10], yt = new double[10];
+        // crossing lines, given in either direction: the longer parts are kept and rounded off at the corner
+        foreach (var l in new[] { new double[] { 100, 120, 100, 95, 95, 100, 120, 100 }, new double[] { 100, 95, 100, 120, 120, 100, 95, 100 } })
+        {
+            MiningGeometry.Fillet(1, l[0], l[1], l[2], l[3], l[4], l[5], l[6], l[7], 0, 5, out double r, out double xc, out double yc,
+                out int kt, ref xa, ref ya, ref xt, ref yt);
+            Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
+            Assert.Equal(100.0, xt[0], 5); Assert.Equal(105.0, yt[0], 5); Assert.Equal(105.0, xt[2], 5); Assert.Equal(100.0, yt[2], 5);
+        }
+        // lines stopping short of the corner, both far ends 20 m away: the corner cut gets radius 5
+        MiningGeometry.Fillet(1, 100, 120, 100, 103, 103, 100, 120, 100, 0, 5, out double rc, out double xr, out double yr,
+            out int kc, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, rc, 6); Assert.Equal(105.0, xr, 5); Assert.Equal(105.0, yr, 5);
+        // one line runs past the corner, the other stops 3 m short; both far ends 20 m away
+        MiningGeometry.Fillet(1, 100, 95, 100, 120, 103, 100, 120, 100, 0, 5, out rc, out xr, out yr, out kc, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, rc, 6); Assert.Equal(105.0, xr, 5); Assert.Equal(105.0, yr, 5); Assert.Equal(105.0, yt[0], 5);
+
+        // 45.3 is 45 deg 30 min
+        double rad = 0;
+        new MyClass().GradToRad(45.3, ref rad);
+        Assert.Equal(45.5 * 3.1415926 / 180, rad, 9);
+    }
 }

@@ -308,13 +308,13 @@ namespace MyMining
 				xx = xw - x2; yy = yw - y2;
 				dl31 = Math.Sqrt(xx*xx+yy*yy);
 				if(dl13 <= dl31) { x1 = xw; y1 = yw; }
-				if(dl13 > dl31) { x2 = xw; y2 = yw; }
+				if(dl13 > dl31) { x2 = x1; y2 = y1; x1 = xw; y1 = yw; } // the corner becomes the first end: the arc starts from x1, y1
 				xx = xw - x3; yy = yw - y3;
 				dl13 = Math.Sqrt(xx*xx+yy*yy);
 				xx = xw - x4; yy = yw - y4;
 				dl31 = Math.Sqrt(xx*xx+yy*yy);
 				if(dl13 <= dl31) { x3 = xw; y3 = yw; }
-				if(dl13 > dl31) { x4 = xw; y4 = yw; }
+				if(dl13 > dl31) { x4 = x3; y4 = y3; x3 = xw; y3 = yw; }
 			    x24 = x2 - x1; y24 = y2 - y1;
 				angdob = Math.Sqrt(x24*x24 + y24*y24); 
 				if(angdob < 0.001) return;
@@ -446,7 +446,7 @@ namespace MyMining
 		    x13 = xw - x4;
 			y13 = yw - y4;
 		    dl31 = Math.Sqrt(x13*x13 + y13*y13); // расстояние от вершины до точки 4
-		    if(dl24 < dl31) 
+		    if(dl24 <= dl31) 
 		    {
 		        addLen = dl24;
 		        x4 = xw + dl24*Math.Cos(ang12);
@@ -519,7 +519,7 @@ namespace MyMining
 		        bx1 = cx12 + addLen*Math.Cos(ang34); by1 = cy12 + addLen*Math.Sin(ang34);
 				nTw = 0;
 				TwoLine(cx1,cy1,cx12,cy12,cx2,cy2,bx1,by1,out xw,out yw, ref nTw);
-		        xRad = xw; yRad = yw;
+		        Rad = rdd; xRad = xw; yRad = yw;
 		        xt[0] = cx1; yt[0] = cy1;
 		        xt[2] = cx12; yt[2] = cy12;
 		        if(iLong == 0) 

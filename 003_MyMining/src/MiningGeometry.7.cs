@@ -483,7 +483,7 @@ namespace MyMining
 				offset = (b * b - a * a - c * c) / (2.0 * a);
 				dLine = a + offset;
 			}
-			dPerp = System.Math.Sqrt(b * b - offset * offset);
+			dPerp = System.Math.Sqrt(b * b - dLine * dLine);
 		}
 
 		public static void PhotoCorrect(int km, int[] nm, double[] xm, double[] ym, double xo, double yo, int kMet, int k, ref double[] x, ref double[] y, out int iCond)

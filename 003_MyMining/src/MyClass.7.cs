@@ -431,7 +431,7 @@ namespace MyMining
 
             nDeg = (int)grad;
 
-            B = 10000.0 * (grad - Convert.ToDouble(1.0 * nDeg));
+            B = Math.Round(10000.0 * (grad - Convert.ToDouble(1.0 * nDeg)), 6);
             nMin = (int)(Convert.ToDouble(0.01 * B));
             Min = B - 100.0 * nMin;
 
