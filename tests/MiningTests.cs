@@ -601,4 +601,81 @@ public class MiningTests
         new MyClass().GradToRad(45.3, ref rad);
         Assert.Equal(45.5 * 3.1415926 / 180, rad, 9);
     }
+
+    // one pattern record (SelItemLine / SelItemPoly / SelItemProf layout): a 3 x 3 block of pixels in colour c
+    static void WriteItem(string f, int c)
+    {
+        using (var bw = new BinaryWriter(File.Create(f)))
+        {
+            bw.Write("1"); bw.Write(0); bw.Write(0.0); bw.Write(0.0); bw.Write(3); bw.Write(3); bw.Write(9);
+            for (int i = 1; i <= 3; i++) for (int j = 1; j <= 3; j++) { bw.Write(i); bw.Write(j); bw.Write(c); }
+        }
+    }
+
+    // one point symbol record (SelSymbPnt layout): user number n, name, 5 x 5 cell, a 3 x 3 block in colour c
+    static void WritePointSymbol(BinaryWriter bw, int n, string name, int c)
+    {
+        bw.Write(n.ToString()); bw.Write(0); bw.Write(n); bw.Write(name); bw.Write(0.0); bw.Write(0.0); bw.Write(5); bw.Write(5); bw.Write(0);
+        bw.Write(9);
+        for (int i = 2; i <= 4; i++) for (int j = 2; j <= 4; j++) { bw.Write(i); bw.Write(j); bw.Write(c); }
+    }
+
+    static System.Drawing.Bitmap Paint(Action<System.Windows.Forms.PaintEventArgs> draw)
+    {
+        var bmp = new System.Drawing.Bitmap(600, 300);
+        using (var g = System.Drawing.Graphics.FromImage(bmp))
+        {
+            g.Clear(System.Drawing.Color.White);
+            draw(new System.Windows.Forms.PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, 600, 300)));
+        }
+        return bmp;
+    }
+
+    [Fact]
+    public void Legends_EachLibraryDrawsItsSymbolsInTheirCells()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mg" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass();
+            MiningGeometry.SetColour(m.brColor, m.pnColor);
+            int[] nRect = new int[100], ixp = new int[100], iyp = new int[100], nClr = new int[100];
+            double[] xRect = new double[100], yRect = new double[100];
+            int kRect, idx, idy;
+            // point symbols: user number 1 in red; cell 1 at (5, 15), symbol at (5 + idx / 2, 15 + (idy - 5) / 2 - 3)
+            using (var bw = new BinaryWriter(File.Create(dir + "/s.pnt"))) WritePointSymbol(bw, 1, "Red", 2);
+            m.PointSymbLoad(dir + "/s.pnt", out int kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
+            Assert.Equal(1, kSymbPnt);
+            m.RectCoord(600, 300, kSymbPnt, m.heiSymb, out kRect, nRect, xRect, yRect, out idx, out idy);
+            Assert.Equal(1, kRect);
+            var bmp = Paint(e => m.SymbPntDraw(e, dir + "/s.pnt", 1, nRect, xRect, yRect, idx, idy, kSymbPnt, m.numRec, m.numbUser,
+                ixp, iyp, nClr, m.brColor));
+            int xs = 5 + idx / 2 + 3, ys = 15 + (idy - 5) / 2 - 3 + 3;
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), bmp.GetPixel(xs, ys).ToArgb());
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(xs + 3, ys).ToArgb());
+
+            // line symbol: a solid green line from 5 + 35 to 5 + 115 across the middle of the cell
+            m.nBaseSymb[1] = 1; m.nColLine[1] = 3; m.iWidth1[1] = 1; m.iStyle1[1] = 1; m.nItem[1] = 0; m.n2Sign[1] = 1;
+            m.RectLineSign(600, 300, 1, 18, out kRect, nRect, xRect, yRect, out idx, out idy);
+            bmp = Paint(e => m.SymbLineDraw(e, dir + "/i.lin", kRect, nRect, xRect, yRect, idx, idy, 1, m.n2Sign, m.nBaseSymb,
+                m.nColLine, m.iWidth1, m.iWidth2, m.iStyle1, m.iStyle2, m.nItem, m.itemLoc, m.iDensity, nClr, ixp, iyp, m.brColor, m.pnColor));
+            Assert.Equal(System.Drawing.Color.Green.ToArgb(), bmp.GetPixel(80, 18 + idy / 2).ToArgb());
+
+            // polygon and profile symbols: a yellow background 25 wide at 5 + 40 with the blue item pattern in its middle
+            WriteItem(dir + "/i.pol", 4);
+            int[] sign2 = { 0, 1 }, back = { 0, 7 }, item = { 0, 1 }, one = { 0, 0 };
+            m.RectPolySign(600, 300, 1, 30, out kRect, nRect, xRect, yRect, out idx, out idy);
+            bmp = Paint(e => m.SymbPolyDraw(e, dir + "/i.pol", kRect, nRect, xRect, yRect, idx, idy, 1, sign2, back, item, one,
+                ixp, iyp, nClr, m.brColor, m.pnColor));
+            Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), bmp.GetPixel(47, 32).ToArgb());
+            Assert.Equal(System.Drawing.Color.Blue.ToArgb(), bmp.GetPixel(45 + 11 + 2, 30 + 13 + 2).ToArgb());
+            m.RectProfSign(600, 300, 1, 30, out kRect, nRect, xRect, yRect, out idx, out idy);
+            bmp = Paint(e => m.SymbProfDraw(e, dir + "/i.pol", kRect, nRect, xRect, yRect, idx, idy, 1, sign2, back, item,
+                new double[2], ixp, iyp, nClr, m.brColor, m.pnColor));
+            Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), bmp.GetPixel(47, 32).ToArgb());
+            Assert.Equal(System.Drawing.Color.Blue.ToArgb(), bmp.GetPixel(45 + 11 + 2, 30 + 13 + 2).ToArgb());
+        }
+        finally { Directory.Delete(dir, true); }
+    }
 }
