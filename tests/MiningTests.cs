@@ -678,4 +678,53 @@ public class MiningTests
         }
         finally { Directory.Delete(dir, true); }
     }
+
+    [Fact]
+    public void PatternEditor_ShapesOnA7x7GridGiveTheirPixels_PixelErased_GridDrawn()
+    {
+        int[] ixPix = new int[100], iyPix = new int[100];
+        double[] x1 = new double[100], y1 = new double[100], x2 = new double[100], y2 = new double[100];
+        MiningGeometry.GridCreate(1, 600, 600, 7, 7, 1, out int kx, ixPix, out int ky, iyPix, out int kPxy,
+            x1, y1, x2, y2, out int ix1, out int iy1, out int ix2, out int iy2, 600, 600);
+        double[] xCell = new double[3000], yCell = new double[3000], xe = new double[3000], ye = new double[3000], xr = new double[3000], yr = new double[3000];
+        int[] ixSqu = new int[3000], iySqu = new int[3000], nColor = new int[3000], numCol = new int[3000];
+        Func<int, string> picture = kCell =>
+        {
+            MiningGeometry.GridPixel(kCell, xCell, yCell, numCol, out int kPixel, ixSqu, iySqu, nColor, ix1, iy1);
+            var g = new char[7 * 8];
+            for (int i = 0; i < g.Length; i++) g[i] = i % 8 == 7 ? '/' : '.';
+            for (int i = 1; i <= kPixel; i++) g[8 * iySqu[i] + ixSqu[i]] = '#';
+            return new string(g);
+        };
+        int kc, ke, ic;
+        // one point: the pixel under it
+        MiningGeometry.GridPoint(kPxy, x1, y1, x2, y2, 0.5 * (ixPix[3] + ixPix[4]), 0.5 * (iyPix[2] + iyPix[3]), out kc, xCell, yCell);
+        Assert.Equal("......./..#..../......./......./......./......./......./", picture(kc));
+        MiningGeometry.GridEllipse(1, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal(".#####./.#...#./##...##/#.....#/##...##/.#...#./.#####./", picture(kc));
+        // the pixel pressed at the top of the ellipse is erased again
+        MiningGeometry.GridChange(ref kc, ref xCell, ref yCell, ref numCol, 0.5 * (ixPix[4] + ixPix[5]), 0.5 * (iyPix[1] + iyPix[2]), new int[3000], out ic);
+        Assert.True(ic > 0);
+        Assert.Equal(".##.##./.#...#./##...##/#.....#/##...##/.#...#./.#####./", picture(kc));
+        MiningGeometry.GridArc(1, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal(".###.../.#...../##...../#....../##...../.#...../.###.../", picture(kc));
+        MiningGeometry.GridTriangle(5, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal("#######/##...##/.#...#./.##.##./..#.#../..###../...#.../", picture(kc));
+        MiningGeometry.GridTriangle(8, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal("...#.../..###../..###../.#####./.#####./#######/#######/", picture(kc));
+        MiningGeometry.GridHexagon(2, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal("..###../.#####./#######/#######/#######/.#####./..###../", picture(kc));
+
+        // the grid: gray lines on the pixel borders, nothing inside a pixel
+        var bmp = new System.Drawing.Bitmap(600, 600);
+        using (var g = System.Drawing.Graphics.FromImage(bmp))
+        {
+            g.Clear(System.Drawing.Color.White);
+            MiningGeometry.GridDraw(new System.Windows.Forms.PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, 600, 600)), kx, ixPix, ky, iyPix);
+        }
+        Assert.Equal(System.Drawing.Color.Gray.ToArgb(), bmp.GetPixel(ixPix[3], iyPix[2] + 3).ToArgb());
+        Assert.Equal(System.Drawing.Color.Gray.ToArgb(), bmp.GetPixel(ixPix[3] + 3, iyPix[7]).ToArgb());
+        Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(ixPix[3] + 3, iyPix[2] + 3).ToArgb());
+        Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(ixPix[kx] + 3, iyPix[2] + 3).ToArgb());
+    }
 }
