@@ -727,4 +727,88 @@ public class MiningTests
         Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(ixPix[3] + 3, iyPix[2] + 3).ToArgb());
         Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(ixPix[kx] + 3, iyPix[2] + 3).ToArgb());
     }
+
+    [Fact]
+    public void PointSymbolLibrary_RenumberedCopiedAndLastDeleted()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mq" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            string fPix = dir + "/brpix.pnt", fSymb = dir + "/brsymb.pnt";
+            using (var bw = new BinaryWriter(File.Create(fPix)))
+            {
+                WritePointSymbol(bw, 1, "Red", 2);
+                WritePointSymbol(bw, 2, "Blue", 4);
+                bw.Write("3"); bw.Write(1); bw.Write(12); bw.Write(2); bw.Write("W"); bw.Write(3); bw.Write("Letter");
+                bw.Write(0.0); bw.Write(0.0); bw.Write(0); bw.Write(12);
+            }
+            // the second symbol gets user number 7 and a new name; the text symbol keeps its own
+            MiningGeometry.SymbolUpdate(fSymb, fPix, 3, 2, "", 0, 7, "Well");
+            MiningGeometry.SymbolSelect(fSymb, 2, out string sOrder, out string sUser, out string sDescript, out int iLong);
+            Assert.Equal(new[] { "2", "7", "Well" }, new[] { sOrder, sUser, sDescript });
+            Assert.Equal(0, iLong);
+            MiningGeometry.SymbolSelect(fSymb, 3, out sOrder, out sUser, out sDescript, out iLong);
+            Assert.Equal(new[] { "3", "3", "Letter" }, new[] { sOrder, sUser, sDescript });
+            Assert.Equal(1, iLong);
+
+            MiningGeometry.PointSymbolCopy(fSymb, dir + "/copy.pnt");
+            var m = new MyClass();
+            m.PointSymbLoad(dir + "/copy.pnt", out int kSymb, m.numRec, m.numbUser, m.heiSymb);
+            Assert.Equal(3, kSymb);
+            Assert.Equal(new[] { 1, 7, 3 }, new[] { m.numbUser[1], m.numbUser[2], m.numbUser[3] });
+            Assert.Equal(12, m.heiSymb[3]);
+            int[] ixp = new int[20], iyp = new int[20], nClr = new int[20];
+            MiningGeometry.SelSymbPnt(dir + "/copy.pnt", 7, kSymb, m.numRec, m.numbUser, out int il, out int iWid, out int iHei,
+                out string sDscr, out int kPix, ixp, iyp, nClr, out string sTxt, out int mClr);
+            Assert.Equal(9, kPix);
+            Assert.Equal(4, nClr[9]);
+
+            // the last symbol dropped: the library keeps the first two from the pixel file
+            int k = 3;
+            MiningGeometry.LastDelete(fSymb, fPix, ref k);
+            Assert.Equal(2, k);
+            m.PointSymbLoad(fSymb, out kSymb, m.numRec, m.numbUser, m.heiSymb);
+            Assert.Equal(2, kSymb);
+            Assert.Equal(2, m.numbUser[2]);
+            k = 1;
+            MiningGeometry.LastDelete(fSymb, fPix, ref k);
+            Assert.Equal(0, k);
+            Assert.False(File.Exists(fSymb));
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void LegendRows_ScrolledUpAndDownByOneRow()
+    {
+        var m = new MyClass();
+        int[] nRect = new int[20], hSymb = new int[20];
+        double[] xRect = new double[20], yRect = new double[20];
+        for (int i = 1; i <= 10; i++) hSymb[i] = 5;
+        // ten symbols, four a row: rows at 15, 45, 75
+        m.RectCoord(600, 300, 10, hSymb, out int kRect, nRect, xRect, yRect, out int idx, out int idy);
+        Assert.Equal(10, kRect);
+        Assert.Equal(new[] { 15.0, 15.0, 45.0, 75.0, 75.0 }, new[] { yRect[1], yRect[4], yRect[5], yRect[9], yRect[10] });
+        // a window 60 high: the rows move up by one row, then down again, then no more
+        MiningGeometry.UpSign(kRect, yRect, 60, out int iCond);
+        Assert.Equal(99, iCond);
+        Assert.Equal(new[] { -15.0, -15.0, 15.0, 45.0, 45.0 }, new[] { yRect[1], yRect[4], yRect[5], yRect[9], yRect[10] });
+        MiningGeometry.UpSign(kRect, yRect, 200, out iCond);
+        Assert.Equal(0, iCond);
+        MiningGeometry.DownSign(kRect, yRect, out iCond);
+        Assert.Equal(99, iCond);
+        Assert.Equal(new[] { 15.0, 15.0, 45.0, 75.0, 75.0 }, new[] { yRect[1], yRect[4], yRect[5], yRect[9], yRect[10] });
+        MiningGeometry.DownSign(kRect, yRect, out iCond);
+        Assert.Equal(0, iCond);
+        Assert.Equal(15.0, yRect[1]);
+        // the item table moves down a row while its first row is above 230
+        MiningGeometry.DownItem(kRect, yRect, out iCond);
+        Assert.Equal(99, iCond);
+        Assert.Equal(new[] { 45.0, 45.0, 75.0, 105.0, 105.0 }, new[] { yRect[1], yRect[4], yRect[5], yRect[9], yRect[10] });
+        for (int i = 1; i <= kRect; i++) yRect[i] += 200;
+        MiningGeometry.DownItem(kRect, yRect, out iCond);
+        Assert.Equal(0, iCond);
+        Assert.Equal(245.0, yRect[1]);
+    }
 }
