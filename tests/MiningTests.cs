@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using MyMining;
 using Xunit;
@@ -810,5 +811,70 @@ public class MiningTests
         MiningGeometry.DownItem(kRect, yRect, out iCond);
         Assert.Equal(0, iCond);
         Assert.Equal(245.0, yRect[1]);
+    }
+
+    [Fact]
+    public void ItemAndSymbolLibraries_LastItemDropped_Copied_PolygonAndProfileSymbolsKept()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mi" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            // pixel file of the editor with two items; the library keeps the first once the last is dropped
+            WriteItem(dir + "/one", 2);
+            byte[] one = File.ReadAllBytes(dir + "/one");
+            WriteItem(dir + "/pix", 4);
+            byte[] two = File.ReadAllBytes(dir + "/pix");
+            File.WriteAllBytes(dir + "/pix", one.Concat(two).ToArray());
+            var m = new MyClass();
+            int k = 2;
+            MiningGeometry.LastLineItem(ref k, dir + "/i.lin", dir + "/pix");
+            Assert.Equal(1, k);
+            Assert.Equal(one, File.ReadAllBytes(dir + "/i.lin"));
+            k = 2;
+            MiningGeometry.PolyLastItem(ref k, dir + "/i.pol", dir + "/pix");
+            Assert.Equal(1, k);
+            Assert.Equal(one, File.ReadAllBytes(dir + "/i.pol"));
+            k = 2;
+            m.ProfLastItem(ref k, dir + "/i.crs", dir + "/pix");
+            Assert.Equal(1, k);
+            Assert.Equal(one, File.ReadAllBytes(dir + "/i.crs"));
+            MiningGeometry.LineItemCopy(dir + "/pix", dir + "/c.lin");
+            Assert.Equal(File.ReadAllBytes(dir + "/pix"), File.ReadAllBytes(dir + "/c.lin"));
+            MiningGeometry.PolyItemCopy(dir + "/pix", dir + "/c.pol");
+            Assert.Equal(File.ReadAllBytes(dir + "/pix"), File.ReadAllBytes(dir + "/c.pol"));
+
+            // polygon symbols: the default description laid out in the table and kept
+            MiningGeometry.PolyDescription(out int kPoly, m.sPolySymb, m.npSign1, m.npItem, m.npSign2, m.nBackCol,
+                m.npTxtCol, m.hpFont, m.spInscr, m.nOneSymb);
+            Assert.Equal(1, kPoly);
+            MiningGeometry.PolySymbCoord(10, 30, kPoly, ref m.xpSign1, ref m.ypSign1, ref m.xpSymb, ref m.ypSymb, ref m.xpItem,
+                ref m.ypItem, ref m.xpDescr, ref m.ypDescr, ref m.xpSign2, ref m.ypSign2);
+            MiningGeometry.PolySymbolKeep(dir + "/s.pol", kPoly, 30, m.sPolySymb, m.npSign1, m.xpSign1, m.ypSign1, m.xpSymb, m.ypSymb,
+                m.npItem, m.xpItem, m.ypItem, m.xpDescr, m.ypDescr, m.npSign2, m.xpSign2, m.ypSign2, m.nBackCol, m.nOneSymb);
+            var r = new MyClass();
+            r.PolySymbolLoad(dir + "/s.pol", out int kLoad, out int hLoad);
+            Assert.Equal(1, kLoad); Assert.Equal(30, hLoad);
+            Assert.Equal("User's description", r.sPolySymb[1]);
+            Assert.Equal(10, r.nBackCol[1]); Assert.Equal(80, r.xpItem[1]); Assert.Equal(10, r.ypItem[1]);
+
+            // profile symbols: five defaults one under another; the second moved to the second column starts it
+            m.ProfDescription(out int kProf, m.sProfSymb, m.nprSign1, m.nprItem, m.nprSign2, m.nprBackCol, m.nprTxtCol,
+                m.hprFont, m.sprInscr, m.kOneProf);
+            Assert.Equal(5, kProf);
+            m.ProfSymbCoord(10, 30, kProf, ref m.xprSign1, ref m.yprSign1, ref m.xprSymb, ref m.yprSymb, ref m.xprItem,
+                ref m.yprItem, ref m.xprDescr, ref m.yprDescr, ref m.xprSign2, ref m.yprSign2);
+            Assert.Equal(130, m.yprSymb[5]);
+            m.xprSign1[2] = 400;
+            m.ChangeProfCoord(10, 30, kProf, ref m.xprSign1, ref m.yprSign1, ref m.xprSymb, ref m.yprSymb, ref m.xprItem,
+                ref m.yprItem, ref m.xprDescr, ref m.yprDescr, ref m.xprSign2, ref m.yprSign2);
+            Assert.Equal(new[] { 10, 10, 40, 70, 100 }, new[] { m.yprSign1[1], m.yprSign1[2], m.yprSign1[3], m.yprSign1[4], m.yprSign1[5] });
+            m.ProfSymbolKeep(kProf, dir + "/s.crs", 30);
+            int kp = 0;
+            r.ProfSymbolLoad(ref kp, dir + "/s.crs", out int hProf);
+            Assert.Equal(5, kp); Assert.Equal(30, hProf);
+            Assert.Equal(400, r.xprSign1[2]); Assert.Equal(97, r.nprSign2[3]); Assert.Equal(100, r.yprDescr[5]);
+        }
+        finally { Directory.Delete(dir, true); }
     }
 }
