@@ -716,6 +716,25 @@ public class MiningTests
         MiningGeometry.GridHexagon(2, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
         Assert.Equal("..###../.#####./#######/#######/#######/.#####./..###../", picture(kc));
 
+        // the composite shapes on a 9 x 9 grid: two concentric circles, a circle in a triangle
+        MiningGeometry.GridCreate(1, 600, 600, 9, 9, 1, out int kx9, ixPix, out int ky9, iyPix, out int kPxy9,
+            x1, y1, x2, y2, out ix1, out iy1, out ix2, out iy2, 600, 600);
+        double[] xd = new double[3000], yd = new double[3000];
+        Func<int, string> picture9 = kCell =>
+        {
+            MiningGeometry.GridPixel(kCell, xCell, yCell, numCol, out int kPixel, ixSqu, iySqu, nColor, ix1, iy1);
+            var g = new char[9 * 10];
+            for (int i = 0; i < g.Length; i++) g[i] = i % 10 == 9 ? '/' : '.';
+            for (int i = 1; i <= kPixel; i++) g[10 * iySqu[i] + ixSqu[i]] = '#';
+            return new string(g);
+        };
+        MiningGeometry.ConcentricCircle(kx9, ixPix, ky9, iyPix, kPxy9, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, xd, yd, out ic);
+        Assert.Equal("..#####../.##...##./.#.###.#./####.####/#.#...#.#/####.####/.#.###.#./.##...##./..#####../", picture9(kc));
+        MiningGeometry.TriangleCircle(kx9, ixPix, ky9, iyPix, kPxy9, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, xd, yd, out ic);
+        Assert.Equal("....#..../...###.../...#.#.../..##.##../..#####../.##...##./.##...##./#########/#########/", picture9(kc));
+        MiningGeometry.GridCreate(1, 600, 600, 7, 7, 1, out kx, ixPix, out ky, iyPix, out kPxy,
+            x1, y1, x2, y2, out ix1, out iy1, out ix2, out iy2, 600, 600);
+
         // the grid: gray lines on the pixel borders, nothing inside a pixel
         var bmp = new System.Drawing.Bitmap(600, 600);
         using (var g = System.Drawing.Graphics.FromImage(bmp))
@@ -876,5 +895,69 @@ public class MiningTests
             Assert.Equal(400, r.xprSign1[2]); Assert.Equal(97, r.nprSign2[3]); Assert.Equal(100, r.yprDescr[5]);
         }
         finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void LineConstructions_FoundLengthenedFilletedClosedAndPerpendiculars()
+    {
+        // line 1 (100,100)-(105,100), line 2 (110,95)-(110,105)
+        int[] k1 = { 0, 1, 3 }, k2 = { 0, 2, 4 };
+        double[] rd0 = new double[3], xr0 = new double[3], yr0 = new double[3];
+        double[] lx = { 0, 100, 105, 110, 110 }, ly = { 0, 100, 100, 95, 105 };
+        double[] xp = new double[20], yp = new double[20], xr = new double[20], yr = new double[20];
+        MiningGeometry.FindLine(109, 102, 2, ref k1, ref k2, ref rd0, ref xr0, ref yr0, ref lx, ref ly, out double rd, out double xrd,
+            out double yrd, out int kp, ref xp, ref yp, ref xr, ref yr, out double xs, out double ys, out double az, out int ind);
+        Assert.Equal(2, ind); Assert.Equal(1, kp); Assert.Equal(110.0, xs, 5); Assert.Equal(102.0, ys, 5); Assert.Equal(95.0, yp[0]);
+        MiningGeometry.FindEndLine(104, 101, 2, ref k1, ref k2, ref lx, ref ly, out kp, ref xp, ref yp, out ind, out int nInd);
+        Assert.Equal(1, ind); Assert.Equal(1, nInd); Assert.Equal(105.0, xp[nInd]);
+        // the end (105,100) of line 1 lengthened up to line 2
+        MiningGeometry.LengthenLine(104.5, 100.5, 2, ref k1, ref k2, ref rd0, ref xr0, ref yr0, ref lx, ref ly,
+            out rd, out xrd, out yrd, out kp, ref xp, ref yp, ref xr, ref yr, out xs, out ys);
+        Assert.Equal(1, kp); Assert.Equal(105.0, xp[0], 5); Assert.Equal(110.0, xs, 5); Assert.Equal(100.0, ys, 5);
+
+        // arc of radius 20 enclosing two circles of radius 5 (type 1), touching them from outside (type 2), too small
+        MiningGeometry.ArcTangent(1, 20, 5, 100, 100, 5, 120, 100, out double xA, out double yA, out double xh, out double yh,
+            out double xk, out double yk);
+        Assert.Equal(110.0, xA, 2); Assert.Equal(100 + Math.Sqrt(125), yA, 2); Assert.Equal(100 - 5 * 10 / 15.0, xh, 2);
+        MiningGeometry.ArcTangent(2, 20, 5, 100, 100, 5, 120, 100, out xA, out yA, out xh, out yh, out xk, out yk);
+        Assert.Equal(110.0, xA, 2); Assert.Equal(100 + Math.Sqrt(525), yA, 2);
+        MiningGeometry.ArcTangent(1, 10, 5, 100, 100, 5, 120, 100, out xA, out yA, out xh, out yh, out xk, out yk);
+        Assert.Equal(0.0, xA);
+        // arc 1 m from the corner along the bisector: radius 1/(sqrt2 - 1)
+        double[] xa = new double[3000], ya = new double[3000], xt = new double[3000], yt = new double[3000];
+        MiningGeometry.FilletBisect(100, 120, 100, 100, 120, 100, 100, 100, 1, out double r, out double xc, out double yc, out int kt,
+            ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(1 / (Math.Sqrt(2) - 1), r, 5); Assert.Equal(100 + r, xc, 5); Assert.Equal(100 + Math.Sqrt(0.5), xt[1], 5);
+
+        // the dead end of the road between y = 100 and y = 106 at x = 120: a turning circle of radius 6 on the axis,
+        // joined to both edges by arcs of radius 3 starting at their ends
+        MiningGeometry.BlindAlley(119, 103, 100, 100, 120, 100, 100, 106, 120, 106, 6, 3, out kt, ref xt, ref yt);
+        Assert.Equal(9, kt);
+        Assert.Equal(103.0, yt[2], 5);
+        // (the circle's centre is found in 1 mm steps)
+        Assert.Equal(9.0, Math.Sqrt((xt[2] - xt[0]) * (xt[2] - xt[0]) + (yt[2] - yt[0]) * (yt[2] - yt[0])), 2);
+        Assert.Equal(xt[2] + 6, xt[9], 5);
+        Assert.Equal(120.0, xt[3], 5); Assert.Equal(100.0, yt[3], 5); Assert.Equal(120.0, xt[6], 5); Assert.Equal(106.0, yt[6], 5);
+        Assert.Equal(3.0, Math.Sqrt((xt[5] - xt[0]) * (xt[5] - xt[0]) + (yt[5] - yt[0]) * (yt[5] - yt[0])), 5);
+        Assert.Equal(6.0, Math.Sqrt((xt[5] - xt[2]) * (xt[5] - xt[2]) + (yt[5] - yt[2]) * (yt[5] - yt[2])), 2);
+        // the alley wider than both radii: nothing
+        MiningGeometry.BlindAlley(119, 103, 100, 100, 120, 100, 100, 106, 120, 106, 3, 1, out kt, ref xt, ref yt);
+        Assert.Equal(-1, kt);
+
+        // base 100,100 -> 110,100; side 1 lies at the base azimuth + 90 deg; angles as DDDMMSS: 45 deg at both ends
+        MiningGeometry.Perpendicular(1, 100, 100, 110, 100, 4, 3, out double xq, out double yq);
+        Assert.Equal(104.0, xq, 5); Assert.Equal(103.0, yq, 5);
+        MiningGeometry.AngularResect(2, 100, 100, 110, 100, 450000, 450000, out xq, out yq);
+        Assert.Equal(105.0, xq, 5); Assert.Equal(95.0, yq, 5);
+        // parcel 20 x 10 divided from its bottom side: the perpendicular through the middle of the parcel,
+        // the first cut parallel to the side starts 0.1 m inside the left side
+        double[] xPar = new double[20], yPar = new double[20], xSel = new double[20], ySel = new double[20], dr = new double[20];
+        xPar[1] = 20; xPar[2] = 20; yPar[2] = 10; yPar[3] = 10; xSel[1] = 20;
+        int kSel = 1;
+        MiningGeometry.FirstPerpendicular(1, 0, 0, 4, ref xPar, ref yPar, ref kSel, ref xSel, ref ySel, 0, 0, 0,
+            out double xMove, out double yMove, out double xPoint, out double yPoint, out double azHor, out double azVer, ref xr, ref yr, ref dr);
+        Assert.Equal(10.0, xMove, 5); Assert.Equal(5.0, yMove, 5);
+        Assert.Equal(0.1, xPoint, 5); Assert.Equal(5.0, yPoint, 5);
+        Assert.Equal(1.0, Math.Cos(azHor), 6); Assert.Equal(Math.PI / 2, azVer, 6);
     }
 }
