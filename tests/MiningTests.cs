@@ -960,4 +960,51 @@ public class MiningTests
         Assert.Equal(0.1, xPoint, 5); Assert.Equal(5.0, yPoint, 5);
         Assert.Equal(1.0, Math.Cos(azHor), 6); Assert.Equal(Math.PI / 2, azVer, 6);
     }
+
+    // answers FormCreate's "Input Data" dialog from a timer: values typed into its boxes in order, Right chosen if asked,
+    // then the button pressed
+    static void AnswerInputData(string button, bool right, params string[] values)
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 300 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+            {
+                if (f.Text != "Input Data") continue;
+                timer.Stop();
+                int i = 0;
+                foreach (System.Windows.Forms.Control c in f.Controls)
+                {
+                    if (c is System.Windows.Forms.TextBox && i < values.Length) c.Text = values[i++];
+                    if (right && c is System.Windows.Forms.RadioButton rb && rb.Text == "Right") rb.Checked = true;
+                }
+                foreach (System.Windows.Forms.Control c in f.Controls)
+                    if (c is System.Windows.Forms.Button b && b.Text == button) b.PerformClick();
+                timer.Dispose();
+                return;
+            }
+        };
+        timer.Start();
+    }
+
+    [Fact]
+    public void InputDataDialog_AnswersOrCancelled_SelectedLineDrawnInGold()
+    {
+        AnswerInputData("Confirm", false, "12.5", "4");
+        MiningGeometry.FormCreate(3, out int iRadio, out double rRad, out double pRad, out string sForm, out string pForm, "", "");
+        Assert.Equal(12.5, rRad); Assert.Equal(4.0, pRad); Assert.Equal("12.5", sForm); Assert.Equal("4", pForm);
+        AnswerInputData("Confirm", true, "3");
+        MiningGeometry.FormCreate(2, out iRadio, out rRad, out pRad, out sForm, out pForm, "", "");
+        Assert.Equal(2, iRadio); Assert.Equal(3.0, rRad);
+        AnswerInputData("Cancel", false, "7");
+        MiningGeometry.FormCreate(1, out iRadio, out rRad, out pRad, out sForm, out pForm, "", "");
+        Assert.Equal(0.0, rRad); Assert.Equal("", sForm); Assert.Equal(0, iRadio);
+
+        // the selected line (0,0)-(10,0)-(10,5) at 10 pixels a metre from window point (50, 150)
+        double[] xs = { 0, 10, 10, 0 }, ys = { 0, 0, 5, 0 };
+        var bmp = Paint(e => MiningGeometry.DrawSelLine(e, 2, ref xs, ref ys, 10, 0, 0, 50, 150));
+        Assert.Equal(System.Drawing.Color.Gold.ToArgb(), bmp.GetPixel(100, 150).ToArgb());
+        Assert.Equal(System.Drawing.Color.Gold.ToArgb(), bmp.GetPixel(150, 125).ToArgb());
+        Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(100, 125).ToArgb());
+    }
 }
