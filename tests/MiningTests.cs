@@ -1007,4 +1007,88 @@ public class MiningTests
         Assert.Equal(System.Drawing.Color.Gold.ToArgb(), bmp.GetPixel(150, 125).ToArgb());
         Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(100, 125).ToArgb());
     }
+
+    [Fact]
+    public void ProjectFiles_ObservationsSelected_ContourLabelsPlaced_WorkFilesRemoved()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mw" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass { fileLine = dir + "/dtm.lin", fileAdd = dir + "/bradd.dat" };
+            // control A, B; station A sees P1 and B, station P1 sees A and C, station B only A
+            m.GeoCount = 2;
+            m.nameGeo[1] = "A"; m.GeoX[1] = 1000; m.GeoY[1] = 2000; m.GeoZ[1] = 100;
+            m.nameGeo[2] = "B"; m.GeoX[2] = 1100; m.GeoY[2] = 2000; m.GeoZ[2] = 101;
+            string[][] sets = { new[] { "A", "P1", "A", "B" }, new[] { "P1", "A", "P1", "C" }, new[] { "B", "A" } };
+            using (var bw = new BinaryWriter(File.Create(m.fileLine)))
+            {
+                bw.Write(sets.Length);
+                foreach (var set in sets)
+                {
+                    bw.Write(set.Length / 2);
+                    for (int i = 0; i < set.Length; i += 2)
+                    {
+                        bw.Write(set[i]); bw.Write(0.0); bw.Write(0.0); bw.Write(0.0);
+                        bw.Write(set[i + 1]); bw.Write(0.0); bw.Write(0.0); bw.Write(0.0);
+                        bw.Write(50.0 + i); bw.Write(1.0); bw.Write(90.0);
+                    }
+                }
+            }
+            // the lines to new points: A-P1 from the known station (with its coordinates), then P1-C (P1-A repeats A-P1)
+            m.SelectLine();
+            Assert.Equal(2, m.kLine);
+            using (var br = new BinaryReader(File.OpenRead(m.fileAdd)))
+            {
+                Assert.Equal("A", br.ReadString()); Assert.Equal(1000.0, br.ReadDouble()); Assert.Equal(2000.0, br.ReadDouble());
+                br.ReadDouble();
+                Assert.Equal("P1", br.ReadString());
+                for (int i = 0; i < 6; i++) br.ReadDouble();
+                Assert.Equal("P1", br.ReadString());
+                for (int i = 0; i < 3; i++) br.ReadDouble();
+                Assert.Equal("C", br.ReadString());
+                for (int i = 0; i < 3; i++) br.ReadDouble();
+                Assert.Equal(52.0, br.ReadDouble());
+                Assert.Equal(br.BaseStream.Length, br.BaseStream.Position + 16);
+            }
+
+            // contours every 1 m: the 10 m contour (a thick one, every 5 m) gets its label in the middle of the
+            // straight run of its label line, the 11 m contour keeps its own
+            string fCont = dir + "/fcont.lin";
+            using (var bw = new BinaryWriter(File.Create(fCont)))
+            {
+                bw.Write(1.0); bw.Write(2);
+                foreach (double h in new[] { 10.0, 11.0 })
+                {
+                    bw.Write(1); bw.Write(0.0); bw.Write(0.0); bw.Write(9.0); bw.Write(0.0);
+                    bw.Write(h); bw.Write(0.5); bw.Write(77.0); bw.Write(88.0); bw.Write(0); bw.Write(0);
+                    bw.Write(9); for (int i = 0; i <= 9; i++) { bw.Write((double)i); bw.Write(5.0); }
+                }
+            }
+            m.NewInscript(fCont, new double[20], new double[20], new double[20], new double[20]);
+            using (var br = new BinaryReader(File.OpenRead(fCont)))
+            {
+                Assert.Equal(1.0, br.ReadDouble()); Assert.Equal(2, br.ReadInt32());
+                var label = new double[2][];
+                for (int c = 0; c < 2; c++)
+                {
+                    int n1 = br.ReadInt32();
+                    for (int i = 0; i <= n1; i++) { br.ReadDouble(); br.ReadDouble(); }
+                    label[c] = new[] { br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
+                    br.ReadInt32(); br.ReadInt32();
+                    int n4 = br.ReadInt32();
+                    for (int i = 0; i <= n4; i++) { br.ReadDouble(); br.ReadDouble(); }
+                }
+                Assert.Equal(new[] { 10.0, 0.0, 3.0, 5.0 }, label[0]);
+                Assert.Equal(new[] { 11.0, 0.5, 77.0, 88.0 }, label[1]);
+            }
+
+            // the work files of a job go, the others stay
+            m.fileProcess = dir + "/fproc.pro"; m.finitInscr = dir + "/finitInscr.pnt"; m.finitBorder = dir + "/fInitBorder.lin";
+            foreach (var f in new[] { m.fileProcess, m.finitInscr, m.finitBorder }) File.WriteAllText(f, "x");
+            m.FilesRemove();
+            Assert.Equal(new[] { dir + "/bradd.dat", fCont }, Directory.GetFiles(dir).OrderBy(f => f).ToArray());
+        }
+        finally { Directory.Delete(dir, true); }
+    }
 }
