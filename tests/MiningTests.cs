@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using MyMining;
 using Xunit;
@@ -570,5 +571,524 @@ public class MiningTests
             Assert.Equal(1050.0, r.LineX[r.LineStart[2] + 1]);
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void CopiedFaults_TriangleFilletAndMinutesSecondsSplit()
+    {
+        // 3-4-5 triangle on the base (0,0)-(3,0): the point (3,4) lies 5 from the first end, 4 from the second
+        MiningGeometry.LinearResect(1, 0, 0, 3, 0, 5, 4, out double xp, out double yp);
+        Assert.Equal(3.0, xp, 6); Assert.Equal(4.0, yp, 6);
+
+        double[] xa = new double[3000], ya = new double[3000], xt = new double[10], yt = new double[10];
+        // crossing lines, given in either direction: the longer parts are kept and rounded off at the corner
+        foreach (var l in new[] { new double[] { 100, 120, 100, 95, 95, 100, 120, 100 }, new double[] { 100, 95, 100, 120, 120, 100, 95, 100 } })
+        {
+            MiningGeometry.Fillet(1, l[0], l[1], l[2], l[3], l[4], l[5], l[6], l[7], 0, 5, out double r, out double xc, out double yc,
+                out int kt, ref xa, ref ya, ref xt, ref yt);
+            Assert.Equal(5.0, r, 6); Assert.Equal(105.0, xc, 5); Assert.Equal(105.0, yc, 5);
+            Assert.Equal(100.0, xt[0], 5); Assert.Equal(105.0, yt[0], 5); Assert.Equal(105.0, xt[2], 5); Assert.Equal(100.0, yt[2], 5);
+        }
+        // lines stopping short of the corner, both far ends 20 m away: the corner cut gets radius 5
+        MiningGeometry.Fillet(1, 100, 120, 100, 103, 103, 100, 120, 100, 0, 5, out double rc, out double xr, out double yr,
+            out int kc, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, rc, 6); Assert.Equal(105.0, xr, 5); Assert.Equal(105.0, yr, 5);
+        // one line runs past the corner, the other stops 3 m short; both far ends 20 m away
+        MiningGeometry.Fillet(1, 100, 95, 100, 120, 103, 100, 120, 100, 0, 5, out rc, out xr, out yr, out kc, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(5.0, rc, 6); Assert.Equal(105.0, xr, 5); Assert.Equal(105.0, yr, 5); Assert.Equal(105.0, yt[0], 5);
+
+        // 45.3 is 45 deg 30 min
+        double rad = 0;
+        new MyClass().GradToRad(45.3, ref rad);
+        Assert.Equal(45.5 * 3.1415926 / 180, rad, 9);
+    }
+
+    // one pattern record (SelItemLine / SelItemPoly / SelItemProf layout): a 3 x 3 block of pixels in colour c
+    static void WriteItem(string f, int c)
+    {
+        using (var bw = new BinaryWriter(File.Create(f)))
+        {
+            bw.Write("1"); bw.Write(0); bw.Write(0.0); bw.Write(0.0); bw.Write(3); bw.Write(3); bw.Write(9);
+            for (int i = 1; i <= 3; i++) for (int j = 1; j <= 3; j++) { bw.Write(i); bw.Write(j); bw.Write(c); }
+        }
+    }
+
+    // one point symbol record (SelSymbPnt layout): user number n, name, 5 x 5 cell, a 3 x 3 block in colour c
+    static void WritePointSymbol(BinaryWriter bw, int n, string name, int c)
+    {
+        bw.Write(n.ToString()); bw.Write(0); bw.Write(n); bw.Write(name); bw.Write(0.0); bw.Write(0.0); bw.Write(5); bw.Write(5); bw.Write(0);
+        bw.Write(9);
+        for (int i = 2; i <= 4; i++) for (int j = 2; j <= 4; j++) { bw.Write(i); bw.Write(j); bw.Write(c); }
+    }
+
+    static System.Drawing.Bitmap Paint(Action<System.Windows.Forms.PaintEventArgs> draw)
+    {
+        var bmp = new System.Drawing.Bitmap(600, 300);
+        using (var g = System.Drawing.Graphics.FromImage(bmp))
+        {
+            g.Clear(System.Drawing.Color.White);
+            draw(new System.Windows.Forms.PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, 600, 300)));
+        }
+        return bmp;
+    }
+
+    [Fact]
+    public void Legends_EachLibraryDrawsItsSymbolsInTheirCells()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mg" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass();
+            MiningGeometry.SetColour(m.brColor, m.pnColor);
+            int[] nRect = new int[100], ixp = new int[100], iyp = new int[100], nClr = new int[100];
+            double[] xRect = new double[100], yRect = new double[100];
+            int kRect, idx, idy;
+            // point symbols: user number 1 in red; cell 1 at (5, 15), symbol at (5 + idx / 2, 15 + (idy - 5) / 2 - 3)
+            using (var bw = new BinaryWriter(File.Create(dir + "/s.pnt"))) WritePointSymbol(bw, 1, "Red", 2);
+            m.PointSymbLoad(dir + "/s.pnt", out int kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
+            Assert.Equal(1, kSymbPnt);
+            m.RectCoord(600, 300, kSymbPnt, m.heiSymb, out kRect, nRect, xRect, yRect, out idx, out idy);
+            Assert.Equal(1, kRect);
+            var bmp = Paint(e => m.SymbPntDraw(e, dir + "/s.pnt", 1, nRect, xRect, yRect, idx, idy, kSymbPnt, m.numRec, m.numbUser,
+                ixp, iyp, nClr, m.brColor));
+            int xs = 5 + idx / 2 + 3, ys = 15 + (idy - 5) / 2 - 3 + 3;
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), bmp.GetPixel(xs, ys).ToArgb());
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(xs + 3, ys).ToArgb());
+
+            // line symbol: a solid green line from 5 + 35 to 5 + 115 across the middle of the cell
+            m.nBaseSymb[1] = 1; m.nColLine[1] = 3; m.iWidth1[1] = 1; m.iStyle1[1] = 1; m.nItem[1] = 0; m.n2Sign[1] = 1;
+            m.RectLineSign(600, 300, 1, 18, out kRect, nRect, xRect, yRect, out idx, out idy);
+            bmp = Paint(e => m.SymbLineDraw(e, dir + "/i.lin", kRect, nRect, xRect, yRect, idx, idy, 1, m.n2Sign, m.nBaseSymb,
+                m.nColLine, m.iWidth1, m.iWidth2, m.iStyle1, m.iStyle2, m.nItem, m.itemLoc, m.iDensity, nClr, ixp, iyp, m.brColor, m.pnColor));
+            Assert.Equal(System.Drawing.Color.Green.ToArgb(), bmp.GetPixel(80, 18 + idy / 2).ToArgb());
+
+            // polygon and profile symbols: a yellow background 25 wide at 5 + 40 with the blue item pattern in its middle
+            WriteItem(dir + "/i.pol", 4);
+            int[] sign2 = { 0, 1 }, back = { 0, 7 }, item = { 0, 1 }, one = { 0, 0 };
+            m.RectPolySign(600, 300, 1, 30, out kRect, nRect, xRect, yRect, out idx, out idy);
+            bmp = Paint(e => m.SymbPolyDraw(e, dir + "/i.pol", kRect, nRect, xRect, yRect, idx, idy, 1, sign2, back, item, one,
+                ixp, iyp, nClr, m.brColor, m.pnColor));
+            Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), bmp.GetPixel(47, 32).ToArgb());
+            Assert.Equal(System.Drawing.Color.Blue.ToArgb(), bmp.GetPixel(45 + 11 + 2, 30 + 13 + 2).ToArgb());
+            m.RectProfSign(600, 300, 1, 30, out kRect, nRect, xRect, yRect, out idx, out idy);
+            bmp = Paint(e => m.SymbProfDraw(e, dir + "/i.pol", kRect, nRect, xRect, yRect, idx, idy, 1, sign2, back, item,
+                new double[2], ixp, iyp, nClr, m.brColor, m.pnColor));
+            Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), bmp.GetPixel(47, 32).ToArgb());
+            Assert.Equal(System.Drawing.Color.Blue.ToArgb(), bmp.GetPixel(45 + 11 + 2, 30 + 13 + 2).ToArgb());
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void PatternEditor_ShapesOnA7x7GridGiveTheirPixels_PixelErased_GridDrawn()
+    {
+        int[] ixPix = new int[100], iyPix = new int[100];
+        double[] x1 = new double[100], y1 = new double[100], x2 = new double[100], y2 = new double[100];
+        MiningGeometry.GridCreate(1, 600, 600, 7, 7, 1, out int kx, ixPix, out int ky, iyPix, out int kPxy,
+            x1, y1, x2, y2, out int ix1, out int iy1, out int ix2, out int iy2, 600, 600);
+        double[] xCell = new double[3000], yCell = new double[3000], xe = new double[3000], ye = new double[3000], xr = new double[3000], yr = new double[3000];
+        int[] ixSqu = new int[3000], iySqu = new int[3000], nColor = new int[3000], numCol = new int[3000];
+        Func<int, string> picture = kCell =>
+        {
+            MiningGeometry.GridPixel(kCell, xCell, yCell, numCol, out int kPixel, ixSqu, iySqu, nColor, ix1, iy1);
+            var g = new char[7 * 8];
+            for (int i = 0; i < g.Length; i++) g[i] = i % 8 == 7 ? '/' : '.';
+            for (int i = 1; i <= kPixel; i++) g[8 * iySqu[i] + ixSqu[i]] = '#';
+            return new string(g);
+        };
+        int kc, ke, ic;
+        // one point: the pixel under it
+        MiningGeometry.GridPoint(kPxy, x1, y1, x2, y2, 0.5 * (ixPix[3] + ixPix[4]), 0.5 * (iyPix[2] + iyPix[3]), out kc, xCell, yCell);
+        Assert.Equal("......./..#..../......./......./......./......./......./", picture(kc));
+        MiningGeometry.GridEllipse(1, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal(".#####./.#...#./##...##/#.....#/##...##/.#...#./.#####./", picture(kc));
+        // the pixel pressed at the top of the ellipse is erased again
+        MiningGeometry.GridChange(ref kc, ref xCell, ref yCell, ref numCol, 0.5 * (ixPix[4] + ixPix[5]), 0.5 * (iyPix[1] + iyPix[2]), new int[3000], out ic);
+        Assert.True(ic > 0);
+        Assert.Equal(".##.##./.#...#./##...##/#.....#/##...##/.#...#./.#####./", picture(kc));
+        MiningGeometry.GridArc(1, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal(".###.../.#...../##...../#....../##...../.#...../.###.../", picture(kc));
+        MiningGeometry.GridTriangle(5, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal("#######/##...##/.#...#./.##.##./..#.#../..###../...#.../", picture(kc));
+        MiningGeometry.GridTriangle(8, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal("...#.../..###../..###../.#####./.#####./#######/#######/", picture(kc));
+        MiningGeometry.GridHexagon(2, kx, ixPix, ky, iyPix, kPxy, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, out ic);
+        Assert.Equal("..###../.#####./#######/#######/#######/.#####./..###../", picture(kc));
+
+        // the composite shapes on a 9 x 9 grid: two concentric circles, a circle in a triangle
+        MiningGeometry.GridCreate(1, 600, 600, 9, 9, 1, out int kx9, ixPix, out int ky9, iyPix, out int kPxy9,
+            x1, y1, x2, y2, out ix1, out iy1, out ix2, out iy2, 600, 600);
+        double[] xd = new double[3000], yd = new double[3000];
+        Func<int, string> picture9 = kCell =>
+        {
+            MiningGeometry.GridPixel(kCell, xCell, yCell, numCol, out int kPixel, ixSqu, iySqu, nColor, ix1, iy1);
+            var g = new char[9 * 10];
+            for (int i = 0; i < g.Length; i++) g[i] = i % 10 == 9 ? '/' : '.';
+            for (int i = 1; i <= kPixel; i++) g[10 * iySqu[i] + ixSqu[i]] = '#';
+            return new string(g);
+        };
+        MiningGeometry.ConcentricCircle(kx9, ixPix, ky9, iyPix, kPxy9, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, xd, yd, out ic);
+        Assert.Equal("..#####../.##...##./.#.###.#./####.####/#.#...#.#/####.####/.#.###.#./.##...##./..#####../", picture9(kc));
+        MiningGeometry.TriangleCircle(kx9, ixPix, ky9, iyPix, kPxy9, x1, y1, x2, y2, out kc, xCell, yCell, out ke, xe, ye, xr, yr, xd, yd, out ic);
+        Assert.Equal("....#..../...###.../...#.#.../..##.##../..#####../.##...##./.##...##./#########/#########/", picture9(kc));
+        MiningGeometry.GridCreate(1, 600, 600, 7, 7, 1, out kx, ixPix, out ky, iyPix, out kPxy,
+            x1, y1, x2, y2, out ix1, out iy1, out ix2, out iy2, 600, 600);
+
+        // the grid: gray lines on the pixel borders, nothing inside a pixel
+        var bmp = new System.Drawing.Bitmap(600, 600);
+        using (var g = System.Drawing.Graphics.FromImage(bmp))
+        {
+            g.Clear(System.Drawing.Color.White);
+            MiningGeometry.GridDraw(new System.Windows.Forms.PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, 600, 600)), kx, ixPix, ky, iyPix);
+        }
+        Assert.Equal(System.Drawing.Color.Gray.ToArgb(), bmp.GetPixel(ixPix[3], iyPix[2] + 3).ToArgb());
+        Assert.Equal(System.Drawing.Color.Gray.ToArgb(), bmp.GetPixel(ixPix[3] + 3, iyPix[7]).ToArgb());
+        Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(ixPix[3] + 3, iyPix[2] + 3).ToArgb());
+        Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(ixPix[kx] + 3, iyPix[2] + 3).ToArgb());
+    }
+
+    [Fact]
+    public void PointSymbolLibrary_RenumberedCopiedAndLastDeleted()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mq" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            string fPix = dir + "/brpix.pnt", fSymb = dir + "/brsymb.pnt";
+            using (var bw = new BinaryWriter(File.Create(fPix)))
+            {
+                WritePointSymbol(bw, 1, "Red", 2);
+                WritePointSymbol(bw, 2, "Blue", 4);
+                bw.Write("3"); bw.Write(1); bw.Write(12); bw.Write(2); bw.Write("W"); bw.Write(3); bw.Write("Letter");
+                bw.Write(0.0); bw.Write(0.0); bw.Write(0); bw.Write(12);
+            }
+            // the second symbol gets user number 7 and a new name; the text symbol keeps its own
+            MiningGeometry.SymbolUpdate(fSymb, fPix, 3, 2, "", 0, 7, "Well");
+            MiningGeometry.SymbolSelect(fSymb, 2, out string sOrder, out string sUser, out string sDescript, out int iLong);
+            Assert.Equal(new[] { "2", "7", "Well" }, new[] { sOrder, sUser, sDescript });
+            Assert.Equal(0, iLong);
+            MiningGeometry.SymbolSelect(fSymb, 3, out sOrder, out sUser, out sDescript, out iLong);
+            Assert.Equal(new[] { "3", "3", "Letter" }, new[] { sOrder, sUser, sDescript });
+            Assert.Equal(1, iLong);
+
+            MiningGeometry.PointSymbolCopy(fSymb, dir + "/copy.pnt");
+            var m = new MyClass();
+            m.PointSymbLoad(dir + "/copy.pnt", out int kSymb, m.numRec, m.numbUser, m.heiSymb);
+            Assert.Equal(3, kSymb);
+            Assert.Equal(new[] { 1, 7, 3 }, new[] { m.numbUser[1], m.numbUser[2], m.numbUser[3] });
+            Assert.Equal(12, m.heiSymb[3]);
+            int[] ixp = new int[20], iyp = new int[20], nClr = new int[20];
+            MiningGeometry.SelSymbPnt(dir + "/copy.pnt", 7, kSymb, m.numRec, m.numbUser, out int il, out int iWid, out int iHei,
+                out string sDscr, out int kPix, ixp, iyp, nClr, out string sTxt, out int mClr);
+            Assert.Equal(9, kPix);
+            Assert.Equal(4, nClr[9]);
+
+            // the last symbol dropped: the library keeps the first two from the pixel file
+            int k = 3;
+            MiningGeometry.LastDelete(fSymb, fPix, ref k);
+            Assert.Equal(2, k);
+            m.PointSymbLoad(fSymb, out kSymb, m.numRec, m.numbUser, m.heiSymb);
+            Assert.Equal(2, kSymb);
+            Assert.Equal(2, m.numbUser[2]);
+            k = 1;
+            MiningGeometry.LastDelete(fSymb, fPix, ref k);
+            Assert.Equal(0, k);
+            Assert.False(File.Exists(fSymb));
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void LegendRows_ScrolledUpAndDownByOneRow()
+    {
+        var m = new MyClass();
+        int[] nRect = new int[20], hSymb = new int[20];
+        double[] xRect = new double[20], yRect = new double[20];
+        for (int i = 1; i <= 10; i++) hSymb[i] = 5;
+        // ten symbols, four a row: rows at 15, 45, 75
+        m.RectCoord(600, 300, 10, hSymb, out int kRect, nRect, xRect, yRect, out int idx, out int idy);
+        Assert.Equal(10, kRect);
+        Assert.Equal(new[] { 15.0, 15.0, 45.0, 75.0, 75.0 }, new[] { yRect[1], yRect[4], yRect[5], yRect[9], yRect[10] });
+        // a window 60 high: the rows move up by one row, then down again, then no more
+        MiningGeometry.UpSign(kRect, yRect, 60, out int iCond);
+        Assert.Equal(99, iCond);
+        Assert.Equal(new[] { -15.0, -15.0, 15.0, 45.0, 45.0 }, new[] { yRect[1], yRect[4], yRect[5], yRect[9], yRect[10] });
+        MiningGeometry.UpSign(kRect, yRect, 200, out iCond);
+        Assert.Equal(0, iCond);
+        MiningGeometry.DownSign(kRect, yRect, out iCond);
+        Assert.Equal(99, iCond);
+        Assert.Equal(new[] { 15.0, 15.0, 45.0, 75.0, 75.0 }, new[] { yRect[1], yRect[4], yRect[5], yRect[9], yRect[10] });
+        MiningGeometry.DownSign(kRect, yRect, out iCond);
+        Assert.Equal(0, iCond);
+        Assert.Equal(15.0, yRect[1]);
+        // the item table moves down a row while its first row is above 230
+        MiningGeometry.DownItem(kRect, yRect, out iCond);
+        Assert.Equal(99, iCond);
+        Assert.Equal(new[] { 45.0, 45.0, 75.0, 105.0, 105.0 }, new[] { yRect[1], yRect[4], yRect[5], yRect[9], yRect[10] });
+        for (int i = 1; i <= kRect; i++) yRect[i] += 200;
+        MiningGeometry.DownItem(kRect, yRect, out iCond);
+        Assert.Equal(0, iCond);
+        Assert.Equal(245.0, yRect[1]);
+    }
+
+    [Fact]
+    public void ItemAndSymbolLibraries_LastItemDropped_Copied_PolygonAndProfileSymbolsKept()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mi" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            // pixel file of the editor with two items; the library keeps the first once the last is dropped
+            WriteItem(dir + "/one", 2);
+            byte[] one = File.ReadAllBytes(dir + "/one");
+            WriteItem(dir + "/pix", 4);
+            byte[] two = File.ReadAllBytes(dir + "/pix");
+            File.WriteAllBytes(dir + "/pix", one.Concat(two).ToArray());
+            var m = new MyClass();
+            int k = 2;
+            MiningGeometry.LastLineItem(ref k, dir + "/i.lin", dir + "/pix");
+            Assert.Equal(1, k);
+            Assert.Equal(one, File.ReadAllBytes(dir + "/i.lin"));
+            k = 2;
+            MiningGeometry.PolyLastItem(ref k, dir + "/i.pol", dir + "/pix");
+            Assert.Equal(1, k);
+            Assert.Equal(one, File.ReadAllBytes(dir + "/i.pol"));
+            k = 2;
+            m.ProfLastItem(ref k, dir + "/i.crs", dir + "/pix");
+            Assert.Equal(1, k);
+            Assert.Equal(one, File.ReadAllBytes(dir + "/i.crs"));
+            MiningGeometry.LineItemCopy(dir + "/pix", dir + "/c.lin");
+            Assert.Equal(File.ReadAllBytes(dir + "/pix"), File.ReadAllBytes(dir + "/c.lin"));
+            MiningGeometry.PolyItemCopy(dir + "/pix", dir + "/c.pol");
+            Assert.Equal(File.ReadAllBytes(dir + "/pix"), File.ReadAllBytes(dir + "/c.pol"));
+
+            // polygon symbols: the default description laid out in the table and kept
+            MiningGeometry.PolyDescription(out int kPoly, m.sPolySymb, m.npSign1, m.npItem, m.npSign2, m.nBackCol,
+                m.npTxtCol, m.hpFont, m.spInscr, m.nOneSymb);
+            Assert.Equal(1, kPoly);
+            MiningGeometry.PolySymbCoord(10, 30, kPoly, ref m.xpSign1, ref m.ypSign1, ref m.xpSymb, ref m.ypSymb, ref m.xpItem,
+                ref m.ypItem, ref m.xpDescr, ref m.ypDescr, ref m.xpSign2, ref m.ypSign2);
+            MiningGeometry.PolySymbolKeep(dir + "/s.pol", kPoly, 30, m.sPolySymb, m.npSign1, m.xpSign1, m.ypSign1, m.xpSymb, m.ypSymb,
+                m.npItem, m.xpItem, m.ypItem, m.xpDescr, m.ypDescr, m.npSign2, m.xpSign2, m.ypSign2, m.nBackCol, m.nOneSymb);
+            var r = new MyClass();
+            r.PolySymbolLoad(dir + "/s.pol", out int kLoad, out int hLoad);
+            Assert.Equal(1, kLoad); Assert.Equal(30, hLoad);
+            Assert.Equal("User's description", r.sPolySymb[1]);
+            Assert.Equal(10, r.nBackCol[1]); Assert.Equal(80, r.xpItem[1]); Assert.Equal(10, r.ypItem[1]);
+
+            // profile symbols: five defaults one under another; the second moved to the second column starts it
+            m.ProfDescription(out int kProf, m.sProfSymb, m.nprSign1, m.nprItem, m.nprSign2, m.nprBackCol, m.nprTxtCol,
+                m.hprFont, m.sprInscr, m.kOneProf);
+            Assert.Equal(5, kProf);
+            m.ProfSymbCoord(10, 30, kProf, ref m.xprSign1, ref m.yprSign1, ref m.xprSymb, ref m.yprSymb, ref m.xprItem,
+                ref m.yprItem, ref m.xprDescr, ref m.yprDescr, ref m.xprSign2, ref m.yprSign2);
+            Assert.Equal(130, m.yprSymb[5]);
+            m.xprSign1[2] = 400;
+            m.ChangeProfCoord(10, 30, kProf, ref m.xprSign1, ref m.yprSign1, ref m.xprSymb, ref m.yprSymb, ref m.xprItem,
+                ref m.yprItem, ref m.xprDescr, ref m.yprDescr, ref m.xprSign2, ref m.yprSign2);
+            Assert.Equal(new[] { 10, 10, 40, 70, 100 }, new[] { m.yprSign1[1], m.yprSign1[2], m.yprSign1[3], m.yprSign1[4], m.yprSign1[5] });
+            m.ProfSymbolKeep(kProf, dir + "/s.crs", 30);
+            int kp = 0;
+            r.ProfSymbolLoad(ref kp, dir + "/s.crs", out int hProf);
+            Assert.Equal(5, kp); Assert.Equal(30, hProf);
+            Assert.Equal(400, r.xprSign1[2]); Assert.Equal(97, r.nprSign2[3]); Assert.Equal(100, r.yprDescr[5]);
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void LineConstructions_FoundLengthenedFilletedClosedAndPerpendiculars()
+    {
+        // line 1 (100,100)-(105,100), line 2 (110,95)-(110,105)
+        int[] k1 = { 0, 1, 3 }, k2 = { 0, 2, 4 };
+        double[] rd0 = new double[3], xr0 = new double[3], yr0 = new double[3];
+        double[] lx = { 0, 100, 105, 110, 110 }, ly = { 0, 100, 100, 95, 105 };
+        double[] xp = new double[20], yp = new double[20], xr = new double[20], yr = new double[20];
+        MiningGeometry.FindLine(109, 102, 2, ref k1, ref k2, ref rd0, ref xr0, ref yr0, ref lx, ref ly, out double rd, out double xrd,
+            out double yrd, out int kp, ref xp, ref yp, ref xr, ref yr, out double xs, out double ys, out double az, out int ind);
+        Assert.Equal(2, ind); Assert.Equal(1, kp); Assert.Equal(110.0, xs, 5); Assert.Equal(102.0, ys, 5); Assert.Equal(95.0, yp[0]);
+        MiningGeometry.FindEndLine(104, 101, 2, ref k1, ref k2, ref lx, ref ly, out kp, ref xp, ref yp, out ind, out int nInd);
+        Assert.Equal(1, ind); Assert.Equal(1, nInd); Assert.Equal(105.0, xp[nInd]);
+        // the end (105,100) of line 1 lengthened up to line 2
+        MiningGeometry.LengthenLine(104.5, 100.5, 2, ref k1, ref k2, ref rd0, ref xr0, ref yr0, ref lx, ref ly,
+            out rd, out xrd, out yrd, out kp, ref xp, ref yp, ref xr, ref yr, out xs, out ys);
+        Assert.Equal(1, kp); Assert.Equal(105.0, xp[0], 5); Assert.Equal(110.0, xs, 5); Assert.Equal(100.0, ys, 5);
+
+        // arc of radius 20 enclosing two circles of radius 5 (type 1), touching them from outside (type 2), too small
+        MiningGeometry.ArcTangent(1, 20, 5, 100, 100, 5, 120, 100, out double xA, out double yA, out double xh, out double yh,
+            out double xk, out double yk);
+        Assert.Equal(110.0, xA, 2); Assert.Equal(100 + Math.Sqrt(125), yA, 2); Assert.Equal(100 - 5 * 10 / 15.0, xh, 2);
+        MiningGeometry.ArcTangent(2, 20, 5, 100, 100, 5, 120, 100, out xA, out yA, out xh, out yh, out xk, out yk);
+        Assert.Equal(110.0, xA, 2); Assert.Equal(100 + Math.Sqrt(525), yA, 2);
+        MiningGeometry.ArcTangent(1, 10, 5, 100, 100, 5, 120, 100, out xA, out yA, out xh, out yh, out xk, out yk);
+        Assert.Equal(0.0, xA);
+        // arc 1 m from the corner along the bisector: radius 1/(sqrt2 - 1)
+        double[] xa = new double[3000], ya = new double[3000], xt = new double[3000], yt = new double[3000];
+        MiningGeometry.FilletBisect(100, 120, 100, 100, 120, 100, 100, 100, 1, out double r, out double xc, out double yc, out int kt,
+            ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(1 / (Math.Sqrt(2) - 1), r, 5); Assert.Equal(100 + r, xc, 5); Assert.Equal(100 + Math.Sqrt(0.5), xt[1], 5);
+
+        // the dead end of the road between y = 100 and y = 106 at x = 120: a turning circle of radius 6 on the axis,
+        // joined to both edges by arcs of radius 3 starting at their ends
+        MiningGeometry.BlindAlley(119, 103, 100, 100, 120, 100, 100, 106, 120, 106, 6, 3, out kt, ref xt, ref yt);
+        Assert.Equal(9, kt);
+        Assert.Equal(103.0, yt[2], 5);
+        // (the circle's centre is found in 1 mm steps)
+        Assert.Equal(9.0, Math.Sqrt((xt[2] - xt[0]) * (xt[2] - xt[0]) + (yt[2] - yt[0]) * (yt[2] - yt[0])), 2);
+        Assert.Equal(xt[2] + 6, xt[9], 5);
+        Assert.Equal(120.0, xt[3], 5); Assert.Equal(100.0, yt[3], 5); Assert.Equal(120.0, xt[6], 5); Assert.Equal(106.0, yt[6], 5);
+        Assert.Equal(3.0, Math.Sqrt((xt[5] - xt[0]) * (xt[5] - xt[0]) + (yt[5] - yt[0]) * (yt[5] - yt[0])), 5);
+        Assert.Equal(6.0, Math.Sqrt((xt[5] - xt[2]) * (xt[5] - xt[2]) + (yt[5] - yt[2]) * (yt[5] - yt[2])), 2);
+        // the alley wider than both radii: nothing
+        MiningGeometry.BlindAlley(119, 103, 100, 100, 120, 100, 100, 106, 120, 106, 3, 1, out kt, ref xt, ref yt);
+        Assert.Equal(-1, kt);
+
+        // base 100,100 -> 110,100; side 1 lies at the base azimuth + 90 deg; angles as DDDMMSS: 45 deg at both ends
+        MiningGeometry.Perpendicular(1, 100, 100, 110, 100, 4, 3, out double xq, out double yq);
+        Assert.Equal(104.0, xq, 5); Assert.Equal(103.0, yq, 5);
+        MiningGeometry.AngularResect(2, 100, 100, 110, 100, 450000, 450000, out xq, out yq);
+        Assert.Equal(105.0, xq, 5); Assert.Equal(95.0, yq, 5);
+        // parcel 20 x 10 divided from its bottom side: the perpendicular through the middle of the parcel,
+        // the first cut parallel to the side starts 0.1 m inside the left side
+        double[] xPar = new double[20], yPar = new double[20], xSel = new double[20], ySel = new double[20], dr = new double[20];
+        xPar[1] = 20; xPar[2] = 20; yPar[2] = 10; yPar[3] = 10; xSel[1] = 20;
+        int kSel = 1;
+        MiningGeometry.FirstPerpendicular(1, 0, 0, 4, ref xPar, ref yPar, ref kSel, ref xSel, ref ySel, 0, 0, 0,
+            out double xMove, out double yMove, out double xPoint, out double yPoint, out double azHor, out double azVer, ref xr, ref yr, ref dr);
+        Assert.Equal(10.0, xMove, 5); Assert.Equal(5.0, yMove, 5);
+        Assert.Equal(0.1, xPoint, 5); Assert.Equal(5.0, yPoint, 5);
+        Assert.Equal(1.0, Math.Cos(azHor), 6); Assert.Equal(Math.PI / 2, azVer, 6);
+    }
+
+    // answers FormCreate's "Input Data" dialog from a timer: values typed into its boxes in order, Right chosen if asked,
+    // then the button pressed
+    static void AnswerInputData(string button, bool right, params string[] values)
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 300 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+            {
+                if (f.Text != "Input Data") continue;
+                timer.Stop();
+                int i = 0;
+                foreach (System.Windows.Forms.Control c in f.Controls)
+                {
+                    if (c is System.Windows.Forms.TextBox && i < values.Length) c.Text = values[i++];
+                    if (right && c is System.Windows.Forms.RadioButton rb && rb.Text == "Right") rb.Checked = true;
+                }
+                foreach (System.Windows.Forms.Control c in f.Controls)
+                    if (c is System.Windows.Forms.Button b && b.Text == button) b.PerformClick();
+                timer.Dispose();
+                return;
+            }
+        };
+        timer.Start();
+    }
+
+    [Fact]
+    public void InputDataDialog_AnswersOrCancelled_SelectedLineDrawnInGold()
+    {
+        AnswerInputData("Confirm", false, "12.5", "4");
+        MiningGeometry.FormCreate(3, out int iRadio, out double rRad, out double pRad, out string sForm, out string pForm, "", "");
+        Assert.Equal(12.5, rRad); Assert.Equal(4.0, pRad); Assert.Equal("12.5", sForm); Assert.Equal("4", pForm);
+        AnswerInputData("Confirm", true, "3");
+        MiningGeometry.FormCreate(2, out iRadio, out rRad, out pRad, out sForm, out pForm, "", "");
+        Assert.Equal(2, iRadio); Assert.Equal(3.0, rRad);
+        AnswerInputData("Cancel", false, "7");
+        MiningGeometry.FormCreate(1, out iRadio, out rRad, out pRad, out sForm, out pForm, "", "");
+        Assert.Equal(0.0, rRad); Assert.Equal("", sForm); Assert.Equal(0, iRadio);
+
+        // the selected line (0,0)-(10,0)-(10,5) at 10 pixels a metre from window point (50, 150)
+        double[] xs = { 0, 10, 10, 0 }, ys = { 0, 0, 5, 0 };
+        var bmp = Paint(e => MiningGeometry.DrawSelLine(e, 2, ref xs, ref ys, 10, 0, 0, 50, 150));
+        Assert.Equal(System.Drawing.Color.Gold.ToArgb(), bmp.GetPixel(100, 150).ToArgb());
+        Assert.Equal(System.Drawing.Color.Gold.ToArgb(), bmp.GetPixel(150, 125).ToArgb());
+        Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(100, 125).ToArgb());
+    }
+
+    [Fact]
+    public void ProjectFiles_ObservationsSelected_ContourLabelsPlaced_WorkFilesRemoved()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mw" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass { fileLine = dir + "/dtm.lin", fileAdd = dir + "/bradd.dat" };
+            // control A, B; station A sees P1 and B, station P1 sees A and C, station B only A
+            m.GeoCount = 2;
+            m.nameGeo[1] = "A"; m.GeoX[1] = 1000; m.GeoY[1] = 2000; m.GeoZ[1] = 100;
+            m.nameGeo[2] = "B"; m.GeoX[2] = 1100; m.GeoY[2] = 2000; m.GeoZ[2] = 101;
+            string[][] sets = { new[] { "A", "P1", "A", "B" }, new[] { "P1", "A", "P1", "C" }, new[] { "B", "A" } };
+            using (var bw = new BinaryWriter(File.Create(m.fileLine)))
+            {
+                bw.Write(sets.Length);
+                foreach (var set in sets)
+                {
+                    bw.Write(set.Length / 2);
+                    for (int i = 0; i < set.Length; i += 2)
+                    {
+                        bw.Write(set[i]); bw.Write(0.0); bw.Write(0.0); bw.Write(0.0);
+                        bw.Write(set[i + 1]); bw.Write(0.0); bw.Write(0.0); bw.Write(0.0);
+                        bw.Write(50.0 + i); bw.Write(1.0); bw.Write(90.0);
+                    }
+                }
+            }
+            // the lines to new points: A-P1 from the known station (with its coordinates), then P1-C (P1-A repeats A-P1)
+            m.SelectLine();
+            Assert.Equal(2, m.kLine);
+            using (var br = new BinaryReader(File.OpenRead(m.fileAdd)))
+            {
+                Assert.Equal("A", br.ReadString()); Assert.Equal(1000.0, br.ReadDouble()); Assert.Equal(2000.0, br.ReadDouble());
+                br.ReadDouble();
+                Assert.Equal("P1", br.ReadString());
+                for (int i = 0; i < 6; i++) br.ReadDouble();
+                Assert.Equal("P1", br.ReadString());
+                for (int i = 0; i < 3; i++) br.ReadDouble();
+                Assert.Equal("C", br.ReadString());
+                for (int i = 0; i < 3; i++) br.ReadDouble();
+                Assert.Equal(52.0, br.ReadDouble());
+                Assert.Equal(br.BaseStream.Length, br.BaseStream.Position + 16);
+            }
+
+            // contours every 1 m: the 10 m contour (a thick one, every 5 m) gets its label in the middle of the
+            // straight run of its label line, the 11 m contour keeps its own
+            string fCont = dir + "/fcont.lin";
+            using (var bw = new BinaryWriter(File.Create(fCont)))
+            {
+                bw.Write(1.0); bw.Write(2);
+                foreach (double h in new[] { 10.0, 11.0 })
+                {
+                    bw.Write(1); bw.Write(0.0); bw.Write(0.0); bw.Write(9.0); bw.Write(0.0);
+                    bw.Write(h); bw.Write(0.5); bw.Write(77.0); bw.Write(88.0); bw.Write(0); bw.Write(0);
+                    bw.Write(9); for (int i = 0; i <= 9; i++) { bw.Write((double)i); bw.Write(5.0); }
+                }
+            }
+            m.NewInscript(fCont, new double[20], new double[20], new double[20], new double[20]);
+            using (var br = new BinaryReader(File.OpenRead(fCont)))
+            {
+                Assert.Equal(1.0, br.ReadDouble()); Assert.Equal(2, br.ReadInt32());
+                var label = new double[2][];
+                for (int c = 0; c < 2; c++)
+                {
+                    int n1 = br.ReadInt32();
+                    for (int i = 0; i <= n1; i++) { br.ReadDouble(); br.ReadDouble(); }
+                    label[c] = new[] { br.ReadDouble(), br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
+                    br.ReadInt32(); br.ReadInt32();
+                    int n4 = br.ReadInt32();
+                    for (int i = 0; i <= n4; i++) { br.ReadDouble(); br.ReadDouble(); }
+                }
+                Assert.Equal(new[] { 10.0, 0.0, 3.0, 5.0 }, label[0]);
+                Assert.Equal(new[] { 11.0, 0.5, 77.0, 88.0 }, label[1]);
+            }
+
+            // the work files of a job go, the others stay
+            m.fileProcess = dir + "/fproc.pro"; m.finitInscr = dir + "/finitInscr.pnt"; m.finitBorder = dir + "/fInitBorder.lin";
+            foreach (var f in new[] { m.fileProcess, m.finitInscr, m.finitBorder }) File.WriteAllText(f, "x");
+            m.FilesRemove();
+            Assert.Equal(new[] { dir + "/bradd.dat", fCont }, Directory.GetFiles(dir).OrderBy(f => f).ToArray());
+        }
+        finally { Directory.Delete(dir, true); }
     }
 }
