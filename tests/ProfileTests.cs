@@ -161,6 +161,9 @@ public class ProfileTests : IDisposable
         my.fWaterLevel = dir + "/fWater.lin";
         my.GeoFile700 = dir + "/f700Geo.geo";
         my.fProfLayer = dir + "/fprLayer.pol";
+        my.GeoFile750 = dir + "/f750Geo.geo"; my.PolyFile750 = dir + "/f750Poly.lin";
+        my.GeoFile900 = dir + "/f900Geo.geo"; my.f900Layer = dir + "/f900Layer.pol";
+        my.GeoCacheFile = dir + "/f800Geo.geo"; my.FullFile800 = dir + "/f800Full.lin";
         my.fArchLayer = dir + "/brarchlay.arh";
         return main;
     }
@@ -525,7 +528,7 @@ public class ProfileTests : IDisposable
         }
 
         // Job 3: the section archived (task 700), found again by number, and removed
-        view.ArchiveSection();
+        view.ArchiveSection(700);
         int kArch;
         my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
@@ -539,6 +542,19 @@ public class ProfileTests : IDisposable
                        out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
         Assert.Equal(kPoly, kSel);
         Assert.Equal(view.sName1, sw1);
+        // the same section in the 750, 800 and 900 sets: each replaces it, with its task and layers
+        foreach (int nSet in new[] { 750, 800, 900 })
+        {
+            view.ArchiveSection(nSet);
+            my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                             out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
+            Assert.Equal(new[] { 2, nSet }, new[] { kArch, my.nExter[1] });
+            my.SelArchProf(my.fArchLayer, 1, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+                           out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
+            Assert.Equal(new[] { kPoly, nSet }, new[] { kSel, nProc });
+            Assert.Equal(new[] { view.sName1, view.sName2 }, new[] { sw1, sw2 });
+            Assert.Equal(view.s2Soil, w2);
+        }
         my.indPol[1] = 1;
         my.DelArchProf(my.fArchLayer, my.fileAdd, 1, my.indPol, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2,
                        my.xWork2, my.yWork2);

@@ -23,6 +23,9 @@ namespace MyProfile
         private System.Windows.Forms.MenuItem menuArchive;
         private System.Windows.Forms.MenuItem menuArchWells;
         private System.Windows.Forms.MenuItem menuArchLayers;
+        private System.Windows.Forms.MenuItem menuArch750;
+        private System.Windows.Forms.MenuItem menuArch800;
+        private System.Windows.Forms.MenuItem menuArch900;
         private System.Windows.Forms.MenuItem menuArchNumbered;
         private System.Windows.Forms.MenuItem menuArchNodes;
         private System.Windows.Forms.MenuItem menuPoints;
@@ -85,6 +88,9 @@ namespace MyProfile
             this.menuArchive = new System.Windows.Forms.MenuItem();
             this.menuArchWells = new System.Windows.Forms.MenuItem();
             this.menuArchLayers = new System.Windows.Forms.MenuItem();
+            this.menuArch750 = new System.Windows.Forms.MenuItem();
+            this.menuArch800 = new System.Windows.Forms.MenuItem();
+            this.menuArch900 = new System.Windows.Forms.MenuItem();
             this.menuArchNumbered = new System.Windows.Forms.MenuItem();
             this.menuArchNodes = new System.Windows.Forms.MenuItem();
             this.menuPoints = new System.Windows.Forms.MenuItem();
@@ -135,17 +141,27 @@ namespace MyProfile
             this.menuArchive.Index = 2;
             this.menuArchive.Text = "Archive";
             this.menuArchive.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-                this.menuArchWells, this.menuArchLayers, this.menuArchNumbered, this.menuArchNodes});
+                this.menuArchWells, this.menuArchLayers, this.menuArch750, this.menuArch800, this.menuArch900,
+                this.menuArchNumbered, this.menuArchNodes});
             this.menuArchWells.Index = 0;
             this.menuArchWells.Text = "Wells";
             this.menuArchWells.Click += new System.EventHandler(this.ArchWells_Click);
             this.menuArchLayers.Index = 1;
-            this.menuArchLayers.Text = "Layer lines";
+            this.menuArchLayers.Text = "Layer lines (700)";
             this.menuArchLayers.Click += new System.EventHandler(this.ArchLayers_Click);
-            this.menuArchNumbered.Index = 2;
+            this.menuArch750.Index = 2;
+            this.menuArch750.Text = "Layer lines (750)";
+            this.menuArch750.Click += new System.EventHandler(this.Arch750_Click);
+            this.menuArch800.Index = 3;
+            this.menuArch800.Text = "Layer lines of nets (800)";
+            this.menuArch800.Click += new System.EventHandler(this.Arch800_Click);
+            this.menuArch900.Index = 4;
+            this.menuArch900.Text = "Layer lines (900)";
+            this.menuArch900.Click += new System.EventHandler(this.Arch900_Click);
+            this.menuArchNumbered.Index = 5;
             this.menuArchNumbered.Text = "Numbered layer lines (160)";
             this.menuArchNumbered.Click += new System.EventHandler(this.ArchNumbered_Click);
-            this.menuArchNodes.Index = 3;
+            this.menuArchNodes.Index = 6;
             this.menuArchNodes.Text = "Numbered layer lines (180)";
             this.menuArchNodes.Click += new System.EventHandler(this.ArchNodes_Click);
             // 
@@ -469,6 +485,21 @@ namespace MyProfile
         private void ArchLayers_Click(object sender, System.EventArgs e)
             {
             OpenArchives(700);
+            }
+
+        private void Arch750_Click(object sender, System.EventArgs e)
+            {
+            OpenArchives(750);
+            }
+
+        private void Arch800_Click(object sender, System.EventArgs e)
+            {
+            OpenArchives(800);
+            }
+
+        private void Arch900_Click(object sender, System.EventArgs e)
+            {
+            OpenArchives(900);
             }
 
         private void ArchNumbered_Click(object sender, System.EventArgs e)

@@ -16,6 +16,7 @@ namespace MyProfile
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.Button button2;
         private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.ComboBox comboBox1;
         private System.Windows.Forms.Panel panel7;
         private System.Windows.Forms.Panel panel8;
 
@@ -63,6 +64,7 @@ namespace MyProfile
             this.button1 = new System.Windows.Forms.Button();
             this.button2 = new System.Windows.Forms.Button();
             this.button3 = new System.Windows.Forms.Button();
+            this.comboBox1 = new System.Windows.Forms.ComboBox();
             this.panel7 = new System.Windows.Forms.Panel();
             this.panel8 = new System.Windows.Forms.Panel();
             this.SuspendLayout();
@@ -101,6 +103,16 @@ namespace MyProfile
             this.button3.UseVisualStyleBackColor = false;
             this.button3.Click += new System.EventHandler(this.Print_Click);
             // 
+            // comboBox1
+            // 
+            this.comboBox1.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBox1.Items.AddRange(new object[] { "Task 700", "Task 750", "Task 800", "Task 900" });
+            this.comboBox1.SelectedIndex = 0;
+            this.comboBox1.Location = new System.Drawing.Point(703, 600);
+            this.comboBox1.Name = "comboBox1";
+            this.comboBox1.Size = new System.Drawing.Size(120, 21);
+            this.comboBox1.TabIndex = 5;
+            // 
             // panel7
             // 
             this.panel7.BackColor = System.Drawing.Color.White;
@@ -118,7 +130,7 @@ namespace MyProfile
             this.panel8.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.panel8.Location = new System.Drawing.Point(703, 12);
             this.panel8.Name = "panel8";
-            this.panel8.Size = new System.Drawing.Size(304, 600);
+            this.panel8.Size = new System.Drawing.Size(304, 580);
             this.panel8.TabIndex = 2;
             this.panel8.Paint += new System.Windows.Forms.PaintEventHandler(this.panel8_Paint);
             // 
@@ -131,6 +143,7 @@ namespace MyProfile
             this.Controls.Add(this.panel8);
             this.Controls.Add(this.panel7);
             this.Controls.Add(this.button3);
+            this.Controls.Add(this.comboBox1);
             this.Controls.Add(this.button2);
             this.Controls.Add(this.button1);
             this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
@@ -259,29 +272,84 @@ namespace MyProfile
             Close();
             }
 
-        // Job 3: the section's wells (GeoFile700) and layers (fProfLayer) -> ForthArchive -> brarchlay.arh (task 700)
+        // Job 3: the section kept in the files of the set picked (task 700, 750, 800 or 900) and archived from them
+        // into brarchlay.arh by that set's method
         private void ArchiveSection_Click(object sender, System.EventArgs e)
             {
             if (kPoly == 0)
                 {
                 return;
                 }
-            ArchiveSection();
-            panel1.Text = sName1 + " - " + sName2 + ": archived (task 700)";
+            int nSet = int.Parse(comboBox1.Text.Substring(5));
+            ArchiveSection(nSet);
+            panel1.Text = sName1 + " - " + sName2 + ": archived (task " + nSet + ")";
             }
 
-        internal void ArchiveSection()
+        // 700: wells GeoFile700, layers fProfLayer -> ForthArchive; 750: GeoFile750, PolyFile750 -> SeventhArchive;
+        // 900: GeoFile900, f900Layer -> SixthArchive; 800: the two wells as a net (GeoCacheFile) with the ground line and
+        // layers (FullFile800) -> FifthArchive. The set's well files hold this section only.
+        internal void ArchiveSection(int nSet)
             {
-            if (File.Exists(mySub.GeoFile700))
+            if (nSet == 800)
                 {
-                File.Delete(mySub.GeoFile700);
+                string nameNet = sName1 + "-" + sName2;
+                if (File.Exists(mySub.GeoCacheFile))
+                    {
+                    File.Delete(mySub.GeoCacheFile);
+                    }
+                if (File.Exists(mySub.FullFile800))
+                    {
+                    File.Delete(mySub.FullFile800);
+                    }
+                int[] kFake1 = { 0, 1, k1Layer + 1 }, kFake2 = { 0, k1Layer, k1Layer + k2Layer }, nFake = new int[k1Layer + k2Layer + 1];
+                double[] hFake = new double[k1Layer + k2Layer + 1];
+                for (int i = 1; i <= k1Layer; i++)
+                    {
+                    nFake[i] = n1Layer[i]; hFake[i] = h1Layer[i];
+                    }
+                for (int i = 1; i <= k2Layer; i++)
+                    {
+                    nFake[k1Layer + i] = n2Layer[i]; hFake[k1Layer + i] = h2Layer[i];
+                    }
+                mySub.Keep800Geo(mySub.GeoCacheFile, mySub.fileAdd, nameNet, 2, new string[] { "", sName1, sName2 },
+                                 new double[] { 0, x1Well, x2Well }, new double[] { 0, y1Well, y2Well }, new double[] { 0, z1Well, z2Well },
+                                 new double[] { 0, s1Soil, s2Soil }, kFake1, kFake2, nFake, hFake, mySub.nWork2, mySub.zWork);
+                string[] nameProf = new string[kPntProf + 1];
+                for (int i = 1; i <= kPntProf; i++)
+                    {
+                    nameProf[i] = String.Format("{0}", i);
+                    }
+                mySub.Keep800Full(mySub.FullFile800, mySub.fileAdd, nameNet, kPntProf, nameProf, mySub.xPntProf, mySub.yPntProf, kPoly,
+                                  mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.DopFirstIndices, mySub.DopIndex2, mySub.xWork2,
+                                  mySub.yWork2);
+                mySub.FifthArchive();
                 }
-            mySub.KeepWellGeo(mySub.GeoFile700, sName1, x1Well, y1Well, z1Well, s1Soil, k1Layer, n1Layer, h1Layer);
-            mySub.KeepWellGeo(mySub.GeoFile700, sName2, x2Well, y2Well, z2Well, s2Soil, k2Layer, n2Layer, h2Layer);
-            mySub.KeepProfLayer(mySub.fProfLayer, sName1, sName2, ref kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.zAdd,
-                                ref mySub.DopFirstIndices, ref mySub.DopIndex2, mySub.xWork2, mySub.yWork2, mySub.kParc1,
-                                mySub.kParc2, mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.xAdd, mySub.yAdd);
-            mySub.ForthArchive();
+            else
+                {
+                string fGeo = nSet == 750 ? mySub.GeoFile750 : nSet == 900 ? mySub.GeoFile900 : mySub.GeoFile700;
+                string fLayer = nSet == 750 ? mySub.PolyFile750 : nSet == 900 ? mySub.f900Layer : mySub.fProfLayer;
+                if (File.Exists(fGeo))
+                    {
+                    File.Delete(fGeo);
+                    }
+                mySub.KeepWellGeo(fGeo, sName1, x1Well, y1Well, z1Well, s1Soil, k1Layer, n1Layer, h1Layer);
+                mySub.KeepWellGeo(fGeo, sName2, x2Well, y2Well, z2Well, s2Soil, k2Layer, n2Layer, h2Layer);
+                mySub.KeepProfLayer(fLayer, sName1, sName2, ref kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.zAdd,
+                                    ref mySub.DopFirstIndices, ref mySub.DopIndex2, mySub.xWork2, mySub.yWork2, mySub.kParc1,
+                                    mySub.kParc2, mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.xAdd, mySub.yAdd);
+                if (nSet == 750)
+                    {
+                    mySub.SeventhArchive();
+                    }
+                else if (nSet == 900)
+                    {
+                    mySub.SixthArchive();
+                    }
+                else
+                    {
+                    mySub.ForthArchive();
+                    }
+                }
             FormLoad();
             panel7.Invalidate();
             }
