@@ -734,4 +734,25 @@ public class ProfileTests : IDisposable
         Assert.Equal(800, my.nExter[4]);
         Assert.Equal(550.0, my.xNode[4]);
     }
+    // 004's own Fillet (it hides 001's): the radius of a cut corner, crossing lines drawn either way, equal far ends
+    [Fact]
+    public void Fillet_CornerCrossingAndEqualEnds()
+    {
+        double[] xa = new double[3000], ya = new double[3000], xt = new double[10], yt = new double[10];
+        double r, xc, yc;
+        int kt;
+        // the lines stop short of the corner (100,100): an arc of radius 5 centred at (105,105)
+        BorderPointMerger.Fillet(1, 100, 120, 100, 103, 103, 100, 120, 100, 0, 5, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(new[] { 5.0, 105, 105 }, new[] { r, Math.Round(xc, 5), Math.Round(yc, 5) });
+        // crossing lines, given in either direction: the longer parts are kept and rounded off at the corner
+        foreach (var l in new[] { new double[] { 100, 120, 100, 95, 95, 100, 120, 100 }, new double[] { 100, 95, 100, 120, 120, 100, 95, 100 } })
+        {
+            BorderPointMerger.Fillet(1, l[0], l[1], l[2], l[3], l[4], l[5], l[6], l[7], 0, 5, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
+            Assert.Equal(new[] { 5.0, 105, 105, 100, 105, 105, 100 }, new[] { r, Math.Round(xc, 5), Math.Round(yc, 5),
+                Math.Round(xt[0], 5), Math.Round(yt[0], 5), Math.Round(xt[2], 5), Math.Round(yt[2], 5) });
+        }
+        // one line runs past the corner, the other stops 3 m short; both far ends 20 m away
+        BorderPointMerger.Fillet(1, 100, 95, 100, 120, 103, 100, 120, 100, 0, 5, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(new[] { 5.0, 105, 105, 105 }, new[] { r, Math.Round(xc, 5), Math.Round(yc, 5), Math.Round(yt[0], 5) });
+    }
 }

@@ -355,7 +355,9 @@ namespace MyProfile
                 }
                 if (A1 > A2)
                 {
-                    x2 = xf1; y2 = yf1;
+                    // the corner becomes the first end, as the arc below starts from x1, y1
+                    x2 = x1; y2 = y1;
+                    x1 = xf1; y1 = yf1;
                 }
                 H = xf1 - x3; H1 = yf1 - y3;
                 A1 = Math.Sqrt(H * H + H1 * H1);
@@ -367,7 +369,8 @@ namespace MyProfile
                 }
                 if (A1 > A2)
                 {
-                    x4 = xf1; y4 = yf1;
+                    x4 = x3; y4 = y3;
+                    x3 = xf1; y3 = yf1;
                 }
 
                 H = x2 - x1; H1 = y2 - y1;
@@ -575,7 +578,7 @@ namespace MyProfile
             A1 = Math.Sqrt(H * H + H1 * H1);
             H = xf1 - x4; H1 = yf1 - y4;
             A2 = Math.Sqrt(H * H + H1 * H1);
-            if (A1 < A2)
+            if (A1 <= A2)    // equal ends must set r too
             {
                 r = A1;
                 x4 = xf1 + A1 * Math.Cos(B);
@@ -670,7 +673,7 @@ namespace MyProfile
                 yo2 = yB + r * Math.Sin(D); kk = 0;
                 TwoLine(xA, yA, xB, yB, xo1, yo1, xo2, yo2, out xf3, out yf3, ref kk);
 
-                xRad = xf3; yRad = yf3;
+                Rad = rdd; xRad = xf3; yRad = yf3;
                 xt[0] = xA; yt[0] = yA;
                 xt[2] = xB; yt[2] = yB;
                 if (iLong == 0)
