@@ -755,4 +755,21 @@ public class ProfileTests : IDisposable
         BorderPointMerger.Fillet(1, 100, 95, 100, 120, 103, 100, 120, 100, 0, 5, out r, out xc, out yc, out kt, ref xa, ref ya, ref xt, ref yt);
         Assert.Equal(new[] { 5.0, 105, 105, 105 }, new[] { r, Math.Round(xc, 5), Math.Round(yc, 5), Math.Round(yt[0], 5) });
     }
+    // 004's own LineDivide: a polyline cut at a node inside its first segment, one inside its last segment and its end
+    [Fact]
+    public void LineDivide_NodesInsideSegmentsAndAtTheEnd()
+    {
+        // (arrays a few places longer than used: LineDivide asks for room beyond the last index)
+        double[] rad = new double[9], x = new double[9], y = new double[9], xnd = new double[9], ynd = new double[9];
+        double[] rNew = new double[9], xn = new double[20], yn = new double[20];
+        int[] k1 = { 0, 1, 0, 0 }, k2 = { 0, 3, 0, 0 }, kn1 = new int[9], kn2 = new int[9], kn = new int[9];
+        x[2] = x[3] = 10; y[3] = 10;
+        xnd[1] = 5; xnd[2] = xnd[3] = 10; ynd[2] = 10; ynd[3] = 5;
+        int kNew;
+        BorderPointMerger.LineDivide(1, ref rad, ref k1, ref k2, ref x, ref y, 3, ref xnd, ref ynd, out kNew, ref rNew,
+                                     ref kn1, ref kn2, ref kn, ref xn, ref yn, 0.01);
+        // (0,0)-(5,0), (5,0)-(10,0)-(10,5), (10,5)-(10,10)
+        Assert.Equal(new[] { 3, 2, 3, 2 }, new[] { kNew, kn[1], kn[2], kn[3] });
+        Assert.Equal(new double[] { 5, 0, 10, 0, 10, 5, 10, 10 }, new[] { xn[3], yn[3], xn[4], yn[4], xn[5], yn[5], xn[7], yn[7] });
+    }
 }

@@ -191,11 +191,15 @@ namespace MyProfile
                             }
                         }
                     }
-                    // The line's end vertex is appended as a final split point unless the last
-                    // recorded point already lies within tol of it.
-                    h = x[w] - xTra[nn];
-                    hh = y[w] - yTra[nn];
-                    hr = Math.Sqrt(h * h + hh * hh);
+                    // The line's end vertex is appended as a final split point unless a
+                    // recorded point (not only the last) already lies within tol of it.
+                    hr = 9999999.9;
+                    for (int jm = 1; jm <= nn; jm++)
+                    {
+                        h = x[w] - xTra[jm];
+                        hh = y[w] - yTra[jm];
+                        hr = Math.Min(hr, Math.Sqrt(h * h + hh * hh));
+                    }
                     if (hr >= tol)
                     {
                         nn = nn + 1;
@@ -350,13 +354,15 @@ namespace MyProfile
                                 xn[ss] = xTra[jj - 1];
                                 yn[ss] = yTra[jj - 1];
 
-                                // Source vertices with indices strictly between the two recorded
-                                // segment indices are copied. For example, with ktr values 3 and
-                                // 6, vertices 4 and 5 are copied. A vertex within tol of the last
-                                // written point is skipped.
+                                // Source vertices from the first recorded segment index up to the
+                                // second are copied: a split point inside a segment carries the
+                                // index of the segment's end vertex, which comes next. For example,
+                                // with ktr values 3 and 6, vertices 3, 4 and 5 are copied. A vertex
+                                // within tol of the last written point (a split point on the vertex
+                                // itself) is skipped.
                                 if (kT > kk)
                                 {
-                                    for (int jk = kk + 1; jk < kT; jk++)
+                                    for (int jk = kk; jk < kT; jk++)
                                     {
                                         h = xn[ss] - x[jk];
                                         hh = yn[ss] - y[jk];
