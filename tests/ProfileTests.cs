@@ -772,4 +772,93 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 3, 2, 3, 2 }, new[] { kNew, kn[1], kn[2], kn[3] });
         Assert.Equal(new double[] { 5, 0, 10, 0, 10, 5, 10, 10 }, new[] { xn[3], yn[3], xn[4], yn[4], xn[5], yn[5], xn[7], yn[7] });
     }
+    // Job 10: the point and line symbol libraries and the pattern editor's item files: copied, loaded, the last
+    // symbol or item removed; a symbol's squares turned into grid pixels and drawn
+    [Fact]
+    public void SymbolLibraries_CopiedLoadedLastRemovedAndGridDrawn()
+    {
+        MyClass my = new MyClass();
+        string p1 = dir + "/brsymb.pnt", p2 = dir + "/pixel.pnt";
+        using (BinaryWriter w = new BinaryWriter(File.Create(p1)))
+        {
+            w.Write("1"); w.Write(0); w.Write(7); w.Write("Pole"); w.Write(0.0); w.Write(0.0); w.Write(5); w.Write(6);
+            w.Write(1); w.Write(1.0); w.Write(2.0); w.Write(3);                       // one square
+            w.Write(2); w.Write(1); w.Write(2); w.Write(3); w.Write(4); w.Write(5); w.Write(1);  // two pixels
+            w.Write("2"); w.Write(1); w.Write(9); w.Write(2); w.Write("T"); w.Write(8); w.Write("Text"); w.Write(0.0); w.Write(0.0); w.Write(1); w.Write(1);
+        }
+        BorderPointMerger.PointSymbolCopy(p1, p2);
+        Assert.Equal(File.ReadAllBytes(p1), File.ReadAllBytes(p2));
+        int kSymb, kSymb2, iLong;
+        string sOrder, sUser, sDescript;
+        BorderPointMerger.PointSymbLoad(p2, out kSymb, my.numRec, my.numbUser, my.heiSymb);
+        my.PointSymbLoad(p2, out kSymb2, my.nWork, my.nWork1, my.nWork2);
+        Assert.Equal(new[] { 2, 2, 7, 8, 6, 9, 8 }, new[] { kSymb, kSymb2, my.numbUser[1], my.numbUser[2], my.heiSymb[1], my.heiSymb[2], my.nWork1[2] });
+        BorderPointMerger.SymbolSelect(p2, 2, out sOrder, out sUser, out sDescript, out iLong);
+        Assert.Equal("2 8 Text 1", sOrder + " " + sUser + " " + sDescript + " " + iLong);
+        BorderPointMerger.LastDelete(p1, p2, ref kSymb);                            // p1 rebuilt from p2 without the last
+        BorderPointMerger.PointSymbLoad(p1, out kSymb2, my.numRec, my.numbUser, my.heiSymb);
+        Assert.Equal(new[] { 1, 1, 7 }, new[] { kSymb, kSymb2, my.numbUser[1] });
+
+        // item files (polygon and line patterns): the last of two records is dropped
+        byte[] first;
+        using (MemoryStream m = new MemoryStream())
+        using (BinaryWriter w = new BinaryWriter(m))
+        {
+            w.Write("1"); w.Write(0); w.Write(0.0); w.Write(0.0); w.Write(4); w.Write(4); w.Write(1); w.Write(2); w.Write(3); w.Write(5);
+            first = m.ToArray();
+            w.Write("2"); w.Write(1); w.Write(0); w.Write(4); w.Write("A"); w.Write(0.0); w.Write(0.0); w.Write(4); w.Write(4);
+            File.WriteAllBytes(dir + "/pixel.itm", m.ToArray());
+        }
+        int kPoly = 2, kLine = 2;
+        BorderPointMerger.PolyLastItem(ref kPoly, dir + "/poly.itm", dir + "/pixel.itm");
+        BorderPointMerger.LastLineItem(ref kLine, dir + "/line.itm", dir + "/pixel.itm");
+        Assert.Equal(new[] { 1, 1 }, new[] { kPoly, kLine });
+        Assert.Equal(first, File.ReadAllBytes(dir + "/poly.itm"));
+        Assert.Equal(first, File.ReadAllBytes(dir + "/line.itm"));
+
+        // line symbols: copied by MyClass, loaded by MyClass and BorderPointMerger
+        using (BinaryWriter w = new BinaryWriter(File.Create(dir + "/brsymb.lin")))
+        {
+            w.Write(1); w.Write(18); w.Write("Edge");
+            for (int i = 1; i <= 22; i++) w.Write(i);
+            w.Write("Ins"); w.Write(2.5); w.Write(23); w.Write(24);
+        }
+        my.LineSymbolCopy(dir + "/brsymb.lin", dir + "/copy.lin");
+        Assert.Equal(File.ReadAllBytes(dir + "/brsymb.lin"), File.ReadAllBytes(dir + "/copy.lin"));
+        MyClass other = new MyClass();
+        int kl, hl, kl2, hl2;
+        BorderPointMerger.LineSymbolLoad(dir + "/copy.lin", out kl, out hl, other.sSymbLine, other.x1Line, other.y1Line, other.x2Line,
+            other.y2Line, other.xDescr, other.yDescr, other.x1Dens, other.y1Dens, other.x1Sign, other.y1Sign, other.x2Sign, other.y2Sign,
+            other.n1Sign, other.n2Sign, other.iStyle1, other.iStyle2, other.iWidth1, other.iWidth2, other.nColLine, other.nItem,
+            other.itemLoc, other.nBaseSymb, other.sInscr, other.hInscr, other.iColInscr, other.iDensity);
+        Assert.Equal(new[] { 1, 18, 1, 14, 22, 24 }, new[] { kl, hl, other.x1Line[1], other.n2Sign[1], other.nBaseSymb[1], other.iDensity[1] });
+        Assert.Equal("Edge Ins 2.5", other.sSymbLine[1] + " " + other.sInscr[1] + " " + other.hInscr[1]);
+        other.LineSymbolLoad(dir + "/copy.lin", out kl2, out hl2, my.sSymbLine, my.x1Line, my.y1Line, my.x2Line,
+            my.y2Line, my.xDescr, my.yDescr, my.x1Dens, my.y1Dens, my.x1Sign, my.y1Sign, my.x2Sign, my.y2Sign,
+            my.n1Sign, my.n2Sign, my.iStyle1, my.iStyle2, my.iWidth1, my.iWidth2, my.nColLine, my.nItem,
+            my.itemLoc, my.nBaseSymb, my.sInscr, my.hInscr, my.iColInscr, my.iDensity);
+        Assert.Equal(new[] { 1, 18, 21, 23 }, new[] { kl2, hl2, my.itemLoc[1], my.iColInscr[1] });
+
+        // two 8-pixel squares of the pattern grid (origin 100, 50): grid pixels (1, 2) and (3, 0), drawn in their colours
+        double[] xs = new double[20], ys = new double[20];
+        int[] nc = new int[20], gx = new int[20], gy = new int[20], gc = new int[20];
+        int kSqu = 0, kPixel;
+        foreach (int[] q in new[] { new[] { 108, 66, 2 }, new[] { 124, 50, 3 } })
+        {
+            int[] cx = { 0, 0, 8, 8, 0 }, cy = { 0, 8, 8, 0, 0 };
+            for (int c = 0; c < 5; c++) { kSqu++; xs[kSqu] = q[0] + cx[c]; ys[kSqu] = q[1] + cy[c]; nc[kSqu] = q[2]; }
+        }
+        BorderPointMerger.GridPixel(kSqu, xs, ys, nc, out kPixel, gx, gy, gc, 100, 50);
+        Assert.Equal(new[] { 2, 1, 2, 2, 3, 0, 3 }, new[] { kPixel, gx[1], gy[1], gc[1], gx[2], gy[2], gc[2] });
+        BorderPointMerger.SetColour(my.brColor, my.pnColor);
+        using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(200, 100))
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+        {
+            g.Clear(System.Drawing.Color.White);
+            BorderPointMerger.DrawGrid(new PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, 200, 100)), kSqu, xs, ys, nc, my.brColor);
+            Assert.Equal(my.brColor[2].Color.ToArgb(), bmp.GetPixel(112, 70).ToArgb());
+            Assert.Equal(my.brColor[3].Color.ToArgb(), bmp.GetPixel(128, 54).ToArgb());
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(112, 54).ToArgb());
+        }
+    }
 }
