@@ -113,51 +113,81 @@ public class GeneralDllDrawTests
         Assert.Equal(8, kTre);
     }
 
+    // 200 seeded random points (cm) in a 60 m square whose border runs through points 1-4 m
+    // apart, z = x + 2y; returns the last point index.
+    static int RandomPoints(int seed, double[] xPnt, double[] yPnt, double[] zPnt, double[] xB, double[] yB, out int kB)
+    {
+        double[] cx = { 0.5, 60.5, 60.5, 0.5, 0.5 }, cy = { 0.7, 0.7, 60.7, 60.7, 0.7 };
+        var r = new Random(seed);
+        int k = -1;
+        for (int e = 0; e < 4; e++)
+            for (double t = 0; t < 59.99; t = t > 59.5 - 4 ? 60 : t + 1 + 3 * r.NextDouble())
+            {
+                k++;
+                xB[k] = xPnt[k] = Math.Round(cx[e] + (cx[e + 1] - cx[e]) * t / 60, 2);
+                yB[k] = yPnt[k] = Math.Round(cy[e] + (cy[e + 1] - cy[e]) * t / 60, 2);
+            }
+        xB[k + 1] = xB[0]; yB[k + 1] = yB[0];
+        kB = k + 1;
+        while (k < 199)
+        {
+            k++;
+            xPnt[k] = Math.Round(0.5 + 60 * r.NextDouble(), 2);
+            yPnt[k] = Math.Round(0.7 + 60 * r.NextDouble(), 2);
+        }
+        for (int i = 0; i <= k; i++) zPnt[i] = xPnt[i] + 2 * yPnt[i];
+        return k;
+    }
+
+    // Every spot of that square lies in exactly one triangle.
+    static void CoversOnce(int seed, int kTre, double[] xTre, double[] yTre)
+    {
+        for (double sx = 0.6237; sx < 60.5; sx += 0.5)
+            for (double sy = 0.8351; sy < 60.7; sy += 0.5)
+            {
+                int n = 0;
+                for (int t = 1; t + 3 <= kTre; t += 4)
+                {
+                    double d1 = (xTre[t + 1] - xTre[t]) * (sy - yTre[t]) - (yTre[t + 1] - yTre[t]) * (sx - xTre[t]);
+                    double d2 = (xTre[t + 2] - xTre[t + 1]) * (sy - yTre[t + 1]) - (yTre[t + 2] - yTre[t + 1]) * (sx - xTre[t + 1]);
+                    double d3 = (xTre[t] - xTre[t + 2]) * (sy - yTre[t + 2]) - (yTre[t] - yTre[t + 2]) * (sx - xTre[t + 2]);
+                    if ((d1 >= 0 && d2 >= 0 && d3 >= 0) || (d1 <= 0 && d2 <= 0 && d3 <= 0))
+                        n++;
+                }
+                Assert.True(n == 1, string.Format("set {0}: ({1}, {2}) in {3} triangles", seed, sx, sy, n));
+            }
+    }
+
     [Fact]
     public void Tin_DeloneCoversRandomPointsOnce()
     {
-        // 200 seeded random points (cm) in a 60 m square whose border runs through points 1-4 m
-        // apart, z = x + 2y. Set 120: cells with two holes, passes with several polygons; set 5: a
-        // vertical cut whose front reaches the end of its gap.
+        // Set 120: cells with two holes, passes with several polygons; set 5: a vertical cut whose
+        // front reaches the end of its gap.
         foreach (int seed in new[] { 120, 5 })
         {
             double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
-            double[] cx = { 0.5, 60.5, 60.5, 0.5, 0.5 }, cy = { 0.7, 0.7, 60.7, 60.7, 0.7 };
-            var r = new Random(seed);
-            int k = -1, kTre;
-            for (int e = 0; e < 4; e++)
-                for (double t = 0; t < 59.99; t = t > 59.5 - 4 ? 60 : t + 1 + 3 * r.NextDouble())
-                {
-                    k++;
-                    xB[k] = xPnt[k] = Math.Round(cx[e] + (cx[e + 1] - cx[e]) * t / 60, 2);
-                    yB[k] = yPnt[k] = Math.Round(cy[e] + (cy[e + 1] - cy[e]) * t / 60, 2);
-                }
-            xB[k + 1] = xB[0]; yB[k + 1] = yB[0];
-            int kB = k + 1;
-            while (k < 199)
-            {
-                k++;
-                xPnt[k] = Math.Round(0.5 + 60 * r.NextDouble(), 2);
-                yPnt[k] = Math.Round(0.7 + 60 * r.NextDouble(), 2);
-            }
-            for (int i = 0; i <= k; i++) zPnt[i] = xPnt[i] + 2 * yPnt[i];
+            int kB, kTre;
+            int k = RandomPoints(seed, xPnt, yPnt, zPnt, xB, yB, out kB);
             Delone(kB, xB, yB, k, xPnt, yPnt, zPnt, out kTre, xTre, yTre, zTre);
             CheckTin(kTre, xTre, yTre, zTre, 3600);
-            // Every spot of the square lies in exactly one triangle.
-            for (double sx = 0.6237; sx < 60.5; sx += 0.5)
-                for (double sy = 0.8351; sy < 60.7; sy += 0.5)
-                {
-                    int n = 0;
-                    for (int t = 1; t + 3 <= kTre; t += 4)
-                    {
-                        double d1 = (xTre[t + 1] - xTre[t]) * (sy - yTre[t]) - (yTre[t + 1] - yTre[t]) * (sx - xTre[t]);
-                        double d2 = (xTre[t + 2] - xTre[t + 1]) * (sy - yTre[t + 1]) - (yTre[t + 2] - yTre[t + 1]) * (sx - xTre[t + 1]);
-                        double d3 = (xTre[t] - xTre[t + 2]) * (sy - yTre[t + 2]) - (yTre[t] - yTre[t + 2]) * (sx - xTre[t + 2]);
-                        if ((d1 >= 0 && d2 >= 0 && d3 >= 0) || (d1 <= 0 && d2 <= 0 && d3 <= 0))
-                            n++;
-                    }
-                    Assert.True(n == 1, string.Format("set {0}: ({1}, {2}) in {3} triangles", seed, sx, sy, n));
-                }
+            CoversOnce(seed, kTre, xTre, yTre);
+        }
+    }
+
+    [Fact]
+    public void Tin_CreateCoversRandomPointsOnce()
+    {
+        // Sets 8 and 38: a square's front (SecondTre) must not lose a side, which left triangles
+        // at the top border unbuilt. (Points closer than 0.09 share a height in TinCreate, so the
+        // sets have none.)
+        foreach (int seed in new[] { 8, 38 })
+        {
+            double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
+            int kB;
+            int k = RandomPoints(seed, xPnt, yPnt, zPnt, xB, yB, out kB);
+            int kTre = Create(kB, xB, yB, k, xPnt, yPnt, zPnt, xTre, yTre, zTre);
+            CheckTin(kTre, xTre, yTre, zTre, 3600);
+            CoversOnce(seed, kTre, xTre, yTre);
         }
     }
 

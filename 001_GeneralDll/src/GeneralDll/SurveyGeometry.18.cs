@@ -846,7 +846,7 @@ namespace GeneralDll
                if(KK==0 || kk==0)break;
                if(kk>1)
                {
-                   for(k=1;k<kk;k++)ind[k]=k;
+                   for(k=1;k<=kk;k++)ind[k]=k;
                    for(k=1;k<kk;k++)
                    {
                        if(ind[k]!=0)
