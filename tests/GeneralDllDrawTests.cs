@@ -58,15 +58,16 @@ public class GeneralDllDrawTests
         Assert.Equal(areaAll, area, 3);
     }
 
+    // TinCreate of SurveyGeometry, or of a program's helper class that holds its own copy of it.
     static int Create(int kB, double[] xB, double[] yB, int kPnt, double[] xPnt, double[] yPnt, double[] zPnt,
-        double[] xTre, double[] yTre, double[] zTre)
+        double[] xTre, double[] yTre, double[] zTre, Type helper = null)
     {
-        int kSqu, kTre;
         string fa = Path.GetTempFileName();
-        SurveyGeometry.TinCreate(fa, kB, xB, yB, kPnt, I(), xPnt, yPnt, zPnt, out kSqu, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), out kTre, I(), xTre, yTre, zTre,
-            I(), D(), D(), D(), I(), I(), I(), D(), D(), D(), D(), D(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), D(), D(), 6000, new StatusBarPanel());
+        object[] a = { fa, kB, xB, yB, kPnt, I(), xPnt, yPnt, zPnt, 0, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), 0, I(), xTre, yTre, zTre,
+            I(), D(), D(), D(), I(), I(), I(), D(), D(), D(), D(), D(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), D(), D(), 6000, new StatusBarPanel() };
+        (helper ?? typeof(SurveyGeometry)).GetMethod("TinCreate").Invoke(null, a);
         File.Delete(fa);
-        return kTre;
+        return (int)a[21];
     }
 
     [Fact]
@@ -180,12 +181,14 @@ public class GeneralDllDrawTests
         // Sets 8 and 38: a square's front (SecondTre) must not lose a side, which left triangles
         // at the top border unbuilt. (Points closer than 0.09 share a height in TinCreate, so the
         // sets have none.)
+        // MiningGeometry and BorderPointMerger hold their own copies of TinCreate and SecondTre.
+        foreach (Type helper in new[] { typeof(SurveyGeometry), typeof(MyMining.MiningGeometry), typeof(MyProfile.BorderPointMerger) })
         foreach (int seed in new[] { 8, 38 })
         {
             double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
             int kB;
             int k = RandomPoints(seed, xPnt, yPnt, zPnt, xB, yB, out kB);
-            int kTre = Create(kB, xB, yB, k, xPnt, yPnt, zPnt, xTre, yTre, zTre);
+            int kTre = Create(kB, xB, yB, k, xPnt, yPnt, zPnt, xTre, yTre, zTre, helper);
             CheckTin(kTre, xTre, yTre, zTre, 3600);
             CoversOnce(seed, kTre, xTre, yTre);
         }

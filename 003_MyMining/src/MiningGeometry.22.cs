@@ -579,7 +579,7 @@ namespace MyMining
                 if (last == 0 || mNew == 0) break;
                 if (mNew > 1)
                 {
-                    for (i = 1; i < mNew; i++) ind[i] = i;
+                    for (i = 1; i <= mNew; i++) ind[i] = i;
                     for (i = 1; i < mNew; i++)
                     {
                         if (ind[i] == 0) continue;

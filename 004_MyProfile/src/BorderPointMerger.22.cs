@@ -423,7 +423,7 @@ namespace MyProfile
                 // and third are removed and only (3,1) remains.
                 if (m > 1)
                 {
-                    for (a = 1; a < m; a++)
+                    for (a = 1; a <= m; a++)
                     {
                         ind[a] = a;
                     }
