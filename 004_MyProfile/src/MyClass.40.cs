@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
@@ -166,5 +167,113 @@ namespace MyProfile
             fsAW.Close();
             bwAW.Close();
         }
+
+        // Copy of MyMining's MyClass.RectProfSign and SymbProfDraw (003 MyClass.22.cs): the cells and the
+        // drawing of the section symbol library for ProfSymbols.
+        public void RectProfSign(int pixWid, int pixHei,
+                      int kSymbLine, int hSymbLine,
+                out   int kRect, int[] nRect, double[] xRect, double[] yRect,   
+                out   int idx, out int idy) 
+        {
+          kRect = 0; idx = idy = 0;
+          int zce = 5; 
+          idx = 90;  idy = 2*hSymbLine;
+          int Xco,Yco,jp;
+          int KolInRow = 450/idx;
+
+          jp = 0; Yco = -idy/2;
+          do
+          {
+            Yco += idy;
+            Xco = -idx + zce;
+            for(int j = 1; j <= KolInRow; j++)
+            {
+              jp++; Xco += idx;
+              kRect = kRect + 1; nRect[kRect] = jp;xRect[kRect] = Xco;
+                                 yRect[kRect] = Yco;
+              if(jp == kSymbLine) { break; }
+            }
+            if(jp == kSymbLine) { break; }
+          } while (jp < kSymbLine);
+          return;
+        }//RectProfSign
+
+//...................................................................................
+
+        public void SymbProfDraw(PaintEventArgs e, string fitemProf, 
+                       int kRect, int[] nRect, double[] xRect, double[] yRect, 
+                       int idx, int idy, 
+                       int kProfSymb, int[] npSign2, int[] nBackCol,int[] nItem,
+                       double[] kOneSymb, int[] ixp,int[] iyp,int[] nColItem,
+                       SolidBrush[] brColor,Pen[] pnCol)
+        {
+
+    Graphics g = e.Graphics;
+    string str11 = "", str22 = "";
+    int j, Xco, jp, Xtp, Ytp, ks, jj, irow, jtype, Yco;
+     int nHei = hSymbProf;
+    j = 8;
+    int Xsize = 25;
+		int nLine, kBack, kTp,i,nFill,jpp,iii,jjj;
+    	int nCor,kCol,kTrue,Xs2,Ys2,kCol2,nCol,sRow,sCol,
+            iy,ix,idss;
+
+        Font drawFont = new Font("Arial", j);
+        SolidBrush drawBrush = new SolidBrush(Color.Black);
+        Pen drawPen = new Pen(Color.Gray, 1);
+
+        for (int h = 1; h <= kRect; ++h)
+        {
+          jp = nRect[h];
+		  int jpr = npSign2[jp];
+          irow = nItem[jp];    
+            Xtp = Convert.ToInt32(xRect[jp]); Ytp = Convert.ToInt32(yRect[jp]);
+            str11 = string.Format("{0}",jp) + "-" + string.Format("{0}",jpr);
+            g.DrawString(str11, drawFont,drawBrush, Xtp, Ytp);
+
+            g.DrawRectangle(drawPen, Xtp-1, Ytp-j, idx, idy);
+            
+            jtype = nBackCol[jp]; Xco = Xtp + 40; Yco = Ytp;
+          if(jtype == 10)
+            { SolidBrush brush0 = new SolidBrush(Color.White);
+                g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); }
+          if(jtype < 10)
+             { SolidBrush brush0 = brColor[jtype];
+                 g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); }
+
+           Pen drawPen1 = new Pen(Color.Gray, 1);
+		   if(irow != 0)
+			{
+				nLine = 0;
+     BorderPointMerger.SelItemProf(fitemProf,irow,out iii,out jjj,out jpp,
+                           out kTrue,ixp, iyp, nColItem,
+                                 out str22,out kCol2);
+				if(iii == 0)
+				{
+                   nLine = 1;
+					   Yco = (Xsize - nLine * jjj)/(nLine + 1);
+					   Ys2 = Xco;
+				   for(nFill = 1; nFill <= nLine; nFill++)
+				   {
+
+					   Ys2 += Yco;
+					  for(i = 1; i <= kTrue; i++)
+						{ 
+						 Xco = Ys2 + ixp[i];
+						 Yco = Ytp + iyp[i];
+                         kCol2 = nColItem[i];
+                         SolidBrush brush1 = brColor[kCol2];
+                         sRow = (Xsize - jjj)/2;sCol = (nHei - jpp)/2;
+                                    sRow = 0;
+                         g.FillRectangle(brush1, Xco+sRow, Yco+sCol, 1, 1);
+						}
+                        Ys2 += jjj;
+				    }
+				}
+			}
+        }
+
+    return;
+        }//SymbProfDraw
     }
 }

@@ -150,21 +150,19 @@ namespace MyProfile
             Text = "Section symbols - " + mySub.fsymbProf;
             }
 
-        // one row a symbol: first code, background colour, description, second code
+        // the library as a legend: cells of RectProfSign drawn by SymbProfDraw (number-code, background colour, item)
         private void panel7_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
             {
-            Font fnt = new Font("Arial", 8, FontStyle.Bold);
-            SolidBrush br1 = new SolidBrush(Color.Black);
-            for (int j = 1; j <= kProfSymb; j++)
+            if (kProfSymb == 0)
                 {
-                e.Graphics.DrawString(String.Format("{0}", mySub.nprSign1[j]), fnt, br1, mySub.xprSign1[j], mySub.yprSign1[j]);
-                int nCol = mySub.nprBackCol[j];
-                Brush brBack = nCol >= 10 || nCol < 1 ? (Brush)new SolidBrush(Color.White) : mySub.brColor[nCol];
-                e.Graphics.FillRectangle(brBack, mySub.xprSymb[j], mySub.yprSymb[j], 40, hSymbProf - 4);
-                e.Graphics.DrawRectangle(mySub.pnColor[1], mySub.xprSymb[j], mySub.yprSymb[j], 40, hSymbProf - 4);
-                e.Graphics.DrawString(mySub.sProfSymb[j], fnt, br1, mySub.xprDescr[j], mySub.yprDescr[j]);
-                e.Graphics.DrawString(String.Format("{0}", mySub.nprSign2[j]), fnt, br1, mySub.xprSign2[j], mySub.yprSign2[j]);
+                return;
                 }
+            int kRect, idx, idy;
+            int[] nRect = new int[400], ixp = new int[9610], iyp = new int[9610], nColItem = new int[9610];
+            double[] xRect = new double[400], yRect = new double[400];
+            mySub.RectProfSign(panel7.Width, panel7.Height, kProfSymb, hSymbProf, out kRect, nRect, xRect, yRect, out idx, out idy);
+            mySub.SymbProfDraw(e, mySub.fitemProf, kRect, nRect, xRect, yRect, idx, idy, kProfSymb, mySub.nprSign2,
+                               mySub.nprBackCol, mySub.nprItem, mySub.kOneProf, ixp, iyp, nColItem, mySub.brColor, mySub.pnColor);
             }
     }
 }
