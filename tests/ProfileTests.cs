@@ -414,7 +414,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(4.0, my.yNode[2]);
     }
 
-    // Job 5: the section symbol library is made from the description, kept and loaded again
+    // Job 5: the section symbol library is made from the description, kept, loaded again and drawn by the window
     [Fact]
     public void ProfSymbols_DescriptionKeptAndLoaded()
     {
@@ -432,6 +432,18 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 95, 99 }, new[] { other.nprSign2[1], other.nprSign2[5] });
         Assert.Equal(new[] { 20, 100 }, new[] { other.yprSign1[1], other.yprSign1[5] });   // one row of hProf a symbol
         Assert.Equal(275, other.xprSign2[3]);
+
+        // the window's panel draws the library as a legend (RectProfSign cells 90 x 40, SymbProfDraw's background
+        // 25 wide at 40 into the cell): symbol 2 given yellow, the others stay white
+        my.nprBackCol[2] = 7;
+        Control panel = form.Controls["panel7"];
+        using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(panel.Width, panel.Height))
+        {
+            panel.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, panel.Width, panel.Height));
+            Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), bmp.GetPixel(5 + 90 + 40 + 12, 20 + 15).ToArgb());
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(5 + 180 + 40 + 12, 20 + 15).ToArgb());
+            Assert.Equal(System.Drawing.Color.Gray.ToArgb(), bmp.GetPixel(5 + 90 - 1, 20 + 15).ToArgb());   // cell 2's frame
+        }
     }
 
     // Job 10: a polygon symbol library copied and loaded
