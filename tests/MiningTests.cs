@@ -293,12 +293,15 @@ public class MiningTests
         Directory.CreateDirectory(dir);
         try
         {
-            var m = new MyClass
-            {
-                aeroStrip = dir + "/strip.fot", fileAero = dir + "/measure.mea", fstoreCam = dir + "/brcamera.dat",
-                frelOrient = dir + "/forient.rel", aeroBlock = dir + "/block.geo", fotoAero = dir + "/coord.fot",
-                fotoStrip = dir + "/fstrip.fot", fileAdd = dir + "/bradd.dat"
-            };
+            var w = new MainMining();
+            MyClass m = w.myMin;
+            m.minPath = dir;
+            m.aeroStrip = dir + "/strip.fot"; m.fileAero = dir + "/measure.mea"; m.fstoreCam = dir + "/brcamera.dat";
+            m.frelOrient = dir + "/forient.rel"; m.aeroBlock = dir + "/block.geo"; m.fotoAero = dir + "/coord.fot";
+            m.fotoStrip = dir + "/fstrip.fot"; m.fileAdd = dir + "/bradd.dat"; m.freeBlock = dir + "/frblock.fot";
+            m.fileGeo = dir + "/fgeo.xyz"; m.difTarget = dir + "/diftarg.dif"; m.difControl = dir + "/difcontr.dif";
+            m.curControl = dir + "/curcontr.xyz"; m.difModel = dir + "/difmodel.dif"; m.difStrip = dir + "/difstrip.dif";
+            m.difStrip1 = dir + "/difstrip1.dif"; m.difStrip2 = dir + "/difstrip2.dif"; m.fileDoubt = dir + "/fdoubt.dat";
             using (var bw = new BinaryWriter(File.Create(m.fstoreCam)))
                 foreach (var s in new[] { "1", "0", "Camera", "100.0", "0.0", "0.0", "0", "0" }) bw.Write(s);
             using (var bw = new BinaryWriter(File.Create(m.aeroStrip))) { bw.Write(1); bw.Write(2); bw.Write(0L); }
@@ -354,6 +357,32 @@ public class MiningTests
                     }
                 }
             Assert.Equal(39, pos.Count);
+
+            // five control points (ground shifted into the survey's system); the menu's "Block to control"
+            // puts the strip on them and shows their count and mean differences
+            using (var bw = new BinaryWriter(File.Create(m.fileGeo)))
+            {
+                bw.Write(5);
+                foreach (var g in new[] { new[] { 0, -1 }, new[] { 0, 1 }, new[] { 6, 0 }, new[] { 12, -1 }, new[] { 12, 1 } })
+                {
+                    bw.Write("g" + g[0] + "_" + g[1]);
+                    bw.Write(5000 + 100.0 * g[0]); bw.Write(3000 + 250.0 * g[1]); bw.Write(1200 + 10 * Math.Sin(g[0] + g[1]));
+                }
+            }
+            Click(w, "Block_Click");
+            string status = (string)Field(w, "panelJob").GetType().GetProperty("Text").GetValue(Field(w, "panelJob"));
+            var st = System.Text.RegularExpressions.Regex.Match(status, @"control (\d+), mean differences (\S+) (\S+) (\S+)");
+            Assert.Equal("5", st.Groups[1].Value);
+            using (var br = new BinaryReader(File.OpenRead(m.difControl)))
+            {
+                Assert.Equal(5, br.ReadInt32());
+                for (int i = 0; i < 5; i++)
+                {
+                    Assert.StartsWith("g", br.ReadString());
+                    for (int c = 0; c < 3; c++) Assert.InRange(Math.Abs(br.ReadDouble()), 0, 5);
+                }
+            }
+            w.Dispose();
         }
         finally { Directory.Delete(dir, true); }
     }

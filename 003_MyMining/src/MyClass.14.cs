@@ -644,9 +644,9 @@ if (File.Exists(aeroBlock) == true)
    } 
 
 // Reading control coordinates
- if (File.Exists(curControl) == true)
+ if (File.Exists(fileGeo) == true)
    {
-    FileStream fp = new FileStream(curControl, FileMode.Open, FileAccess.Read); 
+    FileStream fp = new FileStream(fileGeo, FileMode.Open, FileAccess.Read); 
     BinaryReader br = new BinaryReader(fp);
     try 
        { 
