@@ -338,8 +338,8 @@ public class MiningTests
             m.ModelPhoto(out iCond);
             m.ModelsJoin(out iCond);
             Assert.Equal(0, iCond);
-            // in the joined strip a point common to both models has one place (to 1 % of the height: the join
-            // scales and shifts the models, it does not turn them)
+            // in the joined strip a point common to both models has one place (to 1 mm in 1000 m: the join
+            // turns, scales and shifts the model onto the previous one)
             var pos = new System.Collections.Generic.Dictionary<string, double[]>();
             using (var br = new BinaryReader(File.OpenRead(m.fotoAero)))
                 for (int mod = 0; mod < 2; mod++)
@@ -352,7 +352,7 @@ public class MiningTests
                         string name = br.ReadString();
                         double[] p = { br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
                         if (pos.TryGetValue(name, out double[] q))
-                            for (int c = 0; c < 3; c++) Assert.InRange(p[c] - q[c], -17, 17);
+                            for (int c = 0; c < 3; c++) Assert.InRange(p[c] - q[c], -0.001, 0.001);
                         pos[name] = p;
                     }
                 }
@@ -379,7 +379,7 @@ public class MiningTests
                 for (int i = 0; i < 5; i++)
                 {
                     Assert.StartsWith("g", br.ReadString());
-                    for (int c = 0; c < 3; c++) Assert.InRange(Math.Abs(br.ReadDouble()), 0, 5);
+                    for (int c = 0; c < 3; c++) Assert.InRange(Math.Abs(br.ReadDouble()), 0, 0.01);
                 }
             }
             w.Dispose();

@@ -90,16 +90,20 @@ namespace MyMining
 
         /// <summary>
         /// ModelPrecise - joins model k1..k2 to the previous model i1..i2 by all points of equal name:
-        /// scale and shift about the centres of the common points. The new model's points and its
-        /// projection centre (x2, y2, z2) are transformed.
+        /// a spatial similarity transform (rotation, scale, shift) fitted to the common points by
+        /// AbsItems and applied by AbsOrient2. Both take the model's x and y in swapped order, so the
+        /// new model goes in as (y, x, z) and comes out as (x, y, z). The new model's points and its
+        /// projection centre (x2, y2, z2) are transformed; nothing changes with fewer than 3 common points.
         /// </summary>
         public static void ModelPrecise(int i1, int i2, int k1, int k2, ref string[] name,
             ref double[] x, ref double[] y, ref double[] z, ref double x2, ref double y2, ref double z2)
         {
-            int i, j, n = 0;
+            int i, j, n = 0, m = k2 - k1 + 2;
             double xp = 0, yp = 0, zp = 0, xc = 0, yc = 0, zc = 0, sp = 0, sc = 0, scale;
-            int[] iPrev = new int[k2 - k1 + 2];
-            int[] iCur = new int[k2 - k1 + 2];
+            double e1, e2, e3, xs, ys, zs;
+            string[] nameC = new string[m + 1];
+            double[] xPrev = new double[m + 1], yPrev = new double[m + 1], zPrev = new double[m + 1];
+            double[] xCur = new double[m + 1], yCur = new double[m + 1], zCur = new double[m + 1];
             for (j = k1; j <= k2; j++)
             {
                 for (i = i1; i <= i2; i++)
@@ -107,33 +111,41 @@ namespace MyMining
                     if (name[i] == name[j])
                     {
                         n = n + 1;
-                        iPrev[n] = i;
-                        iCur[n] = j;
+                        nameC[n] = name[j];
+                        xPrev[n] = x[i]; yPrev[n] = y[i]; zPrev[n] = z[i];
+                        xCur[n] = y[j]; yCur[n] = x[j]; zCur[n] = z[j];
                         xp = xp + x[i]; yp = yp + y[i]; zp = zp + z[i];
-                        xc = xc + x[j]; yc = yc + y[j]; zc = zc + z[j];
+                        xc = xc + y[j]; yc = yc + x[j]; zc = zc + z[j];
                         break;
                     }
                 }
             }
-            if (n == 0) return;
+            if (n < 3) return;
             xp = xp / n; yp = yp / n; zp = zp / n;
             xc = xc / n; yc = yc / n; zc = zc / n;
             for (i = 1; i <= n; i++)
             {
-                sp = sp + Math.Sqrt(Math.Pow(x[iPrev[i]] - xp, 2) + Math.Pow(y[iPrev[i]] - yp, 2) + Math.Pow(z[iPrev[i]] - zp, 2));
-                sc = sc + Math.Sqrt(Math.Pow(x[iCur[i]] - xc, 2) + Math.Pow(y[iCur[i]] - yc, 2) + Math.Pow(z[iCur[i]] - zc, 2));
+                sp = sp + Math.Sqrt(Math.Pow(xPrev[i] - xp, 2) + Math.Pow(yPrev[i] - yp, 2) + Math.Pow(zPrev[i] - zp, 2));
+                sc = sc + Math.Sqrt(Math.Pow(xCur[i] - xc, 2) + Math.Pow(yCur[i] - yc, 2) + Math.Pow(zCur[i] - zc, 2));
             }
             scale = 1.0;
             if (sc > 0 && sp > 0) scale = sp / sc;
+            AbsItems(n, nameC, xPrev, yPrev, zPrev, n, nameC, xCur, yCur, zCur, scale, xp, yp, zp, xc, yc, zc,
+                out e1, out e2, out e3, out xs, out ys, out zs, out scale);
+            if (scale == 0.0 || double.IsNaN(e1 + e2 + e3 + xs + ys + zs + scale)) return;
+
+            // the new model and its projection centre (last) in swapped order
             for (j = k1; j <= k2; j++)
             {
-                x[j] = xp + scale * (x[j] - xc);
-                y[j] = yp + scale * (y[j] - yc);
-                z[j] = zp + scale * (z[j] - zc);
+                xCur[j - k1 + 1] = y[j]; yCur[j - k1 + 1] = x[j]; zCur[j - k1 + 1] = z[j];
             }
-            x2 = xp + scale * (x2 - xc);
-            y2 = yp + scale * (y2 - yc);
-            z2 = zp + scale * (z2 - zc);
+            xCur[m] = y2; yCur[m] = x2; zCur[m] = z2;
+            AbsOrient2(m, ref xCur, ref yCur, ref zCur, xs, ys, zs, xc, yc, zc, scale, e1, e2, e3);
+            for (j = k1; j <= k2; j++)
+            {
+                x[j] = xCur[j - k1 + 1]; y[j] = yCur[j - k1 + 1]; z[j] = zCur[j - k1 + 1];
+            }
+            x2 = xCur[m]; y2 = yCur[m]; z2 = zCur[m];
         }
 
         /// <summary>
