@@ -441,6 +441,15 @@ public class GeneralDllTests
             out int kFin, ref nf, ref xF, ref yF, ref zF);
         Assert.Equal(5, kFin); Assert.Equal("E", nf[5]);
         for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
+        // the same through ModOrient (ModelOrient adds AbsItems' shift)
+        SurveyGeometry.ModOrient(4, gn, cx, cy, cz, 5, pn, mx, my, mz, ref dn, ref xd, ref yd, ref fn, ref xf, ref yf, ref zf,
+            out kFin, ref nf, ref xF, ref yF, ref zF);
+        Assert.Equal(5, kFin);
+        for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
+        // AbsItems alone (model y before x), turned about (20,10,5), from a start 10 off the shift and 5% off the scale
+        SurveyGeometry.AbsItems(4, gn, cx, cy, cz, 5, pn, my, mx, mz, 1.9, 990, 2010, 95, 20, 10, 5, out double e1, out double e2,
+            out double e3, out double xs, out double ys, out double zs, out double sc);
+        Assert.Equal(new[] { 0, 0, Math.Round(-t, 6), 1000, 2000, 100, 2 }, new[] { e1, e2, e3, xs, ys, zs, sc }.Select(v => Math.Round(v, 6)));
         // a small linear distortion is taken out by the plan (1) and height (3) polynomials
         for (int i = 1; i <= 5; i++) { xF[i] = xF[i] * 1.001 + 0.5; yF[i] = yF[i] - 0.3 + 0.0005 * xF[i]; zF[i] = zF[i] + 0.2; }
         double[][] w = new double[11][];

@@ -870,9 +870,9 @@ namespace GeneralDll
             // focus is the scale AbsItems ended with, replacing the first estimate from
             // TransItems.
             scale = focus;
-            e1 = e1 + camX;
-            e2 = e2 + camY;
-            e3 = e3 + camZ;
+            e1 = camX;
+            e2 = camY;
+            e3 = camZ;
             AbsOrient2(kFot, ref xFoto, ref yFoto, ref zFoto, e1, e2, e3, fx, fy, dzc, scale, angX, angY, angZ);
         }//end ModelOrient()
 
@@ -1100,7 +1100,7 @@ namespace GeneralDll
                                 // deltaY is the misclosure passed to FormMatrix as w; the right
                                 // side is negated before solving, so the corrections act to reduce
                                 // it.
-                                deltaY = kk[4] * rcp - xS1 + xss;
+                                deltaY = kk[4] * rcp - xS1;
                                 FormMatrix(kk, ref kkf, deltaY, ref bbt, 7, 0.01);
                                 sinQ = Math.Sin(q);
                                 sinR = Math.Sin(r);
@@ -1113,7 +1113,7 @@ namespace GeneralDll
                                 kk[5] = 0;
                                 kk[6] = 1;
                                 kk[7] = 0;
-                                deltaY = kk[4] * rcp - yS1 + yss;
+                                deltaY = kk[4] * rcp - yS1;
                                 FormMatrix(kk, ref kkf, deltaY, ref bbt, 7, 0.01);
                             }
                             if (zPnt[i] != 0)
@@ -1131,7 +1131,7 @@ namespace GeneralDll
                                 kk[5] = 0;
                                 kk[6] = 0;
                                 kk[7] = 1;
-                                deltaY = kk[4] * rcp - zS1 + zss;
+                                deltaY = kk[4] * rcp - zS1;
                                 FormMatrix(kk, ref kkf, deltaY, ref bbt, 7, 0.01);
                             }
                             break;
