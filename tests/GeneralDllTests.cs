@@ -441,7 +441,7 @@ public class GeneralDllTests
             out int kFin, ref nf, ref xF, ref yF, ref zF);
         Assert.Equal(5, kFin); Assert.Equal("E", nf[5]);
         for (int i = 1; i <= 5; i++) { Assert.Equal(PX[i], xF[i], 3); Assert.Equal(PY[i], yF[i], 3); Assert.Equal(PZ[i], zF[i], 3); }
-        // the same through ModOrient (ModelOrient adds AbsItems' shift)
+        // the same through ModOrient (ModelOrient applies AbsItems' shift as it comes)
         SurveyGeometry.ModOrient(4, gn, cx, cy, cz, 5, pn, mx, my, mz, ref dn, ref xd, ref yd, ref fn, ref xf, ref yf, ref zf,
             out kFin, ref nf, ref xF, ref yF, ref zF);
         Assert.Equal(5, kFin);
