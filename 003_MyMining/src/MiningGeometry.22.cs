@@ -264,6 +264,7 @@ namespace MyMining
                             }
                             if (iCond > 0)
                             {
+                                k4 = k4 - 4;
                                 np[4] = np[1];
                                 xpp[4] = xpp[1];
                                 ypp[4] = ypp[1];
