@@ -287,6 +287,27 @@ public class MiningTests
     }
 
     [Fact]
+    public void Photogrammetry_CameraAndCameraStoreCopiedRecordByRecord()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mc" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            // camera file: count, then per camera seven strings, nIorien1 triples and nIorien2 pairs
+            using (var bw = new BinaryWriter(File.Create(dir + "/cam1")))
+                foreach (var s in new[] { "1", "C1", "RC10", "1", "0.0", "0.0", "1", "2", "f1", "10.0", "10.0", "-10.0", "10.0", "10.0", "-10.0" }) bw.Write(s);
+            // camera store: count, then per store seven strings, unit triples and point pairs
+            using (var bw = new BinaryWriter(File.Create(dir + "/store1")))
+                foreach (var s in new[] { "1", "srv", "C1", "note", "dir", "t", "1", "2", "u1", "u2", "u3", "1.0", "2.0", "3.0", "4.0" }) bw.Write(s);
+            new MyClass().CameraCopy(dir + "/cam1", dir + "/cam2");
+            MiningGeometry.CameraStoreCopy(dir + "/store1", dir + "/store2");
+            Assert.Equal(File.ReadAllBytes(dir + "/cam1"), File.ReadAllBytes(dir + "/cam2"));
+            Assert.Equal(File.ReadAllBytes(dir + "/store1"), File.ReadAllBytes(dir + "/store2"));
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
     public void Photogrammetry_RelativeOrientationRecoversThePairAndModelsJoinIntoOneStrip()
     {
         string dir = Path.Combine(Path.GetTempPath(), "mf" + Guid.NewGuid().ToString("N"));
