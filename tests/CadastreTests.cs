@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using MyCadastre;
 using Xunit;
@@ -191,25 +192,46 @@ public class CadastreTests
         Assert.Equal(win.mySub.TreeX[1], win.mySub.TreeX[4]);
     }
 
+    static object Field(object o, string name) =>
+        o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+    static void Call(object o, string name, params object[] a) =>
+        o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, a);
+
     [Fact]
-    public void Job5_BlockSelect_PickedParcelsAndTheParcelInside()
+    public void Job5_Block_PickedParcelsAndTheCountOfThoseInside()
     {
-        var m = Temp();
+        var win = new Cadastre();
+        win.NewProject("Block");
+        var status = (StatusBarPanel)Field(win, "panel1");
+        Call(win, "Block_Click", null, EventArgs.Empty);
+        Assert.Equal("Block: the project has no parcels (fpoly.pol)", status.Text);
+
+        var m = win.mySub;
         int k = 0;
-        Square(m, 1, "P1", 0, 0, 10, ref k);
-        Square(m, 2, "P2", 10, 0, 10, ref k);
-        Square(m, 3, "P3", 2, 2, 3, ref k);
-        m.kPoly = 3;
-        m.LoadKeepPoly(2, m.ftmpPoly);
-        double[] xSel = { 0, 8, 12 }, ySel = { 0, 8, 5 };
-        m.BlockSelect(2, xSel, ySel, m.ftmpPoly, m.fblockPoly, new double[100], new double[100]);
-        Assert.Equal(1, m.kInter);
+        Square(m, 1, "A", 0, 0, 10, ref k);
+        Square(m, 2, "B", 10, 0, 10, ref k);
+        Square(m, 3, "C", 20, 0, 10, ref k);
+        Square(m, 4, "D", 22, 2, 3, ref k);
+        m.kPoly = 4;
+        m.KeepPoly();
+        Call(win, "DataLoad");
+        // the menu, left clicks in A and C, a right click ends
+        Call(win, "Block_Click", null, EventArgs.Empty);
+        foreach (var p in new[] { new[] { 8.0, 8.0 }, new[] { 28.0, 8.0 } })
+        {
+            int xw, yw;
+            CadastreFileStore.XYtoWIN(p[0], p[1], (double)Field(win, "scaleToWin"), (double)Field(win, "xBegX"), (double)Field(win, "yBegY"),
+                (int)Field(win, "xBegWin"), (int)Field(win, "yBegWin"), out xw, out yw);
+            Call(win, "panel7_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, xw, yw, 0));
+        }
+        Call(win, "panel7_MouseDown", null, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+        Assert.Equal("Block: 2 parcel(s), 1 inside", status.Text);
         m.LoadKeepPoly(3, m.fblockPoly);
-        Assert.Equal(2, m.kPoly);
-        Assert.Equal("P1", m.namePolyFin[1]);
-        Assert.Equal("P2", m.namePolyFin[2]);
+        Assert.Equal(new[] { "A", "C" }, new[] { m.namePolyFin[1], m.namePolyFin[2] });
         m.LoadKeepPoly(3, m.fpolyInter);
-        Assert.Equal("P3", m.namePolyFin[1]);
+        Assert.Equal("D", m.namePolyFin[1]);
+        win.DeleteProject();
     }
 
     [Fact]

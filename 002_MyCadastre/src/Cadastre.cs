@@ -420,7 +420,8 @@ namespace MyCadastre
         // Job 5: pick points on the panel, then the parcels around them make the block
         private void Block_Click(object sender, System.EventArgs e)
             {
-            if(mySub.cadPath == "" || mySub.kPoly == 0) return;
+            if(mySub.cadPath == "") return;
+            if(mySub.kPoly == 0) { panel1.Text = "Block: the project has no parcels (fpoly.pol)"; return; }
             nControl = 5; kSel = 0; kBlock = 0;
             panel1.Text = "Block: pick points in parcels, right click to end";
             panel7.Invalidate();
@@ -432,8 +433,9 @@ namespace MyCadastre
             mySub.BlockSelect(kSel, xSel, ySel, mySub.ftmpPoly, mySub.fblockPoly, xa, ya);
             mySub.LoadKeepPoly(3, mySub.fblockPoly);
             kBlock = mySub.kPoly;
+            int kInside = mySub.kInter;
             DataLoad();
-            panel1.Text = String.Format("Block: {0} parcel(s), {1} inside", kBlock, mySub.kInter);
+            panel1.Text = String.Format("Block: {0} parcel(s), {1} inside", kBlock, kInside);
             }
 
         // Job 6: print preview of the map sheet
