@@ -265,6 +265,32 @@ public class CadastreTests
         Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(50 + 79, 50 + 472 + 79).ToArgb());
     }
 
+    [Fact]
+    public void Job6_PrintSheet_ParcelOnTheDataCornerPrintsWhole()
+    {
+        var m = Temp();
+        CadastreFileStore.SetColour(m.brColor, m.pnColor);
+        // the square (100,200)-(120,220) from its upper left vertex; its lower left vertex is the data's minimum
+        double[] px = { 100, 120, 120, 100, 100 }, py = { 220, 220, 200, 200, 220 };
+        for (int i = 0; i < 5; i++) { m.PolyPointX[i + 1] = px[i]; m.PolyPointY[i + 1] = py[i]; }
+        m.kPoly = 1; m.namePoly[1] = "S"; m.LabelX[1] = 110; m.LabelY[1] = 210; m.areaPol[1] = 400; m.KeyValues1[1] = 1; m.KeyValues2[1] = 5;
+        m.nSymbPoly[1] = 7; m.kPolySymb = 1; m.npSign1[1] = 7; m.nBackCol[7] = 3;
+        var sheet = new PrintSheet(m, 100, 200, 120, 220, false);
+        var bmp = new Bitmap(1000, 1200);
+        using (var g = Graphics.FromImage(bmp))
+        {
+            g.Clear(Color.White);
+            Call(sheet, "docToPreview_PrintPage", null,
+                new PrintPageEventArgs(g, new Rectangle(0, 0, 900, 1100), new Rectangle(0, 0, 1000, 1200), new PageSettings()));
+        }
+        int filled = 0;
+        for (int x = 0; x < bmp.Width; x++)
+            for (int y = 0; y < bmp.Height; y++)
+                if (bmp.GetPixel(x, y).ToArgb() == m.brColor[3].Color.ToArgb()) filled++;
+        // 20 m at 1:200 is 10 cm, 394 hundredths of an inch: the whole square, not half of it
+        Assert.InRange(filled, 0.95 * 394 * 394, 1.05 * 394 * 394);
+    }
+
     static void PointSymbolFile(string file)
     {
         Write(file, bw =>

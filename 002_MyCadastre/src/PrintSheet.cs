@@ -58,14 +58,16 @@ namespace MyCadastre
             mySub = myClass;
             this.isPoint = isPoint;
 
-            // The smallest scale of the list at which the data fit on the page
+            // The smallest scale of the list at which the data fit on the page with half a cm to spare on each side
             int[] scales = { 200, 500, 1000, 2000, 5000, 10000, 25000, 50000 };
             foreach (int s in scales)
             {
                 iScaleMap = s;
-                if (xmax - xmin <= 0.01 * s * dxPage && ymax - ymin <= 0.01 * s * dyPage) break;
+                if (xmax - xmin + 0.01 * s <= 0.01 * s * dxPage && ymax - ymin + 0.01 * s <= 0.01 * s * dyPage) break;
             }
-            // Corners: 1 lower left, 2 upper left, 3 upper right, 4 lower right, 5 = 1
+            // Corners: 1 lower left, 2 upper left, 3 upper right, 4 lower right, 5 = 1; off the data by half a cm,
+            // as PolyIntersect drops a parcel's side that lies on a side of the sheet
+            xmin -= 0.005 * iScaleMap; ymin -= 0.005 * iScaleMap;
             xCorner[1] = xmin; yCorner[1] = ymin;
             xCorner[2] = xmin; yCorner[2] = ymin + 0.01 * iScaleMap * dyPage;
             xCorner[3] = xmin + 0.01 * iScaleMap * dxPage; yCorner[3] = yCorner[2];
