@@ -135,6 +135,21 @@ public class CadastreTests
     }
 
     [Fact]
+    public void Job2_SurveyPoints_ANamedLineWithoutYRejectsTheFile()
+    {
+        var win = new Cadastre();
+        win.NewProject("Survey");
+        string txt = Path.Combine(Path.GetTempPath(), "survey" + Guid.NewGuid().ToString("N") + ".txt");
+        File.WriteAllText(txt, "S1 100.0 200.0 50.0\nBAD 12.0\n");
+        var t = Answer(txt);
+        Call(win, "SurveyPoints_Click", null, EventArgs.Empty);
+        t.Stop();
+        Assert.Equal(-1, (int)Field(win, "iCond"));
+        Assert.False(File.Exists(win.mySub.filePnt));
+        win.DeleteProject();
+    }
+
+    [Fact]
     public void Job2_SurveyPointsFile_IsTheLayoutPointLoadReads()
     {
         var m = Temp();

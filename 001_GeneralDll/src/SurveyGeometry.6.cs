@@ -190,7 +190,7 @@ namespace GeneralDll { public partial class SurveyGeometry
                             }
                             continue;
                         }
-                        if (arrayRead[3].IndexOf('.') > -1)
+                        if (kread > 2 && arrayRead[3].IndexOf('.') > -1)
                         {
                             try
                             {
