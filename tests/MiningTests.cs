@@ -507,7 +507,7 @@ public class MiningTests
     }
 
     // main window of a temp project in which the traverse A-P1-C (control A, B, C) has been computed from field data
-    static MainMining TraverseWindow(out string dir)
+    static MainMining TraverseWindow(out string dir, string[] field = null)
     {
         var w = TempWindow(out dir);
         MyClass m = w.myMin;
@@ -516,7 +516,7 @@ public class MiningTests
             "fileCheck", "fileInscr", "ftahPoint", "fGeoInscr", "fGeoAll", "finitPnt", "finitVertex" })
             typeof(MyClass).GetField(f).SetValue(m, dir + "/" + f);
         // angles in degrees.minutes seconds, left and right face
-        File.WriteAllLines(dir + "/trav.txt", new[] {
+        File.WriteAllLines(dir + "/trav.txt", field ?? new[] {
             "A 1000.000 1000.000 100.000", "B 1100.000 1000.000 100.000", "C 1100.000 1100.000 100.000",
             "A 1.5", "B L 100.000 0.0000 0.0000 1.5", "B R 100.000 180.0000 180.0000 1.5",
             "P1 L 100.000 90.0000 0.0000 1.5", "P1 R 100.000 270.0000 180.0000 1.5",
@@ -552,6 +552,62 @@ public class MiningTests
                 }
                 Assert.True(found);
             }
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    // traverse B-A-P1-P2-C-D (B, A, C, D control): legs of 100, 100 and 250 m (the last plus dLeg) rising 1, 2, -1 m
+    // by the signal heights; without C and D an open traverse ending at P2
+    static string[] TraverseField(double dLeg, bool closed)
+    {
+        string d = (250 + dLeg).ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
+        var s = new System.Collections.Generic.List<string> { "A 1000.000 1000.000 100.000", "B 900.000 1000.000 100.000",
+            "C 1100.000 1350.000 102.000", "D 1200.000 1350.000 102.000",
+            "A 1.5", "B L 100.000 180.0000 0.0000 1.5", "B R 100.000 0.0000 180.0000 1.5",
+            "P1 L 100.000 90.0000 0.0000 0.5", "P1 R 100.000 270.0000 180.0000 0.5",
+            "P1 2.5", "A L 100.000 270.0000 0.0000 3.5", "A R 100.000 90.0000 180.0000 3.5",
+            "P2 L 100.000 0.0000 0.0000 0.5", "P2 R 100.000 180.0000 180.0000 0.5",
+            "P2 1.5", "P1 L 100.000 180.0000 0.0000 3.5", "P1 R 100.000 0.0000 180.0000 3.5" };
+        if (closed)
+            s.AddRange(new[] { "C L " + d + " 90.0000 0.0000 2.5", "C R " + d + " 270.0000 180.0000 2.5",
+                "C 1.5", "P2 L " + d + " 270.0000 0.0000 0.5", "P2 R " + d + " 90.0000 180.0000 0.5",
+                "D L 100.000 0.0000 0.0000 1.5", "D R 100.000 180.0000 180.0000 1.5" });
+        return s.ToArray();
+    }
+
+    // fline.add, the traverse as the menu shows it: name -> x, y, z
+    static System.Collections.Generic.Dictionary<string, double[]> TraversePoints(MainMining w)
+    {
+        var p = new System.Collections.Generic.Dictionary<string, double[]>();
+        using (var br = new BinaryReader(File.OpenRead(w.myMin.flineFile)))
+            for (int k = br.ReadInt32(); k > 0; k--)
+            {
+                br.ReadInt32();
+                for (int n = br.ReadInt32(); n > 0; n--) p[br.ReadString()] = new[] { br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
+            }
+        return p;
+    }
+
+    [Fact]
+    public void Traverse_StationsCarryTheirHeights_IntoThePointsMeasuredFromThem()
+    {
+        var w = TraverseWindow(out string dir, TraverseField(0, true));
+        try
+        {
+            var p = TraversePoints(w);
+            Assert.Equal(101.0, p["P1"][2], 3);
+            Assert.Equal(103.0, p["P2"][2], 3);
+            // q1 from P1 (instrument 1.5, signal 0.5): 1 m above P1
+            File.WriteAllLines(dir + "/pts.txt", new[] { "P1 1.5 A 270.0000", "q1 10.000 0.0000 0.0000 0.5" });
+            ClickWithFile(w, "AllPoints_Click", dir + "/pts.txt");
+            var m = new MyClass();
+            m.PointLoad(w.myMin.finitPnt, dir + "/h.pnt");
+            Assert.Equal(102.0, m.PointZ[0], 3);
+            w.Dispose();
+            Directory.Delete(dir, true);
+            // open traverse: its last station too
+            w = TraverseWindow(out dir, TraverseField(0, false));
+            Assert.Equal(103.0, TraversePoints(w)["P2"][2], 3);
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }

@@ -91,7 +91,7 @@ for(int kti=1;kti<=kLineTopo;kti++)
   {
 n1=LineStart[kti];
 n2=LineEnd[kti];
-if(zStat[n1]==0.0||zStat[n2]==0.0)
+if(Array.IndexOf(zStat,0.0,n1,n2-n1+1)>=0)
    {
 ik++;
 ig=0;
@@ -239,7 +239,7 @@ if(ik==0)
     break;
    }
 n=0;
-for(int i=1;i<kp;i++)
+for(int i=1;i<=kp;i++)
    {
 ig=0;
 if(n>0)
