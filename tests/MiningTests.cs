@@ -613,6 +613,26 @@ public class MiningTests
     }
 
     [Fact]
+    public void Traverse_SingleBetweenControlPoints_IsAdjustedToThem()
+    {
+        // 5 cm too long a last leg: C is kept where it is given, the misclosure is reported in ferror.nod
+        var w = TraverseWindow(out string dir, TraverseField(0.05, true));
+        try
+        {
+            var c = TraversePoints(w)["C"];
+            Assert.Equal(new[] { 1100.0, 1350.0, 102.0 }, c);
+            using (var br = new BinaryReader(File.OpenRead(w.myMin.ferrorNode)))
+            {
+                br.ReadInt32(); br.ReadInt32(); br.ReadInt32();
+                Assert.Equal("C", br.ReadString());
+                br.ReadDouble();
+                Assert.Equal(0.05, br.ReadDouble(), 3);
+            }
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
     public void AllPoints_FromTheTraverseStations_BecomeTheSurveysPoints()
     {
         var w = TraverseWindow(out string dir);

@@ -80,8 +80,9 @@ namespace MyMining {
                     }
                 }
                 bw2.Close(); fs2.Close();
+            }
                 //----------------------------------------------- Final correction of topo lines
-                for (int k = 1; k <= kNode; k++) {
+                for (int k = 1; k <= Math.Max(kNode, 1); k++) {
                     if (!File.Exists(fileAdd)) return;
                     FileStream fs5 = new FileStream(fileAdd, FileMode.Open, FileAccess.Read);
                     BinaryReader br5 = new System.IO.BinaryReader(fs5);
@@ -296,7 +297,6 @@ namespace MyMining {
                 }
                 br16.Close();
                 fs16.Close(); bw17.Close(); fs17.Close();
-            }
             LineDelete();
         }
         //--------------
