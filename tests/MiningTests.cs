@@ -192,6 +192,29 @@ public class MiningTests
     }
 
     [Fact]
+    public void ArchiveKeep_WithoutGridIsolines_ListsItsObjects_ProjectContoursKept()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            WriteHeights(w.myMin.finitHeight, 0);
+            Click(w, "Tin_Click");
+            Click(w, "Operate_Click");
+            WriteHeights(w.myMin.foperHeig, 2.0);
+            Click(w, "Tin_Click");
+            Click(w, "Merge_Click");
+            Assert.False(File.Exists(w.myMin.fIzoline));
+            byte[] contours = File.ReadAllBytes(w.myMin.fContour);
+            ClickWithOk(w, "ArchiveKeep_Click");
+            ClickWithOk(w, "ArchiveKeep_Click");
+            Assert.Equal(2, w.myMin.kArchive);
+            Assert.Equal(w.myMin.arcName[1], w.myMin.arcName[2]);
+            Assert.Equal(contours, File.ReadAllBytes(w.myMin.fContour));
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
     public void SymbolLibrary_KeptCopiedAndLoaded()
     {
         string dir = Path.Combine(Path.GetTempPath(), "ms" + Guid.NewGuid().ToString("N"));

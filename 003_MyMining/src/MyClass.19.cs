@@ -439,6 +439,7 @@ namespace MyMining
             fr.Close();
       }
                 }  // File.Exists(fileIzoline)
+                else { w.Write(sRel); w.Write(0); }   // an empty block: the reader reads both blocks
 
                 //Геологические сечения
                 if (File.Exists(fileHorizontal))
@@ -504,6 +505,7 @@ namespace MyMining
             fr.Close();
       }
                 }  // File.Exists(fileHorizontal)
+                else { w.Write(sSech); w.Write(0); }
                 w.Close();         //Применить к BinaryWiter
                 fs.Close();        //Применить к FileStream
             } //iParam==1
