@@ -215,6 +215,23 @@ public class MiningTests
     }
 
     [Fact]
+    public void ArchiveRemove_RemovesTheLastObject()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            WriteHeights(w.myMin.finitHeight, 0);
+            Click(w, "Tin_Click");
+            foreach (var name in new[] { "Pit A", "Pit B" }) { w.myMin.curProject = name; ClickWithOk(w, "ArchiveKeep_Click"); }
+            // a number typed in does not choose the object
+            ClickWithOk(w, "ArchiveRemove_Click", "1");
+            Assert.Equal(1, w.myMin.kArchive);
+            Assert.Equal("Pit A", w.myMin.arcName[1]);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
     public void SymbolLibrary_KeptCopiedAndLoaded()
     {
         string dir = Path.Combine(Path.GetTempPath(), "ms" + Guid.NewGuid().ToString("N"));
@@ -483,14 +500,21 @@ public class MiningTests
         Assert.Equal(16, border.Count);
     }
 
-    // runs a menu handler whose value dialog a timer confirms as it stands
-    static void ClickWithOk(MainMining w, string handler)
+    // runs a menu handler whose value dialog a timer confirms as it stands (or with the values typed in)
+    static void ClickWithOk(MainMining w, string handler, params string[] values)
     {
         var timer = new System.Windows.Forms.Timer { Interval = 300 };
         timer.Tick += (s, e) =>
         {
             foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
-                if (f != w && f.AcceptButton is System.Windows.Forms.Button ok) { timer.Stop(); ok.PerformClick(); return; }
+                if (f != w && f.AcceptButton is System.Windows.Forms.Button ok)
+                {
+                    timer.Stop();
+                    var boxes = f.Controls.OfType<System.Windows.Forms.TextBox>().ToArray();
+                    for (int i = 0; i < values.Length; i++) boxes[i].Text = values[i];
+                    ok.PerformClick();
+                    return;
+                }
         };
         timer.Start();
         Click(w, handler);

@@ -571,12 +571,11 @@ namespace MyMining
 			if (myMin.minPath == "" || !File.Exists(myMin.fstoreMining)) return;
 			ArchiveList();
 			if (myMin.kArchive < 1) return;
-			string[] sVal = AskValues("Remove from archive", new string[] { "Object number" },
-				new string[] { Convert.ToString(myMin.kArchive) });
+			// ObjectRemove keeps the objects before the one it is given: it removes the last object
+			string[] sVal = AskValues("Remove the last object", new string[] { "Last object" },
+				new string[] { myMin.kArchive + " " + myMin.arcName[myMin.kArchive] });
 			if (sVal == null) return;
-			int n = Convert.ToInt32(sVal[0]);
-			if (n < 1 || n > myMin.kArchive) return;
-			myMin.ObjectRemove(n, out numLoad);
+			myMin.ObjectRemove(myMin.kArchive, out numLoad);
 			ArchiveList();
 		}
 
