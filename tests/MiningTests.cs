@@ -232,6 +232,24 @@ public class MiningTests
     }
 
     [Fact]
+    public void CrossSections_FirstProfilesHeightRangeHoldsAllItsPoints()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            WriteHeights(w.myMin.finitHeight, -2.0);
+            Click(w, "Tin_Click");
+            ClickWithOk(w, "Cross_Click");
+            string status = (string)Field(w, "panelJob").GetType().GetProperty("Text").GetValue(Field(w, "panelJob"));
+            var st = System.Text.RegularExpressions.Regex.Match(status, @"profile 1: (\d+) points, h (\S+) - (\S+);?");
+            var z = ((double[])Field(w, "zdp")).Skip(1).Take(int.Parse(st.Groups[1].Value)).ToArray();
+            Assert.Equal(z.Min().ToString("F2"), st.Groups[2].Value);
+            Assert.Equal(z.Max().ToString("F2"), st.Groups[3].Value);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
     public void SymbolLibrary_KeptCopiedAndLoaded()
     {
         string dir = Path.Combine(Path.GetTempPath(), "ms" + Guid.NewGuid().ToString("N"));

@@ -242,14 +242,14 @@ namespace MyMining
                         yp[n] = yp[k];
                         zp[n] = zp[k];
                         rp[n] = rp[k];
-                        if (zp[n] < hMin) hMin = zp[n];
-                        if (zp[n] > hMax) hMax = zp[n];
                     }
                 }
                 kp = n;
                 for (int k = 1; k <= kp; k++)
                 {
                     PointTreyg(xp[k], yp[k], kTin, xTin, yTin, zTin, out zp[k]);
+                    if (zp[k] < hMin) hMin = zp[k];
+                    if (zp[k] > hMax) hMax = zp[k];
                 }
             }
         }
