@@ -33,8 +33,9 @@ public class MiningTests
         var main = new MainMining();
         string fProj = main.myMin.fileProj;
         byte[] saved = File.Exists(fProj) ? File.ReadAllBytes(fProj) : null;
-        string[] made = { main.myMin.fmainProc, main.myMin.fPntLine, main.myMin.fileAdd };
-        bool[] had = Array.ConvertAll(made, File.Exists);
+        MyClass c = main.myMin;
+        string[] made = { c.fmainProc, c.fPntLine, c.fileAdd, c.aeroBlock, c.fbaseOrient, c.fstoreGeo, c.fbaseDtm };
+        byte[][] had = Array.ConvertAll(made, f => File.Exists(f) ? File.ReadAllBytes(f) : null);
         try
         {
             main.NewProject(number, "Test " + number);
@@ -44,7 +45,7 @@ public class MiningTests
         {
             main.myMin.DeleteProject(main.myMin.minPath);
             if (saved != null) File.WriteAllBytes(fProj, saved); else File.Delete(fProj);
-            for (int i = 0; i < made.Length; i++) if (!had[i]) File.Delete(made[i]);
+            for (int i = 0; i < made.Length; i++) if (had[i] == null) File.Delete(made[i]); else File.WriteAllBytes(made[i], had[i]);
             main.Dispose();
         }
     }
@@ -464,6 +465,56 @@ public class MiningTests
             w.Dispose();
         }
         finally { Directory.Delete(dir, true); }
+    }
+
+    // "Stereoscopic Data" of photos 1, 2, 3 (600 m apart, 1000 m above a 13 x 3 grid; the models 1-2 and 2-3, or
+    // only the model 2-3) and six of the grid points as "Control Points File"; the photos' angles
+    static readonly double[][] PhotoAngles = { new[] { 0.01, 0, 0.02 }, new[] { -0.015, 0.01, 0.01 }, new[] { 0.005, -0.012, -0.015 } };
+    static void WriteStereoData(string dir)
+    {
+        Func<double, string> F = v => v.ToString("F4", System.Globalization.CultureInfo.InvariantCulture);
+        Func<int, int, double[]> P = (ix, iy) => new[] { 5000 + 100.0 * ix, 3000 + 250.0 * iy, 1200 + 10 * Math.Sin(ix + iy) };
+        Func<int, int, int, string> measured = (mod, ix, iy) =>
+        {
+            Image(new[] { 5000.0 + 600 * mod, 3000, 2200 }, PhotoAngles[mod], P(ix, iy), 100, out double xl, out double yl);
+            Image(new[] { 5600.0 + 600 * mod, 3000, 2200 }, PhotoAngles[mod + 1], P(ix, iy), 100, out double xr, out double yr);
+            return "g" + ix + "_" + (iy + 1) + " " + F(xl) + " " + F(yl) + " " + F(xr) + " " + F(yr);
+        };
+        Func<int, string[]> model = mod => new[] { (mod + 1) * 10000 + mod + 2 + " 0 0 0 0" }
+            .Concat(from ix in Enumerable.Range(5 * mod, 8) from iy in new[] { -1, 0, 1 } select measured(mod, ix, iy))
+            .Concat(new[] { "0 0 0 0 0" }).ToArray();
+        File.WriteAllLines(dir + "/strip.txt", model(0).Concat(model(1)));
+        File.WriteAllLines(dir + "/model23.txt", model(1));
+        File.WriteAllLines(dir + "/control.txt", new[] { new[] { 0, -1 }, new[] { 0, 1 }, new[] { 6, -1 }, new[] { 6, 0 }, new[] { 12, -1 }, new[] { 12, 1 } }
+            .Select(g => "g" + g[0] + "_" + (g[1] + 1) + " " + string.Join(" ", P(g[0], g[1]).Select(F))));
+    }
+
+    [Fact]
+    public void Photogrammetry_BackComputation_KeepsTheMeasurements_StoresTheResectedPhotos()
+    {
+        WithProject("914", main =>
+        {
+            MyClass m = main.myMin;
+            WriteStereoData(m.minPath);
+            ClickWithFile(main, "StereoInput_Click", m.minPath + "/strip.txt");
+            ClickWithFile(main, "Control_Click", m.minPath + "/control.txt");
+            foreach (var step in new[] { "Interior_Click", "Relative_Click", "Models_Click", "Block_Click" }) Click(main, step);
+            byte[] measured = File.ReadAllBytes(m.fileAero);
+            Click(main, "Back_Click");
+            Assert.Equal(measured, File.ReadAllBytes(m.fileAero));
+            // brorient.dat: number, focus, xo, yo, station x, y, z, the three angles, variant, moves
+            using (var br = new BinaryReader(File.OpenRead(m.fbaseOrient)))
+            {
+                Assert.Equal(3, br.ReadInt32());
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.Equal(i + 1, br.ReadInt32());
+                    for (int k = 0; k < 6; k++) br.ReadDouble();
+                    for (int k = 0; k < 3; k++) Assert.Equal(PhotoAngles[i][k], br.ReadDouble(), 3);
+                    br.ReadInt32(); br.ReadDouble(); br.ReadDouble();
+                }
+            }
+        });
     }
 
     [Fact]

@@ -733,10 +733,10 @@ namespace MyMining
 			if (myMin.minPath == "" || !File.Exists(myMin.aeroBlock)) return;
 			myMin.StereoToMono(out iCond);
 			if (iCond < 0) return;
-			myMin.BaseOrient();
 			myMin.BackDirect(out iCond, 1);
 			if (iCond < 0) return;
-			myMin.ParallaxToCoord(2, myMin.fileAero, myMin.aeroStrip);
+			// the photos as BackDirect resected them into the orientation store (InsertModel reads it)
+			myMin.BaseOrient();
 			ShowStatus("Back computation: photos " + (File.Exists(myMin.aerialPhoto) ? "written" : "missing") +
 				", differences " + (File.Exists(myMin.difTarget) ? "written" : "missing"));
 		}
