@@ -33,8 +33,9 @@ public class MiningTests
         var main = new MainMining();
         string fProj = main.myMin.fileProj;
         byte[] saved = File.Exists(fProj) ? File.ReadAllBytes(fProj) : null;
-        string[] made = { main.myMin.fmainProc, main.myMin.fPntLine, main.myMin.fileAdd };
-        bool[] had = Array.ConvertAll(made, File.Exists);
+        MyClass c = main.myMin;
+        string[] made = { c.fmainProc, c.fPntLine, c.fileAdd, c.aeroBlock, c.fbaseOrient, c.fstoreGeo, c.fbaseDtm };
+        byte[][] had = Array.ConvertAll(made, f => File.Exists(f) ? File.ReadAllBytes(f) : null);
         try
         {
             main.NewProject(number, "Test " + number);
@@ -44,7 +45,7 @@ public class MiningTests
         {
             main.myMin.DeleteProject(main.myMin.minPath);
             if (saved != null) File.WriteAllBytes(fProj, saved); else File.Delete(fProj);
-            for (int i = 0; i < made.Length; i++) if (!had[i]) File.Delete(made[i]);
+            for (int i = 0; i < made.Length; i++) if (had[i] == null) File.Delete(made[i]); else File.WriteAllBytes(made[i], had[i]);
             main.Dispose();
         }
     }
@@ -187,6 +188,64 @@ public class MiningTests
             ClickWithOk(w, "Cross_Click");
             Assert.InRange(w.myMin.kCrossSect, 3, 6);
             Assert.True(File.Exists(w.myMin.fileCross));
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void ArchiveKeep_WithoutGridIsolines_ListsItsObjects_ProjectContoursKept()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            WriteHeights(w.myMin.finitHeight, 0);
+            Click(w, "Tin_Click");
+            Click(w, "Operate_Click");
+            WriteHeights(w.myMin.foperHeig, 2.0);
+            Click(w, "Tin_Click");
+            Click(w, "Merge_Click");
+            Assert.False(File.Exists(w.myMin.fIzoline));
+            byte[] contours = File.ReadAllBytes(w.myMin.fContour);
+            ClickWithOk(w, "ArchiveKeep_Click");
+            ClickWithOk(w, "ArchiveKeep_Click");
+            Assert.Equal(2, w.myMin.kArchive);
+            Assert.Equal(w.myMin.arcName[1], w.myMin.arcName[2]);
+            Assert.Equal(contours, File.ReadAllBytes(w.myMin.fContour));
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void ArchiveRemove_RemovesTheLastObject()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            WriteHeights(w.myMin.finitHeight, 0);
+            Click(w, "Tin_Click");
+            foreach (var name in new[] { "Pit A", "Pit B" }) { w.myMin.curProject = name; ClickWithOk(w, "ArchiveKeep_Click"); }
+            // a number typed in does not choose the object
+            ClickWithOk(w, "ArchiveRemove_Click", "1");
+            Assert.Equal(1, w.myMin.kArchive);
+            Assert.Equal("Pit A", w.myMin.arcName[1]);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void CrossSections_FirstProfilesHeightRangeHoldsAllItsPoints()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            WriteHeights(w.myMin.finitHeight, -2.0);
+            Click(w, "Tin_Click");
+            ClickWithOk(w, "Cross_Click");
+            string status = (string)Field(w, "panelJob").GetType().GetProperty("Text").GetValue(Field(w, "panelJob"));
+            var st = System.Text.RegularExpressions.Regex.Match(status, @"profile 1: (\d+) points, h (\S+) - (\S+);?");
+            var z = ((double[])Field(w, "zdp")).Skip(1).Take(int.Parse(st.Groups[1].Value)).ToArray();
+            Assert.Equal(z.Min().ToString("F2"), st.Groups[2].Value);
+            Assert.Equal(z.Max().ToString("F2"), st.Groups[3].Value);
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }
@@ -408,6 +467,56 @@ public class MiningTests
         finally { Directory.Delete(dir, true); }
     }
 
+    // "Stereoscopic Data" of photos 1, 2, 3 (600 m apart, 1000 m above a 13 x 3 grid; the models 1-2 and 2-3, or
+    // only the model 2-3) and six of the grid points as "Control Points File"; the photos' angles
+    static readonly double[][] PhotoAngles = { new[] { 0.01, 0, 0.02 }, new[] { -0.015, 0.01, 0.01 }, new[] { 0.005, -0.012, -0.015 } };
+    static void WriteStereoData(string dir)
+    {
+        Func<double, string> F = v => v.ToString("F4", System.Globalization.CultureInfo.InvariantCulture);
+        Func<int, int, double[]> P = (ix, iy) => new[] { 5000 + 100.0 * ix, 3000 + 250.0 * iy, 1200 + 10 * Math.Sin(ix + iy) };
+        Func<int, int, int, string> measured = (mod, ix, iy) =>
+        {
+            Image(new[] { 5000.0 + 600 * mod, 3000, 2200 }, PhotoAngles[mod], P(ix, iy), 100, out double xl, out double yl);
+            Image(new[] { 5600.0 + 600 * mod, 3000, 2200 }, PhotoAngles[mod + 1], P(ix, iy), 100, out double xr, out double yr);
+            return "g" + ix + "_" + (iy + 1) + " " + F(xl) + " " + F(yl) + " " + F(xr) + " " + F(yr);
+        };
+        Func<int, string[]> model = mod => new[] { (mod + 1) * 10000 + mod + 2 + " 0 0 0 0" }
+            .Concat(from ix in Enumerable.Range(5 * mod, 8) from iy in new[] { -1, 0, 1 } select measured(mod, ix, iy))
+            .Concat(new[] { "0 0 0 0 0" }).ToArray();
+        File.WriteAllLines(dir + "/strip.txt", model(0).Concat(model(1)));
+        File.WriteAllLines(dir + "/model23.txt", model(1));
+        File.WriteAllLines(dir + "/control.txt", new[] { new[] { 0, -1 }, new[] { 0, 1 }, new[] { 6, -1 }, new[] { 6, 0 }, new[] { 12, -1 }, new[] { 12, 1 } }
+            .Select(g => "g" + g[0] + "_" + (g[1] + 1) + " " + string.Join(" ", P(g[0], g[1]).Select(F))));
+    }
+
+    [Fact]
+    public void Photogrammetry_BackComputation_KeepsTheMeasurements_StoresTheResectedPhotos()
+    {
+        WithProject("914", main =>
+        {
+            MyClass m = main.myMin;
+            WriteStereoData(m.minPath);
+            ClickWithFile(main, "StereoInput_Click", m.minPath + "/strip.txt");
+            ClickWithFile(main, "Control_Click", m.minPath + "/control.txt");
+            foreach (var step in new[] { "Interior_Click", "Relative_Click", "Models_Click", "Block_Click" }) Click(main, step);
+            byte[] measured = File.ReadAllBytes(m.fileAero);
+            Click(main, "Back_Click");
+            Assert.Equal(measured, File.ReadAllBytes(m.fileAero));
+            // brorient.dat: number, focus, xo, yo, station x, y, z, the three angles, variant, moves
+            using (var br = new BinaryReader(File.OpenRead(m.fbaseOrient)))
+            {
+                Assert.Equal(3, br.ReadInt32());
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.Equal(i + 1, br.ReadInt32());
+                    for (int k = 0; k < 6; k++) br.ReadDouble();
+                    for (int k = 0; k < 3; k++) Assert.Equal(PhotoAngles[i][k], br.ReadDouble(), 3);
+                    br.ReadInt32(); br.ReadDouble(); br.ReadDouble();
+                }
+            }
+        });
+    }
+
     [Fact]
     public void PhotogrammetryRules_FailureValuesAndStripsOfStations()
     {
@@ -460,14 +569,21 @@ public class MiningTests
         Assert.Equal(16, border.Count);
     }
 
-    // runs a menu handler whose value dialog a timer confirms as it stands
-    static void ClickWithOk(MainMining w, string handler)
+    // runs a menu handler whose value dialog a timer confirms as it stands (or with the values typed in)
+    static void ClickWithOk(MainMining w, string handler, params string[] values)
     {
         var timer = new System.Windows.Forms.Timer { Interval = 300 };
         timer.Tick += (s, e) =>
         {
             foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
-                if (f != w && f.AcceptButton is System.Windows.Forms.Button ok) { timer.Stop(); ok.PerformClick(); return; }
+                if (f != w && f.AcceptButton is System.Windows.Forms.Button ok)
+                {
+                    timer.Stop();
+                    var boxes = f.Controls.OfType<System.Windows.Forms.TextBox>().ToArray();
+                    for (int i = 0; i < values.Length; i++) boxes[i].Text = values[i];
+                    ok.PerformClick();
+                    return;
+                }
         };
         timer.Start();
         Click(w, handler);
@@ -507,7 +623,7 @@ public class MiningTests
     }
 
     // main window of a temp project in which the traverse A-P1-C (control A, B, C) has been computed from field data
-    static MainMining TraverseWindow(out string dir)
+    static MainMining TraverseWindow(out string dir, string[] field = null)
     {
         var w = TempWindow(out dir);
         MyClass m = w.myMin;
@@ -516,7 +632,7 @@ public class MiningTests
             "fileCheck", "fileInscr", "ftahPoint", "fGeoInscr", "fGeoAll", "finitPnt", "finitVertex" })
             typeof(MyClass).GetField(f).SetValue(m, dir + "/" + f);
         // angles in degrees.minutes seconds, left and right face
-        File.WriteAllLines(dir + "/trav.txt", new[] {
+        File.WriteAllLines(dir + "/trav.txt", field ?? new[] {
             "A 1000.000 1000.000 100.000", "B 1100.000 1000.000 100.000", "C 1100.000 1100.000 100.000",
             "A 1.5", "B L 100.000 0.0000 0.0000 1.5", "B R 100.000 180.0000 180.0000 1.5",
             "P1 L 100.000 90.0000 0.0000 1.5", "P1 R 100.000 270.0000 180.0000 1.5",
@@ -551,6 +667,82 @@ public class MiningTests
                     Assert.Equal(1100.0, y, 3);
                 }
                 Assert.True(found);
+            }
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    // traverse B-A-P1-P2-C-D (B, A, C, D control): legs of 100, 100 and 250 m (the last plus dLeg) rising 1, 2, -1 m
+    // by the signal heights; without C and D an open traverse ending at P2
+    static string[] TraverseField(double dLeg, bool closed)
+    {
+        string d = (250 + dLeg).ToString("F3", System.Globalization.CultureInfo.InvariantCulture);
+        var s = new System.Collections.Generic.List<string> { "A 1000.000 1000.000 100.000", "B 900.000 1000.000 100.000",
+            "C 1100.000 1350.000 102.000", "D 1200.000 1350.000 102.000",
+            "A 1.5", "B L 100.000 180.0000 0.0000 1.5", "B R 100.000 0.0000 180.0000 1.5",
+            "P1 L 100.000 90.0000 0.0000 0.5", "P1 R 100.000 270.0000 180.0000 0.5",
+            "P1 2.5", "A L 100.000 270.0000 0.0000 3.5", "A R 100.000 90.0000 180.0000 3.5",
+            "P2 L 100.000 0.0000 0.0000 0.5", "P2 R 100.000 180.0000 180.0000 0.5",
+            "P2 1.5", "P1 L 100.000 180.0000 0.0000 3.5", "P1 R 100.000 0.0000 180.0000 3.5" };
+        if (closed)
+            s.AddRange(new[] { "C L " + d + " 90.0000 0.0000 2.5", "C R " + d + " 270.0000 180.0000 2.5",
+                "C 1.5", "P2 L " + d + " 270.0000 0.0000 0.5", "P2 R " + d + " 90.0000 180.0000 0.5",
+                "D L 100.000 0.0000 0.0000 1.5", "D R 100.000 180.0000 180.0000 1.5" });
+        return s.ToArray();
+    }
+
+    // fline.add, the traverse as the menu shows it: name -> x, y, z
+    static System.Collections.Generic.Dictionary<string, double[]> TraversePoints(MainMining w)
+    {
+        var p = new System.Collections.Generic.Dictionary<string, double[]>();
+        using (var br = new BinaryReader(File.OpenRead(w.myMin.flineFile)))
+            for (int k = br.ReadInt32(); k > 0; k--)
+            {
+                br.ReadInt32();
+                for (int n = br.ReadInt32(); n > 0; n--) p[br.ReadString()] = new[] { br.ReadDouble(), br.ReadDouble(), br.ReadDouble() };
+            }
+        return p;
+    }
+
+    [Fact]
+    public void Traverse_StationsCarryTheirHeights_IntoThePointsMeasuredFromThem()
+    {
+        var w = TraverseWindow(out string dir, TraverseField(0, true));
+        try
+        {
+            var p = TraversePoints(w);
+            Assert.Equal(101.0, p["P1"][2], 3);
+            Assert.Equal(103.0, p["P2"][2], 3);
+            // q1 from P1 (instrument 1.5, signal 0.5): 1 m above P1
+            File.WriteAllLines(dir + "/pts.txt", new[] { "P1 1.5 A 270.0000", "q1 10.000 0.0000 0.0000 0.5" });
+            ClickWithFile(w, "AllPoints_Click", dir + "/pts.txt");
+            var m = new MyClass();
+            m.PointLoad(w.myMin.finitPnt, dir + "/h.pnt");
+            Assert.Equal(102.0, m.PointZ[0], 3);
+            w.Dispose();
+            Directory.Delete(dir, true);
+            // open traverse: its last station too
+            w = TraverseWindow(out dir, TraverseField(0, false));
+            Assert.Equal(103.0, TraversePoints(w)["P2"][2], 3);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void Traverse_SingleBetweenControlPoints_IsAdjustedToThem()
+    {
+        // 5 cm too long a last leg: C is kept where it is given, the misclosure is reported in ferror.nod
+        var w = TraverseWindow(out string dir, TraverseField(0.05, true));
+        try
+        {
+            var c = TraversePoints(w)["C"];
+            Assert.Equal(new[] { 1100.0, 1350.0, 102.0 }, c);
+            using (var br = new BinaryReader(File.OpenRead(w.myMin.ferrorNode)))
+            {
+                br.ReadInt32(); br.ReadInt32(); br.ReadInt32();
+                Assert.Equal("C", br.ReadString());
+                br.ReadDouble();
+                Assert.Equal(0.05, br.ReadDouble(), 3);
             }
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }

@@ -571,12 +571,11 @@ namespace MyMining
 			if (myMin.minPath == "" || !File.Exists(myMin.fstoreMining)) return;
 			ArchiveList();
 			if (myMin.kArchive < 1) return;
-			string[] sVal = AskValues("Remove from archive", new string[] { "Object number" },
-				new string[] { Convert.ToString(myMin.kArchive) });
+			// ObjectRemove keeps the objects before the one it is given: it removes the last object
+			string[] sVal = AskValues("Remove the last object", new string[] { "Last object" },
+				new string[] { myMin.kArchive + " " + myMin.arcName[myMin.kArchive] });
 			if (sVal == null) return;
-			int n = Convert.ToInt32(sVal[0]);
-			if (n < 1 || n > myMin.kArchive) return;
-			myMin.ObjectRemove(n, out numLoad);
+			myMin.ObjectRemove(myMin.kArchive, out numLoad);
 			ArchiveList();
 		}
 
@@ -734,10 +733,10 @@ namespace MyMining
 			if (myMin.minPath == "" || !File.Exists(myMin.aeroBlock)) return;
 			myMin.StereoToMono(out iCond);
 			if (iCond < 0) return;
-			myMin.BaseOrient();
 			myMin.BackDirect(out iCond, 1);
 			if (iCond < 0) return;
-			myMin.ParallaxToCoord(2, myMin.fileAero, myMin.aeroStrip);
+			// the photos as BackDirect resected them into the orientation store (InsertModel reads it)
+			myMin.BaseOrient();
 			ShowStatus("Back computation: photos " + (File.Exists(myMin.aerialPhoto) ? "written" : "missing") +
 				", differences " + (File.Exists(myMin.difTarget) ? "written" : "missing"));
 		}
