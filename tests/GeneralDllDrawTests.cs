@@ -79,10 +79,6 @@ public class GeneralDllDrawTests
         int kTre = Create(kB, xB, yB, kPnt, xPnt, yPnt, zPnt, xTre, yTre, zTre);
         Assert.Equal(800, kTre);
         CheckTin(kTre, xTre, yTre, zTre, 400);
-
-        // Fewer than six points: DivideArea refuses, no triangles.
-        double[] sq = { 0, 9, 9, 0, 0, 0 }, sy = { 0, 0, 9, 9, 0, 0 };
-        Assert.Equal(0, Create(4, sq, sy, 3, sq, sy, D(), xTre, yTre, zTre));
     }
 
     static void Delone(int kB, double[] xB, double[] yB, int kPnt, double[] xPnt, double[] yPnt, double[] zPnt,
@@ -191,6 +187,32 @@ public class GeneralDllDrawTests
             int kTre = Create(kB, xB, yB, k, xPnt, yPnt, zPnt, xTre, yTre, zTre, helper);
             CheckTin(kTre, xTre, yTre, zTre, 3600);
             CoversOnce(seed, kTre, xTre, yTre);
+        }
+    }
+
+    // The points px/py (every one on the border, which runs through them) to TinCreate of the helper.
+    static int OnBorder(double[] px, double[] py, double area, Type helper)
+    {
+        double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
+        int n = px.Length;
+        for (int i = 0; i <= n; i++)
+        {
+            xB[i] = xPnt[i % n] = px[i % n]; yB[i] = yPnt[i % n] = py[i % n]; zPnt[i % n] = px[i % n] + 2 * py[i % n];
+        }
+        int kTre = Create(n, xB, yB, n - 1, xPnt, yPnt, zPnt, xTre, yTre, zTre, helper);
+        CheckTin(kTre, xTre, yTre, zTre, area);
+        return kTre;
+    }
+
+    [Fact]
+    public void Tin_CreateWithNoPointInsideTheBorder()
+    {
+        // Four wells at the corners of a field: two triangles; five on a pentagon: three (DivideArea
+        // refused fewer than six points). Each copy of TinCreate.
+        foreach (Type helper in new[] { typeof(SurveyGeometry), typeof(MyMining.MiningGeometry), typeof(MyProfile.BorderPointMerger) })
+        {
+            Assert.Equal(8, OnBorder(new[] { 0.3, 40.3, 40.3, 0.3 }, new[] { 0.4, 0.4, 30.4, 30.4 }, 1200, helper));
+            Assert.Equal(12, OnBorder(new[] { 0.3, 40.3, 50.3, 20.3, -5.7 }, new[] { 0.4, 0.4, 20.4, 35.4, 18.4 }, 1360, helper));
         }
     }
 

@@ -51,7 +51,7 @@ namespace MyMining
 			kTin = 0;
 			nTrn = 0;
 			//
-			if (kPnt < 5) return;
+			if (kPnt < 2) return;
 			// Find zmin and zmax;
 			panel.Text = "Wait.....First Sorting ";
 			zmi = 9999999.9;

@@ -386,7 +386,7 @@ namespace MyProfile
 
 			kPart = 0;
 			kTin = 0;
-			if (kPnt < 5) return;
+			if (kPnt < 2) return;
 
 			// тестирование размерности массивов
 			int LenIndexArray = 999999;

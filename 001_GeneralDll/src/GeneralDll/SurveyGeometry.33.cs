@@ -18,7 +18,7 @@ namespace GeneralDll
 		/// <summary>
 		/// Reads points at indices 0 through kPnt, so the point arrays need kPnt+1 entries, and it
 		/// reorders and edits them in place. nt..zt, nTre..zTre, nt1 and nt2 are scratch reused
-		/// between steps. With fewer than five points it returns with kPart and kTin both zero.
+		/// between steps. With fewer than three points (kPnt < 2) it returns with kPart and kTin both zero.
 		/// </summary>
 		public static void	DivideArea	(int kBord, double[] xBord, double[] yBord,
 										 int kPnt, int[] nPnt, double[] xPnt, double[] yPnt, double[] zPnt,
@@ -71,7 +71,7 @@ namespace GeneralDll
 // Инициализации
 			kTin  = 0;
 			kPart = 0;
-			if (kPnt<5)
+			if (kPnt<2)
 				return;
 // Сортируем точки по возрастанию y
 			panel.Text = "Wait.....First Sorting ";
