@@ -523,7 +523,9 @@ public class ProfileTests : IDisposable
         Assert.True(kPoly >= 3);
         Assert.Equal(1, view.kWaterLine);                            // the water level of the two wells, 2 m down
 
-        // Job 4: the section printed on one A4 page
+        // Job 4: the section printed on one A4 page; the window's well columns stay as they were
+        int[] n1 = (int[])view.n1Layer.Clone();
+        double[] h1 = (double[])view.h1Layer.Clone();
         using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
         using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
         {
@@ -538,6 +540,8 @@ public class ProfileTests : IDisposable
                     if (page.GetPixel(x, y).GetBrightness() < 0.5) dark++;
             Assert.True(dark > 1000, "dark pixels: " + dark);
         }
+        Assert.Equal(n1, view.n1Layer);
+        Assert.Equal(h1, view.h1Layer);
 
         // Job 3: the section archived (task 700), found again by number, and removed
         view.ArchiveSection(700);

@@ -447,11 +447,13 @@ namespace MyProfile
                                               mySub.xOut, mySub.yOut, mySub.nParc, mySub.xParc, mySub.yParc, mySub.nWork1,
                                               mySub.nWork2, mySub.brColor, mySub.pnColor);
                 }
-            // the layer column at the picked point, beside the section
+            // the layer column at the picked point, beside the section (PrintColonka writes depths and pixel
+            // positions into its two work arrays: arrays of its own, not the window's first well column)
             mySub.PrintColonka(e, ixBeg + ixPixel / 2, iyBeg + 2 * iyPixel / 3, ixPixel / 8, iyPixel / 4, sPixInch, xInput, yInput,
                                kLayerCol, mySub.nLayerCol, mySub.hLayerCol, 0, mySub.nWork2, mySub.zWork, mySub.pWork,
-                               n1Layer, h1Layer, kProfSymb, mySub.sProfSymb, mySub.nprSign1, mySub.nprSign2, mySub.nprItem,
-                               mySub.nColor, mySub.kOneProf, mySub.SquareX, mySub.SquareY, mySub.brColor, mySub.pnColor);
+                               new int[kLayerCol + 2], new double[kLayerCol + 2], kProfSymb, mySub.sProfSymb, mySub.nprSign1,
+                               mySub.nprSign2, mySub.nprItem, mySub.nColor, mySub.kOneProf, mySub.SquareX, mySub.SquareY,
+                               mySub.brColor, mySub.pnColor);
             e.HasMorePages = kPrintPage < kPage;
             if (!e.HasMorePages)
                 {
