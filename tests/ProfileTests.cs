@@ -494,15 +494,15 @@ public class ProfileTests : IDisposable
             ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
         main.TinBuild();
 
-        // wells: W1 and W2 have layers 1, 2, 3; W2 lacks layer 2
+        // wells: W1 and W2 have layers 1, 2, 3; W2 lacks layer 2; water 2 m below the ground, 2.5 m at W2
         double[,] w = { { 1000, 2000 }, { 1030, 2008 }, { 1015, 2035 }, { 1045, 2040 }, { 995, 2030 }, { 1040, 1985 }, { 1060, 2015 } };
         for (int i = 0; i < 7; i++)
         {
             double z = 150 + 0.04 * (w[i, 0] - 990);
             if (i == 1)
-                my.KeepWellGeo(my.fileWell, "W2", w[i, 0], w[i, 1], z, z - 2, 2, new[] { 0, 1, 3 }, new[] { 0, 4.0, 6.0 });
+                my.KeepWellGeo(my.fileWell, "W2", w[i, 0], w[i, 1], z, 2.5, 2, new[] { 0, 1, 3 }, new[] { 0, 4.0, 6.0 });
             else
-                my.KeepWellGeo(my.fileWell, "W" + (i + 1), w[i, 0], w[i, 1], z, z - 2, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 3.0, 4.5, 6.5 });
+                my.KeepWellGeo(my.fileWell, "W" + (i + 1), w[i, 0], w[i, 1], z, 2, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 3.0, 4.5, 6.5 });
         }
         main.WellNetwork();
         Assert.True(main.kWellTre >= 16);
@@ -521,7 +521,11 @@ public class ProfileTests : IDisposable
         Assert.Equal(3, view.k1Layer + view.k2Layer - 2);            // the section's two columns: 2 and 3 layers
         int kPoly = view.kPoly;
         Assert.True(kPoly >= 3);
-        Assert.Equal(1, view.kWaterLine);                            // the water level of the two wells, 2 m down
+        Assert.Equal(1, view.kWaterLine);                            // the water level of the two wells
+        int kWat = 0;
+        double[] xWat = new double[5], yWat = new double[5];
+        my.KeepLoadWater(my.fWaterLevel, 2, 0, new double[5], new double[5], new double[5], ref kWat, new int[5], new int[5], xWat, yWat, new int[5]);
+        Assert.Equal(new[] { 151.6 - 2.5, 150.4 - 2 }, new[] { Math.Round(yWat[1], 6), Math.Round(yWat[2], 6) });  // W2 to W1: z less the depth
 
         // Job 4: the section printed on one A4 page; the window's well columns stay as they were
         int[] n1 = (int[])view.n1Layer.Clone();

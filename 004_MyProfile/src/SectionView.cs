@@ -201,8 +201,8 @@ namespace MyProfile
             s2Soil = WaterLevel(sName2, x2Well, y2Well);
             if (s1Soil > 0 && s2Soil > 0)
                 {
-                xFake[1] = 0; zFake[1] = z1Well; dFake[1] = z1Well - s1Soil;
-                xFake[2] = mySub.xPntProf[kPntProf]; zFake[2] = z2Well; dFake[2] = z2Well - s2Soil;
+                xFake[1] = 0; zFake[1] = z1Well; dFake[1] = s1Soil;
+                xFake[2] = mySub.xPntProf[kPntProf]; zFake[2] = z2Well; dFake[2] = s2Soil;
                 mySub.KeepLoadWater(mySub.fWaterLevel, 0, 2, xFake, zFake, dFake, ref kWaterLine, kWat1, kWat2, xWaterLine,
                                     yWaterLine, kWat);
                 }
@@ -240,7 +240,7 @@ namespace MyProfile
             }
         double dx;
 
-        // water level of the well at an end of the section: the well of that name, else the well
+        // water level of the well at an end of the section (its depth below the ground): the well of that name, else the well
         // GeolPointDat took the end's column from (within its distMin of 5); 0 when there is none
         double WaterLevel(string name, double x0, double y0)
             {
