@@ -546,6 +546,14 @@ public class ProfileTests : IDisposable
         }
         Assert.Equal(n1, view.n1Layer);
         Assert.Equal(h1, view.h1Layer);
+        // "Print page" prints it: the PDF printer (the default printer, README) writes a page to ~/PDF
+        DateTime start = DateTime.Now.AddSeconds(-1);
+        view.PrintPage();
+        string pdf = null;
+        for (int t = 0; t < 60 && pdf == null; t++, System.Threading.Thread.Sleep(500))
+            pdf = Array.Find(Directory.GetFiles(Environment.GetEnvironmentVariable("HOME") + "/PDF", "*.pdf"),
+                             f => File.GetLastWriteTime(f) >= start && new FileInfo(f).Length > 1000);
+        Assert.NotNull(pdf);
 
         // Job 3: the section archived (task 700), found again by number, and removed
         view.ArchiveSection(700);

@@ -16,6 +16,7 @@ namespace MyProfile
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.Button button2;
         private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button button4;
         private System.Windows.Forms.ComboBox comboBox1;
         private System.Windows.Forms.Panel panel7;
         private System.Windows.Forms.Panel panel8;
@@ -64,6 +65,7 @@ namespace MyProfile
             this.button1 = new System.Windows.Forms.Button();
             this.button2 = new System.Windows.Forms.Button();
             this.button3 = new System.Windows.Forms.Button();
+            this.button4 = new System.Windows.Forms.Button();
             this.comboBox1 = new System.Windows.Forms.ComboBox();
             this.panel7 = new System.Windows.Forms.Panel();
             this.panel8 = new System.Windows.Forms.Panel();
@@ -102,6 +104,17 @@ namespace MyProfile
             this.button3.Text = "Print";
             this.button3.UseVisualStyleBackColor = false;
             this.button3.Click += new System.EventHandler(this.Print_Click);
+            // 
+            // button4
+            // 
+            this.button4.BackColor = System.Drawing.Color.White;
+            this.button4.Location = new System.Drawing.Point(830, 600);
+            this.button4.Name = "button4";
+            this.button4.Size = new System.Drawing.Size(157, 23);
+            this.button4.TabIndex = 6;
+            this.button4.Text = "Print page";
+            this.button4.UseVisualStyleBackColor = false;
+            this.button4.Click += new System.EventHandler(this.PrintPage_Click);
             // 
             // comboBox1
             // 
@@ -143,6 +156,7 @@ namespace MyProfile
             this.Controls.Add(this.panel8);
             this.Controls.Add(this.panel7);
             this.Controls.Add(this.button3);
+            this.Controls.Add(this.button4);
             this.Controls.Add(this.comboBox1);
             this.Controls.Add(this.button2);
             this.Controls.Add(this.button1);
@@ -368,6 +382,24 @@ namespace MyProfile
             printPreview.Width = 900;
             printPreview.Height = 1000;
             printPreview.ShowDialog(this);
+            }
+
+        // Job 4: the section printed on the default printer (the preview's own print button does not print under Mono)
+        private void PrintPage_Click(object sender, System.EventArgs e)
+            {
+            PrintPage();
+            }
+
+        internal void PrintPage()
+            {
+            if (kPoly == 0)
+                {
+                return;
+                }
+            System.Drawing.Printing.PrintDocument printDocument = new System.Drawing.Printing.PrintDocument();
+            printDocument.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.PrintSection);
+            printDocument.Print();
+            panel1.Text = sName1 + " - " + sName2 + ": printed on " + printDocument.PrinterSettings.PrinterName;
             }
 
         internal int kPrintPage;
