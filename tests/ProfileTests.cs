@@ -473,6 +473,30 @@ public class ProfileTests : IDisposable
         Assert.Equal(File.ReadAllBytes(f1), File.ReadAllBytes(f2));
     }
 
+    // Job 2: a well network of wells all on its border: four wells at a field's corners give two triangles, kept in fWellTre
+    [Fact]
+    public void WellNetwork_FourCornerWells_TwoTriangles()
+    {
+        MainProfile main = TempProject();
+        MyClass my = main.mySub;
+        double[] xw = { 0, 100, 100, 0 }, yw = { 0, 0, 80, 80 };
+        for (int i = 0; i < 4; i++)
+            my.KeepWellGeo(my.fileWell, "C" + (i + 1), xw[i], yw[i], 100, 2, 1, new[] { 0, 1 }, new[] { 0, 5.0 });
+        main.WellNetwork();
+        int kTre = 0, kCent = 0;
+        string[] s = new string[20];
+        double[] x = new double[20], y = new double[20], z = new double[20];
+        my.KeepLoadWellTre(2, my.fWellTre, ref kTre, s, x, y, z, ref kCent, new double[20], new double[20]);
+        Assert.Equal(new[] { 8, 8 }, new[] { main.kWellTre, kTre });
+        double area = 0;
+        for (int i = 1; i <= kTre; i += 4)
+        {
+            area += Math.Abs((x[i + 1] - x[i]) * (y[i + 2] - y[i]) - (x[i + 2] - x[i]) * (y[i + 1] - y[i])) / 2;
+            Assert.Matches("^C\\dC\\dC\\d$", s[i] + s[i + 1] + s[i + 2]);     // vertices named by their wells
+        }
+        Assert.Equal(8000.0, area, 6);                               // the two triangles cover the field
+    }
+
     // Job 2: the section at a point between two wells of the well network, and its layer column
     [Fact]
     public void Section_AtPointNearWellEdge_GivesInterpolatedColumn()
@@ -494,15 +518,15 @@ public class ProfileTests : IDisposable
             ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
         main.TinBuild();
 
-        // wells: W1 and W2 have layers 1, 2, 3; W2 lacks layer 2
+        // wells: W1 and W2 have layers 1, 2, 3; W2 lacks layer 2; water 2 m below the ground, 2.5 m at W2
         double[,] w = { { 1000, 2000 }, { 1030, 2008 }, { 1015, 2035 }, { 1045, 2040 }, { 995, 2030 }, { 1040, 1985 }, { 1060, 2015 } };
         for (int i = 0; i < 7; i++)
         {
             double z = 150 + 0.04 * (w[i, 0] - 990);
             if (i == 1)
-                my.KeepWellGeo(my.fileWell, "W2", w[i, 0], w[i, 1], z, z - 2, 2, new[] { 0, 1, 3 }, new[] { 0, 4.0, 6.0 });
+                my.KeepWellGeo(my.fileWell, "W2", w[i, 0], w[i, 1], z, 2.5, 2, new[] { 0, 1, 3 }, new[] { 0, 4.0, 6.0 });
             else
-                my.KeepWellGeo(my.fileWell, "W" + (i + 1), w[i, 0], w[i, 1], z, z - 2, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 3.0, 4.5, 6.5 });
+                my.KeepWellGeo(my.fileWell, "W" + (i + 1), w[i, 0], w[i, 1], z, 2, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 3.0, 4.5, 6.5 });
         }
         main.WellNetwork();
         Assert.True(main.kWellTre >= 16);
@@ -521,9 +545,15 @@ public class ProfileTests : IDisposable
         Assert.Equal(3, view.k1Layer + view.k2Layer - 2);            // the section's two columns: 2 and 3 layers
         int kPoly = view.kPoly;
         Assert.True(kPoly >= 3);
-        Assert.Equal(1, view.kWaterLine);                            // the water level of the two wells, 2 m down
+        Assert.Equal(1, view.kWaterLine);                            // the water level of the two wells
+        int kWat = 0;
+        double[] xWat = new double[5], yWat = new double[5];
+        my.KeepLoadWater(my.fWaterLevel, 2, 0, new double[5], new double[5], new double[5], ref kWat, new int[5], new int[5], xWat, yWat, new int[5]);
+        Assert.Equal(new[] { 151.6 - 2.5, 150.4 - 2 }, new[] { Math.Round(yWat[1], 6), Math.Round(yWat[2], 6) });  // W2 to W1: z less the depth
 
-        // Job 4: the section printed on one A4 page
+        // Job 4: the section printed on one A4 page; the window's well columns stay as they were
+        int[] n1 = (int[])view.n1Layer.Clone();
+        double[] h1 = (double[])view.h1Layer.Clone();
         using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
         using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
         {
@@ -538,6 +568,16 @@ public class ProfileTests : IDisposable
                     if (page.GetPixel(x, y).GetBrightness() < 0.5) dark++;
             Assert.True(dark > 1000, "dark pixels: " + dark);
         }
+        Assert.Equal(n1, view.n1Layer);
+        Assert.Equal(h1, view.h1Layer);
+        // "Print page" prints it: the PDF printer (the default printer, README) writes a page to ~/PDF
+        DateTime start = DateTime.Now.AddSeconds(-1);
+        view.PrintPage();
+        string pdf = null;
+        for (int t = 0; t < 60 && pdf == null; t++, System.Threading.Thread.Sleep(500))
+            pdf = Array.Find(Directory.GetFiles(Environment.GetEnvironmentVariable("HOME") + "/PDF", "*.pdf"),
+                             f => File.GetLastWriteTime(f) >= start && new FileInfo(f).Length > 1000);
+        Assert.NotNull(pdf);
 
         // Job 3: the section archived (task 700), found again by number, and removed
         view.ArchiveSection(700);

@@ -16,6 +16,7 @@ namespace MyProfile
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.Button button2;
         private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button button4;
         private System.Windows.Forms.ComboBox comboBox1;
         private System.Windows.Forms.Panel panel7;
         private System.Windows.Forms.Panel panel8;
@@ -64,6 +65,7 @@ namespace MyProfile
             this.button1 = new System.Windows.Forms.Button();
             this.button2 = new System.Windows.Forms.Button();
             this.button3 = new System.Windows.Forms.Button();
+            this.button4 = new System.Windows.Forms.Button();
             this.comboBox1 = new System.Windows.Forms.ComboBox();
             this.panel7 = new System.Windows.Forms.Panel();
             this.panel8 = new System.Windows.Forms.Panel();
@@ -102,6 +104,17 @@ namespace MyProfile
             this.button3.Text = "Print";
             this.button3.UseVisualStyleBackColor = false;
             this.button3.Click += new System.EventHandler(this.Print_Click);
+            // 
+            // button4
+            // 
+            this.button4.BackColor = System.Drawing.Color.White;
+            this.button4.Location = new System.Drawing.Point(830, 600);
+            this.button4.Name = "button4";
+            this.button4.Size = new System.Drawing.Size(157, 23);
+            this.button4.TabIndex = 6;
+            this.button4.Text = "Print page";
+            this.button4.UseVisualStyleBackColor = false;
+            this.button4.Click += new System.EventHandler(this.PrintPage_Click);
             // 
             // comboBox1
             // 
@@ -143,6 +156,7 @@ namespace MyProfile
             this.Controls.Add(this.panel8);
             this.Controls.Add(this.panel7);
             this.Controls.Add(this.button3);
+            this.Controls.Add(this.button4);
             this.Controls.Add(this.comboBox1);
             this.Controls.Add(this.button2);
             this.Controls.Add(this.button1);
@@ -201,8 +215,8 @@ namespace MyProfile
             s2Soil = WaterLevel(sName2, x2Well, y2Well);
             if (s1Soil > 0 && s2Soil > 0)
                 {
-                xFake[1] = 0; zFake[1] = z1Well; dFake[1] = z1Well - s1Soil;
-                xFake[2] = mySub.xPntProf[kPntProf]; zFake[2] = z2Well; dFake[2] = z2Well - s2Soil;
+                xFake[1] = 0; zFake[1] = z1Well; dFake[1] = s1Soil;
+                xFake[2] = mySub.xPntProf[kPntProf]; zFake[2] = z2Well; dFake[2] = s2Soil;
                 mySub.KeepLoadWater(mySub.fWaterLevel, 0, 2, xFake, zFake, dFake, ref kWaterLine, kWat1, kWat2, xWaterLine,
                                     yWaterLine, kWat);
                 }
@@ -240,7 +254,7 @@ namespace MyProfile
             }
         double dx;
 
-        // water level of the well at an end of the section: the well of that name, else the well
+        // water level of the well at an end of the section (its depth below the ground): the well of that name, else the well
         // GeolPointDat took the end's column from (within its distMin of 5); 0 when there is none
         double WaterLevel(string name, double x0, double y0)
             {
@@ -370,6 +384,24 @@ namespace MyProfile
             printPreview.ShowDialog(this);
             }
 
+        // Job 4: the section printed on the default printer (the preview's own print button does not print under Mono)
+        private void PrintPage_Click(object sender, System.EventArgs e)
+            {
+            PrintPage();
+            }
+
+        internal void PrintPage()
+            {
+            if (kPoly == 0)
+                {
+                return;
+                }
+            System.Drawing.Printing.PrintDocument printDocument = new System.Drawing.Printing.PrintDocument();
+            printDocument.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.PrintSection);
+            printDocument.Print();
+            panel1.Text = sName1 + " - " + sName2 + ": printed on " + printDocument.PrinterSettings.PrinterName;
+            }
+
         internal int kPrintPage;
 
         internal void PrintSection(object sender, System.Drawing.Printing.PrintPageEventArgs e)
@@ -447,11 +479,13 @@ namespace MyProfile
                                               mySub.xOut, mySub.yOut, mySub.nParc, mySub.xParc, mySub.yParc, mySub.nWork1,
                                               mySub.nWork2, mySub.brColor, mySub.pnColor);
                 }
-            // the layer column at the picked point, beside the section
+            // the layer column at the picked point, beside the section (PrintColonka writes depths and pixel
+            // positions into its two work arrays: arrays of its own, not the window's first well column)
             mySub.PrintColonka(e, ixBeg + ixPixel / 2, iyBeg + 2 * iyPixel / 3, ixPixel / 8, iyPixel / 4, sPixInch, xInput, yInput,
                                kLayerCol, mySub.nLayerCol, mySub.hLayerCol, 0, mySub.nWork2, mySub.zWork, mySub.pWork,
-                               n1Layer, h1Layer, kProfSymb, mySub.sProfSymb, mySub.nprSign1, mySub.nprSign2, mySub.nprItem,
-                               mySub.nColor, mySub.kOneProf, mySub.SquareX, mySub.SquareY, mySub.brColor, mySub.pnColor);
+                               new int[kLayerCol + 2], new double[kLayerCol + 2], kProfSymb, mySub.sProfSymb, mySub.nprSign1,
+                               mySub.nprSign2, mySub.nprItem, mySub.nColor, mySub.kOneProf, mySub.SquareX, mySub.SquareY,
+                               mySub.brColor, mySub.pnColor);
             e.HasMorePages = kPrintPage < kPage;
             if (!e.HasMorePages)
                 {
