@@ -490,7 +490,7 @@ public class MiningTests
     }
 
     [Fact]
-    public void Photogrammetry_BackComputation_KeepsTheMeasurements_StoresTheResectedPhotos()
+    public void Photogrammetry_BackComputation_KeepsTheMeasurements_StoresTheResectedPhotos_StepsRunAgainGiveTheSame()
     {
         WithProject("914", main =>
         {
@@ -498,10 +498,36 @@ public class MiningTests
             WriteStereoData(m.minPath);
             ClickWithFile(main, "StereoInput_Click", m.minPath + "/strip.txt");
             ClickWithFile(main, "Control_Click", m.minPath + "/control.txt");
-            foreach (var step in new[] { "Interior_Click", "Relative_Click", "Models_Click", "Block_Click" }) Click(main, step);
-            byte[] measured = File.ReadAllBytes(m.fileAero);
-            Click(main, "Back_Click");
-            Assert.Equal(measured, File.ReadAllBytes(m.fileAero));
+            // the block after Back computation (a 48-byte box) and the model in the DTM (8 bytes of photos, the box)
+            Func<string, int, double[]> points = (f, skip) =>
+            {
+                using (var br = new BinaryReader(File.OpenRead(f)))
+                {
+                    br.ReadBytes(skip);
+                    return Enumerable.Range(0, br.ReadInt32()).SelectMany(i => { br.ReadString(); return new[] { br.ReadDouble(), br.ReadDouble(), br.ReadDouble() }; }).ToArray();
+                }
+            };
+            object[] first = null;
+            for (int run = 0; run < 2; run++)
+            {
+                foreach (var step in new[] { "Interior_Click", "Relative_Click", "Models_Click", "Block_Click" }) Click(main, step);
+                byte[] measured = File.ReadAllBytes(m.fileAero);
+                Click(main, "Back_Click");
+                Assert.Equal(measured, File.ReadAllBytes(m.fileAero));
+                // the one model 2-3 into the DTM leaves the strip's raw measurements for the next run
+                byte[] source = File.ReadAllBytes(m.aeroSource);
+                ClickWithFile(main, "OneModel_Click", m.minPath + "/model23.txt");
+                Assert.Equal(source, File.ReadAllBytes(m.aeroSource));
+                object[] now = { measured, File.ReadAllBytes(m.frelOrient), points(m.aeroBlock, 48), points(m.fileModel, 56) };
+                for (int i = 0; run > 0 && i < 4; i++)
+                {
+                    if (i < 2) { Assert.Equal((byte[])first[i], (byte[])now[i]); continue; }
+                    double[] a = (double[])first[i], b = (double[])now[i];
+                    Assert.Equal(a.Length, b.Length);
+                    for (int k = 0; k < a.Length; k++) Assert.Equal(a[k], b[k], 1e-6);
+                }
+                first = now;
+            }
             // brorient.dat: number, focus, xo, yo, station x, y, z, the three angles, variant, moves
             using (var br = new BinaryReader(File.OpenRead(m.fbaseOrient)))
             {

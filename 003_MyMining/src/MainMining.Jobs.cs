@@ -746,7 +746,11 @@ namespace MyMining
 		{
 			int iCond;
 			if (myMin.minPath == "" || !File.Exists(myMin.aeroBlock)) return;
+			// StereoInput copies what it read over the raw measurements (fsource.src) from which Interior orientation
+			// restores the strip's: they are kept for the strip
+			byte[] source = File.Exists(myMin.aeroSource) ? File.ReadAllBytes(myMin.aeroSource) : null;
 			myMin.StereoInput(out iCond, 1, myMin.stereoModel, myMin.modelStrip);
+			if (source != null) File.WriteAllBytes(myMin.aeroSource, source);
 			if (iCond < 0 || !File.Exists(myMin.stereoModel)) return;
 			myMin.OneStereo(out iCond, myMin.modelStrip, myMin.stereoModel, myMin.modelPhoto, myMin.modRelative, myMin.fotoModel);
 			if (iCond < 0) return;
