@@ -165,6 +165,7 @@ public class MiningTests
             double dzMin = 0;
             for (int i = 0; i <= m.kPntGrid; i++) dzMin = Math.Min(dzMin, m.dzGrid[i]);
             Assert.InRange(dzMin, -2.01, -0.5);
+            Assert.EndsWith("(operational - initial)", ((System.Windows.Forms.MenuItem)Field(w, "menuGrid")).Text);
             m.KeepLoadInfoGrid(2);
             MiningGeometry.Volume(m.shagGrid, m.kPntGrid, m.dzGrid, out double volMinus, out double volPlus);
             Assert.True(volMinus < 0);

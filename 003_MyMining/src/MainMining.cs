@@ -175,7 +175,7 @@ namespace MyMining
 			this.menuContours.Click += new EventHandler(this.Contours_Click);
 			this.menuSplit.Text = "Split contour (click on it)";
 			this.menuSplit.Click += new EventHandler(this.SplitContour_Click);
-			this.menuGrid.Text = "Grid of differences (initial - operational)";
+			this.menuGrid.Text = "Grid of differences (operational - initial)";
 			this.menuGrid.Click += new EventHandler(this.Grid_Click);
 			this.menuMerge.Text = "Merged DTM";
 			this.menuMerge.Click += new EventHandler(this.Merge_Click);
