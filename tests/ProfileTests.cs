@@ -615,6 +615,50 @@ public class ProfileTests : IDisposable
         Assert.Equal(0, kArch);
     }
 
+    // Job 2: a section at a point inside a triangle of the well network takes its far end's layers from the layer
+    // polygons that the section along that edge, from well to well, kept (fpLayer.pol)
+    [Fact]
+    public void Section_InsideTriangle_FarEndLayersFromTheEdgeSection()
+    {
+        MainProfile main = TempProject();
+        MyClass my = main.mySub;
+        int k = -1;                                                  // ground: z = 100 + 0.05 x on a 10 m grid
+        for (int gx = -20; gx <= 60; gx += 10)
+            for (int gy = -80; gy <= 30; gy += 10)
+            {
+                k++;
+                my.namePnt[k] = "P" + k; my.PointX[k] = gx; my.PointY[k] = gy; my.PointZ[k] = 100 + 0.05 * gx;
+            }
+        int kh = k;
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
+            ref my.zmin, ref my.MaxZ, k, k, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+            ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
+        main.TinBuild();
+        // B-C: the short edge between a low triangle (B, C, V) and a tall one (B, C, T)
+        my.KeepWellGeo(my.fileWell, "B", 0, 0, 100, 2, 2, new[] { 0, 1, 2 }, new[] { 0, 3.0, 4.0 });
+        my.KeepWellGeo(my.fileWell, "C", 40, 0, 102, 2, 2, new[] { 0, 1, 2 }, new[] { 0, 5.0, 2.0 });
+        my.KeepWellGeo(my.fileWell, "V", 20, 8, 101, 2, 2, new[] { 0, 1, 2 }, new[] { 0, 4.0, 3.0 });
+        my.KeepWellGeo(my.fileWell, "T", 20, -60, 101, 2, 2, new[] { 0, 1, 2 }, new[] { 0, 4.0, 3.0 });
+        main.WellNetwork();
+        Assert.Equal(8, main.kWellTre);
+        using (Timer t = new Timer { Interval = 500 })
+        {
+            string box = "";
+            t.Tick += (o, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f.Text == "Check layers' construction of model") { box = f.Text; f.Close(); break; }
+            };
+            t.Start();
+            main.Section(12, -0.5);                                  // from B along the edge: F1 at C
+            int kCol = main.Section(30, 2);                          // from V to F1 on B-C, 33.3 m from B
+            SectionView view = Own(new SectionView(my, kCol));
+            Assert.Equal("V F1 2", view.sName1 + " " + view.sName2 + " " + view.k2Layer);
+            Assert.Equal(new[] { 1, 2 }, new[] { view.n2Layer[1], view.n2Layer[2] });
+            Assert.Equal("", box);                                   // no "Point out of model"
+        }
+    }
+
     // DelArchProf removes the picked sections only, keeping the others in their order
     [Fact]
     public void DelArchProf_KeepsTheOtherSections()

@@ -389,6 +389,11 @@ namespace MyProfile
             LabelGeoLayer(kPoly, nWork1, xWork1, yWork1, DopFirstIndices, DopIndex2, xWork2, yWork2,
                           kProfSymb, sProfSymb, nprSign1, nprSign2, xWork, yWork);
 
+            // a section between two wells keeps its layer polygons for its pair (ProfWells reads them)
+            if (dist1 <= distMin || dist2 <= distMin)
+                KeepPolyLayer(fPolyLayer, fileAdd, fileP, fileW, ref kPoly, nWork1, xWork1, yWork1, ref DopFirstIndices,
+                              ref DopIndex2, xWork2, yWork2, kParc1, kParc2, nWork, xWork, yWork, zWork, xAdd, yAdd);
+
             xn = X[1];
             yn = Y[1];
 
