@@ -147,17 +147,23 @@ public class MiningTests
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }
 
+    // The initial survey's TIN, then the operational survey's with a 2 m pit
+    static void TwoSurveys(MainMining w)
+    {
+        WriteHeights(w.myMin.finitHeight, 0);
+        Click(w, "Tin_Click");
+        Click(w, "Operate_Click");
+        WriteHeights(w.myMin.foperHeig, 2.0);
+        Click(w, "Tin_Click");
+    }
+
     [Fact]
     public void GridOfDifferences_FindsThePit_MergeJoinsBothSurveys()
     {
         var w = TempWindow(out string dir);
         try
         {
-            WriteHeights(w.myMin.finitHeight, 0);
-            Click(w, "Tin_Click");
-            Click(w, "Operate_Click");
-            WriteHeights(w.myMin.foperHeig, 2.0);
-            Click(w, "Tin_Click");
+            TwoSurveys(w);
             Click(w, "Grid_Click");
             var m = new MyClass { fPntGrid = w.myMin.fPntGrid, fInfoGrid = w.myMin.fInfoGrid };
             m.KeepLoadPntGrid(2);
@@ -199,11 +205,7 @@ public class MiningTests
         var w = TempWindow(out string dir);
         try
         {
-            WriteHeights(w.myMin.finitHeight, 0);
-            Click(w, "Tin_Click");
-            Click(w, "Operate_Click");
-            WriteHeights(w.myMin.foperHeig, 2.0);
-            Click(w, "Tin_Click");
+            TwoSurveys(w);
             Click(w, "Merge_Click");
             Assert.False(File.Exists(w.myMin.fIzoline));
             byte[] contours = File.ReadAllBytes(w.myMin.fContour);
