@@ -655,6 +655,8 @@ public class ProfileTests : IDisposable
             SectionView view = Own(new SectionView(my, kCol));
             Assert.Equal("V F1 2", view.sName1 + " " + view.sName2 + " " + view.k2Layer);
             Assert.Equal(new[] { 1, 2 }, new[] { view.n2Layer[1], view.n2Layer[2] });
+            // between B (3, 4 m) and C (5, 2 m), 33.3 of 40 m from B: 4.67 and 2.33 m under the ground at 101.67
+            Assert.Equal(new[] { 4.67, 2.33, 101.67 }, new[] { Math.Round(view.h2Layer[1], 2), Math.Round(view.h2Layer[2], 2), Math.Round(view.z2Well, 2) });
             Assert.Equal("", box);                                   // no "Point out of model"
         }
     }

@@ -105,7 +105,7 @@ namespace MyProfile {
                                     if (yPol[j] > ymax) ymax = yPol[j];
                                 }
                             }
-                            y2 = ymax - ymin;
+                            y2 = xmax - xmin;
                             scale = h / y2;
                             int LLL = 0;
                             LL = LLL;
@@ -190,13 +190,13 @@ namespace MyProfile {
                             //                  Округление пересечений слоев разреза
                             for (k = 1; k <= 2; k++) {
                                 for (j = 2; j <= kq; j++) {
-                                    h = zq[j - 1] - zq[j];
-                                    if (h <= hMin) zq[j - 1] = zq[j];
+                                    y2 = zq[j - 1] - zq[j];
+                                    if (y2 <= hMin) zq[j - 1] = zq[j];
                                 }
                                 LL = 1;
                                 for (j = 2; j <= kq; j++) {
-                                    h = zq[j - 1] - zq[j];
-                                    if (!(h < 0.003)) {
+                                    y2 = zq[j - 1] - zq[j];
+                                    if (!(y2 < 0.003)) {
                                         LL = LL + 1;
                                         nq[LL] = nq[j]; zq[LL] = zq[j];
                                     }
