@@ -195,6 +195,33 @@ public class ProfileTests : IDisposable
 
         main.TinCorrect(0.5);
         Assert.Equal(kTri, my.kTriang);                     // turning diagonals keeps the number of triangles
+
+        // a 5 x 5 grid with a ridge along x + y = 40: the diagonals of the ridge's squares are turned along it
+        int n = -1;
+        for (int i = 0; i <= 4; i++)
+            for (int j = 0; j <= 4; j++)
+            {
+                n++; my.namePnt[n] = "R" + n; my.PointX[n] = 10 * i; my.PointY[n] = 10 * j;
+                my.PointZ[n] = 105 - 0.25 * Math.Abs(10 * i + 10 * j - 40);
+            }
+        kHeight = n;
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
+            ref my.zmin, ref my.MaxZ, n, n, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+            ref kHeight, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
+        main.TinBuild();
+        Assert.Equal(3, main.TinCorrect(1.0));
+        for (int i = 0; i < 4; i++)
+        {
+            bool along = false;                             // a triangle holds the ridge's side (10i, 40-10i)-(10i+10, 30-10i)
+            for (int t = 1; t < my.kTriang; t += 4)
+            {
+                int k = 0;
+                for (int v = t; v < t + 3; v++)
+                    if (my.TreX[v] + my.TreY[v] == 40 && (my.TreX[v] == 10 * i || my.TreX[v] == 10 * i + 10)) k++;
+                along |= k == 2;
+            }
+            Assert.True(along);
+        }
     }
 
     // Job 6: section data of an editing session round-trips through its files
