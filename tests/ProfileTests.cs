@@ -191,7 +191,6 @@ public class ProfileTests : IDisposable
             int k = Array.FindIndex(x, v => Math.Abs(v - my.TreX[i]) < 0.01);
             Assert.True(k >= 0 && Math.Abs(y[k] - my.TreY[i]) < 0.01 && z[k] == my.TreZ[i]);
         }
-        Assert.Equal(4 * 8 + 4 + kTri * (4 + 3 * 8), new FileInfo(my.fileTrian).Length);
 
         main.TinCorrect(0.5);
         Assert.Equal(kTri, my.kTriang);                     // turning diagonals keeps the number of triangles
@@ -222,6 +221,13 @@ public class ProfileTests : IDisposable
             }
             Assert.True(along);
         }
+        double[] treX = (double[])my.TreX.Clone(), treZ = (double[])my.TreZ.Clone();
+        kTri = my.kTriang;
+        my.kTriang = 0; Array.Clear(my.TreX, 0, my.TreX.Length); Array.Clear(my.TreZ, 0, my.TreZ.Length);
+        main.FormLoad();                                    // the project opened again reads its corrected TIN
+        Assert.Equal(kTri, my.kTriang);
+        for (int i = 1; i <= kTri; i++)
+            Assert.True(treX[i] == my.TreX[i] && treZ[i] == my.TreZ[i]);
     }
 
     // Job 6: section data of an editing session round-trips through its files

@@ -262,7 +262,7 @@ namespace MyProfile
             }
 
         // the project's wells (fileWell, else the archive) and the window's scale
-        private void FormLoad()
+        internal void FormLoad()
             {
             string wellName = "";
             double xWell = 0, yWell = 0, zWell = 0, subSoil = 0;
@@ -292,6 +292,22 @@ namespace MyProfile
                 {
                 mySub.PointLoad();
                 kPnt = mySub.kPntPlus + 1;
+                }
+            // the points TIN as KeepTriang wrote it (the section's ground heights and Correct TIN work on it)
+            mySub.kTriang = 0;
+            if (mySub.cadPath != "" && File.Exists(mySub.fileTrian))
+                {
+                BinaryReader reader = new BinaryReader(File.OpenRead(mySub.fileTrian));
+                reader.ReadBytes(4 * 8);
+                mySub.kTriang = reader.ReadInt32();
+                for (int i = 1; i <= mySub.kTriang; i++)
+                    {
+                    mySub.nTre[i] = reader.ReadInt32();
+                    mySub.TreX[i] = reader.ReadDouble();
+                    mySub.TreY[i] = reader.ReadDouble();
+                    mySub.TreZ[i] = reader.ReadDouble();
+                    }
+                reader.Close();
                 }
             if (kWell == 0 && kPnt == 0)
                 {
