@@ -216,6 +216,36 @@ public class GeneralDllDrawTests
         }
     }
 
+    [Fact]
+    public void Tin_CreateOverAGridWhoseCutCrossesAnEdgeAtXZero()
+    {
+        // A 9 x 12 grid of step 10 (x -20..60, y -80..30): the horizontal cut crosses the edge
+        // x = 0 at x = 0, which BorderX took for "no crossing" (TwoLine's (0, 0)), so its walk
+        // stopped there and left the row of squares to the right without triangles.
+        foreach (Type helper in new[] { typeof(SurveyGeometry), typeof(MyMining.MiningGeometry), typeof(MyProfile.BorderPointMerger) })
+        {
+            double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
+            int k = -1, kB = -1;
+            for (int gx = -20; gx <= 60; gx += 10)
+                for (int gy = -80; gy <= 30; gy += 10)
+                {
+                    k++; xPnt[k] = gx; yPnt[k] = gy; zPnt[k] = gx + 2 * gy;
+                }
+            double[] cx = { -20, 60, 60, -20, -20 }, cy = { -80, -80, 30, 30, -80 };
+            for (int e = 0; e < 4; e++)
+                for (int s = 0; s < (e % 2 == 0 ? 8 : 11); s++)
+                {
+                    kB++;
+                    xB[kB] = cx[e] + (cx[e + 1] - cx[e]) * s / (e % 2 == 0 ? 8 : 11);
+                    yB[kB] = cy[e] + (cy[e + 1] - cy[e]) * s / (e % 2 == 0 ? 8 : 11);
+                }
+            xB[kB + 1] = xB[0]; yB[kB + 1] = yB[0]; kB++;
+            int kTre = Create(kB, xB, yB, k, xPnt, yPnt, zPnt, xTre, yTre, zTre, helper);
+            Assert.Equal(8 * 11 * 2 * 4, kTre);
+            CheckTin(kTre, xTre, yTre, zTre, 80 * 110);
+        }
+    }
+
     // Two triangles over the square 0..10 (four entries each from index 1), z = x + 2y.
     static double[] tx = { 0, 0, 10, 10, 0, 0, 10, 0, 0 }, ty = { 0, 0, 0, 10, 0, 0, 10, 10, 0 };
     static double[] tz = { 0, 0, 10, 30, 0, 0, 30, 20, 0 };

@@ -692,7 +692,7 @@ namespace MyMining
                         break;
                     }
 
-                    if (XB != 0 && YB != 0)
+                    if (XB != 0 || YB != 0)
                     {
                         if (XB > xLimit)
                         {
@@ -718,7 +718,7 @@ namespace MyMining
                             break;
                         }
 
-                        if (XB != 0 && YB != 0 && XB > xLimit)
+                        if ((XB != 0 || YB != 0) && XB > xLimit)
                         {
                             xLimit = XB;
                             ia2[1] = Kbest;

@@ -999,7 +999,7 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
             if (xp3 >= xs2)
                break;
 
-            if (xp3 != 0 && yp3 != 0)
+            if (xp3 != 0 || yp3 != 0)
             {
                if (xp3 <= sa)
                   continue;
@@ -1028,7 +1028,7 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
             if (xp3 >= xs2)
                break;
 
-            if (xp3 != 0 && yp3 != 0)
+            if (xp3 != 0 || yp3 != 0)
             {
                if (xp3 <= sa)
                   continue;

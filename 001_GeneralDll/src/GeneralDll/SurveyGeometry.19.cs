@@ -254,7 +254,7 @@ namespace GeneralDll
                     crt2 = 0;
                     TwoLine(x1, y1, xCr1, yCr1, xx[3], yy[3], xCr2, yCr2, out crt1, out crt2, j);
                     if (crt1 >= xCr2) break;
-                    if (crt1 != 0 && crt2 != 0)
+                    if (crt1 != 0 || crt2 != 0)
                     {
                         if (!(crt1 <= sCross))
                         {
@@ -276,7 +276,7 @@ namespace GeneralDll
                         crt2 = 0;
                         TwoLine(x2, y2, xCr1, yCr1, xx[3], yy[3], xCr2, yCr2, out crt1, out crt2, j);
                         if (crt1 >= xCr2) break;
-                        if (crt1 != 0 && crt2 != 0)
+                        if (crt1 != 0 || crt2 != 0)
                         {
                             if (!(crt1 <= sCross))
                             {
