@@ -606,10 +606,11 @@ public class ProfileTests : IDisposable
         // "Print page" prints it: the PDF printer (the default printer, README) writes a page to ~/PDF
         DateTime start = DateTime.Now.AddSeconds(-1);
         view.PrintPage();
-        string pdf = null;
+        string pdf = null, pdfDir = Environment.GetEnvironmentVariable("HOME") + "/PDF";
         for (int t = 0; t < 60 && pdf == null; t++, System.Threading.Thread.Sleep(500))
-            pdf = Array.Find(Directory.GetFiles(Environment.GetEnvironmentVariable("HOME") + "/PDF", "*.pdf"),
-                             f => File.GetLastWriteTime(f) >= start && new FileInfo(f).Length > 1000);
+            if (Directory.Exists(pdfDir))                             // the first page printed makes the folder
+                pdf = Array.Find(Directory.GetFiles(pdfDir, "*.pdf"),
+                                 f => File.GetLastWriteTime(f) >= start && new FileInfo(f).Length > 1000);
         Assert.NotNull(pdf);
 
         // Job 3: the section archived (task 700), found again by number, and removed
