@@ -60,10 +60,10 @@ public class GeneralDllDrawTests
 
     // TinCreate of SurveyGeometry, or of a program's helper class that holds its own copy of it.
     static int Create(int kB, double[] xB, double[] yB, int kPnt, double[] xPnt, double[] yPnt, double[] zPnt,
-        double[] xTre, double[] yTre, double[] zTre, Type helper = null)
+        double[] xTre, double[] yTre, double[] zTre, Type helper = null, int[] nPnt = null)
     {
         string fa = Path.GetTempFileName();
-        object[] a = { fa, kB, xB, yB, kPnt, I(), xPnt, yPnt, zPnt, 0, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), 0, I(), xTre, yTre, zTre,
+        object[] a = { fa, kB, xB, yB, kPnt, nPnt ?? I(), xPnt, yPnt, zPnt, 0, D(), D(), D(), D(), I(), I(), I(), I(), D(), D(), D(), 0, I(), xTre, yTre, zTre,
             I(), D(), D(), D(), I(), I(), I(), D(), D(), D(), D(), D(), I(), I(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), I(), D(), D(), D(), I(), D(), D(), D(), D(), D(), D(), D(), 6000, new StatusBarPanel() };
         (helper ?? typeof(SurveyGeometry)).GetMethod("TinCreate").Invoke(null, a);
         File.Delete(fa);
@@ -190,16 +190,19 @@ public class GeneralDllDrawTests
         }
     }
 
-    // The points px/py (every one on the border, which runs through them) to TinCreate of the helper.
-    static int OnBorder(double[] px, double[] py, double area, Type helper)
+    // The points px/py (every one on the border, which runs through them) to TinCreate of the helper,
+    // numbered 1..n when numbered (as MyProfile's Well network numbers its wells).
+    static int OnBorder(double[] px, double[] py, double area, Type helper, bool numbered = false)
     {
         double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
+        int[] nPnt = I();
         int n = px.Length;
         for (int i = 0; i <= n; i++)
         {
             xB[i] = xPnt[i % n] = px[i % n]; yB[i] = yPnt[i % n] = py[i % n]; zPnt[i % n] = px[i % n] + 2 * py[i % n];
+            nPnt[i % n] = numbered ? i % n + 1 : 0;
         }
-        int kTre = Create(n, xB, yB, n - 1, xPnt, yPnt, zPnt, xTre, yTre, zTre, helper);
+        int kTre = Create(n, xB, yB, n - 1, xPnt, yPnt, zPnt, xTre, yTre, zTre, helper, nPnt);
         CheckTin(kTre, xTre, yTre, zTre, area);
         return kTre;
     }
@@ -214,6 +217,9 @@ public class GeneralDllDrawTests
             Assert.Equal(8, OnBorder(new[] { 0.3, 40.3, 40.3, 0.3 }, new[] { 0.4, 0.4, 30.4, 30.4 }, 1200, helper));
             Assert.Equal(12, OnBorder(new[] { 0.3, 40.3, 50.3, 20.3, -5.7 }, new[] { 0.4, 0.4, 20.4, 35.4, 18.4 }, 1360, helper));
         }
+        // Five wells numbered 1..5: DivideArea's renumbering after the sort by y left the last
+        // point (C3) with its number 3, which C1 had taken, and BorderX built 2 triangles, not 3.
+        Assert.Equal(12, OnBorder(new[] { 1100.0, 1200, 1200, 1000, 1000 }, new[] { 940.0, 1000, 1160, 1160, 1000 }, 38000, typeof(SurveyGeometry), true));
     }
 
     [Fact]

@@ -96,9 +96,9 @@ namespace GeneralDll
 				}
 			}
 			ry=yPnt[0]+ry12;
-			// The first kPnt sorted points are renumbered 1..kPnt, and these numbers are what the
+			// The sorted points 0..kPnt are renumbered 1..kPnt+1, and these numbers are what the
 			// edge and part arrays receive.
-			for (i=0;i<kPnt;i++)
+			for (i=0;i<kPnt+1;i++)
 			{
 				j=i+1;
 				nPnt[i]=j;
