@@ -363,7 +363,7 @@ public class GeneralDllTests
     public void VolumeProfileAndCrossSections()
     {
         const int N = 100;
-        SurveyGeometry.Volume(2, 3, new double[] { 0, -0.3, 0.5, 0 }, out double vMinus, out double vPlus);
+        SurveyGeometry.Volume(2, 2, new double[] { -0.3, 0.5, 0 }, out double vMinus, out double vPlus);
         Assert.Equal(-1.2, vMinus, 9); Assert.Equal(2.0, vPlus, 9);
         // plane z = x/10 over 100..120 x 100..110 as two triangles (four slots each from index 1)
         double[] xT = { 0, 100, 120, 120, 100, 100, 120, 100, 100 }, yT = { 0, 100, 100, 110, 100, 100, 110, 110, 100 };

@@ -1129,7 +1129,7 @@ namespace GeneralDll
         /// Sums cut and fill as prisms: each grid point stands for a square cell of side shagGrid,
         /// so its volume is shagGrid² × dz. Negative differences go to VolMinus, which is therefore
         /// zero or negative, and positive ones go to VolPlus; zero differences go to neither.
-        /// dzGrid is read from index 1 to kPntGrid. E.g. a step of 2 and dz -0.3 add -1.2 to
+        /// dzGrid is read from index 0 to kPntGrid. E.g. a step of 2 and dz -0.3 add -1.2 to
         /// VolMinus.
         /// </summary>
         public static void Volume(double shagGrid, int kPntGrid, double[] dzGrid,
@@ -1138,7 +1138,7 @@ namespace GeneralDll
             VolMinus = VolPlus = 0.0;
             double a1 = shagGrid * shagGrid;
 
-            for (int ig = 1; ig <= kPntGrid; ig++)
+            for (int ig = 0; ig <= kPntGrid; ig++)
             {
                 if (dzGrid[ig] < 0.0)
                 {
