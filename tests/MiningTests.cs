@@ -143,6 +143,17 @@ public class MiningTests
             Click(w, "Contours_Click");
             m.ContoursInput(w.myMin.finitHoriz, out double hSect, out int kCont);
             Assert.True(hSect > 0 && kCont > 0);
+
+            // five points on the hull, C5 the lowest: all five renumbered after the sort by y give 3 triangles
+            using (var bw = new BinaryWriter(File.Create(w.myMin.finitHeight)))
+            {
+                double[] c = { 1000, 1000, 1200, 1000, 1200, 1160, 1000, 1160, 1100, 940 };
+                bw.Write(4);
+                for (int i = 0; i < 5; i++) { bw.Write("C" + (i + 1)); bw.Write(c[2 * i]); bw.Write(c[2 * i + 1]); bw.Write(100.0 + i); }
+            }
+            Click(w, "Tin_Click");
+            m.TriangInput(w.myMin.finitTrian);
+            Assert.Equal(3 * 4, m.kTriang);
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }
@@ -172,10 +183,6 @@ public class MiningTests
             for (int i = 0; i <= m.kPntGrid; i++) dzMin = Math.Min(dzMin, m.dzGrid[i]);
             Assert.InRange(dzMin, -2.01, -0.5);
             Assert.EndsWith("(operational - initial)", ((System.Windows.Forms.MenuItem)Field(w, "menuGrid")).Text);
-            m.KeepLoadInfoGrid(2);
-            MiningGeometry.Volume(m.shagGrid, m.kPntGrid, m.dzGrid, out double volMinus, out double volPlus);
-            Assert.True(volMinus < 0);
-            Assert.Equal(0.0, volPlus);
 
             Click(w, "Merge_Click");
             m.fMergePnt = w.myMin.fMergePnt;
@@ -195,6 +202,17 @@ public class MiningTests
             ClickWithOk(w, "Cross_Click");
             Assert.InRange(w.myMin.kCrossSect, 3, 6);
             Assert.True(File.Exists(w.myMin.fileCross));
+
+            // a 7 x 7 point grid of 60 x 60 m and the same grid 1 m lower: the volume of all 225 cells of 4 x 4 m
+            for (int s = 0; s < 2; s++)
+                using (var bw = new BinaryWriter(File.Create(s == 0 ? w.myMin.finitHeight : w.myMin.foperHeig)))
+                {
+                    bw.Write(48);
+                    for (int i = 0; i < 49; i++) { bw.Write("g" + i); bw.Write(1000.0 + 10 * (i % 7)); bw.Write(2000.0 + 10 * (i / 7)); bw.Write(100.0 - s); }
+                }
+            foreach (var h in new[] { "Initial_Click", "Tin_Click", "Operate_Click", "Tin_Click", "Grid_Click" }) Click(w, h);
+            ClickWithOk(w, "Cross_Click");
+            Assert.EndsWith("volume -3600.0 / 0.0", (string)Field(w, "panelJob").GetType().GetProperty("Text").GetValue(Field(w, "panelJob")));
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }

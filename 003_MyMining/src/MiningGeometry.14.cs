@@ -567,7 +567,7 @@ namespace MyMining
 		    VolMinus = 0.0;
 		    VolPlus = 0.0;
 		    double din = shagGrid*shagGrid;
-		    for(int j=1; j <= kPntGrid; j++)  // по числу точек
+		    for(int j=0; j <= kPntGrid; j++)  // по числу точек
 		    {
 		        if(dzGrid[j] < 0.0)
 				{

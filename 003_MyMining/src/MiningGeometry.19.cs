@@ -95,7 +95,7 @@ namespace MyMining
 						zPnt[k] = zz;
 					}
 				}
-				for (i = 0; i < kPnt; i++)
+				for (i = 0; i <= kPnt; i++)
 				{
 					k = i + 1;
 					nPnt[i] = k;
