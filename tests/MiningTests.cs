@@ -120,6 +120,8 @@ public class MiningTests
         }
     }
 
+    static string Status(MainMining w) => (string)Field(w, "panelJob").GetType().GetProperty("Text").GetValue(Field(w, "panelJob"));
+
     static void Click(MainMining w, string handler) =>
         typeof(MainMining).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
             .Invoke(w, new object[] { null, EventArgs.Empty });
@@ -212,7 +214,7 @@ public class MiningTests
                 }
             foreach (var h in new[] { "Initial_Click", "Tin_Click", "Operate_Click", "Tin_Click", "Grid_Click" }) Click(w, h);
             ClickWithOk(w, "Cross_Click");
-            Assert.EndsWith("volume -3600.0 / 0.0", (string)Field(w, "panelJob").GetType().GetProperty("Text").GetValue(Field(w, "panelJob")));
+            Assert.EndsWith("volume -3600.0 / 0.0", Status(w));
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }
@@ -224,14 +226,20 @@ public class MiningTests
         try
         {
             TwoSurveys(w);
-            Click(w, "Merge_Click");
+            ClickWithOk(w, "ArchiveKeep_Click", "Plain");
             Assert.False(File.Exists(w.myMin.fIzoline));
-            byte[] contours = File.ReadAllBytes(w.myMin.fContour);
-            ClickWithOk(w, "ArchiveKeep_Click");
-            ClickWithOk(w, "ArchiveKeep_Click");
-            Assert.Equal(2, w.myMin.kArchive);
-            Assert.Equal(w.myMin.arcName[1], w.myMin.arcName[2]);
+            Click(w, "Grid_Click");
+            Click(w, "Merge_Click");
+            byte[] isolines = File.ReadAllBytes(w.myMin.fIzoline), contours = File.ReadAllBytes(w.myMin.fContour);
+            string[] files = Directory.GetFiles(dir);
+            ClickWithOk(w, "ArchiveKeep_Click", "Pit");
+            Assert.Equal("Archive: 2 objects: 1 Plain, 2 Pit", Status(w));
+            // the listing after the removal reads the object "Plain", which holds no isolines and no contours
+            ClickWithOk(w, "ArchiveRemove_Click");
+            Assert.Equal("Archive: 1 objects: 1 Plain", Status(w));
+            Assert.Equal(isolines, File.ReadAllBytes(w.myMin.fIzoline));
             Assert.Equal(contours, File.ReadAllBytes(w.myMin.fContour));
+            Assert.Equal(files, Directory.GetFiles(dir));
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }

@@ -558,9 +558,13 @@ namespace MyMining
 				kTinMerge = 0, kLine1 = 0;
 			double shag = 0, sRel = 0, sSech = 0;
 			string sName = "";
+			// the reader writes each object's isolines and contours: into scratch files, not the project's own
+			string fIzo = myMin.minPath + "\\farcizo.lin", fCont = myMin.minPath + "\\farccont.lin";
 			myMin.KeepLoadArchive(2, ref sName, ref kBord, ref kBordOp, ref shag, ref kPntGrid, ref kTinGrid,
-				ref kPntMerge, ref kTinMerge, ref kLine1, myMin.fstoreMining, ref sRel, ref kIzoline, myMin.fIzoline,
-				ref sSech, ref kHoriz, myMin.fContour, ref numLoad);
+				ref kPntMerge, ref kTinMerge, ref kLine1, myMin.fstoreMining, ref sRel, ref kIzoline, fIzo,
+				ref sSech, ref kHoriz, fCont, ref numLoad);
+			File.Delete(fIzo);
+			File.Delete(fCont);
 			string sOut = "Archive: " + myMin.kArchive + " objects";
 			for (int i = 1; i <= myMin.kArchive; i++) sOut += (i == 1 ? ": " : ", ") + i + " " + myMin.arcName[i];
 			ShowStatus(sOut);
