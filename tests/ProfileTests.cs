@@ -506,28 +506,29 @@ public class ProfileTests : IDisposable
         Assert.Equal(File.ReadAllBytes(f1), File.ReadAllBytes(f2));
     }
 
-    // Job 2: a well network of wells all on its border: four wells at a field's corners give two triangles, kept in fWellTre
+    // Job 2: a well network of wells all on its border: four wells at a field's corners and one below it give three
+    // triangles, kept in fWellTre (the last well in y order kept its old number and a triangle was lost)
     [Fact]
-    public void WellNetwork_FourCornerWells_TwoTriangles()
+    public void WellNetwork_FiveBorderWells_ThreeTriangles()
     {
         MainProfile main = TempProject();
         MyClass my = main.mySub;
-        double[] xw = { 0, 100, 100, 0 }, yw = { 0, 0, 80, 80 };
-        for (int i = 0; i < 4; i++)
+        double[] xw = { 1000, 1200, 1200, 1000, 1100 }, yw = { 1000, 1000, 1160, 1160, 940 };
+        for (int i = 0; i < 5; i++)
             my.KeepWellGeo(my.fileWell, "C" + (i + 1), xw[i], yw[i], 100, 2, 1, new[] { 0, 1 }, new[] { 0, 5.0 });
         main.WellNetwork();
         int kTre = 0, kCent = 0;
         string[] s = new string[20];
         double[] x = new double[20], y = new double[20], z = new double[20];
         my.KeepLoadWellTre(2, my.fWellTre, ref kTre, s, x, y, z, ref kCent, new double[20], new double[20]);
-        Assert.Equal(new[] { 8, 8 }, new[] { main.kWellTre, kTre });
+        Assert.Equal(new[] { 12, 12 }, new[] { main.kWellTre, kTre });
         double area = 0;
         for (int i = 1; i <= kTre; i += 4)
         {
             area += Math.Abs((x[i + 1] - x[i]) * (y[i + 2] - y[i]) - (x[i + 2] - x[i]) * (y[i + 1] - y[i])) / 2;
             Assert.Matches("^C\\dC\\dC\\d$", s[i] + s[i + 1] + s[i + 2]);     // vertices named by their wells
         }
-        Assert.Equal(8000.0, area, 6);                               // the two triangles cover the field
+        Assert.Equal(38000.0, area, 6);                              // the three triangles cover the field
     }
 
     // Job 2: the section at a point between two wells of the well network, and its layer column

@@ -429,7 +429,7 @@ namespace MyProfile
 				} // j-loop //
 			} // i-loop //
 
-			for (i = 0; i < kPnt; i++) nPnt[i] = i+1;
+			for (i = 0; i <= kPnt; i++) nPnt[i] = i+1;
 
 			// задание точек осей //
 			y1 = yPnt[0]-1.0;
