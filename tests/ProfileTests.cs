@@ -650,6 +650,55 @@ public class ProfileTests : IDisposable
         Assert.Equal(0, kArch);
     }
 
+    // Job 4: a section with a leg of the ground longer than a sheet holds at 1:200 (W2 to F1 on W4-W5, 93 m, over a
+    // points TIN of four corners and a middle point) prints whole, at 1:500: its one page reaches its far end
+    [Fact]
+    public void Section_LongerThanASheet_PrintsWhole()
+    {
+        MainProfile main = TempProject();
+        MyClass my = main.mySub;
+        double[] xs = { 950, 1250, 1250, 950, 1100 }, ys = { 950, 950, 1210, 1210, 1080 }, zs = { 149, 151, 155, 153, 152.5 };
+        for (int i = 0; i < 5; i++)
+        {
+            my.namePnt[i] = "P" + i; my.PointX[i] = xs[i]; my.PointY[i] = ys[i]; my.PointZ[i] = zs[i];
+        }
+        int kh = 4;
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
+            ref my.zmin, ref my.MaxZ, 4, 4, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+            ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
+        main.TinBuild();
+        double[,] w = { { 2, 1100, 1000, 151 }, { 4, 1150, 1080, 153 }, { 5, 1050, 1090, 152 } };
+        for (int i = 0; i < 3; i++)
+            my.KeepWellGeo(my.fileWell, "W" + w[i, 0], w[i, 1], w[i, 2], w[i, 3], 1.2, 2, new[] { 0, 1, 2 }, new[] { 0, 2.0, 3.0 });
+        main.WellNetwork();
+        SectionView view = Own(new SectionView(my, main.Section(1107.02, 1011.82)));
+        Assert.Equal("W2 F1 93.3", view.sName1 + " " + view.sName2 + " " + Math.Round(my.xPntProf[view.kPntProf], 1));
+        using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        {
+            g.Clear(System.Drawing.Color.White);
+            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 827, 1169),
+                new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
+            view.PrintSection(null, ev);
+            Assert.False(ev.HasMorePages);
+            // right of the table, the lines of the two well columns stand at picket 0 and at the far end:
+            // 93 m at 1:500 are 18.6 cm, 732 pixels at 100 dpi (at 1:200 the page held only picket 0)
+            int first = -1, last = -1;
+            for (int y = 0; y < 1169; y++)
+            {
+                int dark = 0;
+                for (int x = 600; x < 827; x += 2)
+                    if (page.GetPixel(x, y).GetBrightness() < 0.5) dark++;
+                if (dark > 57)
+                {
+                    if (first < 0) first = y;
+                    last = y;
+                }
+            }
+            Assert.InRange(last - first, 728, 736);
+        }
+    }
+
     // Job 2: a section at a point inside a triangle of the well network takes its far end's layers from the layer
     // polygons that the section along that edge, from well to well, kept (fpLayer.pol)
     [Fact]

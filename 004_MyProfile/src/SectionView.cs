@@ -409,7 +409,7 @@ namespace MyProfile
             double sPixInch = 0.254, pikZero = 0, heiFont = 2.5, hLevel;
             int dxSheet = 210, dySheet = 297, dxPage = 200, dyPage = 287;
             int iScaleHor = 200, iScaleVer = 100, xNet = 82, yNet = 30;
-            int ixBeg, iyBeg, ixPixel, iyPixel, kPage, iCnd, kCurve;
+            int ixBeg, iyBeg, ixPixel, iyPixel, kPage = 0, iCnd, kCurve;
             int kNet = 5;
             int[] rNet = { 0, 3, 4, 5, 2, 6 }, nNet = new int[6], iNet = { 0, 15, 15, 15, 25, 12 };
             string[] sNet = { "", "Heights", "Distances", "Pickets", "Plan", "Curves" };
@@ -447,7 +447,18 @@ namespace MyProfile
                 }
 
             BorderPointMerger.Size_ProfPage(sPixInch, dxSheet, dySheet, dxPage, dyPage, out ixBeg, out iyBeg, out ixPixel, out iyPixel);
-            BorderPointMerger.ProfPage(pikZero, dxPage, dyPage, iScaleHor, iScaleVer, xNet, yNet, kPntProf, xp, yp, out kPage, pk1, pk2);
+            // the first scale of the list at which the pages (pickets in whole metres) reach the section's end: ProfPage
+            // breaks them only at the ground's points, so a leg longer than a sheet gives pages [0, 0]
+            int[] scales = { 200, 500, 1000, 2000, 5000, 10000, 25000, 50000 };
+            foreach (int s in scales)
+                {
+                iScaleHor = s;
+                BorderPointMerger.ProfPage(pikZero, dxPage, dyPage, iScaleHor, iScaleVer, xNet, yNet, kPntProf, xp, yp, out kPage, pk1, pk2);
+                if (pk2[kPage] >= Convert.ToInt32(xp[kPntProf]))
+                    {
+                    break;
+                    }
+                }
             kPrintPage++;
             BorderPointMerger.CheckPage(pikZero, pk1[kPrintPage], pk2[kPrintPage], dxPage, dyPage, iScaleHor, iScaleVer, xNet, yNet,
                                         kPntProf, xp, yp, kFake, xFake, zFake, yFake, out hLevel, out iCnd);
