@@ -696,6 +696,13 @@ public class ProfileTests : IDisposable
                 }
             }
             Assert.InRange(last - first, 728, 736);
+            // the ground and water lines rise to F1 (153, above W2's 151) and stay on the page: its heights were taken
+            // without F1's ground point (picket 93.3, past the page's end picket 93) and they ran off its top edge
+            int edge = 0;
+            for (int y = 0; y < 1169; y++)
+                for (int x = 822; x < 827; x++)
+                    if (page.GetPixel(x, y).GetBrightness() < 0.5) edge++;
+            Assert.InRange(edge, 0, 50);
         }
     }
 

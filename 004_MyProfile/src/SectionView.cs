@@ -427,7 +427,9 @@ namespace MyProfile
             double[] xp = new double[kPntProf + 2], yp = new double[kPntProf + 2];
             for (int i = 1; i <= kPntProf; i++)
                 {
-                xp[i] = mySub.xPntProf[i];
+                // pickets in whole metres, as PrintProfPage takes them: ProfPage's page ends are whole metres, and
+                // CheckPage takes the page's heights only from the ground's points between them
+                xp[i] = Convert.ToInt32(mySub.xPntProf[i]);
                 yp[i] = mySub.yPntProf[i];
                 }
 
@@ -454,7 +456,7 @@ namespace MyProfile
                 {
                 iScaleHor = s;
                 BorderPointMerger.ProfPage(pikZero, dxPage, dyPage, iScaleHor, iScaleVer, xNet, yNet, kPntProf, xp, yp, out kPage, pk1, pk2);
-                if (pk2[kPage] >= Convert.ToInt32(xp[kPntProf]))
+                if (pk2[kPage] >= xp[kPntProf])
                     {
                     break;
                     }
