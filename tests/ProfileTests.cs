@@ -506,28 +506,29 @@ public class ProfileTests : IDisposable
         Assert.Equal(File.ReadAllBytes(f1), File.ReadAllBytes(f2));
     }
 
-    // Job 2: a well network of wells all on its border: four wells at a field's corners give two triangles, kept in fWellTre
+    // Job 2: a well network of wells all on its border: four wells at a field's corners and one below it give three
+    // triangles, kept in fWellTre (the last well in y order kept its old number and a triangle was lost)
     [Fact]
-    public void WellNetwork_FourCornerWells_TwoTriangles()
+    public void WellNetwork_FiveBorderWells_ThreeTriangles()
     {
         MainProfile main = TempProject();
         MyClass my = main.mySub;
-        double[] xw = { 0, 100, 100, 0 }, yw = { 0, 0, 80, 80 };
-        for (int i = 0; i < 4; i++)
+        double[] xw = { 1000, 1200, 1200, 1000, 1100 }, yw = { 1000, 1000, 1160, 1160, 940 };
+        for (int i = 0; i < 5; i++)
             my.KeepWellGeo(my.fileWell, "C" + (i + 1), xw[i], yw[i], 100, 2, 1, new[] { 0, 1 }, new[] { 0, 5.0 });
         main.WellNetwork();
         int kTre = 0, kCent = 0;
         string[] s = new string[20];
         double[] x = new double[20], y = new double[20], z = new double[20];
         my.KeepLoadWellTre(2, my.fWellTre, ref kTre, s, x, y, z, ref kCent, new double[20], new double[20]);
-        Assert.Equal(new[] { 8, 8 }, new[] { main.kWellTre, kTre });
+        Assert.Equal(new[] { 12, 12 }, new[] { main.kWellTre, kTre });
         double area = 0;
         for (int i = 1; i <= kTre; i += 4)
         {
             area += Math.Abs((x[i + 1] - x[i]) * (y[i + 2] - y[i]) - (x[i + 2] - x[i]) * (y[i + 1] - y[i])) / 2;
             Assert.Matches("^C\\dC\\dC\\d$", s[i] + s[i + 1] + s[i + 2]);     // vertices named by their wells
         }
-        Assert.Equal(8000.0, area, 6);                               // the two triangles cover the field
+        Assert.Equal(38000.0, area, 6);                              // the three triangles cover the field
     }
 
     // Job 2: the section at a point between two wells of the well network, and its layer column
@@ -647,6 +648,62 @@ public class ProfileTests : IDisposable
         my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
         Assert.Equal(0, kArch);
+    }
+
+    // Job 4: a section with a leg of the ground longer than a sheet holds at 1:200 (W2 to F1 on W4-W5, 93 m, over a
+    // points TIN of four corners and a middle point) prints whole, at 1:500: its one page reaches its far end
+    [Fact]
+    public void Section_LongerThanASheet_PrintsWhole()
+    {
+        MainProfile main = TempProject();
+        MyClass my = main.mySub;
+        double[] xs = { 950, 1250, 1250, 950, 1100 }, ys = { 950, 950, 1210, 1210, 1080 }, zs = { 149, 151, 155, 153, 152.5 };
+        for (int i = 0; i < 5; i++)
+        {
+            my.namePnt[i] = "P" + i; my.PointX[i] = xs[i]; my.PointY[i] = ys[i]; my.PointZ[i] = zs[i];
+        }
+        int kh = 4;
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
+            ref my.zmin, ref my.MaxZ, 4, 4, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+            ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
+        main.TinBuild();
+        double[,] w = { { 2, 1100, 1000, 151 }, { 4, 1150, 1080, 153 }, { 5, 1050, 1090, 152 } };
+        for (int i = 0; i < 3; i++)
+            my.KeepWellGeo(my.fileWell, "W" + w[i, 0], w[i, 1], w[i, 2], w[i, 3], 1.2, 2, new[] { 0, 1, 2 }, new[] { 0, 2.0, 3.0 });
+        main.WellNetwork();
+        SectionView view = Own(new SectionView(my, main.Section(1107.02, 1011.82)));
+        Assert.Equal("W2 F1 93.3", view.sName1 + " " + view.sName2 + " " + Math.Round(my.xPntProf[view.kPntProf], 1));
+        using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        {
+            g.Clear(System.Drawing.Color.White);
+            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 827, 1169),
+                new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
+            view.PrintSection(null, ev);
+            Assert.False(ev.HasMorePages);
+            // right of the table, the lines of the two well columns stand at picket 0 and at the far end:
+            // 93 m at 1:500 are 18.6 cm, 732 pixels at 100 dpi (at 1:200 the page held only picket 0)
+            int first = -1, last = -1;
+            for (int y = 0; y < 1169; y++)
+            {
+                int dark = 0;
+                for (int x = 600; x < 827; x += 2)
+                    if (page.GetPixel(x, y).GetBrightness() < 0.5) dark++;
+                if (dark > 57)
+                {
+                    if (first < 0) first = y;
+                    last = y;
+                }
+            }
+            Assert.InRange(last - first, 728, 736);
+            // the ground and water lines rise to F1 (153, above W2's 151) and stay on the page: its heights were taken
+            // without F1's ground point (picket 93.3, past the page's end picket 93) and they ran off its top edge
+            int edge = 0;
+            for (int y = 0; y < 1169; y++)
+                for (int x = 822; x < 827; x++)
+                    if (page.GetPixel(x, y).GetBrightness() < 0.5) edge++;
+            Assert.InRange(edge, 0, 50);
+        }
     }
 
     // Job 2: a section at a point inside a triangle of the well network takes its far end's layers from the layer
