@@ -14,6 +14,22 @@ public class ProfileTests : IDisposable
     // forms are disposed on the test's thread (a finalizer thread must not reach the X server)
     readonly System.Collections.Generic.List<Form> forms = new System.Collections.Generic.List<Form>();
     T Own<T>(T f) where T : Form { forms.Add(f); return f; }
+
+    // the section window's print handler on one white A4 page at 100 dpi: the whole section on that one page
+    static System.Drawing.Bitmap PrintedPage(SectionView view)
+    {
+        var page = new System.Drawing.Bitmap(827, 1169);
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        {
+            g.Clear(System.Drawing.Color.White);
+            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 827, 1169),
+                new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
+            view.PrintSection(null, ev);
+            Assert.False(ev.HasMorePages);
+        }
+        return page;
+    }
+
     // a project number and well names of this run's own (other runs may share the folder under "/")
     readonly int number = 9000 + new Random().Next(900);
     string Tag => "_" + number;
@@ -588,14 +604,8 @@ public class ProfileTests : IDisposable
         // Job 4: the section printed on one A4 page; the window's well columns stay as they were
         int[] n1 = (int[])view.n1Layer.Clone();
         double[] h1 = (double[])view.h1Layer.Clone();
-        using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
-        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        using (System.Drawing.Bitmap page = PrintedPage(view))
         {
-            g.Clear(System.Drawing.Color.White);
-            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 827, 1169),
-                new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
-            view.PrintSection(null, ev);
-            Assert.False(ev.HasMorePages);
             int dark = 0;
             for (int x = 0; x < 827; x += 2)
                 for (int y = 0; y < 1169; y += 2)
@@ -673,14 +683,8 @@ public class ProfileTests : IDisposable
         main.WellNetwork();
         SectionView view = Own(new SectionView(my, main.Section(1107.02, 1011.82)));
         Assert.Equal("W2 F1 93.3", view.sName1 + " " + view.sName2 + " " + Math.Round(my.xPntProf[view.kPntProf], 1));
-        using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
-        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        using (System.Drawing.Bitmap page = PrintedPage(view))
         {
-            g.Clear(System.Drawing.Color.White);
-            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 827, 1169),
-                new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
-            view.PrintSection(null, ev);
-            Assert.False(ev.HasMorePages);
             // right of the table, the lines of the two well columns stand at picket 0 and at the far end:
             // 93 m at 1:500 are 18.6 cm, 732 pixels at 100 dpi (at 1:200 the page held only picket 0)
             int first = -1, last = -1;
