@@ -582,10 +582,12 @@ public class ProfileTests : IDisposable
         Assert.True(main.kWellTre >= 16);
 
         // outside the well network there is no section
-        Assert.Equal(-1, main.Section(1070, 2050));
+        Assert.Equal(-1, main.Section(1070, 2050, out _));
 
         // a point on the edge W1-W2, a third of the way from W1
-        int kCol = main.Section(1010, 2002.7);
+        string well;
+        int kCol = main.Section(1010, 2002.7, out well);
+        Assert.Equal("", well);                                      // between the wells: a section
         Assert.Equal(3, kCol);
         Assert.Equal(new[] { 1, 2, 3 }, new[] { my.nLayerCol[1], my.nLayerCol[2], my.nLayerCol[3] });
         Assert.Equal(3.33, my.hLayerCol[1], 1);                      // 3 at W1, 4 at W2
@@ -658,6 +660,30 @@ public class ProfileTests : IDisposable
         my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
         Assert.Equal(0, kArch);
+
+        // Section at point, picked 2 m from W1: the pick ends at the well and its column, and no window opens with the
+        // section still in fColonka
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        Func<string, object> field = name => typeof(MainProfile).GetField(name, flags).GetValue(main);
+        main.FormLoad();
+        int xw, yw;
+        BorderPointMerger.XYtoWIN(1001.5, 2001.5, (double)field("scaleToWin"), (double)field("xBegX"), (double)field("yBegY"),
+                                  (int)field("xBegWin"), (int)field("yBegWin"), out xw, out yw);
+        using (Timer t = new Timer { Interval = 500 })
+        {
+            bool opened = false;
+            t.Tick += (o, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f is SectionView) { opened = true; f.Close(); break; }
+            };
+            t.Start();
+            typeof(MainProfile).GetMethod("SectionPoint_Click", flags).Invoke(main, new object[] { null, EventArgs.Empty });
+            typeof(MainProfile).GetMethod("panel7_MouseUp", flags).Invoke(main, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, xw, yw, 0) });
+            Assert.False(opened);
+        }
+        Assert.Equal("Section: the point is at well W1, its column is the well's (3 layers)", ((StatusBarPanel)field("panel1")).Text);
+        Assert.Equal(new[] { 3.0, 4.5, 6.5 }, new[] { my.hLayerCol[1], my.hLayerCol[2], my.hLayerCol[3] });
     }
 
     // Job 4: a section with a leg of the ground longer than a sheet holds at 1:200 (W2 to F1 on W4-W5, 93 m, over a
@@ -681,13 +707,13 @@ public class ProfileTests : IDisposable
         for (int i = 0; i < 3; i++)
             my.KeepWellGeo(my.fileWell, "W" + w[i, 0], w[i, 1], w[i, 2], w[i, 3], 1.2, 2, new[] { 0, 1, 2 }, new[] { 0, 2.0, 3.0 });
         main.WellNetwork();
-        SectionView view = Own(new SectionView(my, main.Section(1107.02, 1011.82)));
+        SectionView view = Own(new SectionView(my, main.Section(1107.02, 1011.82, out _)));
         Assert.Equal("W2 F1 93.3", view.sName1 + " " + view.sName2 + " " + Math.Round(my.xPntProf[view.kPntProf], 1));
+        int first = -1, last = -1;
         using (System.Drawing.Bitmap page = PrintedPage(view))
         {
             // right of the table, the lines of the two well columns stand at picket 0 and at the far end:
             // 93 m at 1:500 are 18.6 cm, 732 pixels at 100 dpi (at 1:200 the page held only picket 0)
-            int first = -1, last = -1;
             for (int y = 0; y < 1169; y++)
             {
                 int dark = 0;
@@ -707,7 +733,41 @@ public class ProfileTests : IDisposable
                 for (int x = 822; x < 827; x++)
                     if (page.GetPixel(x, y).GetBrightness() < 0.5) edge++;
             Assert.InRange(edge, 0, 50);
+            // the columns fit above the datum at the vertical 1:100: W2's 5 m are 5 cm, 197 pixels
+            Assert.InRange(ColumnPixels(page, first - 2, first + 4), 195, 202);
         }
+        // the columns 15 m (W2) and 17 m (F1, on W4) deep reach below the datum at 1:100 and ran down into the table:
+        // at 1:200 they stand whole above it, 7.5 and 8.5 cm long
+        File.Delete(my.fileWell);
+        double[,] d = { { 4, 5, 6 }, { 5, 5, 7 }, { 5, 5, 6 } };
+        for (int i = 0; i < 3; i++)
+            my.KeepWellGeo(my.fileWell, "W" + w[i, 0], w[i, 1], w[i, 2], w[i, 3], 1.2, 3, new[] { 0, 1, 2, 3 }, new[] { 0, d[i, 0], d[i, 1], d[i, 2] });
+        main.WellNetwork();
+        view = Own(new SectionView(my, main.Section(1107.02, 1011.82, out _)));
+        using (System.Drawing.Bitmap page = PrintedPage(view))
+        {
+            Assert.InRange(ColumnPixels(page, first - 2, first + 4), 293, 300);
+            Assert.InRange(ColumnPixels(page, last - 4, last + 2), 333, 340);
+        }
+    }
+
+    // the length in pixels of a well column's line on a printed page, in rows y0..y1 around it: the shortest of the rows'
+    // longest runs of ink (black, and the blue water line that crosses it) above 50 pixels (the pen is three rows wide, and
+    // the picket's grid line in one of them runs longer)
+    static int ColumnPixels(System.Drawing.Bitmap page, int y0, int y1)
+    {
+        int shortest = int.MaxValue;
+        for (int y = y0; y <= y1; y++)
+        {
+            int run = 0, longest = 0;
+            for (int x = 0; x < page.Width; x++)
+            {
+                run = page.GetPixel(x, y).R < 128 ? run + 1 : 0;
+                longest = Math.Max(longest, run);
+            }
+            if (longest > 50) shortest = Math.Min(shortest, longest);
+        }
+        return shortest;
     }
 
     // Job 2: a section at a point inside a triangle of the well network takes its far end's layers from the layer
@@ -745,8 +805,8 @@ public class ProfileTests : IDisposable
                     if (f.Text == "Check layers' construction of model") { box = f.Text; f.Close(); break; }
             };
             t.Start();
-            main.Section(12, -0.5);                                  // from B along the edge: F1 at C
-            int kCol = main.Section(30, 2);                          // from V to F1 on B-C, 33.3 m from B
+            main.Section(12, -0.5, out _);                           // from B along the edge: F1 at C
+            int kCol = main.Section(30, 2, out _);                   // from V to F1 on B-C, 33.3 m from B
             SectionView view = Own(new SectionView(my, kCol));
             Assert.Equal("V F1 2", view.sName1 + " " + view.sName2 + " " + view.k2Layer);
             Assert.Equal(new[] { 1, 2 }, new[] { view.n2Layer[1], view.n2Layer[2] });

@@ -738,10 +738,16 @@ namespace MyProfile
                 }
             nControl = 0;
             BorderPointMerger.WINtoXY(e.X, e.Y, scaleToGeo, xBegX, yBegY, xBegWin, yBegWin, out xCur, out yCur);
-            int kLayerCol = Section(xCur, yCur);
+            string selName;
+            int kLayerCol = Section(xCur, yCur, out selName);
             if (kLayerCol < 0)
                 {
                 panel1.Text = "Section: the point is outside the well network";
+                return;
+                }
+            if (selName != "")
+                {
+                panel1.Text = "Section: the point is at well " + selName + ", its column is the well's (" + kLayerCol + " layers)";
                 return;
                 }
             SectionView sectionView = new SectionView(mySub, kLayerCol);
@@ -750,12 +756,13 @@ namespace MyProfile
 
         // GeolPointDat at (x, y): the section from the nearest well of the network through the point,
         // kept in fColonka, and the layer column at the point; distMin as in Archives.
-        // -1 when the point lies in no triangle of the well network (GeolPointDat needs one)
-        internal int Section(double x, double y)
+        // -1 when the point lies in no triangle of the well network (GeolPointDat needs one); within distMin of a well
+        // GeolPointDat names it in selName, hands back its column and writes no section
+        internal int Section(double x, double y, out string selName)
             {
             int kLayerCol, inside = 0;
-            string selName;
             double distMin = 5;
+            selName = "";
             double[] xt = new double[5], yt = new double[5];
             for (int i = 1; i + 3 <= kWellTre && inside == 0; i += 4)
                 {

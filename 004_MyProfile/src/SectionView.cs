@@ -461,6 +461,23 @@ namespace MyProfile
                     break;
                     }
                 }
+            // the first vertical scale of the list at which CheckPage finds the deepest well column of every page above the
+            // page's datum (it answers -99 when the column runs below it, down into the table)
+            int[] scalesVer = { 100, 200, 500, 1000 };
+            foreach (int s in scalesVer)
+                {
+                iScaleVer = s;
+                iCnd = 0;
+                for (int p = 1; p <= kPage && iCnd == 0; p++)
+                    {
+                    BorderPointMerger.CheckPage(pikZero, pk1[p], pk2[p], dxPage, dyPage, iScaleHor, iScaleVer, xNet, yNet,
+                                                kPntProf, xp, yp, kFake, xFake, zFake, yFake, out hLevel, out iCnd);
+                    }
+                if (iCnd == 0)
+                    {
+                    break;
+                    }
+                }
             kPrintPage++;
             BorderPointMerger.CheckPage(pikZero, pk1[kPrintPage], pk2[kPrintPage], dxPage, dyPage, iScaleHor, iScaleVer, xNet, yNet,
                                         kPntProf, xp, yp, kFake, xFake, zFake, yFake, out hLevel, out iCnd);
