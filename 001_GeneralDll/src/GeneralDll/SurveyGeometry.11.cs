@@ -10,7 +10,7 @@ namespace GeneralDll
 			,double tol,StatusBarPanel panel1)
 		{
 
-			int id = 200;
+			int id = Math.Max(200, knd + 4);
 			int[] kk = new int[id]; double[] rk = new double[id]; double[] xk = new double[id]; double[] yk = new double[id];
 
 			double a, dx, dy, xx, yy, x1, y1, dxk;
