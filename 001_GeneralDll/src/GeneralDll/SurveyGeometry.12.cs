@@ -14,9 +14,9 @@ namespace GeneralDll
         {
             int i, j, k, m, in1, kk, n1, n2, nIn;
             int i1, i2, np, n3, n4, nn;
-            int[] nd = new int[100];
-            int[] nd1 = new int[100];
-            int[] ndi = new int[100];
+            int[] nd = new int[Math.Max(100, kPoly + 1)];
+            int[] nd1 = new int[Math.Max(100, kPoly + 1)];
+            int[] ndi = new int[Math.Max(100, kPoly + 1)];
             int nCount = 0, nCount1 = 0;
             double zb = 0, al = 0, xg, yg;
 
@@ -138,6 +138,8 @@ namespace GeneralDll
                                 if (in1 != 0)
                                 {
                                     nCount1++;
+                                    if (nCount1 >= nd1.Length)
+                                        Array.Resize(ref nd1, nd1.Length * 2);
                                     nd1[nCount1] = i;
                                 }
                             }
@@ -851,6 +853,7 @@ ref double[] xd, ref double[] yd, double tol)
                             yPol[np] = yPol[j];
                         }
                         kk++;
+                        namePol[kk] = namePol[i];
                         xLab[kk] = xLab[i];
                         yLab[kk] = yLab[i];
                         arCalc[kk] = arCalc[i];
@@ -894,6 +897,7 @@ ref double[] xd, ref double[] yd, double tol)
                 kPoly = kPoly + 1;
                 kPol1[kPoly] = kPol2[kPoly - 1] + 1;
                 kPol2[kPoly] = kPol2[kPoly - 1] + in2;
+                namePol[kPoly] = string.Empty;
                 xLab[kPoly] = cx;
                 yLab[kPoly] = cy;
                 arCalc[kPoly] = sx;
