@@ -106,7 +106,7 @@ namespace GeneralDll
             xmin = ymin = 9.9999999e+06;
             xmax = ymax = -9.9999999e+06;
 
-            for (i = 0; i < kSel; i++)
+            for (i = 0; i <= kSel; i++)
             {
                 if (xSel[i] < xmin)
                     xmin = xSel[i];
