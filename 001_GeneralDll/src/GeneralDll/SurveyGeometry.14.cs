@@ -200,6 +200,7 @@ namespace GeneralDll
                 dy = yMove - ySelRad;
                 rad = Math.Sqrt(dx * dx + dy * dy);
                 Circle_Rad(rad, xSelRad, ySelRad, out klx, ref xa, ref ya, ref xr, ref yr);
+                GrowRdArrays(ref kx3, ref xrd, ref yrd, klx + 2);
                 k1 = 0;
                 for (i = 1; i <= klx; i++)
                 {
@@ -220,6 +221,7 @@ namespace GeneralDll
                         if ((x4 != 0) || (y4 != 0))
                         {
                             k1 = k1 + 1;
+                            GrowRdArrays(ref kx3, ref xrd, ref yrd, k1);
                             kx3[k1] = i;
                             xrd[k1] = x4;
                             yrd[k1] = y4;
@@ -242,6 +244,7 @@ namespace GeneralDll
                                 if ((x4 != 0) || (y4 != 0))
                                 {
                                     k1 = k1 + 1;
+                                    GrowRdArrays(ref kx3, ref xrd, ref yrd, k1);
                                     kx3[k1] = i;
                                     xrd[k1] = x4;
                                     yrd[k1] = y4;
@@ -346,7 +349,7 @@ namespace GeneralDll
                             kz = 0;
                         }
                     }
-                    if (kz >= klx)
+                    if ((kz > 1) && (k3 <= 0))
                     {
                         kLin = kLin + 1;
                         kx3[kLin] = kz;
@@ -510,6 +513,13 @@ namespace GeneralDll
                     }
                 }
             }
+        }
+        private static void GrowRdArrays(ref int[] a, ref double[] b, ref double[] c, int n)
+        {
+            if (n < a.Length && n < b.Length && n < c.Length) return;
+            Array.Resize(ref a, 2 * n + 1);
+            Array.Resize(ref b, 2 * n + 1);
+            Array.Resize(ref c, 2 * n + 1);
         }
         public static void FirstPerpendicular(int iParam, double arDat, double arParc, int kPar, ref double[] xPar, ref double[] yPar, ref int kSel, ref double[] xSel, ref double[] ySel, double selRad, double xSelRad, double ySelRad, out double xMove, out double yMove, out double xPoint, out double yPoint, out double azHor, out double azVer, ref double[] xr, ref double[] yr, ref double[] dr)
         {
