@@ -384,6 +384,8 @@ namespace GeneralDll
 				}
 				
 			}
+			penA.Dispose();
+			buf.Dispose();
 			
 		}
 		public static void DrawPoly(System.Windows.Forms.PaintEventArgs e, int kPoly, string[] namePoly, double[] xLab, double[] yLab, int[] k1, int[] k2, double[] xPol, double[] yPol, double scaleWin, double xBeg, double yBeg, int xWin, int yWin)
@@ -420,6 +422,7 @@ namespace GeneralDll
 			}
 			var penA = new Pen(Color.Black);
 			var buf = new SolidBrush(Color.Magenta);
+			var fontLab = new Font(FontFamily.GenericSansSerif, 6f, FontStyle.Bold);
 			
 			for (J3 = 1; J3 <= kPoly; J3 ++) {
 				
@@ -430,7 +433,7 @@ namespace GeneralDll
 				XYtoWIN(xLab[J3], yLab[J3], scaleWin, xBeg, yBeg, xWin, yWin, out I1, out I2);
 				if (I1 != 0 || I2 != 0) {
 					g.FillRectangle(buf, I1 - 2, I2 - 2, 4, 4);
-					g.DrawString(namePoly[J3], new Font("Bold", 6f), buf, (float) (I1 + 2), (float) (I2 - 6));
+					g.DrawString(namePoly[J3], fontLab, buf, (float) (I1 + 2), (float) (I2 - 6));
 					
 					for (J2 = J + 1; J2 <= J1; J2 ++) {
 						XYtoWIN(xPol[J2 - 1], yPol[J2 - 1], scaleWin, xBeg, yBeg, xWin, yWin, out I1, out I2);
@@ -445,6 +448,9 @@ namespace GeneralDll
 				}
 				
 			}
+			fontLab.Dispose();
+			penA.Dispose();
+			buf.Dispose();
 		}
 		
 		public static void TreCorrect(double xSelect, double ySelect, ref int ktr, ref int[] ntr, ref double[] xtr, ref double[] ytr, ref double[] ztr)
