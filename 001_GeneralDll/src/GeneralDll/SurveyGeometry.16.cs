@@ -331,7 +331,7 @@ namespace GeneralDll
 
 							if(r==0&&mp>1)
 							{
-								y=x/4;
+								y=(x+1)/4;
 								j=-4;
 								yp=0.0;
 
@@ -380,9 +380,9 @@ namespace GeneralDll
 											ug=ug-2.0*pi;
 
 										px=ypr+0.2*Math.Cos(ug);
-										py=ypo+2.0*Math.Sin(ug);
+										py=ypo+0.2*Math.Sin(ug);
 										px1=ypr-0.2*Math.Cos(ug);
-										py1=ypo-2.0*Math.Sin(ug);
+										py1=ypo-0.2*Math.Sin(ug);
 										Treyg(xi,yi,zi,px,py,out zmx);
 										Treyg(xi,yi,zi,px1,py1,out zmn);
 
@@ -1208,7 +1208,7 @@ namespace GeneralDll
 							if(m>indMax)
 								return;
 
-							sqPntnt[m]=n;
+							sqPntnt[m]=npn[n];
 							sqPntx[m]=xpn[n];
 							sqPnty[m]=ypn[n];
 							sqPntz[m]=zpn[n];
