@@ -584,10 +584,10 @@ namespace GeneralDll
                     if (kTrNew == 0) return;
                     ktr = kTrNew;
 
-                    for (p1 = 1; p1 <= p; p1++)
+                    for (p1 = 1; p1 <= s1; p1++)
                     {
-                        csx = 0.5 * (secx[p1 - 1] + secx[p1]);
-                        csy = 0.5 * (secy[p1 - 1] + secy[p1]);
+                        csx = 0.5 * (ecx[p1 - 1] + ecx[p1]);
+                        csy = 0.5 * (ecy[p1 - 1] + ecy[p1]);
                         for (j = 1; j <= ie; j++)
                         {
                             if (xcs[j] == 0 && ycs[j] == 0) continue;
@@ -933,6 +933,7 @@ namespace GeneralDll
             }
 
             ik++;
+            if (ik >= sFormula.Length) Array.Resize(ref sFormula, ik + 1);
             sFormula[ik] = '\0';
 
   //After First Operations   
