@@ -42,7 +42,7 @@ namespace GeneralDll
                 {
                     l=1;
                     TwoLine(x_min,y0,x1,y1,x_max,y_min,x2,y2,out xx0,out yy0,l);
-                    if(xx0!=0 && yy0!=0)
+                    if(xx0!=0 || yy0!=0)
                     {
                         kc1=kc1+1;
                         xr[kc1]=xx0;
@@ -416,7 +416,7 @@ namespace GeneralDll
                                     xx0 = 0.5f*(xn1+xn2);
                                     yy0 = 0.5f*(yn1+yn2);
                                     DistPnt(xx0,yy0,xr[ln-1],yr[ln-1],xr[ln],yr[ln],out d0,out j,out a0,out dd);
-                                    if (j>0)
+                                    if (j>0 && d0 < tol)
                                     {
                                         ih++;
                                         break;
