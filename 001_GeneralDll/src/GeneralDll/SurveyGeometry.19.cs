@@ -13,16 +13,16 @@ namespace GeneralDll
             double[] xx = new double[10];
             double[] yy = new double[10];
             double[] zz = new double[10];
-            int[] mmin = new int[20];
-            double[] xmin = new double[20];
-            double[] ymin = new double[20];
-            double[] zmin = new double[20];
-            int[] mmax = new int[20];
-            double[] xmax = new double[20];
-            double[] ymax = new double[20];
-            double[] zmax = new double[20];
-            double[] crmin = new double[20];
-            double[] crmax = new double[20];
+            int[] mmin = new int[Math.Max(20, kBord + 1)];
+            double[] xmin = new double[Math.Max(20, kBord + 1)];
+            double[] ymin = new double[Math.Max(20, kBord + 1)];
+            double[] zmin = new double[Math.Max(20, kBord + 1)];
+            int[] mmax = new int[Math.Max(20, kBord + 1)];
+            double[] xmax = new double[Math.Max(20, kBord + 1)];
+            double[] ymax = new double[Math.Max(20, kBord + 1)];
+            double[] zmax = new double[Math.Max(20, kBord + 1)];
+            double[] crmin = new double[Math.Max(20, kBord + 1)];
+            double[] crmax = new double[Math.Max(20, kBord + 1)];
             double xmi, ymi, xma, yma, dx, dy, ss, s;
             int ke, nt;
 
