@@ -381,7 +381,7 @@ namespace GeneralDll
             {
                 ig = -1;
                 ig2 = 0;
-                for (ii = 1; ii <= kit; ii++)
+                for (ii = 1; ii <= (kit + 1) / 2; ii++)
                 {
                     ig = ig + 2;
                     ig2 = ig2 + 1;
