@@ -190,12 +190,12 @@ namespace GeneralDll
 
                     R = (c * c + b * b - a * a) / (2 * c);
                     yci = Math.Sqrt(b * b - R * R);
-                    if (c < 0.5 * yci)  //  point i is part of a fasetbrudd
+                    if (c < 0.5 * yci && (eq == 1 || i < k))  //  point i is part of a fasetbrudd
                     {
                         jk++;
                         nd[jk] = i;
-                        xd[jk] = 0.5 * (x[i - 1] + x[i + 1]);
-                        yd[jk] = 0.5 * (y[i - 1] + y[i + 1]);
+                        xd[jk] = 0.5 * (x[i - 1] + x[i < k ? i + 1 : 1]);
+                        yd[jk] = 0.5 * (y[i - 1] + y[i < k ? i + 1 : 1]);
                         xp[jk] = x[i];
                         yp[jk] = y[i];
                     }
@@ -255,7 +255,7 @@ namespace GeneralDll
                     dx = xt[kt0] - xt[0];
                     dy = yt[kt0] - yt[0];
                     dist = Math.Sqrt(dx * dx + dy * dy);
-                    if (dist < 0.003)
+                    if (dist >= 0.003)
                     {
                         kt0 = kt0 + 1;
                         if (kt0 > ksizeXY)
@@ -316,6 +316,8 @@ namespace GeneralDll
                 iSec = 5;
             if (hSect == 0.1)
                 iSec = 8;
+            if (iSec == 0)
+                return;
             for (j = 1; j <= k; j++)
             {
                 double den = 9.9999999E+6;
