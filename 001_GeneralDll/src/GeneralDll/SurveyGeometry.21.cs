@@ -37,6 +37,8 @@ namespace GeneralDll
           System.Drawing.SolidBrush BrBlack = new SolidBrush(Color.Black);
           System.Drawing.SolidBrush BrWork = new SolidBrush(Color.Black);
           Pen PenWork = new Pen(Color.Black);
+          SolidBrush brWorkOwn = BrWork;
+          Pen penWorkOwn = PenWork;
           PenWork.Width = 1;
           
           RA = 0.01*iScaleMap;
@@ -119,7 +121,7 @@ namespace GeneralDll
                           }
                           if (iHorVerPnt[IC] > 0) 
                           {
-                              RotTextPrevPrint(e, pName[IC], IP, IZAP, JH, 270, BrWork, 0); ;
+                              RotTextPrevPrint(e, pName[IC], IP, IZAP, JH, 270, BrBlack, 0); ;
                           }
                       }
                   }
@@ -146,12 +148,16 @@ namespace GeneralDll
                           }
                           if (iHorVerPnt[IC] > 0) 
                           {
-                              RotTextPrevPrint(e, SZK, IP, IZAP, JH, 270, BrWork, 0);
+                              RotTextPrevPrint(e, SZK, IP, IZAP, JH, 270, BrBlack, 0);
                           }
                       }
                   }
               }
           } 
+          fontHeight.Dispose();
+          BrBlack.Dispose();
+          brWorkOwn.Dispose();
+          penWorkOwn.Dispose();
       }
 
       public static void PolyIntersect
