@@ -536,7 +536,9 @@ namespace GeneralDll
             if (ik == 0) { return; }
             if (nit == 1 && iHor == 0) {
                 ik = 5 * scr.Length / 2;
-                g.DrawString(scr, new Font("Bold", 8), iCol, ixLab - ik, iyLab - 8);
+                using (Font fnt = new Font("Bold", 8)) {
+                    g.DrawString(scr, fnt, iCol, ixLab - ik, iyLab - 8);
+                }
             }
             if (nit == 1 && iHor > 0) {
                 ik = 5 * scr.Length / 2;
