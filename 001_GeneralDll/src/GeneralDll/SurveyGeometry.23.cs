@@ -362,12 +362,12 @@ namespace GeneralDll
 
                 kxx = x; kyy = y + r;
                 kx1 = kxx; ky1 = kyy - nd1; kx2 = kxx + nd1; ky2 = kyy + nd1 / 2; kx3 = kxx - nd1; ky3 = ky2;
-                nGraphics.FillEllipse(new SolidBrush(Color.Red), kx1 - nd2 / 2, ky1 - nd2 / 2, nd2, nd2);
-                nGraphics.DrawEllipse(new Pen(Color.Red), kx1 - nd2 / 2, ky1 - nd2 / 2, nd2, nd2);
-                nGraphics.FillEllipse(new SolidBrush(Color.Green), kx2 - nd2 / 2, ky2 - nd2 / 2, nd2, nd2);
-                nGraphics.DrawEllipse(new Pen(Color.Green), kx2 - nd2 / 2, ky2 - nd2 / 2, nd2, nd2);
-                nGraphics.FillEllipse(new SolidBrush(Color.Pink), kx3 - nd2 / 2, ky3 - nd2 / 2, nd2, nd2);
-                nGraphics.DrawEllipse(new Pen(Color.Pink), kx3 - nd2 / 2, ky3 - nd2 / 2, nd2, nd2);
+                using (SolidBrush rBrush = new SolidBrush(Color.Red)) nGraphics.FillEllipse(rBrush, kx1 - nd2 / 2, ky1 - nd2 / 2, nd2, nd2);
+                using (Pen rPen = new Pen(Color.Red)) nGraphics.DrawEllipse(rPen, kx1 - nd2 / 2, ky1 - nd2 / 2, nd2, nd2);
+                using (SolidBrush gBrush = new SolidBrush(Color.Green)) nGraphics.FillEllipse(gBrush, kx2 - nd2 / 2, ky2 - nd2 / 2, nd2, nd2);
+                using (Pen gPen = new Pen(Color.Green)) nGraphics.DrawEllipse(gPen, kx2 - nd2 / 2, ky2 - nd2 / 2, nd2, nd2);
+                using (SolidBrush pBrush = new SolidBrush(Color.Pink)) nGraphics.FillEllipse(pBrush, kx3 - nd2 / 2, ky3 - nd2 / 2, nd2, nd2);
+                using (Pen pPen = new Pen(Color.Pink)) nGraphics.DrawEllipse(pPen, kx3 - nd2 / 2, ky3 - nd2 / 2, nd2, nd2);
             }
 
             // Кульминационная точка
@@ -554,9 +554,11 @@ namespace GeneralDll
                     sf.Alignment = StringAlignment.Center;
                 sf.LineAlignment = StringAlignment.Center;
                 printGraphics.DrawString(tText, iFont, iColor, 0, 0, sf);
+                sf.Dispose();
             }
             printGraphics.RotateTransform(-angle);
             printGraphics.TranslateTransform(-center.X, -center.Y);
+            iFont.Dispose();
         }
 
         public static void ContTextPrevPrint(PrintPageEventArgs e, string tText, int x, int y, int hText, int angle, SolidBrush iColor, int iParam, int iFont)
@@ -579,6 +581,7 @@ namespace GeneralDll
             Pen tPen = new Pen(Brushes.White);
             tPen.Width = hText / 2;
             printGraphics.DrawLine(tPen, pnt1, pnt2);
+            tPen.Dispose();
             printGraphics.TranslateTransform(center.X, center.Y);
             printGraphics.RotateTransform(angle);
             if (iParam < 2)
@@ -593,9 +596,12 @@ namespace GeneralDll
                     printGraphics.DrawString(tText, iFont1, iColor, 0, 0, sf);
                 if (iFont == 2)
                     printGraphics.DrawString(tText, iFont2, iColor, 0, 0, sf);
+                sf.Dispose();
             }
             printGraphics.RotateTransform(-angle);
             printGraphics.TranslateTransform(-center.X, -center.Y);
+            iFont1.Dispose();
+            iFont2.Dispose();
         }
 
     }
