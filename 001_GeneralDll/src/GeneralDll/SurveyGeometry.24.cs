@@ -1014,14 +1014,15 @@ namespace GeneralDll
             SolidBrush dBrush)
         {
             Graphics graphics = e.Graphics;
-            Font nvFont =
+            using (Font nvFont =
                 new Font("Bold",
-                    hText);
-            StringFormat sFormat = new StringFormat();
-            sFormat.FormatFlags |= StringFormatFlags.DirectionVertical;
+                    hText))
+            using (StringFormat sFormat = new StringFormat())
+            {
+                sFormat.FormatFlags |= StringFormatFlags.DirectionVertical;
 
-            graphics.DrawString(tText, nvFont, dBrush, ix, iy, sFormat);
-            nvFont.Dispose();
+                graphics.DrawString(tText, nvFont, dBrush, ix, iy, sFormat);
+            }
         }
 
         public static void Print_Maple(PrintPageEventArgs e, int x, int y, SolidBrush iColor, System.Drawing.Pen jColor)
