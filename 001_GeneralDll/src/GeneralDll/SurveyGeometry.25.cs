@@ -465,6 +465,8 @@ namespace GeneralDll
                             break;
                     }
                 }
+                brushBlack.Dispose();
+                penBlack.Dispose();
             }
         }
         public static void Labels_PrevPrint(PrintPageEventArgs e, double sPixInch,
@@ -509,8 +511,8 @@ namespace GeneralDll
                     iy1 = iy - iyy;
                     if (iHorVer[i] == 0)
                     {
-                        if (iColorPrint == 0) { e.Graphics.DrawString(namePol[i], new Font("Bold", ik), brushBlack, ix1 + ik / 2, iy1 - ik); }
-                        if (iColorPrint > 0) { e.Graphics.DrawString(namePol[i], new Font("Bold", ik), brushBlue, ix1 + ik / 2, iy1 - ik); }
+                        if (iColorPrint == 0) { using (Font fnt = new Font("Bold", ik)) { e.Graphics.DrawString(namePol[i], fnt, brushBlack, ix1 + ik / 2, iy1 - ik); } }
+                        if (iColorPrint > 0) { using (Font fnt = new Font("Bold", ik)) { e.Graphics.DrawString(namePol[i], fnt, brushBlue, ix1 + ik / 2, iy1 - ik); } }
                     }
                     if (iHorVer[i] > 0)
                     {
@@ -527,15 +529,17 @@ namespace GeneralDll
                         Point[] ptLine = new Point[2];
                         ptLine[0].X = ix1 - 4; ptLine[0].Y = iy1 - 4;
                         ptLine[1].X = ix1 + 4; ptLine[1].Y = iy1 + 4;
-                        if (iColorPrint == 0){e.Graphics.DrawLines(new Pen(Color.Black,2), ptLine);}
-                        if (iColorPrint > 0) { e.Graphics.DrawLines(new Pen(Color.DarkGreen,2), ptLine); }
+                        if (iColorPrint == 0) { using (Pen pn = new Pen(Color.Black, 2)) { e.Graphics.DrawLines(pn, ptLine); } }
+                        if (iColorPrint > 0) { using (Pen pn = new Pen(Color.DarkGreen, 2)) { e.Graphics.DrawLines(pn, ptLine); } }
                         ptLine[0].X = ix1 + 4; ptLine[0].Y = iy1 - 4;
                         ptLine[1].X = ix1 - 4; ptLine[1].Y = iy1 + 4;
-                        if (iColorPrint == 0) { e.Graphics.DrawLines(new Pen(Color.Black,2), ptLine); }
-                        if (iColorPrint > 0) { e.Graphics.DrawLines(new Pen(Color.DarkGreen,2), ptLine); }
+                        if (iColorPrint == 0) { using (Pen pn = new Pen(Color.Black, 2)) { e.Graphics.DrawLines(pn, ptLine); } }
+                        if (iColorPrint > 0) { using (Pen pn = new Pen(Color.DarkGreen, 2)) { e.Graphics.DrawLines(pn, ptLine); } }
                     }
                 }
             }
+            brushBlack.Dispose();
+            brushBlue.Dispose();
         }
     }
 }
