@@ -288,6 +288,11 @@ namespace GeneralDll
                                     }
                                     if (l >= yKun)
                                     {
+                                        if (kTab == 0)
+                                        {
+                                            ind = lString;
+                                            kTab++;
+                                        }
 
                                         kFin = kFin+1;
                                         kp[kFin] = ind;
@@ -402,6 +407,10 @@ namespace GeneralDll
                                             nTab[kFin] = kTab;
                                             kTab = 0;
                                         }
+                                    }
+                                    else
+                                    {
+                                        ind = lString;
                                     }
                                 }
                                 while (kHead != 2);
