@@ -457,7 +457,17 @@ namespace GeneralDll
 										for (k1 = 1; k1 <= n4; k1++)
 										{
 											kTre = kTre + 1;
-											nTre[kTre] = nTin[k1];
+											nTre[kTre] = 0;
+											for (k2 = 0; k2 <= kPnt; k2++)
+											{
+												dx = xTin[k1] - xPnt[k2];
+												dz = yTin[k1] - yPnt[k2];
+												if (Math.Sqrt(dx * dx + dz * dz) < 0.003)
+												{
+													nTre[kTre] = nPnt[k2];
+													break;
+												}
+											}
 											xTre[kTre] = xTin[k1];
 											yTre[kTre] = yTin[k1];
 											zTre[kTre] = zTin[k1];
