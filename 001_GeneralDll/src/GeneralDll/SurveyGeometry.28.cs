@@ -968,7 +968,8 @@ namespace GeneralDll
             // Tries every stored block with x and y taken as stored (mode 1) and exchanged (mode
             // 2), eight candidates in all. planSum and heightSum are reused here as the best
             // difference so far and the current span.
-            int bestFirst = 0, bestLast = 0;
+            int bestFirst = blockStart[bestMode], bestLast = blockEnd[bestMode];
+            bestMode = swap;
             planSum = 9.999999E+06;
             for (int mode = 1; mode <= 2; mode++)
             {
