@@ -689,14 +689,26 @@ namespace GeneralDll
                 x4 = x1 - isqrt;
                 y4 = y3;
 
-                g.FillEllipse( new SolidBrush( Color.Red ), x2 - islrt / 2, y2 - islrt / 2, islrt, islrt );
-                g.DrawEllipse( new Pen( Color.Red, 1 ), x2 - islrt / 2, y2 - islrt / 2, islrt, islrt );
+                using( SolidBrush brRed = new SolidBrush( Color.Red ) )
+                using( Pen pnRed = new Pen( Color.Red, 1 ) )
+                {
+                    g.FillEllipse( brRed, x2 - islrt / 2, y2 - islrt / 2, islrt, islrt );
+                    g.DrawEllipse( pnRed, x2 - islrt / 2, y2 - islrt / 2, islrt, islrt );
+                }
 
-                g.FillEllipse( new SolidBrush( Color.Green ), x3 - islrt / 2, y3 - islrt / 2, islrt, islrt );
-                g.DrawEllipse( new Pen( Color.Green, 1 ), x3 - islrt / 2, y3 - islrt / 2, islrt, islrt );
+                using( SolidBrush brGreen = new SolidBrush( Color.Green ) )
+                using( Pen pnGreen = new Pen( Color.Green, 1 ) )
+                {
+                    g.FillEllipse( brGreen, x3 - islrt / 2, y3 - islrt / 2, islrt, islrt );
+                    g.DrawEllipse( pnGreen, x3 - islrt / 2, y3 - islrt / 2, islrt, islrt );
+                }
 
-                g.FillEllipse( new SolidBrush( Color.Pink ), x4 - islrt / 2, y4 - islrt / 2, islrt, islrt );
-                g.DrawEllipse( new Pen( Color.Pink, 1 ), x4 - islrt / 2, y4 - islrt / 2, islrt, islrt );
+                using( SolidBrush brPink = new SolidBrush( Color.Pink ) )
+                using( Pen pnPink = new Pen( Color.Pink, 1 ) )
+                {
+                    g.FillEllipse( brPink, x4 - islrt / 2, y4 - islrt / 2, islrt, islrt );
+                    g.DrawEllipse( pnPink, x4 - islrt / 2, y4 - islrt / 2, islrt, islrt );
+                }
             }
 
             if( nCode == 26 )
