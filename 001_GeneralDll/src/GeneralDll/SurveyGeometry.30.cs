@@ -435,11 +435,17 @@ namespace GeneralDll
 
 			SolidBrush brBlack = new SolidBrush(Color.Black);
 			SolidBrush brSym = new SolidBrush(Color.Black);
+			SolidBrush brSymOwn = brSym;
 
 			SolidBrush brRed = new SolidBrush(Color.Red);
 			Pen pn2 = new Pen(Color.Black);
+			Pen pn2Own = pn2;
 			pn2.Width=1;
+			Pen pnWhite = new Pen(Color.White);
+			Font fntBold = new Font("Bold",nSize);
 
+			try
+			{
 			for(int n=0; n<=kPnt; n++)
 			{
 				nFlag=0;
@@ -467,8 +473,8 @@ namespace GeneralDll
 					}
 					if(nFlag > 0)
 					{
-						g.FillRectangle(new SolidBrush(Color.Red), a-nSize/2,b-nSize/2,nSize,nSize);
-						g.DrawRectangle(new Pen(Color.White), a-1,b-1,2,2);
+						g.FillRectangle(brRed, a-nSize/2,b-nSize/2,nSize,nSize);
+						g.DrawRectangle(pnWhite, a-1,b-1,2,2);
 					}
 
 				
@@ -517,7 +523,7 @@ namespace GeneralDll
 							{
 								if(iHorVerPnt[n] == 0)
 								{
-									g.DrawString(namePnt[n], new Font("Bold",nSize),brBlack,
+									g.DrawString(namePnt[n], fntBold,brBlack,
 										a+nSize, b-nSize+2);
 								}
 				
@@ -530,7 +536,7 @@ namespace GeneralDll
 							{
 								if(iHorVerPnt[n] == 0)
 								{
-									g.DrawString(namePnt[n], new Font("Bold",nSize),brRed,
+									g.DrawString(namePnt[n], fntBold,brRed,
 										a+nSize, b-nSize+2);
 								}
 				
@@ -548,7 +554,7 @@ namespace GeneralDll
 							{
 								if(iHorVerPnt[n] == 0)
 								{
-									g.DrawString(namePnt[n], new Font("Bold",nSize),brBlack,
+									g.DrawString(namePnt[n], fntBold,brBlack,
 										a+nSize/2, b-nSize+2);
 								}
 				
@@ -561,7 +567,7 @@ namespace GeneralDll
 							{
 								if(iHorVerPnt[n] == 0)
 								{
-									g.DrawString(namePnt[n], new Font("Bold",nSize),brRed,
+									g.DrawString(namePnt[n], fntBold,brRed,
 										a+nSize/2, b-nSize+2);
 								}
 				
@@ -588,7 +594,7 @@ namespace GeneralDll
 							{
 								if(iHorVerPnt[n] == 0)
 								{
-									g.DrawString(aa, new Font("Bold",nSize),brBlack,
+									g.DrawString(aa, fntBold,brBlack,
 										a+nSize, b-nSize+2);
 								}
 				
@@ -601,7 +607,7 @@ namespace GeneralDll
 							{
 								if(iHorVerPnt[n] == 0)
 								{
-									g.DrawString(aa, new Font("Bold",nSize),brRed,
+									g.DrawString(aa, fntBold,brRed,
 										a+nSize, b-nSize+2);
 								}
 				
@@ -620,7 +626,7 @@ namespace GeneralDll
 				
 								if(iHorVerPnt[n] == 0)
 								{
-									g.DrawString(aa, new Font("Bold",nSize),brBlack,
+									g.DrawString(aa, fntBold,brBlack,
 										a+nSize/2, b-nSize+2);
 								}
 
@@ -634,7 +640,7 @@ namespace GeneralDll
 				
 								if(iHorVerPnt[n] == 0)
 								{
-									g.DrawString(aa, new Font("Bold",nSize),brRed,
+									g.DrawString(aa, fntBold,brRed,
 										a+nSize/2, b-nSize+2);
 								}
 
@@ -646,6 +652,16 @@ namespace GeneralDll
 						}
 					}
 				}
+			}
+			}
+			finally
+			{
+				brBlack.Dispose();
+				brSymOwn.Dispose();
+				brRed.Dispose();
+				pn2Own.Dispose();
+				pnWhite.Dispose();
+				fntBold.Dispose();
 			}
 		}
 
