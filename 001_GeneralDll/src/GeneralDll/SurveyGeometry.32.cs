@@ -278,11 +278,13 @@ namespace GeneralDll
                 r1 = k6 / L;
                 if (k9 > 0)
                 {
+                    if (sHx <= 5 || yk <= 5) break;
                     sHx = sHx - 5; yk = yk - 5;
                     continue;
                 }
                 if (r1 > kPntIn)
                 {
+                    if (sHx <= 5 || yk <= 5) break;
                     sHx = sHx - 5; yk = yk - 5;
                     continue;
                 }
