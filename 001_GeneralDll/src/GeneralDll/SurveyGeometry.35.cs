@@ -106,11 +106,11 @@ namespace GeneralDll
 				if (iParam == 2)
 				{
 					// Line_Spl replaces xta/yta and sets kolConts. A result whose last index is
-					// under 2 skips thinning and the rest of this iteration.
+					// under 2 skips thinning and goes straight to writing the record.
 					Line_Spl(kolCont, ref xtd, ref ytd, out kolConts, ref xta, ref yta, ref xnd, ref ynd, nVertex);
 					if (kolConts < 2)
 					{
-						continue;
+						goto WriteRecord;
 					}
 					// Point 0 is always kept. A later point is kept only at least znak from the
 					// last kept point, and the final point only at least 0.003 from it. Example x
@@ -138,6 +138,7 @@ namespace GeneralDll
 				}
 				// i1 is kMass modulo 50, so the status text changes only on every 50th contour;
 				// kMass 100 gives i 2 and i1 0.
+			WriteRecord:
 				i = kMass / 50;
 				i1 = kMass - i * 50;
 				if (i1 == 0)
@@ -1003,14 +1004,14 @@ namespace GeneralDll
 					if (dlin < 0.1) continue;
 					n++;
 					xp[n] = xp[i]; yp[n] = yp[i]; zp[n] = zp[i]; rp[n] = rp[i];
-					if (zp[n] < hMin) hMin = zp[n];
-					if (zp[n] > hMax) hMax = zp[n];
 				}
 				kp = n;
 				// The interpolated heights are replaced by PointTreyg's surface heights.
 				for (i = 1; i <= kp; i++)
 				{
 					PointTreyg(xp[i], yp[i], kTin, xTin, yTin, zTin, out zp[i]);
+					if (zp[i] < hMin) hMin = zp[i];
+					if (zp[i] > hMax) hMax = zp[i];
 				}
 			}
 		}
