@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
+using System.Globalization;
 
 namespace GeneralDll
 {
@@ -27,8 +28,8 @@ namespace GeneralDll
                     }
                 }
             }
-            if (iCond == 0)
-                tText = Convert.ToDouble(sText);
+            if (iCond == 0 && !double.TryParse(sText, NumberStyles.Float, CultureInfo.InvariantCulture, out tText))
+                iCond = -99;
         }
         public static void BorderExtension(double dMove, int kBord, double[] xBord, double[] yBord)
         {
@@ -37,12 +38,14 @@ namespace GeneralDll
             double XN, YN;
             int l_prev, l_next, m;
             l_prev = l_next = 0;
+            double[] xOrig = (double[])xBord.Clone();
+            double[] yOrig = (double[])yBord.Clone();
             for (int i = 0; i < kBord; i++)
             {
                 if (i == 0) { l_prev = kBord - 1; l_next = 1; }
                 if (i > 0) { l_prev = i - 1; l_next = i + 1; }
-                x2 = xBord[l_next] - xBord[l_prev];
-                y2 = yBord[l_next] - yBord[l_prev];
+                x2 = xOrig[l_next] - xOrig[l_prev];
+                y2 = yOrig[l_next] - yOrig[l_prev];
                 angx = Math.Atan2(y2, x2);
                 if (angx < 0)
                     angx = angx + 2 * PI;
@@ -51,7 +54,7 @@ namespace GeneralDll
                     param = param - 2 * PI;
                 XN = xBord[i] + dMove * Math.Cos(param);
                 YN = yBord[i] + dMove * Math.Sin(param);
-                m = in_out(kBord, ref xBord, ref yBord, XN, YN);
+                m = in_out(kBord, ref xOrig, ref yOrig, XN, YN);
                 if (m == 0)
                 {
                     xBord[i] = XN;
