@@ -401,7 +401,7 @@ namespace GeneralDll
                 angk = angk - pi2;
 
             l2 = 0.5 * d;
-            l = Math.Sqrt(rad * rad - l2 * l2);
+            l = Math.Sqrt(Math.Max(0.0, rad * rad - l2 * l2));
             if (l < 0.002)
             {
                 xrad = dxy; yrad = dd;
@@ -742,6 +742,7 @@ namespace GeneralDll
                 {
                     k4 = 25;
                     m1 = 0; navt = k4 + m1;
+                    if (navt > k) navt = k;
                     for (k2 = 1; k2 <= k; k2++)
                     {
                         x1 = x[m1]; y1 = y[m1]; x2 = x[navt]; y2 = y[navt];
@@ -761,7 +762,7 @@ namespace GeneralDll
                         m1 = m1 + k4; navt = navt + k4;
                         if (m1 < k && navt > k) navt = k;
 
-                        if (m1 > k && navt > k)
+                        if (m1 >= k && navt > k)
                             break;
                     }     //цикл по точкам
                 }    //условные знаки через 25 точек
@@ -773,6 +774,7 @@ namespace GeneralDll
                         k4 = 10; k5 = 3;
                     }
                     m1 = 0; navt = k4 + m1;
+                    if (navt > k) navt = k;
                     for (k2 = 1; k2 <= k; k2++)
                     {
                         x1 = x[m1]; y1 = y[m1]; x2 = x[navt]; y2 = y[navt];
@@ -792,7 +794,7 @@ namespace GeneralDll
                         m1 = navt + k5; navt = m1 + k4;
                         if (m1 < k && navt > k) navt = k;
 
-                        if (m1 > k && navt > k)
+                        if (m1 >= k && navt > k)
                             break;
                     }    //цикл по точкам
                 }    // условные знаки заданного размера
@@ -801,6 +803,7 @@ namespace GeneralDll
                 {
                     k3 = 20; k5 = 4; p20 = 20;
                     m1 = 0; navt = k3 + m1;
+                    if (navt > k) navt = k;
                     for (k2 = 0; k2 <= k; k2++)
                     {
                         x1 = x[m1]; y1 = y[m1]; x2 = x[navt]; y2 = y[navt];
@@ -821,7 +824,7 @@ namespace GeneralDll
                         if (p20 == 10) k3 = 20;
                         m1 = navt + k5; navt = m1 + k3; p20 = k3;
                         if (m1 < k && navt > k) navt = k;
-                        if (m1 > k && navt > k)
+                        if (m1 >= k && navt > k)
                             break;
                     }    // цикл по точкам
                 }     //titul -точки
@@ -830,6 +833,7 @@ namespace GeneralDll
                 {
                     k3 = 20; k5 = 4;
                     m1 = 0; navt = k3 + m1;
+                    if (navt > k) navt = k;
                     for (k2 = 0; k2 <= k; k2++)
                     {
                         x1 = x[m1]; y1 = y[m1]; x2 = x[navt]; y2 = y[navt];
@@ -848,7 +852,7 @@ namespace GeneralDll
                         xit[kit] = x[k4]; yit[kit] = y[k4]; az[kit] = d;
                         m1 = navt + k5; m1 = m1 + k5; navt = m1 + k3;
                         if (m1 < k && navt > k) navt = k;
-                        if (m1 > k && navt > k)
+                        if (m1 >= k && navt > k)
                             break;
                     }    //цикл по точкам
                 }    //bron- точки
