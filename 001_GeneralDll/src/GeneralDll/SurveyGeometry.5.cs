@@ -49,6 +49,8 @@ namespace GeneralDll
             SolidBrush drawBrush = new SolidBrush(Color.Black); // первоначальная Черная площадь для символа
             Pen redPen = new Pen(Color.Black);
             redPen.Width = 1.0f;
+            SolidBrush drawBrush0 = drawBrush;
+            Pen redPen0 = redPen;
 
             //  Обработка без подписи
             if (iParam < 0)
@@ -104,6 +106,9 @@ namespace GeneralDll
 
                     }
                 }
+                blackBrush.Dispose();
+                drawBrush0.Dispose();
+                redPen0.Dispose();
                 return;
 
                 //  Обработка с подписями
@@ -171,7 +176,7 @@ namespace GeneralDll
 
                             if (iHorVerPnt[k] == 0)
                             {
-                                g.DrawString(namePnt[k], new Font("Bold", kHeight), blackBrush, xPt+kHeight, yPt - kHeight + 2);
+                                using (Font fnt = new Font("Bold", kHeight)) g.DrawString(namePnt[k], fnt, blackBrush, xPt+kHeight, yPt - kHeight + 2);
                             }
 
                             if (iHorVerPnt[k] > 0)
@@ -185,7 +190,7 @@ namespace GeneralDll
                         {
                             if (iHorVerPnt[k] == 0)
                             {
-                                g.DrawString(namePnt[k], new Font("Bold", kHeight), blackBrush, xPt + kHeight/2, yPt - kHeight + 2);
+                                using (Font fnt = new Font("Bold", kHeight)) g.DrawString(namePnt[k], fnt, blackBrush, xPt + kHeight/2, yPt - kHeight + 2);
                             }
 
                             if (iHorVerPnt[k] > 0)
@@ -206,7 +211,7 @@ namespace GeneralDll
                         {
                             if (iHorVerPnt[k] == 0)
                             {
-                                g.DrawString(s1, new Font("Bold", kHeight), blackBrush, xPt + kHeight, yPt - kHeight + 2);
+                                using (Font fnt = new Font("Bold", kHeight)) g.DrawString(s1, fnt, blackBrush, xPt + kHeight, yPt - kHeight + 2);
                             }
 
                             if (iHorVerPnt[k] > 0)
@@ -220,7 +225,7 @@ namespace GeneralDll
                         {
                             if (iHorVerPnt[k] == 0)
                             {
-                                g.DrawString(s1, new Font("Bold", kHeight), blackBrush, xPt + kHeight / 2, yPt - kHeight + 2);
+                                using (Font fnt = new Font("Bold", kHeight)) g.DrawString(s1, fnt, blackBrush, xPt + kHeight / 2, yPt - kHeight + 2);
                             }
 
                             if (iHorVerPnt[k] > 0)
@@ -231,6 +236,9 @@ namespace GeneralDll
                     }
                 }
             }
+            blackBrush.Dispose();
+            drawBrush0.Dispose();
+            redPen0.Dispose();
         }
 
         public static void SelPntCode(int nCode, int kSymbPnt, int[] nSign1, int[] nSign2, out int nSymb)
@@ -319,9 +327,12 @@ namespace GeneralDll
                     lStrFormat1.Alignment = StringAlignment.Center;
                 lStrFormat1.LineAlignment = StringAlignment.Center;
                 g.DrawString(tText, f1, iColor, 0, 0, lStrFormat1);
+                lStrFormat1.Dispose();
             }
             g.RotateTransform(-angle);          // Восстановление координат неподвижной точки
             g.TranslateTransform(-pc.X, -pc.Y);
+            f1.Dispose();
+            p1.Dispose();
         }
 
         public static void PolyDraw(PaintEventArgs e, int kPoly, String[] namePoly, int[] kPol1, int[] kPol2, double[] xLab, double[] yLab, double[] arCalc, double[] arLeg, int[] nSymb,
@@ -409,6 +420,11 @@ namespace GeneralDll
                     nBase2 = nBackCol[nBase1];
                     nItemCol = nItmCol[nBase1];
                 }
+                else
+                {
+                    nBase2 = 0;
+                    nItemCol = 0;
+                }
 
                 // Загрузка цветовых карандашей
                 SolidBrush drawBrush;
@@ -427,9 +443,10 @@ namespace GeneralDll
                     XYtoWIN(xLab[j], yLab[j], scaleWin, xBeg, yBeg, xWin, yWin, out xPix, out yPix);
                     if (xPix != 0 || yPix != 0)
                     {
-                        g.DrawString(namePoly[j], new Font("Bold", 7), blackBrush, xPix + 3, yPix - 7);
+                        using (Font fnt = new Font("Bold", 7)) g.DrawString(namePoly[j], fnt, blackBrush, xPix + 3, yPix - 7);
                         g.FillRectangle(blackBrush, xPix - 2, yPix - 2, 5, 5);
                     }
+                    blackBrush.Dispose();
                 }
                 else
                 {
@@ -604,7 +621,7 @@ namespace GeneralDll
                 // Горизонтальная надпись
                 if (nHorVert == 0)
                 {
-                    g.DrawString(txt, new Font("Bold", nCc), iRooms, xc - mHeight1, yc - nCc);
+                    using (Font fnt = new Font("Bold", nCc)) g.DrawString(txt, fnt, iRooms, xc - mHeight1, yc - nCc);
                 }
 
                 // Вертикальная надпись
@@ -730,11 +747,11 @@ namespace GeneralDll
                 kIns = -1;
                 for (int i = n1; i <= n2; i++)
                 {
-                    kLine1 = kLine1 + 1;
                     //* Перевод координат линии из метров в пиксели окна вывода
                     XYtoWIN(xLin[i], yLin[i], scaleWin, xBeg, yBeg, xWin, yWin, out x01, out y01);
                     if (x01 == 0 && y01 == 0)
                         continue;
+                    kLine1 = kLine1 + 1;
                     xd[kLine1] = x01;
                     yd[kLine1] = y01;
                     kIns++;
@@ -781,6 +798,8 @@ namespace GeneralDll
 
                             n1 = 0;
                             n2 = n;
+                            if (n2 > kLine1)
+                                n2 = kLine1;
                             for (int i = 1; i <= kLine1; i++)
                             {
                                 for (int j1 = n1 + 1; j1 <= n2; j1++)
@@ -855,6 +874,7 @@ namespace GeneralDll
                                     g.DrawLine(penLine, x01, y01, x11, y11);
                                 }
                                 n1 = n2 + kIns;
+                                if (n1 > kLine1) break;
                                 x01 = Convert.ToInt32(xd[n1]);
                                 y01 = Convert.ToInt32(yd[n1]);
                                 g.FillRectangle(drawLine, x01 - 1, y01 - 1, 2, 2);
