@@ -572,7 +572,7 @@ SolidBrush iBasItm, Pen jBasItm, int numBas, int ih, double[] xa, double[] ya)
       }
 
       if (nit == 1 && iHor == 0)
-      { i1 = 5 * scr.Length / 2; g.DrawString(scr, new Font("Bold", 8), iCol, ixLab - i1, iyLab - 8); }
+      { i1 = 5 * scr.Length / 2; using (Font lFnt = new Font("Bold", 8)) { g.DrawString(scr, lFnt, iCol, ixLab - i1, iyLab - 8); } }
       if (nit == 1 && iHor > 0)
       { i1 = 5 * scr.Length / 2; DrawVertical(e, scr, ixLab - 4, iyLab - i1, 8, iCol); }
       if (nit == 2)
@@ -692,6 +692,7 @@ SolidBrush iBasItm, Pen jBasItm, int numBas, int ih, double[] xa, double[] ya)
       sft.FormatFlags = StringFormatFlags.DirectionVertical;
       g.DrawString(tText, fnt, dBrush, ix, iy, sft);
       fnt.Dispose();
+      sft.Dispose();
     }
 
     static public void ParallelArcCircle(int k1, ref double[] x1, ref double[] y1, ref double rd1, ref double xrd1, ref double yrd1,
