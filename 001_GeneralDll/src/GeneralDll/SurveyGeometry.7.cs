@@ -545,8 +545,9 @@ namespace GeneralDll
                     continue;
 
                 if (iHorVer[j] == 0)
-                    g.DrawString(namePol[j], new Font("Bold", h), brLine,
-                    x + h / 2, y - h);
+                    using (Font fLab = new Font("Bold", h))
+                        g.DrawString(namePol[j], fLab, brLine,
+                        x + h / 2, y - h);
 
                 if (iHorVer[j] > 0)
                     RotText(e, namePol[j], x, y - h / 2, h, 270, brLine, 0);
@@ -561,14 +562,16 @@ namespace GeneralDll
                     p1[0].Y = y - 3;
                     p1[1].X = x + 3;
                     p1[1].Y = y + 3;
-                    g.DrawLines(new Pen(Color.DarkGreen, 2), p1);
+                    using (Pen pCross1 = new Pen(Color.DarkGreen, 2))
+                        g.DrawLines(pCross1, p1);
 
                     Point[] p2 = new Point[2];
                     p2[0].X = x + 3;
                     p2[0].Y = y - 3;
                     p2[1].X = x - 3;
                     p2[1].Y = y + 3;
-                    g.DrawLines(new Pen(Color.DarkGreen, 2), p2);
+                    using (Pen pCross2 = new Pen(Color.DarkGreen, 2))
+                        g.DrawLines(pCross2, p2);
 
                 }
             }
@@ -720,14 +723,14 @@ namespace GeneralDll
             if (tbRad.Text == "")
                 tbRad.Text = "0";
 
-            rRad = Convert.ToDouble(tbRad.Text);
+            double.TryParse(tbRad.Text, out rRad);
             sForm = tbRad.Text;
 
             if (iParam == 3)
             {
                 if (tbRadPor.Text == "")
                     tbRadPor.Text = String.Format("{0:F2}", 0.5 * rRad);
-                pRad = Convert.ToDouble(tbRadPor.Text);
+                double.TryParse(tbRadPor.Text, out pRad);
                 pForm = tbRadPor.Text;
             }
 
