@@ -709,6 +709,8 @@ namespace GeneralDll
                     {
                         j = k1[i];
                         k = k2[i];
+                        xu21 = xu12 + dw * System.Math.Cos(angLin);
+                        yu21 = yu12 + dw * System.Math.Sin(angLin);
                         // Against an arc entity the probe is cut to the distance from the line end
                         // to the arc's farthest vertex. Every point on the arc's chords lies
                         // within that distance, so no crossing with this arc is lost.
@@ -944,7 +946,7 @@ namespace GeneralDll
             // The line is preferred when its end is strictly nearer the cursor than the arc's end;
             // dt0 stays 9999999.9 when no arc exists. The result then becomes a two-point polyline
             // from the old end to the crossing, and the arc outputs go back to 0.
-            if (du2 < dt0)
+            if (du2 < dt0 && (xu22 != 0 || yu22 != 0))
             {
                 kp = 1;
                 xp[0] = xu11;
