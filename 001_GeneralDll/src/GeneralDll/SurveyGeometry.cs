@@ -26,6 +26,7 @@ namespace GeneralDll
                     if (d.DriveFormat != "CDUDF")
                     {
                         kDrive = kDrive + 1;
+                        if (kDrive >= sDrive.Length) Array.Resize(ref sDrive, kDrive + 1);
                         sDrive[kDrive] = d.Name;
                     }
                 }
@@ -187,9 +188,13 @@ namespace GeneralDll
 
                 if (iFont == 1) g.DrawString(tText, fontText, iColor, 0.0f, 0.0f, tx);
                 if (iFont == 2) g.DrawString(tText, fontText2, iColor, 0.0f, 0.0f, tx);
+                tx.Dispose();
             }
             g.RotateTransform(-angle);
             g.TranslateTransform(-radp.X, -radp.Y);
+            fontText.Dispose();
+            fontText2.Dispose();
+            x1.Dispose();
 
         } // end of "ContourText            
 
