@@ -62,9 +62,10 @@ namespace GeneralDll
             }
 
             SolidBrush blackBrush = new SolidBrush(Color.Black);
-            SolidBrush 色 = new SolidBrush(Color.Black);
+            SolidBrush 色 = blackBrush;
             SolidBrush redBrush = new SolidBrush(Color.Red);
             Pen 画 = new Pen(Color.Black);
+            Pen 画0 = 画;
 
             画.Width = 1.0f;
             bas = 0.01 * iScaleMap;
@@ -343,6 +344,10 @@ namespace GeneralDll
                     }
                 }
             }
+            blackBrush.Dispose();
+            redBrush.Dispose();
+            画0.Dispose();
+            sf.Dispose();
         }
         public static void AdjustLine(int k, ref string[] namePnt, ref double[] x, ref double[] y, ref double[] dist, ref double[] ang, ref double[] az)
         {
@@ -365,7 +370,9 @@ namespace GeneralDll
                 {
                     az[i] = az[i] + 2.0 * pi;
                 }
-
+            }
+            for (i = 1; i < k - 1; i++)
+            {
                 ang1 = az[i] - pi;
                 if (ang1 < 0)
                 {
@@ -489,10 +496,10 @@ namespace GeneralDll
                 }
             }
             jk = k + 1;
-            x[jk] = x[1];
-            y[jk] = y[1];
-            dir[jk] = dir[1];
-            rs[jk] = rs[1];
+            x[jk] = x[0];
+            y[jk] = y[0];
+            dir[jk] = dir[0];
+            rs[jk] = rs[0];
 
             jj = 0;
             x00 = 0.0;
@@ -581,7 +588,7 @@ namespace GeneralDll
                 pooo[jtemp].X = kx;
                 pooo[jtemp].Y = ky;
             }
-            gr.DrawLines(new Pen(Color.Gold, 1), pooo);
+            using (Pen goldPen = new Pen(Color.Gold, 1)) gr.DrawLines(goldPen, pooo);
         }
         public static void BorderCorrect(int iParam, double xSel, double ySel, ref int kBord, double[] xBord, double[] yBord, double[] xa, double[] ya)
         {
@@ -1126,6 +1133,10 @@ namespace GeneralDll
             y31[4] = yTin[i];
             z31[4] = zTin[i];
 
+            if (kSide1 == 0)
+            {
+                return;
+            }
             switch (kSide1)
             {
                 case 2:
