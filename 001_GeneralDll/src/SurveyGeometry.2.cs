@@ -1103,6 +1103,7 @@ namespace GeneralDll { public partial class SurveyGeometry
         }
 
         SolidBrush aBrush1 = new SolidBrush(Color.Magenta);
+        Font aFont1 = new Font("Bold", KK);
 
         for (int ilk = 1; ilk <= kNodeAct; ilk++)   // Nodes of parcels of design
         {
@@ -1110,13 +1111,15 @@ namespace GeneralDll { public partial class SurveyGeometry
 
             if (xWin != 0 || yWin != 0)
             {
-                g.FillRectangle(new SolidBrush(Color.Magenta), xWin - 2, yWin - 2, 5, 5);
+                g.FillRectangle(aBrush1, xWin - 2, yWin - 2, 5, 5);
                 g.DrawString(nameNodeAct[ilk],
-                              new Font("Bold", KK),
+                              aFont1,
                               aBrush1,
                               xWin + KK / 2, yWin - KK + 2);
             }
         }
+        aFont1.Dispose();
+        aBrush1.Dispose();
         return;
     }
 
@@ -1148,6 +1151,7 @@ namespace GeneralDll { public partial class SurveyGeometry
         }
 
         SolidBrush aBrush1 = new SolidBrush(Color.Cyan);
+        Font aFont1 = new Font("Bold", KK);
 
         for (int ilk = 1; ilk <= kNode; ilk++)   // Nodes of parcels of design
         {
@@ -1155,13 +1159,15 @@ namespace GeneralDll { public partial class SurveyGeometry
 
             if (xWin != 0 || yWin != 0)
             {
-                g.FillRectangle(new SolidBrush(Color.Cyan), xWin - 2, yWin - 2, 5, 5);
+                g.FillRectangle(aBrush1, xWin - 2, yWin - 2, 5, 5);
                 g.DrawString(nameNode[ilk],
-                              new Font("Bold", KK),
+                              aFont1,
                               aBrush1,
                               xWin + KK / 2, yWin - KK + 2);
             }
         }
+        aFont1.Dispose();
+        aBrush1.Dispose();
         return;
     }
 
