@@ -836,8 +836,8 @@ namespace GeneralDll { public partial class SurveyGeometry
                     k2[i] = k2[i - 1] + kb[i];
                 }
             }
-            kLine = kNew;
         }
+        kLine = kNew;
     }
 
 
@@ -948,6 +948,12 @@ namespace GeneralDll { public partial class SurveyGeometry
                             if (h > 1)
                             {
                                 kk = kk + 1;
+                                if (kk >= ap.Length)
+                                {
+                                    Array.Resize(ref ap, 2 * ap.Length);
+                                    Array.Resize(ref ax, 2 * ax.Length);
+                                    Array.Resize(ref ay, 2 * ay.Length);
+                                }
                                 ap[kk] = p;
                                 ax[kk] = xpn[j];
                                 ay[kk] = ypn[j];
