@@ -636,6 +636,15 @@ if (kLin2 == 0) return;
               kb1 = kb1 + 1; xba[kb1] = xc; yba[kb1] = yc;
 
         }
+    SolidBrush brBoundT = new SolidBrush(Color.White);
+    Pen pnBound = new Pen(Color.Black);
+    SolidBrush brItm1 = new SolidBrush(Color.Black);
+    Pen pnItm1 = new Pen(Color.Black);
+    SolidBrush brItm = new SolidBrush(Color.Black);
+    Pen pnItm = new Pen(Color.Black);
+    SolidBrush brBack = new SolidBrush(Color.Black);
+    Pen pnBack = new Pen(Color.Black);
+    Font fntLab = new Font("Bold",7);
 for (k = 1; k <= kPoly; k++)
 {
     n2 = 0;
@@ -658,14 +667,6 @@ for (k = 1; k <= kPoly; k++)
             n8 = nItem[n2];sItem=spInscr[n2];nItmNow= nItmCol[n2];
                if(n1 > 0) { n4 = nBackCol[n1]; n5 = nItmCol[n1];}
                 n6 = 1;
-    SolidBrush brBoundT = new SolidBrush(Color.White);
-    Pen pnBound = new Pen(Color.Black);
-    SolidBrush brItm1 = new SolidBrush(Color.Black);
-    Pen pnItm1 = new Pen(Color.Black);
-    SolidBrush brItm = new SolidBrush(Color.Black);
-    Pen pnItm = new Pen(Color.Black);
-    SolidBrush brBack = new SolidBrush(Color.Black);
-    Pen pnBack = new Pen(Color.Black);
    SolidBrush brBackNom = brColor[nBackNom]; Pen pnBackNom = pnColor[nBackNom];
    SolidBrush brItmNow = brColor[nItmNow]; Pen pnItmNow = pnColor[nItmNow];
    SolidBrush brBack1 = brColor[n4];  Pen pnBack1 = pnColor[n4];
@@ -683,14 +684,15 @@ for (k = 1; k <= kPoly; k++)
                 if (np > 0)
                  {
                     if(iColorPrint == 0)
-                    { gr.DrawString(namePoly[k],new Font("Bold",7),brAbris,xc+3,yc-7);
+                    { gr.DrawString(namePoly[k],fntLab,brAbris,xc+3,yc-7);
                     gr.FillRectangle(brAbris,xc-2,yc-2,5,5);
                      }
                     if(iColorPrint > 0)
-                     {gr.DrawString(namePoly[k],new Font("Bold",7),brLab,xc+3,yc-7);
+                     {gr.DrawString(namePoly[k],fntLab,brLab,xc+3,yc-7);
                     gr.FillRectangle(brLab,xc-2,yc-2,5,5);
                      }
                 }
+        brAbris.Dispose(); brLab.Dispose();
         continue;
          }
 //**********************************************
@@ -726,9 +728,9 @@ for (k = 1; k <= kPoly; k++)
                               {
                                 n251 = n251+1;
                                  if(n251 == 1)
-                                 { ki1[1] = 1; ki2[1] = n7;}
+                                 { ki1[1] = n3-n7+1; ki2[1] = n3;}
                                     else
-                                { ki1[n251] = ki2[n251-1]+1;ki2[n251] = ki2[n251-1]+n7;}
+                                { ki1[n251] = n3-n7+1;ki2[n251] = n3;}
                             }
                 }
               }
@@ -760,13 +762,13 @@ for (k = 1; k <= kPoly; k++)
                 { if(iColorPrint == 0)  {gr.FillPolygon(brBoundT,areaF);}
                   if(iColorPrint > 0)
                        { SolidBrush brWhite1 = new SolidBrush(Color.White);
-                          gr.FillPolygon(brWhite1,areaF); }
+                          gr.FillPolygon(brWhite1,areaF); brWhite1.Dispose(); }
                 }
                 if (nBackNom == 0)
                 { if(iColorPrint == 0)  {gr.FillPolygon(brBoundT,areaF);}
                   if(iColorPrint > 0)
                        { SolidBrush brWhite3 = new SolidBrush(Color.White);
-                          gr.FillPolygon(brWhite3,areaF); }
+                          gr.FillPolygon(brWhite3,areaF); brWhite3.Dispose(); }
                  }
             }
            if(n2 > 9)
@@ -779,7 +781,7 @@ for (k = 1; k <= kPoly; k++)
                   if(iColorPrint > 0)
                      {if(n1 > 0 && nBackNom == 0)
                       { SolidBrush brWhite2 = new SolidBrush(Color.White);
-                        gr.FillPolygon(brWhite2,areaF);}
+                        gr.FillPolygon(brWhite2,areaF); brWhite2.Dispose();}
                       else gr.FillPolygon(brBackNom,areaF);
                       }
                  }
@@ -812,6 +814,9 @@ for (k = 1; k <= kPoly; k++)
 
   }
 }
+    brBoundT.Dispose(); pnBound.Dispose(); brItm1.Dispose(); pnItm1.Dispose();
+    brItm.Dispose(); pnItm.Dispose(); brBack.Dispose(); pnBack.Dispose();
+    fntLab.Dispose();
 }
 //*********** Print_PolyDraw ......................
   }
