@@ -45,6 +45,7 @@ namespace GeneralDll { public partial class SurveyGeometry
         loY = 10;
         SolidBrush brBlack = new SolidBrush(System.Drawing.Color.Black);
         SolidBrush brBlue = new SolidBrush(System.Drawing.Color.Blue);
+        Font labFont = new Font("Bold", loY);
 
         sMap = 0.01 * iScaleMap;
 
@@ -71,12 +72,12 @@ namespace GeneralDll { public partial class SurveyGeometry
                 if (iColorPrint == 0)
                 {
                     e.Graphics.DrawString(namePol[i],
-                        new Font("Bold", loY), brBlack, iLabel + loY/2, mLabel - loY);
+                        labFont, brBlack, iLabel + loY/2, mLabel - loY);
                 }
                 if (iColorPrint > 0)
                 {
                     e.Graphics.DrawString(namePol[i],
-                        new Font("Bold", loY), brBlue, iLabel + loY/2, mLabel - loY);
+                        labFont, brBlue, iLabel + loY/2, mLabel - loY);
                 }
                 //                                    A carcass
                 if (iParam != 3)
@@ -127,6 +128,7 @@ namespace GeneralDll { public partial class SurveyGeometry
                 }
             }
         }
+        labFont.Dispose();
     }
 
     //----------------------------------------------------
@@ -338,11 +340,12 @@ namespace GeneralDll { public partial class SurveyGeometry
         RotTextPrevPrint(e, txt, ixText, iyText, k1, 270, blackBrush, 0);
         // -----------------------along Y ------------------------------------------
         k = s * sMap;
+        Pen tickPen = new System.Drawing.Pen(Color.Black, 3.0F);
         sCountr = -10000000;
         do
         {
             sCountr = sCountr + k;
-            if (sCountr >= yCorner[2]) break;
+            if (k <= 0 || sCountr >= yCorner[2]) break;
             if (sCountr > yCorner[1])
             {
                 txt = string.Format("{0}", sCountr);
@@ -356,7 +359,7 @@ namespace GeneralDll { public partial class SurveyGeometry
                 int yLine1 = iyText;
                 int xLine2 = ix + 10;
                 int yLine2 = yLine1;
-                g.DrawLine(new System.Drawing.Pen(Color.Black, 3.0F), xLine1, yLine1, xLine2, yLine2);// division small line
+                g.DrawLine(tickPen, xLine1, yLine1, xLine2, yLine2);// division small line
 
                 ixText = ix + ixPixel + k1 / 2; // along Y
                 iyText = iy + iyPixel - iby - k1;
@@ -365,7 +368,7 @@ namespace GeneralDll { public partial class SurveyGeometry
                 yLine1 = iy + iyPixel - iby;
                 xLine2 = ix + ixPixel - 10;
                 yLine2 = iyText + k1;
-                g.DrawLine(new System.Drawing.Pen(Color.Black, 3.0F), xLine1, yLine1, xLine2, yLine2); //division small line
+                g.DrawLine(tickPen, xLine1, yLine1, xLine2, yLine2); //division small line
             }
         } while (sCountr < yCorner[2]);
         // -------------------------along X -------------------------------------------
@@ -374,7 +377,7 @@ namespace GeneralDll { public partial class SurveyGeometry
         do
         {
             sCountr = sCountr + k;
-            if (sCountr >= xCorner[4]) break;
+            if (k <= 0 || sCountr >= xCorner[4]) break;
             if (sCountr > xCorner[1])
             {
                 txt = string.Format("{0}", sCountr);
@@ -388,7 +391,7 @@ namespace GeneralDll { public partial class SurveyGeometry
                 int yLine1 = iy + iyPixel;
                 int xLine2 = ix + ibx;
                 int yLine2 = iy + iyPixel - 10;
-                g.DrawLine(new System.Drawing.Pen(Color.Black, 3.0F), xLine1, yLine1, xLine2, yLine2);// division small line
+                g.DrawLine(tickPen, xLine1, yLine1, xLine2, yLine2);// division small line
 
                 ixText = ix + ibx + k1 / 4;
                 iyText = iy;
@@ -397,7 +400,7 @@ namespace GeneralDll { public partial class SurveyGeometry
                 yLine1 = iy;
                 xLine2 = ix + ibx;
                 yLine2 = iy + 10;
-                g.DrawLine(new System.Drawing.Pen(Color.Black, 3.0F), xLine1, yLine1, xLine2, yLine2);//division small line
+                g.DrawLine(tickPen, xLine1, yLine1, xLine2, yLine2);//division small line
             }
         } while (sCountr < xCorner[4]);
         //
@@ -405,6 +408,7 @@ namespace GeneralDll { public partial class SurveyGeometry
         myFont = new Font("Arial", 12, FontStyle.Regular);
         g.DrawString(txt, myFont, System.Drawing.Brushes.Black,
         350, iy + iyPixel + 6 * k1);
+        tickPen.Dispose();
     }
     //---------------------------------------------------------------------
     //     Print Table of Actions
