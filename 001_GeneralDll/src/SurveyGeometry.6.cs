@@ -76,11 +76,12 @@ namespace GeneralDll { public partial class SurveyGeometry
         // leaves every count at -1.
         if (openDialog.ShowDialog() == DialogResult.OK)
         {
-            if (openDialog.OpenFile() != null)
+            Stream fsOpen = openDialog.OpenFile();
+            if (fsOpen != null)
             {
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 odfile = openDialog.FileName;
-                StreamReader sr = new StreamReader(odfile);
+                StreamReader sr = new StreamReader(fsOpen);
                 // k is the 1-based number of the line just read; it labels rejected lines and
                 // becomes the name of an unnamed point. kInput is the index of the last stored
                 // point, and kCount counts rejected lines.
@@ -374,11 +375,34 @@ namespace GeneralDll { public partial class SurveyGeometry
                         {
                             if (arrayRead[3].IndexOf('.') > -1)
                             {
-                                x = Convert.ToDouble(arrayRead[3]);
+                                try
+                                {
+                                    x = Convert.ToDouble(arrayRead[3]);
+                                }
+                                catch (System.FormatException)
+                                {
+                                    kCount++;
+                                    ss = Convert.ToString(k);
+                                    sback = sback + ss;
+                                    sback = sback + ",";
+                                    if (kCount > 10)
+                                    {
+                                        iCond = -99;
+                                        break;
+                                    }
+                                    continue;
+                                }
                             }
                             else
                             {
-                                nread1 = Convert.ToInt32(arrayRead[3]);
+                                try
+                                {
+                                    nread1 = Convert.ToInt32(arrayRead[3]);
+                                }
+                                catch (System.FormatException)
+                                {
+                                    nread1 = 0;
+                                }
                             }
                         }
                         if (kread > 3)
@@ -398,8 +422,15 @@ namespace GeneralDll { public partial class SurveyGeometry
                             }
                             else
                             {
-                                if (arrayRead[3].IndexOf('.') > -1) nread1 = Convert.ToInt32(arrayRead[4]);
-                                else nread2 = Convert.ToInt32(arrayRead[4]);   // field 3 was the first code
+                                try
+                                {
+                                    if (arrayRead[3].IndexOf('.') > -1) nread1 = Convert.ToInt32(arrayRead[4]);
+                                    else nread2 = Convert.ToInt32(arrayRead[4]);   // field 3 was the first code
+                                }
+                                catch (System.FormatException)
+                                {
+                                    // the code that does not parse stays 0
+                                }
                             }
                         }
                         if (kread > 4)
@@ -419,8 +450,22 @@ namespace GeneralDll { public partial class SurveyGeometry
                             }
                             else
                             {
-                                nread1 = Convert.ToInt32(arrayRead[4]);
-                                nread2 = Convert.ToInt32(arrayRead[5]);
+                                try
+                                {
+                                    nread1 = Convert.ToInt32(arrayRead[4]);
+                                }
+                                catch (System.FormatException)
+                                {
+                                    nread1 = 0;
+                                }
+                                try
+                                {
+                                    nread2 = Convert.ToInt32(arrayRead[5]);
+                                }
+                                catch (System.FormatException)
+                                {
+                                    nread2 = 0;
+                                }
                             }
                         }
                     }
@@ -432,6 +477,7 @@ namespace GeneralDll { public partial class SurveyGeometry
                     if (kInput > kDim)
                     {
                         iCond = -1;
+                        sr.Close();
                         return;
                     }
                     // z3 goes to xPnt, zz to yPnt and x to zPnt, matching the order in which the
@@ -444,6 +490,7 @@ namespace GeneralDll { public partial class SurveyGeometry
                     nCode2[kInput] = nread2;
                 }
 
+                sr.Close();
                 // Any rejected line, even after the early stop, discards the whole read. The
                 // warning lists the line numbers, and iCond becomes -1 with all counts still -1.
                 if (kCount > 0)
@@ -1404,12 +1451,11 @@ namespace GeneralDll { public partial class SurveyGeometry
                 }
                 CrossPoly(kw, xd, yd, kCross, xr, yr, out kOut, xOut, yOut);
                 // Check conection points
-                if (kOut < 2)
+                if (kOut >= 2)
                 {
-                    continue;
+                    PolyArea(kOut, xOut, yOut, out dxx);
+                    AreaCross = AreaCross + dxx;
                 }
-                PolyArea(kOut, xOut, yOut, out dxx);
-                AreaCross = AreaCross + dxx;
             }
             //  Store previous cross profile 
             kw = kCross;
