@@ -102,6 +102,8 @@ namespace MyCadastre
                     }
                 }
             }
+            penBlack.Dispose();
+            penGreen.Dispose();
         }
 
 
@@ -173,6 +175,7 @@ namespace MyCadastre
                             k3 = binREADItemP.ReadInt32();
                             g.DrawString(nameItem, fntText, br, pixLeft, pixTop);
                             g.DrawString(dscrItem, fntItemDscr, brushDscr, pixRight, pixTop);
+                            fntItemDscr.Dispose();
                         }
                     }
                 }
@@ -183,6 +186,11 @@ namespace MyCadastre
                 binREADItemP.Close();
                 filostrItemP.Close();
             }
+            brBlack.Dispose();
+            penBlack.Dispose();
+            fntText.Dispose();
+            fntBoldItem.Dispose();
+            br.Dispose();
         }
 
         public static void Print_DrawText(PrintPageEventArgs e, string sText, int hText, int ixh, int iyh, int mColor, SolidBrush[] brColor)
@@ -194,6 +202,7 @@ namespace MyCadastre
             Font ftxPrint = new Font("Arial", hText, FontStyle.Bold);
             SolidBrush brush = brColor[mColor];
             g.DrawString(sText, ftxPrint, brush, ixh, iyh);
+            ftxPrint.Dispose();
         }
 
         public static void KeepLoadParts(int iParam, string fPntLine, ref int kp, double[] xp, double[] yp, int[] np, ref int kl, double[] xa,
@@ -274,6 +283,8 @@ namespace MyCadastre
                     catch (Exception)
                     {
                         Console.WriteLine("The Read operation failed as expected.");
+                        kp = 0;
+                        kl = 0;
                     }
                     finally
                     {
@@ -359,7 +370,7 @@ int[] ixSqu, int[] iySqu, int[] nColor, int xPageBeg, int yPageBeg, SolidBrush[]
                             }
                             if (iBlack == 0)
                             {
-                                SolidBrush br3 = new SolidBrush(Color.Black);
+                                SolidBrush br3 = br;
                                 e.Graphics.FillRectangle(br3, i1, i2, 1, 1);
                             }
                         }
@@ -593,6 +604,7 @@ double[] xCorner, double[] yCorner, int xPrintBeg, int yPrintBeg, int iColorPrin
                 {
                     SolidBrush br = new SolidBrush(Color.White);
                     g.FillPolygon(br, pp);
+                    br.Dispose();
                 }
 
 
@@ -600,6 +612,7 @@ double[] xCorner, double[] yCorner, int xPrintBeg, int yPrintBeg, int iColorPrin
                 {
                     SolidBrush br = new SolidBrush(Color.Black);
                     g.FillPolygon(br, pp);
+                    br.Dispose();
                 }
                 if (nColorPoly > 0 && nColorPoly < 10 && iColorPrint > 0)
                 {
