@@ -240,7 +240,7 @@ namespace MyCadastre
             {
                 if (ixSqu[i] > x) x = ixSqu[i]; if (iySqu[i] > y) y = iySqu[i];
             }
-            g.FillRectangle(new SolidBrush(Color.White), ixh - 1, iyh - 1, x + 1, y + 1);
+            g.FillRectangle(Brushes.White, ixh - 1, iyh - 1, x + 1, y + 1);
             for (int i = 1; i <= kPixel; i++)
             {
                 x = ixh + ixSqu[i]; y = iyh + iySqu[i]; numCl = nColor[i];
