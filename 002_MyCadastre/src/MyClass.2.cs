@@ -263,6 +263,7 @@ namespace MyCadastre
                 catch (Exception exc)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kNodeAct = 0;
                 }
                 finally
                 {
@@ -366,6 +367,8 @@ namespace MyCadastre
                 catch (Exception exc)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kPolyAct = 0;
+                    kIntAct = 0;
                 }
                 finally
                 {
@@ -552,6 +555,7 @@ namespace MyCadastre
                 catch (Exception exc)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kLineTopo = 0;
                 }
                 finally
                 {
@@ -620,6 +624,7 @@ namespace MyCadastre
                 catch (Exception exc)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kPoly = 0;
                 }
                 finally
                 {
@@ -762,6 +767,9 @@ namespace MyCadastre
                 catch (Exception exc)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    binwr.Close(); fileout.Close();
+                    File.Delete(fsymbPoly2);
+                    throw;
                 }
                 finally
                 {
@@ -885,6 +893,9 @@ namespace MyCadastre
                 catch (Exception exc)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    binwr.Close(); fileout.Close();
+                    File.Delete(fsymbLine2);
+                    throw;
                 }
                 finally
                 {
@@ -979,7 +990,7 @@ namespace MyCadastre
                     File.Delete(facttS);
                 }
 
-                if (kCount == 0) return;
+                if (kCount == 0) continue;
             }
         }
 
@@ -1028,6 +1039,7 @@ namespace MyCadastre
                 catch (Exception exc)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kHeight = 0;
                 }
                 finally
                 {
