@@ -975,9 +975,10 @@ namespace MyCadastre
                                     if (n != ii)
                                     {
                                         tCount = CadastreFileStore.in_out(count, ref xa, ref ya, FinalLabelX[ii], FinalLabelY[ii]);
-                                        if (tCount > 0)
+                                        if (tCount > 0 && Array.IndexOf(jTemp, ii, 1, t) < 0)
                                         {
                                             t++;
+                                            if (t >= jTemp.Length) Array.Resize(ref jTemp, jTemp.Length * 2);
                                             jTemp[t] = ii;
                                         }
                                     }
