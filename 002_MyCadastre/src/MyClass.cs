@@ -54,6 +54,7 @@ namespace MyCadastre
                     catch(Exception) 
                     { 
                         Console.WriteLine("The Read operation failed as expected."); 
+                        continue;
                     } 
 
                     finally 
@@ -91,6 +92,7 @@ namespace MyCadastre
             catch(Exception) 
             { 
                 Console.WriteLine("The Read operation failed as expected."); 
+                return;
             } 
 
             finally 
@@ -352,6 +354,8 @@ namespace MyCadastre
                 catch(Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kPntPlus = -1;
+                    kPntInput = -1;
                 }
 	            finally
                 {
@@ -793,6 +797,7 @@ namespace MyCadastre
                 catch(Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kPolyFinal = 0;
                 }
                 finally
                 {
@@ -892,6 +897,7 @@ namespace MyCadastre
                 catch(Exception) 
                 { 
                     Console.WriteLine("The Read operation failed as expected."); 
+                    kLineInput = 0;
                 } 
 
                 finally 
