@@ -679,11 +679,13 @@ namespace MyMining
 		//------------------------------------------------------
 		void Init_Preview ()                 //   Preview
 		{
+			if (PrintPreviewControl1 != null) PrintPreviewControl1.Dispose();
 			PrintPreviewControl1 = new PrintPreviewControl();
 			PrintPreviewControl1.ClientSize = new System.Drawing.Size(580,690);
 			PrintPreviewControl1.Location = new System.Drawing.Point(160,0);
 			PrintPreviewControl1.Document = docToPreview;
 			this.Controls.Add(PrintPreviewControl1);
+			docToPreview.PrintPage -= new PrintPageEventHandler(docToPreview_PrintPage);
 			docToPreview.PrintPage += new PrintPageEventHandler(docToPreview_PrintPage);
 		}
 		//------------------------------------------------
@@ -817,6 +819,7 @@ namespace MyMining
 		//-----------------------------
 		void Init_Print ()                 //  Print
 		{
+			docToPrint.PrintPage -= new PrintPageEventHandler(docToPrint_PrintPage);
 			docToPrint.PrintPage += new PrintPageEventHandler(docToPrint_PrintPage);
 			docToPrint.Print();
 		}
@@ -866,7 +869,7 @@ namespace MyMining
 					myMin.numRec,myMin.numbUser,myMin.PixelX,myMin.PixelY,
 					myMin.nColor,xPageBeg,yPageBeg,myMin.brColor,myMin.pnColor,iColour);
 			//-------------------------------------------------------------             
-			if (mainProc == 10 || mainProc == 20 || mainProc == 40)
+			if (mainProc == 10 || mainProc == 20 || mainProc == 40 || mainProc == 50 || mainProc == 60)
 			{
 				
 					if (kLine > 0 && iLines == 0)
@@ -928,6 +931,18 @@ namespace MyMining
 					0,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			if (mainProc == 40 && iIzolines > 0)
+				myMin.Contours_PrevPrint(e,myMin.fileAdd,
+					myMin.fContour,sPixInch,iScaleMap,xa,ya,
+					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
+
+			if (mainProc == 50 && iIzolines > 0)
+				myMin.Contours_PrevPrint(e,myMin.fileAdd,
+					myMin.fIzoline,sPixInch,iScaleMap,xa,ya,
+					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
+
+			if (mainProc == 60 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fContour,sPixInch,iScaleMap,xa,ya,
 					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
