@@ -169,7 +169,7 @@ namespace MyMining
 
               XYtoWIN(xCur, yCur, scaleWin, xBeg, yBeg, xWin, yWin, out xWin1,
                       out yWin1);
-              if (xWin1 == 0 && yWin1 == 0) continue;
+              if (xWin1 == 0 && yWin1 == 0) { myBrush.Dispose(); continue; }
 
               grad = RadGrad(rGrad);
               grad = 360 - grad;
@@ -179,6 +179,7 @@ namespace MyMining
 
               // text, posit, C, shrift, grad, color, iflag, minus                      
               ContourText(e, label, xWin1, yWin1, 7, grad, myBrush, 1, 2);
+              myBrush.Dispose();
 
             }
 
@@ -193,6 +194,7 @@ namespace MyMining
         {
           br.Close();
           fl.Close();
+          pencolor.Dispose();
 
         }
 
@@ -285,6 +287,8 @@ namespace MyMining
           g.FillRectangle(myBrush, (j - 1), (k - 1), 2, 2);
         }
       }
+      myBrush.Dispose();
+      mypen.Dispose();
     }  //End of DrawTre
     
     public static void BorderFix(int kPnt, double[] xPnt, double[] yPnt, int ka, int[] na,
@@ -867,6 +871,8 @@ namespace MyMining
       if (kDirect2 == 3) k = 1;
 
       if (kDirect2 == 4) k = 2;
+
+      if (kDirect1 == 0) return;
 
       t = np1[kDirect1 - 1];
       x3 = xp1[kDirect1 - 1];
