@@ -241,7 +241,7 @@ namespace MyMining
                 {
                     Cursor.Current = Cursors.WaitCursor;
                     fileName = fileDialog1.FileName;
-                    StreamReader sr = new StreamReader(fileName);
+                    StreamReader sr = new StreamReader(fstr);
 
                     n = kk = 0;
                     k2 = -1;
@@ -251,6 +251,7 @@ namespace MyMining
                     yl = zl = xl = 0.0;
                     int na = 0;
                     int ndt = 50;
+                    using (sr)
                     while ((s = sr.ReadLine()) != null)
                     {
                         i3 = 0;
@@ -513,7 +514,23 @@ namespace MyMining
                                 }
                                 else
                                 {
-                                    nct = System.Convert.ToInt32(dataString[3]);
+                                    try
+                                    {
+                                        nct = System.Convert.ToInt32(dataString[3]);
+                                    }
+                                    catch (FormatException)
+                                    {
+                                        lm++;
+                                        st1 = System.Convert.ToString(n);
+                                        s1 += st1;
+                                        s1 += ",";
+                                        if (lm > 10)
+                                        {
+                                            iCond = -99;
+                                            break;
+                                        }
+                                        continue;
+                                    }
                                 }
                             }
                             if (na > 3)
@@ -533,7 +550,23 @@ namespace MyMining
                                 }
                                 else
                                 {
-                                    nct = System.Convert.ToInt32(dataString[4]);
+                                    try
+                                    {
+                                        nct = System.Convert.ToInt32(dataString[4]);
+                                    }
+                                    catch (FormatException)
+                                    {
+                                        lm++;
+                                        st1 = System.Convert.ToString(n);
+                                        s1 += st1;
+                                        s1 += ",";
+                                        if (lm > 10)
+                                        {
+                                            iCond = -99;
+                                            break;
+                                        }
+                                        continue;
+                                    }
                                 }
                             }
                             if (na > 4)
@@ -553,8 +586,24 @@ namespace MyMining
                                 }
                                 else
                                 {
-                                    nct = System.Convert.ToInt32(dataString[4]);
-                                    i3 = System.Convert.ToInt32(dataString[5]);
+                                    try
+                                    {
+                                        nct = System.Convert.ToInt32(dataString[4]);
+                                        i3 = System.Convert.ToInt32(dataString[5]);
+                                    }
+                                    catch (FormatException)
+                                    {
+                                        lm++;
+                                        st1 = System.Convert.ToString(n);
+                                        s1 += st1;
+                                        s1 += ",";
+                                        if (lm > 10)
+                                        {
+                                            iCond = -99;
+                                            break;
+                                        }
+                                        continue;
+                                    }
                                 }
                             }
 
@@ -856,7 +905,7 @@ namespace MyMining
             double dx, dy, d, dmin;
 
             int k1p, k2p;
-            for (int i = 1; i < kLine; i++)
+            for (int i = 1; i <= kLine; i++)
             {
                 ka = k1[i];
                 kb = k2[i];
@@ -901,7 +950,7 @@ namespace MyMining
                 }
             }
             kLast = kOut;
-            k = kLast / 2;
+            k = (kLast + 1) / 2;
             {
                 sDist = rd[k];
             }
