@@ -608,24 +608,25 @@ namespace MyMining
                 {
                     // Add crossing points
                     Line_Spl(k, ref xtd, ref ytd, out e, ref xta, ref yta, ref xnd, ref ynd, nVertex);
-                    if (e < 2) continue;
-
-                    b = 0;
-
-                    for (a = 1; a <= e; a++)
+                    if (e >= 2)
                     {
-                        dh = xta[a] - xta[b];
-                        dn = yta[a] - yta[b];
-                        dr = System.Math.Sqrt(dh * dh + dn * dn);
-                        if ((dr < dl) && (a < e))
-                            continue;
-                        if ((dr < 0.003) && (a == e))
-                            continue;
-                        b = b + 1;
-                        xta[b] = xta[a];
-                        yta[b] = yta[a];
+                        b = 0;
+
+                        for (a = 1; a <= e; a++)
+                        {
+                            dh = xta[a] - xta[b];
+                            dn = yta[a] - yta[b];
+                            dr = System.Math.Sqrt(dh * dh + dn * dn);
+                            if ((dr < dl) && (a < e))
+                                continue;
+                            if ((dr < 0.003) && (a == e))
+                                continue;
+                            b = b + 1;
+                            xta[b] = xta[a];
+                            yta[b] = yta[a];
+                        }
+                        e = b;
                     }
-                    e = b;
                 }
 
                 k4 = c / 50;
@@ -942,7 +943,8 @@ namespace MyMining
             int fourth = kTre / 4;
 
             PolyArea(kBord, xBord, yBord, out S);
-            shagGrid = 0.5 * System.Math.Sqrt(S / fourth);
+            if (fourth > 0)
+                shagGrid = 0.5 * System.Math.Sqrt(S / fourth);
             if (shagGrid < 1.0)
                 shagGrid = 1.5;
             h = System.Convert.ToInt32(shagGrid);
