@@ -197,6 +197,8 @@ namespace MyMining
                     {
                         iStart = k1[k1k];
                         iEnd = k2[k1k];
+                        xa2 = xa1 + dstmax * Math.Cos(temp);
+                        ya2 = ya1 + dstmax * Math.Sin(temp);
 
                         if (Rad[k1k] > 0)
                         {
@@ -405,7 +407,7 @@ namespace MyMining
                                     if (dist2 < dist1)
                                     {
                                         dist1 = dist2;
-                                        hitIndex = m2k - 1;
+                                        hitIndex = m2k;
                                         xs = xi;
                                         ys = yi;
                                     }
@@ -432,6 +434,12 @@ namespace MyMining
 
             if (ks == 0)
             {
+                return;
+            }
+
+            if (minLineDist < nearDist && xHit == 0 && yHit == 0)
+            {
+                kp = 0;
                 return;
             }
 
