@@ -558,7 +558,8 @@ namespace MyMining
 			  XYtoWIN(xLin[j], yLin[j], scaleWin, xBeg, yBeg,xWin, yWin,out xx, out yy);   // массив точек на экран или в файл
 			  if(xx != 0 || yy != 0) { apT[j].X = xx; apT[j].Y = yy; }  // переносим рассчитанные точки
 			}
-			gp.DrawLines(new Pen(Color.Gold, 1), apT);
+			using (Pen penSel = new Pen(Color.Gold, 1))
+				gp.DrawLines(penSel, apT);
 			return;
 		} // end of DrawSelLine
 
