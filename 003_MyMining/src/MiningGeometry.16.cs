@@ -184,7 +184,7 @@ namespace MyMining
                     {
                         if (kk == 1 || kk == 2) /* сплошная и бесшляговая */
                         {
-                            i31 = Convert.ToInt32(x[1]); i32 = Convert.ToInt32(y[1]);
+                            i31 = Convert.ToInt32(x[0]); i32 = Convert.ToInt32(y[0]);
                             WINtoXY(i31, i32, scaleToGeo, xBeg, yBeg, xWin, yWin, out x1, out y1);
                             kLinePart = kLinePart + 1;
                             xPart1[kLinePart] = x1; yPart1[kLinePart] = y1;
@@ -228,7 +228,7 @@ namespace MyMining
                         if (kk == 3 || kk == 4)
                         {
                             kPeriod = iOut[1] + iOut[2] + iOut[3];
-                            i31 = Convert.ToInt32(x[1]); i32 = Convert.ToInt32(y[1]);
+                            i31 = Convert.ToInt32(x[0]); i32 = Convert.ToInt32(y[0]);
                             WINtoXY(i31, i32, scaleToGeo, xBeg, yBeg, xWin, yWin, out x1, out y1);
                             kLinePart = kLinePart + 1;
                             xPart1[kLinePart] = x1; yPart1[kLinePart] = y1;
@@ -460,7 +460,7 @@ namespace MyMining
                             do
                             {
                                 jj5 = jj5 + jj2;
-                                if (jj5 >= k3)
+                                if (jj5 >= k3 || jj2 <= 0)
                                     break;
                                 i31 = Convert.ToInt32(x[jj5]); i32 = Convert.ToInt32(y[jj5]);
                                 WINtoXY(i31, i32, scaleToGeo, xBeg, yBeg, xWin, yWin, out x1, out y1);
@@ -608,7 +608,7 @@ namespace MyMining
                                         nPenPart[kLinePart] = iCol;
                                     } /* end for j */
                                     jj5 = jj4 + jj2;
-                                } while (jj5 < k3 && jj4 < k3);
+                                } while (jj5 < k3 && jj4 < k3 && jj1 + jj2 > 0);
                             } /* end if kk=3 or kk=4 */
                             /*
                              *  линии одинарного пунктира
@@ -669,7 +669,7 @@ namespace MyMining
                                         nPenPart[kLinePart] = iCol;
                                     } /* end for */
                                     jj5 = jj4 + jj2;
-                                } while (jj5 < k3 && jj4 < k3);
+                                } while (jj5 < k3 && jj4 < k3 && jj1 + jj2 + jj3 > 0);
                             } /* end if kk=5 */
                             /* 
                              * линии двоного пунктира
@@ -721,7 +721,7 @@ namespace MyMining
                                     xPntPart[kPntPart] = x1; yPntPart[kPntPart] = y1;
                                     nBruPnt[kPntPart] = iCol;
                                     jj5 = jj5 + 2 * jj2;
-                                } while (jj5 < k3 && jj4 < k3);
+                                } while (jj5 < k3 && jj4 < k3 && jj1 + jj2 + jj3 > 0);
                             } /* end if kk=6 */
                             /* 
                              * рисование пунктирной линии - реек
@@ -732,7 +732,7 @@ namespace MyMining
                                 do
                                 {
                                     jj5 = jj5 + jj2;
-                                    if (jj5 >= k3)
+                                    if (jj5 >= k3 || jj2 <= 0)
                                         break;
                                     xW = Convert.ToInt32(x[jj5]); yW = Convert.ToInt32(y[jj5]);
                                     WINtoXY(xW, yW, scaleToGeo, xBeg, yBeg, xWin, yWin, out x1, out y1);
