@@ -62,7 +62,7 @@ if (iParam == 2)
   
 	}
     catch (System.Exception)
-      {  Console.WriteLine("The Read operation failed as expected.");   }
+      {  kp = kl = 0; Console.WriteLine("The Read operation failed as expected.");   }
 	finally
 	{    r.Close();
         fs.Close();}}}
@@ -174,7 +174,7 @@ for (int i = 0; i <= kPnt; i++)
           zp[kp] = zPnt[i];
           np[kp] = nCode[i];
           if (i == kPnt)
-             return;
+             continue;
 
           for (int j = i + 1; j <= kPnt; j++)
           {  in_pol=0;
@@ -445,6 +445,7 @@ for (int ni=1;ni<=kItem;ni++)
 	  Pen p1=new Pen(System.Drawing.Color.White);
 	  p1.Width=5F;
 	  e.Graphics.DrawLine(p1,xx, xn, xn1,yb1);
+	  p1.Dispose();
      
        if (iColorPrint == 0)
        RotTextPrevPrint(e, s,xb1, yn1, i, brightRot, MyBrushs, 1); 
@@ -506,6 +507,7 @@ for (int ni=1;ni<=kItem;ni++)
     Print_SignDraw(e, xx, xn,k, nDop1, nDop2, nColorItm, brColor, iColorPrint);
    }}}
   }
+MyBrushs.Dispose();
 
 
 }
@@ -602,13 +604,15 @@ dd = Math.Sqrt(x3 * x3 + y3 * y3);
        y3 = y[kkk + 1] - y[kkk];
        rt3 = Math.Sqrt(x3 * x3 + y3 * y3);
  }
+ if (exit_code == 0 && kkk == k)
+     continue;
         g = (rt1 * rt1 + rt2 * rt2 - rt3 * rt3) / (2 * rt1);
 		b = Math.Sqrt(rt2 * rt2 - g * g); // расстояние от точки до прямой
 
     if (rt1 < 0.5 * b) //b - расстояние до прямой rt1-расстояние до кости
       {n = n + 1; nd[n] = kkk;
-       xd[n] = 0.5 * (x[kkk - 1] + x[kkk + 1]);
-       yd[n] = 0.5 * (y[kkk - 1] + y[kkk + 1]);
+       xd[n] = 0.5 * (x[kkk - 1] + x[kkk == k ? 1 : kkk + 1]);
+       yd[n] = 0.5 * (y[kkk - 1] + y[kkk == k ? 1 : kkk + 1]);
        xp[n] = x[kkk];
        yp[n] = y[kkk];
       }
@@ -652,7 +656,7 @@ if (kk > nLimit)
     y3 = yt[kk] - yt[0];
 	
 	dd = Math.Sqrt(x3 * x3 + y3 * y3);
-    if (dd < 0.003) 
+    if (dd >= 0.003) 
       {kk = kk + 1;
 if (kk > nLimit)
      { System.Windows.Forms.MessageBox.Show("Index array NewLine");
@@ -688,6 +692,8 @@ if (ks > nLimit)
   if (hSect==0.5)  n2 = 2;
   if (hSect==0.2)  n2 = 5;
   if (hSect==0.1)  n2 = 8;
+  if (n2 == 0)
+  return;
 
   for (n = 1; n <= k; n++)
     {dist = 9.9999999e+006; n3 = 0;
@@ -788,6 +794,9 @@ nn=nn-3;
      { System.Windows.Forms.MessageBox.Show("Index array SplineToSpl");
       return;}
      ks = ks + 1;  xs[ks] = x[n]; ys[ks] = y[n]; break;}
+   if (ks > nn)
+     { System.Windows.Forms.MessageBox.Show("Index array SplineToSpl");
+      return;}
        ks = ks + 1;
        xs[ks] = x[n - 1] + a * Math.Cos(e);
        ys[ks] = y[n - 1] + a * Math.Sin(e);
