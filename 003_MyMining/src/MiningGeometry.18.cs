@@ -287,6 +287,7 @@ namespace MyMining
          Pen blankPen = new Pen(Brushes.White);
          blankPen.Width = hText / 2;
          g.DrawLine(blankPen, begLine, endLine);
+         blankPen.Dispose();
 
          g.TranslateTransform(origin.X, origin.Y);
          g.RotateTransform(angle);
@@ -311,10 +312,13 @@ namespace MyMining
             {
                g.DrawString(tText, ArialFont, iColor, 0, 0, format);
             }
+            format.Dispose();
          }
 
          g.RotateTransform(-angle);
          g.TranslateTransform(-origin.X, -origin.Y);
+         TextFont.Dispose();
+         ArialFont.Dispose();
       }
 
       public static void AddVertex(
