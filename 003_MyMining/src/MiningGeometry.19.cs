@@ -271,9 +271,9 @@ namespace MyMining
 						{
 							if (yPnt[i] <= yy1 || yPnt[i] >= yy2) continue;
 							//
-							dy = Math.Abs(yPnt[i] - yed);
-							if (dy > 0.003) break;
-							if (dy >= 0.003) continue;
+							dy = yPnt[i] - yed;
+							if (Math.Abs(dy) > 0.003) continue;
+							if (Math.Abs(dy) >= 0.003) continue;
 							if (dy >= 0) yPnt[i] = yed + 0.0025;
 							if (dy < 0) yPnt[i] = yed - 0.0025;
 						}
