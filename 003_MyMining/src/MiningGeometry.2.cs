@@ -303,7 +303,7 @@ namespace MyMining
 						// Undefined coordinates
 						iCondish = -99;
 					}				
-					else if (xm != 0.0 && ym != 0.0)
+					else if (xm != 0.0 || ym != 0.0)
 					{
 						numPix++;
 					}
@@ -1074,6 +1074,11 @@ namespace MyMining
 						kx2 = ixPix[i];
 						
 						kCell = kCell + 1;    
+						if ( kCell > maxCell )
+						{
+							MessageBox.Show("Index array GridRectangle");
+							return;                
+						}
 						xCell[kCell] = 1.0 * kx1;
 						yCell[kCell] = 1.0 * k1;						   
 						kCell = kCell + 1;    
