@@ -352,6 +352,8 @@ namespace MyMining
                             nr2 = nr2 + 4;
                             if (ja > l)
                             {
+                                xm = 0.5 * (xtr[ix - 1] + xtr[ix]);
+                                ym = 0.5 * (ytr[ix - 1] + ytr[ix]);
                                 nt[1] = nTin[nr2]; xt[1] = xTin[nr2];
                                 yt[1] = yTin[nr2]; zt[1] = zTin[nr2];
                                 nt[2] = nTin[nr2 + 1]; xt[2] = xTin[nr2 + 1];
