@@ -32,11 +32,20 @@ namespace MyMining
 
 				// open binary writer
 				// delete file if it exists
-				if (File.Exists(fStore2))
-                {
-					File.Delete(fStore2);
+				FileStream savedStore2;
+				try
+				{
+					if (File.Exists(fStore2))
+					{
+						File.Delete(fStore2);
+					}
+					savedStore2 = new FileStream(fStore2, FileMode.CreateNew);
 				}
-				FileStream savedStore2 = new FileStream(fStore2, FileMode.CreateNew);
+				catch
+				{
+					reader.Close();
+					throw;
+				}
 				BinaryWriter writer = new BinaryWriter(savedStore2);
 
 				// copy content record by record
@@ -107,6 +116,7 @@ namespace MyMining
 				catch (Exception)
 				{
 					Console.WriteLine("The Read operation failed as expected.");
+					throw;
 				}
 				finally
 				{
