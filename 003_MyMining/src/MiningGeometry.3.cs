@@ -925,7 +925,9 @@ namespace MyMining
 					iCond = -99;
 					continue;
 				}
-				GridLine (kPxy,x1Pix,y1Pix,x2Pix,y2Pix ,x1,y1,x2,y2, out ik, xr , yr , out iCond );
+				int lc;
+				GridLine (kPxy,x1Pix,y1Pix,x2Pix,y2Pix ,x1,y1,x2,y2, out ik, xr , yr , out lc );
+				if ( lc < 0 ) iCond = lc;
 				if ( ik > 0 )
 				{
 					for ( k = 1 ; k <= ik ; k ++ )
@@ -1059,7 +1061,9 @@ namespace MyMining
 					iCond = -99;
 					continue;
 				}
-				GridLine (kPxy,x1Pix,y1Pix,x2Pix,y2Pix ,a,b,c,d, out k, xr , yr , out iCond );
+				int lc;
+				GridLine (kPxy,x1Pix,y1Pix,x2Pix,y2Pix ,a,b,c,d, out k, xr , yr , out lc );
+				if ( lc < 0 ) iCond = lc;
 				if ( k > 0 )
 				{
 					for ( p = 1 ; p <= k ; p ++ )
