@@ -9,7 +9,7 @@ namespace MyMining
     {
         public static void LastDelete(string fsymbPnt, string fPointPixel,ref int kSymbPnt)        
         {
-            int  nfPix, k, iLong, iWid, iHei, nloc, m, nColor, kk, kPix, ixPix, iyPix;
+            int  nfPix, k = 0, iLong, iWid, iHei, nloc, m, nColor, kk, kPix, ixPix, iyPix;
             string dscrs1;
 
             double x1, y1;
@@ -37,10 +37,12 @@ namespace MyMining
                 BinaryWriter w = new BinaryWriter(wfs);
                 FileStream rfs = new FileStream(fPointPixel, FileMode.Open, FileAccess.Read);
                 BinaryReader r = new BinaryReader(rfs);
+                long wPos = 0;
                 try
                 {
                     for (k = 1; k <= kk; k++)
                     {
+                        wPos = wfs.Position;
                         dscrs1 = r.ReadString();
                         iLong = r.ReadInt32();
                         w.Write(dscrs1);
@@ -131,6 +133,9 @@ namespace MyMining
                 catch (Exception ex)
                 {
                    Console.WriteLine("The Read operation failed as expected.");
+                   w.Flush();
+                   wfs.SetLength(wPos);
+                   kk = k - 1;
                 }
                 r.Close();
                 rfs.Close();
@@ -256,6 +261,13 @@ namespace MyMining
                 catch (Exception ex)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    iLong = 0;
+                    iWid = 0;
+                    iHei = 0;
+                    kPix = 0;
+                    sDscr = "";
+                    sTxt = "";
+                    mClr = 0;
                 }
                 r.Close();
                 rfs.Close();
@@ -489,7 +501,7 @@ namespace MyMining
                     yRect[kAll] = yRect[kAll] + 1.0 * dd;
                     if (kAll == kRect) return;
 
-                    for (z = 1; z <= kolK; z++)
+                    for (z = 1; z < kolK; z++)
                     {
                         kk = kk + 1;
                         yRect[kk] = yRect[kk] + 1.0 * dd;
@@ -622,7 +634,7 @@ namespace MyMining
         public static void PolyLastItem(ref int kItemPoly, string fitemPoly, string fPolyPixel)
         //выб. Табл.
         {
-            int k, iLong, nloc, m, nColor, kk, ixPix, iyPix;
+            int k = 0, iLong, nloc, m, nColor, kk, ixPix, iyPix;
             string dscrs1;
             double x1, y1;
             kk = kItemPoly;
@@ -648,6 +660,7 @@ namespace MyMining
                 FileStream wfs = new FileStream(fitemPoly, FileMode.CreateNew);
                 BinaryWriter w = new BinaryWriter(wfs);
                 FileStream rfs = new FileStream(fPolyPixel, FileMode.Open, FileAccess.Read);
+                long wPos = 0;
                 BinaryReader r = new BinaryReader(rfs);
 
                 try
@@ -656,6 +669,7 @@ namespace MyMining
 
                     for (k = 1; k <= kk; k++)
                     {
+                        wPos = wfs.Position;
                         dscrs1 = r.ReadString();
 
                         iLong = r.ReadInt32();
@@ -734,6 +748,9 @@ namespace MyMining
                 catch (Exception ex)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    w.Flush();
+                    wfs.SetLength(wPos);
+                    kk = k - 1;
                 }
                 r.Close();
                 rfs.Close();
@@ -875,6 +892,8 @@ namespace MyMining
                 a = xAng[k] - xAng[k - 1];
                 b = yAng[k] - yAng[k - 1];
                 c = Math.Sqrt(a * a + b * b);
+                cosb = Math.Atan2(b, a);
+                sinb = cosb;
 
                 d = 0;
                 if (lenghItem < c)
@@ -894,6 +913,11 @@ namespace MyMining
                     {
                         d = d + lenghItem;
                         if (d >= c) break;
+                        if (kit > max)
+                        {
+                            System.Windows.Forms.MessageBox.Show("Index array CoordLineItem");
+                            return;
+                        }
                         kit++;
                         xit[kit] = xAng[k - 1] + d * Math.Cos(cosb);
                         yit[kit] = yAng[k - 1] + d * Math.Sin(sinb);
@@ -1009,6 +1033,7 @@ namespace MyMining
                     dxm = x[iSeg] - x[iSeg - 1];
                     dym = y[iSeg] - y[iSeg - 1];
                     lenAbz = Math.Sqrt(dxm * dxm + dym * dym);
+                    sinAbz = Math.Atan2(dym, dxm);
                     plen = Convert.ToInt32(lenAbz);
 
                 
