@@ -769,9 +769,11 @@ namespace MyMining
                 }
                 sFormat.LineAlignment = StringAlignment.Center;
                 gText.DrawString(tText, fInscr, iColor, 0, 0, sFormat);
+                sFormat.Dispose();
             }
             gText.RotateTransform(-angle);
             gText.TranslateTransform(-point.X, -point.Y);
+            fInscr.Dispose();
         }//RotText
 
         public static void PointsDraw(System.Windows.Forms.PaintEventArgs e,
@@ -807,9 +809,11 @@ namespace MyMining
             SolidBrush iStrk = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
             System.Drawing.Pen penBl = new System.Drawing.Pen(System.Drawing.Color.Black);
             penBl.Width = 1;
+            System.Drawing.Font fontPnt = new System.Drawing.Font("Bold", hFont);
 
             if (iParam == -2) //do not show points
             {
+                brushBlack.Dispose(); iStrk.Dispose(); penBl.Dispose(); fontPnt.Dispose();
                 return;
             }
             if (iParam == -1) //do not show points's inscription
@@ -897,7 +901,7 @@ namespace MyMining
                                 if (iHorVerPnt[ipnt] == 0 && nodePp == 0)
                                 {//scription - horizontal
                                     gpbPoint.DrawString(namePnt[ipnt],
-                                        new System.Drawing.Font("Bold", hFont),
+                                        fontPnt,
                                         brushBlack, x + xx / 2, y - yy / 2);
                                 }
                                 if (iHorVerPnt[ipnt] > 0 || nodePp > 0)
@@ -911,7 +915,7 @@ namespace MyMining
                                 if (iHorVerPnt[ipnt] == 0)
                                 {//scription - horizontal
                                     gpbPoint.DrawString(namePnt[ipnt],
-                                        new System.Drawing.Font("Bold", hFont),
+                                        fontPnt,
                                         brushBlack, x + hFont / 2, y - hFont + 2);
                                 }
                                 if (iHorVerPnt[ipnt] > 0)
@@ -938,7 +942,7 @@ namespace MyMining
                                     if (iHorVerPnt[ipnt] == 0 && nodePp == 0)
                                     {
                                         gpbPoint.DrawString(tText,
-                                            new System.Drawing.Font("Bold", hFont),
+                                            fontPnt,
                                             brushBlack, x + xx / 2, y - hFont + 2);
                                     }
                                     if (iHorVerPnt[ipnt] > 0 || nodePp > 0)
@@ -954,7 +958,7 @@ namespace MyMining
                                     if (iHorVerPnt[ipnt] == 0)
                                     {
                                         gpbPoint.DrawString(tText,
-                                            new System.Drawing.Font("Bold", hFont),
+                                            fontPnt,
                                             brushBlack, x + hFont / 2, y - hFont + 2);
                                     }
                                     if (iHorVerPnt[ipnt] > 0)
@@ -969,6 +973,7 @@ namespace MyMining
                     }
                 }//ipnt
             }//!=-1
+            brushBlack.Dispose(); iStrk.Dispose(); penBl.Dispose(); fontPnt.Dispose();
         }//PointsDraw
 
         public static void SelPoint(int kPnt, double[] xp, double[] yp,
