@@ -93,6 +93,7 @@ namespace MyMining
                         {
                             SolidBrush bhWhiteB = new SolidBrush(Color.White); // background
                             e.Graphics.FillRectangle(bhWhiteB, xPix - 1, yPix - 1, 3, 3);
+                            bhWhiteB.Dispose();
 
                             for (int ii = 1; ii < kSqu; ii++)
                             {
@@ -110,6 +111,7 @@ namespace MyMining
                                 {
                                     SolidBrush brBlack1 = new SolidBrush(Color.Black);
                                     e.Graphics.FillRectangle(brBlack1, xSqu, ySqu, 1, 1);
+                                    brBlack1.Dispose();
                                 }
                             }
                         }
@@ -158,6 +160,9 @@ namespace MyMining
                     }
                 }
             }
+            brBlack.Dispose();
+            brRed.Dispose();
+            ffName.Dispose();
         }
 
 
@@ -284,7 +289,7 @@ namespace MyMining
                     yText = iy + iyPixel - yOffs;
                     xEnd = ix + 10;
                     yEnd = yText;
-                    grPrint.DrawLine(new Pen(Color.Black, 3), ix, yText, xEnd, yEnd);
+                    using (Pen pnTick = new Pen(Color.Black, 3)) { grPrint.DrawLine(pnTick, ix, yText, xEnd, yEnd); }
 
                     xText = ix + ixPixel + fontSize / 2;
                     yText = iy + iyPixel - yOffs - fontSize;
@@ -294,7 +299,7 @@ namespace MyMining
                     yText = iy + iyPixel - yOffs;
                     xEnd = ix + ixPixel - 10;
                     yEnd = yText;
-                    grPrint.DrawLine(new Pen(Color.Black, 3), xText, yText, xEnd, yEnd);
+                    using (Pen pnTick = new Pen(Color.Black, 3)) { grPrint.DrawLine(pnTick, xText, yText, xEnd, yEnd); }
                 }
             } while (yGrid < yCorner[2]);
 
@@ -319,7 +324,7 @@ namespace MyMining
                     yText = iy + iyPixel;
                     xEnd = ix + xOffs;
                     yEnd = iy + iyPixel - 10;
-                    grPrint.DrawLine(new Pen(Color.Black, 3), xText, yText, xEnd, yEnd);
+                    using (Pen pnTick = new Pen(Color.Black, 3)) { grPrint.DrawLine(pnTick, xText, yText, xEnd, yEnd); }
 
                     xText = ix + xOffs + fontSize / 4;
                     yText = iy;
@@ -329,7 +334,7 @@ namespace MyMining
                     yText = iy;
                     xEnd = ix + xOffs;
                     yEnd = iy + 10;
-                    grPrint.DrawLine(new Pen(Color.Black, 3), xText, yText, xEnd, yEnd);
+                    using (Pen pnTick = new Pen(Color.Black, 3)) { grPrint.DrawLine(pnTick, xText, yText, xEnd, yEnd); }
                 }
             } while (xGrid < xCorner[4]);
 
@@ -549,7 +554,7 @@ namespace MyMining
                     }
                 }
                 if (sDigits == "" || kDigit < 0) { continue; }
-                number = Convert.ToInt32(sDigits);
+                if (!int.TryParse(sDigits, out number)) { continue; }
                 if (number > nName) { nName = number; }
             }
             if (nName < 0) { nName = 998; } // first auto point will be 999
