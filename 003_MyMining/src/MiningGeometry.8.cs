@@ -1078,9 +1078,9 @@ namespace MyMining
                 }
             }
             n = n / y; p = p / y;
-            q = q / z;
+            if (z > 0.0) q = q / z;
             r = r / y; w = w / y;
-            x = x / z;
+            if (z > 0.0) x = x / z;
 
             // fill arrays dopScl, dopAng, etc.
             int d = 0;
@@ -1140,7 +1140,7 @@ namespace MyMining
             }
             if (d > 2)
             {
-                int a = d / 2;
+                int a = (d + 1) / 2;
                 j = dopScl[a];
                 i = dopAng[a];
             }
