@@ -50,6 +50,8 @@ namespace MyMining
 			}
 			var ms = new FileStream(fileAdd, FileMode.CreateNew);
 			var w = new BinaryWriter(ms);
+			try
+			{
 
 			//*********************************************** contours
 
@@ -192,8 +194,12 @@ namespace MyMining
 					}
 				}
 			}
-			w.Close();
-			ms.Close();
+			}
+			finally
+			{
+				w.Close();
+				ms.Close();
+			}
 
 			//
 			if (j1 == 0)
@@ -460,6 +466,8 @@ namespace MyMining
 								break;
 							}
 						}
+						if (nWdt < 1)
+							nWdt = 1;
 						if (nBs < 8)
 						{
 							if (iStCur == 1 || iStCur == 2)
