@@ -28,7 +28,7 @@ namespace MyMining
 			
 			// Get a list of DriveInfo objects
 			DriveInfo[] drives = DriveInfo.GetDrives();
-			string [] sLine=new string [10];
+			string [] sLine=new string [Math.Max(10,drives.Length+1)];
 			sLine[0]="";
 			sLine[1]="";
 			sLine[2]="";
@@ -72,6 +72,7 @@ namespace MyMining
 				if(nChar!=0 && s!="")
 				{
 					k=k+1;
+					if(k>=sPart.Length){Array.Resize(ref sPart,k+1);}
 					sPart[k]=s;
 				}
 			}
@@ -191,7 +192,7 @@ namespace MyMining
 							iColInscr=bnr.ReadInt32();
 							height=bnr.ReadInt32();
 							kSymbPnt=kSymbPnt+1;
-							heiSymb[kSymbPnt]=kColor;
+							heiSymb[kSymbPnt]=height;
 							numRec[kSymbPnt]=rec;
 							numUser[kSymbPnt]=user;
 						}
@@ -217,7 +218,7 @@ namespace MyMining
 			string [] sInscr, double [] hInscr, int [] iColInscr, int [] iDensity)
 		{	
 			kSymbLine=0; hSymbLine=0;
-			int i;
+			int i=1;
 			if(File.Exists(fSymbLine))
 			{
 				FileStream fStr=new FileStream(fSymbLine,FileMode.Open,FileAccess.Read);
@@ -269,6 +270,7 @@ namespace MyMining
 				}
 				catch(Exception e2)
 				{
+					kSymbLine=i-1;
 					Console.WriteLine("The Read operation failed as expected.");
 				}
 				finally
@@ -290,8 +292,18 @@ namespace MyMining
 
 				FileStream fStr1=new FileStream(fsymbPnt1,FileMode.Open,FileAccess.Read);
 				BinaryReader bnr1=new BinaryReader(fStr1);
-				if(File.Exists(fsymbPnt2)){File.Delete(fsymbPnt2); }
-				FileStream fStr2=new FileStream(fsymbPnt2,FileMode.CreateNew);
+				FileStream fStr2;
+				try
+				{
+					if(File.Exists(fsymbPnt2)){File.Delete(fsymbPnt2); }
+					fStr2=new FileStream(fsymbPnt2,FileMode.CreateNew);
+				}
+				catch
+				{
+					bnr1.Close();
+					fStr1.Close();
+					throw;
+				}
 				BinaryWriter bnr2=new BinaryWriter(fStr2);
 				try
 				{
@@ -393,8 +405,18 @@ namespace MyMining
 
 				FileStream fStr1=new FileStream(fitemLine1,FileMode.Open,FileAccess.Read);
 				BinaryReader bnr1=new BinaryReader(fStr1);
-				if(File.Exists(fitemLine2)){File.Delete(fitemLine2); }
-				FileStream fStr2=new FileStream(fitemLine2,FileMode.CreateNew);
+				FileStream fStr2;
+				try
+				{
+					if(File.Exists(fitemLine2)){File.Delete(fitemLine2); }
+					fStr2=new FileStream(fitemLine2,FileMode.CreateNew);
+				}
+				catch
+				{
+					bnr1.Close();
+					fStr1.Close();
+					throw;
+				}
 				BinaryWriter bnr2=new BinaryWriter(fStr2);
 				try
 				{
@@ -479,8 +501,18 @@ namespace MyMining
 
 				FileStream fStr1=new FileStream(fitemPoly1,FileMode.Open,FileAccess.Read);
 				BinaryReader bnr1=new BinaryReader(fStr1);
-				if(File.Exists(fitemPoly2)){File.Delete(fitemPoly2); }
-				FileStream fStr2=new FileStream(fitemPoly2,FileMode.CreateNew);
+				FileStream fStr2;
+				try
+				{
+					if(File.Exists(fitemPoly2)){File.Delete(fitemPoly2); }
+					fStr2=new FileStream(fitemPoly2,FileMode.CreateNew);
+				}
+				catch
+				{
+					bnr1.Close();
+					fStr1.Close();
+					throw;
+				}
 				BinaryWriter bnr2=new BinaryWriter(fStr2);
 				try
 				{
@@ -734,6 +766,7 @@ namespace MyMining
 				iy=iyPix[i]; iy1=iyPix[i];
 				g.DrawLine(penGrid,ix,iy,ix1,iy1);
 			}
+			penGrid.Dispose();
 		}
 		public static void SymbolUpdate(string fsymbPnt,string fPointPixel,int kSymbPnt,
 			int nSel,string sDefault,int iLong,int iUser,string ssDescript)
@@ -751,7 +784,17 @@ namespace MyMining
 
 				FileStream fStr2=new FileStream(fsymbPnt,FileMode.CreateNew);
 				BinaryWriter bnr2=new BinaryWriter(fStr2);
-				FileStream fStr1=new FileStream(fPointPixel,FileMode.Open,FileAccess.Read);
+				FileStream fStr1;
+				try
+				{
+					fStr1=new FileStream(fPointPixel,FileMode.Open,FileAccess.Read);
+				}
+				catch
+				{
+					bnr2.Close();
+					fStr2.Close();
+					throw;
+				}
 				BinaryReader bnr1=new BinaryReader(fStr1);
 				try
 				{
