@@ -95,6 +95,8 @@ namespace MyMining
 			catch (Exception ex) 
 			{
 				Console.WriteLine("The Read operation failed as expected."); 
+				iCond = -1;
+				return;
 			}
 			finally 
 			{
@@ -188,6 +190,8 @@ namespace MyMining
 				catch (Exception ex) 
 				{
 					Console.WriteLine("The Read operation failed as expected."); 
+					iCond = -1;
+					return;
 				}
 				finally 
 				{ 
@@ -712,12 +716,21 @@ namespace MyMining
                         fsStrip2 = new FileStream(difStrip2, FileMode.Open, FileAccess.Read);
                         brStrip2 = new BinaryReader(fsStrip2);
 
-                        if (File.Exists(difStrip) == true)
+                        try
                         {
-                            File.Delete(difStrip);
-                        }
+                            if (File.Exists(difStrip) == true)
+                            {
+                                File.Delete(difStrip);
+                            }
 
-                        fsStrip3 = new FileStream(difStrip, System.IO.FileMode.CreateNew);
+                            fsStrip3 = new FileStream(difStrip, System.IO.FileMode.CreateNew);
+                        }
+                        catch
+                        {
+                            brStrip2.Close();
+                            fsStrip2.Close();
+                            throw;
+                        }
                         bwStrip3 = new BinaryWriter(fsStrip3);
 
                         try
