@@ -54,6 +54,8 @@ namespace MyMining
             catch (Exception x1)
             {
                 System.Console.WriteLine("The Read operation failed as expected.");
+                iCond = -1;
+                return;
             }
             finally
             {
@@ -148,6 +150,8 @@ namespace MyMining
             {
                 MessageBox.Show("Try again from Beginning", "Aerotriangulation",
                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                readFile13.Close();
+                aFile3.Close();
                 iCond = -1;
                 return;
             }
@@ -161,6 +165,26 @@ namespace MyMining
                     try
                     {
                         kCamera = Convert.ToInt32(tReader1.ReadString());
+                        if (kCamera >= a.Length)
+                        {
+                            Array.Resize(ref a, kCamera + 1); Array.Resize(ref b, kCamera + 1);
+                            Array.Resize(ref f, kCamera + 1); Array.Resize(ref h, kCamera + 1);
+                            Array.Resize(ref d, kCamera + 1);
+                        }
+                        if (kCamera >= xk.Length)
+                        {
+                            Array.Resize(ref xk, kCamera + 1); Array.Resize(ref yk, kCamera + 1);
+                        }
+                        if (kCamera >= numCam.Length)
+                        {
+                            Array.Resize(ref numCam, kCamera + 1);
+                            Array.Resize(ref nameCam, kCamera + 1);
+                            Array.Resize(ref CameraFocalLength, kCamera + 1);
+                            Array.Resize(ref CameraPrincipalX, kCamera + 1);
+                            Array.Resize(ref CameraPrincipalY, kCamera + 1);
+                            Array.Resize(ref markCam, kCamera + 1);
+                            Array.Resize(ref CameraDistortionCounts, kCamera + 1);
+                        }
                         for (p1 = 1; p1 <= kCamera; p1++)
                         {
                             a[p1] = tReader1.ReadString();b[p1] = tReader1.ReadString();
@@ -213,6 +237,8 @@ namespace MyMining
                     catch (Exception aa1)
                     {
                         System.Console.WriteLine("The Read operation failed as expected.");
+                        iCond = -1;
+                        return;
                     }
                     finally
                     {
@@ -257,6 +283,21 @@ namespace MyMining
                             {
                                 nameAdd[q1] = nameTmp2[q1];
                                 xAdd[q1] = xRight[q1];yAdd[q1] = yRight[q1];
+                            }
+                            if (p1 == j)
+                            {
+                                r1++;
+                                ktPhoto[r1] = m;
+                                numPhoto[r1] = r2;
+                                focPhoto[r1] = focus;
+                                xoPhoto[r1] = xo;
+                                yoPhoto[r1] = yo;
+                                for (q1 = 1; q1 <= m; q1++)
+                                {
+                                    k4++;
+                                    namePhoto[k4] = nameTmp2[q1];
+                                    xPhoto[k4] = xRight[q1];yPhoto[k4] = yRight[q1];
+                                }
                             }
                         }
                         else
