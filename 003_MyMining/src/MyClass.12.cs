@@ -70,6 +70,7 @@ namespace MyMining
                 catch (Exception e1)
                 {
                     System.Console.WriteLine("The Read operation failed as expected.");
+                    e = 0;
                 }
                 finally
                 {
@@ -111,6 +112,8 @@ namespace MyMining
             catch (Exception e2)
             {
                 System.Console.WriteLine("The Read operation failed as expected.");
+                iCond = -1;
+                return;
             }
             finally
             {
@@ -162,6 +165,8 @@ namespace MyMining
             catch (Exception e3)
             {
                 System.Console.WriteLine("The Read operation failed as expected.");
+                iCond = -1;
+                return;
             }
             finally
             {
@@ -253,6 +258,8 @@ namespace MyMining
             catch (Exception e5)
             {
                 System.Console.WriteLine("The Read operation failed as expected.");
+                iCond = -1;
+                return;
             }
             finally
             {
@@ -350,7 +357,7 @@ namespace MyMining
                         }
                     }
                     yMinFoto = 9.9999999E+06; yMaxFoto = -9.9999999E+06;
-                    x00 = x10 = y00 = y10 = 0;
+                    x00 = x10 = y00 = y10 = difx = dify = dis1 = 0;
 
                     if (ab > 1)
                     {
@@ -370,7 +377,7 @@ namespace MyMining
                         dify = y00 - y10; dis1 = yMaxFoto - yMinFoto;
                     }
                     yMinFoto = 9.9999999E+06; yMaxFoto = -9.9999999E+06;
-                    x01 = x11 = y01 = y11 = 0;
+                    x01 = x11 = y01 = y11 = difx1 = dify1 = dis2 = 0;
                     if (ac > 1)
                     {
                         for (a = 1; a <= ac; a++)
@@ -425,7 +432,7 @@ namespace MyMining
                         }
                     }
                     yMinFoto = 9.9999999E+06; yMaxFoto = -9.9999999E+06;
-                    x00 = x10 = y00 = y10 = 0;
+                    x00 = x10 = y00 = y10 = difx = dify = dis1 = 0;
                     if (ab > 1)
                     {
                         for (a = 1; a <= ab; a++)
@@ -442,7 +449,7 @@ namespace MyMining
                         difx = x00 - x10; dify = y00 - y10; dis1 = yMaxFoto - yMinFoto;
                     }
                     yMinFoto = 9.9999999E+06; yMaxFoto = -9.9999999E+06;
-                    x01 = x11 = y01 = y11 = 0;
+                    x01 = x11 = y01 = y11 = difx1 = dify1 = dis2 = 0;
                     if (ac > 1)
                     {
                         for (a = 1; a <= ac; a++)
@@ -560,7 +567,7 @@ namespace MyMining
                                           out p1, out p2, out p3, out p4, out p5, out p6, out m);
 
                     if (p4 == 0 && p5 == 0 && p6 == 0)
-                        return;
+                    { iCond = -1; return; }
 
                     if (moveX != 0) { difx = p4 - moveX; p4 = moveX - difx; }
                     if (moveY != 0) { dify = p5 - moveY; p5 = moveY - dify; }
