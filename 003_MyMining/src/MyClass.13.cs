@@ -59,6 +59,7 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    num = 0;
                 }
                 finally
                 {
@@ -369,6 +370,8 @@ namespace MyMining
             catch (Exception)
             {
                 Console.WriteLine("The Read operation failed as expected.");
+                iCond = -1;
+                return;
             }
             finally
             {
@@ -641,7 +644,10 @@ namespace MyMining
                             MiningGeometry.Relative(foc, kobs, xlBlock, ylBlock, xrBlock, yrBlock, out a1, out a2,
                                 out a3, out omega, out kappa, remPar, out xBaz, out yBaz);
                             if (a1 == 0.0 && a2 == 0.0 && a3 == 0.0 && omega == 0.0)
+                            {
+                                bw1.Close();
                                 return;
+                            }
 
                             bw1.Write(numm);
                             bw1.Write(ileftfoto);
@@ -674,6 +680,9 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    bw1.Close();
+                    iCond = -1;
+                    return;
                 }
                 finally
                 {
@@ -751,7 +760,7 @@ namespace MyMining
                             MiningGeometry.Basis(xstart, ystart, zstart, out a1, out a2,
                                 out a3, xBaz, yBaz, zBaz, fcos, ii1, kk2, xFoto, yFoto, zFoto,
                                 ref xBlock, ref yBlock, ref zBlock);
-                            if (a1 == 0.0 && a2 == 0.0 && a3 == 0.0) return;
+                            if (a1 == 0.0 && a2 == 0.0 && a3 == 0.0) { bw1.Close(); return; }
                             
                             // Формирование имен точек на базе 
                             ik++;
@@ -969,7 +978,10 @@ namespace MyMining
                             MiningGeometry.Relative(foc, kobs, xLeft, yLeft, xRight, yRight, out romg, out romg1,
                                 out romg2, out romg3, out romg4, remPar, out xBaz, out yBaz);
                             if (romg == 0.0 && romg1 == 0.0 && romg2 == 0.0 && romg3 == 0.0)
+                            {
+                                br.Close();
                                 return;
+                            }
 
                             bw1.Write(numModel[j]);
                             bw1.Write(modLeft[j]);
@@ -1002,6 +1014,7 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    iCond = -1;
                 }
                 finally
                 {
