@@ -44,6 +44,8 @@ if (File.Exists(aeroStrip) == true)
      catch (Exception)
         {
            Console.WriteLine("The Read operation failed as expected.");
+           iCond = -1;
+           return;
         } 
      finally 
         {
@@ -93,7 +95,7 @@ if (j1 > 1)
    MiningGeometry.BaseDefine(j1, blockName, xBlock, yBlock, zBlock, out k1, 
    ref ktPhoto, ref k1Photo, ref k2Photo, ref namePhoto, ref e1Photo, 
    ref e2Photo, ref e3Photo);
-   if (k1 == 0) return;
+   if (k1 == 0) { iCond = -1; return; }
   }
 
 // Opening model file 
@@ -176,6 +178,7 @@ if (File.Exists(frelOrient) == true)
    catch (Exception)
         {
          Console.WriteLine("The Read operation failed as expected.");
+         iCond = -1;
         } 
    finally 
         {
@@ -419,6 +422,7 @@ string strTmp;
                          z1 = zBlock[l] - zBlock[k];
                          n = n + 1;
                          pBlock[n] = Math.Sqrt(x1 * x1 + y1 * y1 + z1 * z1);
+                         namePhoto[n] = fotoName[k];
                          break;
                         }
                      }
@@ -506,7 +510,7 @@ string strTmp;
          {
          for (k = 1; k <= kTmp2; k++)
             {
-             if(nameTmp1[k] == fotoName[i])
+             if(nameTmp2[k] + nameTmp1[k] == fotoName[i])
                 {
                  fotoName[i] = nameTmp2[k]; 
                 }
@@ -527,6 +531,8 @@ string strTmp;
    catch (Exception)
         {
          Console.WriteLine("The Read operation failed as expected.");
+         iCond = -1;
+         return;
         } 
    finally 
         {
@@ -762,9 +768,12 @@ if (iParam == 1)
          fp.Close();
          br.Close();
         }
-     dx = dx / nXY;
-     dy = dy / nXY;
-     dz = dz / nZ;
+     if (nXY > 0)
+       {
+        dx = dx / nXY;
+        dy = dy / nXY;
+       }
+     if (nZ > 0) dz = dz / nZ;
     }
     kControl = n1;
    }
@@ -843,10 +852,10 @@ string strName, strType, strRun, strIorien1, strIorien2,
        strCor1, strCor2, strValue;
 int nIorien1 = 0;
 int nIorien2 = 0;
-   FileStream fa = new FileStream(sCamera2, FileMode.CreateNew);
-   BinaryWriter bw = new BinaryWriter(fa); 
    FileStream fp = new FileStream(sCamera1, FileMode.Open, FileAccess.Read); 
    BinaryReader br = new BinaryReader(fp);
+   FileStream fa = new FileStream(sCamera2, FileMode.CreateNew);
+   BinaryWriter bw = new BinaryWriter(fa); 
    try 
       { 
       strValue = br.ReadString();
