@@ -82,6 +82,7 @@ namespace MyMining
                                 h = h + 1;
                                 if (h > minArray)
                                 {
+                                    objReader.Close();
                                     System.Windows.Forms.MessageBox.Show("Index array ControlInput");
                                     return;
                                 }
@@ -92,15 +93,18 @@ namespace MyMining
                             }
                         }
                     }
+                    objReader.Close();
                     myStream.Close();
                     if (h == 0)
                     {
                         System.Windows.Forms.MessageBox.Show("File is Empty", "Fill up Control Points Store", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                        iCond = -99;
                         return;
                     }
                     if (NomLine > 0)
                     {
                         System.Windows.Forms.MessageBox.Show(strFileName, "Fill up Control Points Store", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                        iCond = -99;
                         return;
                     }
                     else
