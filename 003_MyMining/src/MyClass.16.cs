@@ -73,6 +73,8 @@ namespace MyMining
                 int newGeo = 0;
                 int numArray = 0; 
 
+                try
+                {
                 while ((textLine = sReader.ReadLine()) != null)
                 {
                    iModel++; 
@@ -273,9 +275,14 @@ namespace MyMining
                       } 
                 } 
 
+                }
+                finally
+                {
+                sReader.Close(); 
                 str.Close(); 
                 binWriter.Close(); 
                 fit.Close(); 
+                }
 
                 if (lineErr > 0)
                 {
