@@ -37,6 +37,7 @@ namespace MyMining
                 }
                 catch (Exception)
                 {
+                    nEgeo = 0;
                     Console.WriteLine("The Read operation failed as expected.");
                 }
                 finally
@@ -380,6 +381,7 @@ namespace MyMining
                 }
                 catch (Exception)
                 {
+                    nFoto = 0;
                     Console.WriteLine("The Read operation failed as expected.");
                 }
                 finally
