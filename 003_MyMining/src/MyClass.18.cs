@@ -74,6 +74,7 @@ namespace MyMining
                       }
                       catch (Exception ex) 
                       {
+                          kSymbLine = 0;
                           Console.WriteLine("The Read operation failed as expected.");
                       }
                       finally
@@ -127,6 +128,8 @@ namespace MyMining
                 FileStream streamBorder = new FileStream(fCurBorder, FileMode.Open, FileAccess.Read);
                 BinaryReader rdrBorder = new BinaryReader(streamBorder);
             
+                try
+                {
                 kBorder = rdrBorder.ReadInt32();
 
                  for (int k = 0; k <= kBorder; k++)
@@ -134,8 +137,12 @@ namespace MyMining
                          xBorder[k] = rdrBorder.ReadDouble();
                          yBorder[k] = rdrBorder.ReadDouble();
                   }
+                }
+                finally
+                {
                  rdrBorder.Close();
                  streamBorder.Close();
+                }
 
            }
         
@@ -226,7 +233,9 @@ namespace MyMining
                   }
                   catch (Exception ex) 
                   {
+                      kPntPlus = 0;
                       Console.WriteLine("The Read operation failed as expected.");
+                      return;
                   }
                   finally
                   {
@@ -327,6 +336,7 @@ namespace MyMining
                   }
                   catch (Exception ex) 
                   {
+                      kLine = 0;
                       Console.WriteLine("The Read operation failed as expected.");
                   }
                   finally
@@ -376,6 +386,7 @@ namespace MyMining
                    }
                   catch (Exception ex) 
                   {
+                      kItemCoord = 0;
                       Console.WriteLine("The Read operation failed as expected.");
                   }
                   finally
@@ -496,6 +507,7 @@ namespace MyMining
                   }
                   catch (Exception ex) 
                   {
+                      kTriang = 0;
                       Console.WriteLine("The Read operation failed as expected.");
                   }
                   finally
@@ -555,6 +567,8 @@ namespace MyMining
                 FileStream streamVert = new FileStream(fCurVertex, FileMode.Open, FileAccess.Read);
                 BinaryReader rdrVert = new BinaryReader(streamVert);
             
+                try
+                {
                 kVertex = rdrVert.ReadInt32();
 
                 for (int k = 1; k <= kVertex; k++)
@@ -565,8 +579,12 @@ namespace MyMining
                          zVert[k] = rdrVert.ReadDouble();
                 }
 
+                }
+                finally
+                {
                  rdrVert.Close();
                  streamVert.Close();
+                }
            }   
           
       }
@@ -614,7 +632,7 @@ namespace MyMining
                      hSect = rdrLine.ReadDouble();
                      kCont = rdrLine.ReadInt32(); 
 
-                    if (xSel!=0 & ySel!=0)
+                    if (xSel!=0 | ySel!=0)
                     {
                                  if (File.Exists(fileAdd))
                                  {
@@ -622,6 +640,8 @@ namespace MyMining
                                  }
                                 FileStream streamAdd = new FileStream(fileAdd, FileMode.CreateNew);
                                 BinaryWriter writAdd = new BinaryWriter(streamAdd);
+                                try
+                                {
                       
                                 writAdd.Write(hSect);
                                 writAdd.Write(kCont); 
@@ -684,8 +704,12 @@ namespace MyMining
                         }
 
 
+                                }
+                                finally
+                                {
                        writAdd.Close();
                        streamAdd.Close();
+                                }
 
                      }
 
@@ -693,6 +717,7 @@ namespace MyMining
                  catch (Exception ex) 
                   {
                       Console.WriteLine("The Read operation failed as expected.");
+                      return;
                   }
                   finally
                   {
@@ -860,6 +885,8 @@ namespace MyMining
              if (!File.Exists(fileContour)) return;  //   Нет контура
              FileStream streamLine = new FileStream(fileContour, FileMode.Open, FileAccess.Read);
              BinaryReader rdrLine = new BinaryReader(streamLine);
+             try
+             {
 
                     hSect = rdrLine.ReadDouble();
                     kCont = rdrLine.ReadInt32(); 
@@ -870,6 +897,8 @@ namespace MyMining
                     }
                     FileStream streamT = new FileStream(ftmpPoly, FileMode.CreateNew);
                     BinaryWriter writT = new BinaryWriter(streamT);
+                    try
+                    {
                       
                     writT.Write(hSect);
                     writT.Write(kCont); 
@@ -933,11 +962,19 @@ namespace MyMining
 
                     }
 
+                    }
+                    finally
+                    {
                     writT.Close();
                     streamT.Close();
+                    }
 
+             }
+             finally
+             {
                     rdrLine.Close();
                     streamLine.Close();   //  Конец чтения контура
+             }
 
                if (!File.Exists(ftmpPoly)) return;
 
@@ -1229,6 +1266,8 @@ namespace MyMining
                 FileStream streamGrid = new FileStream(fInfoGrid, FileMode.Open, FileAccess.Read);
                 BinaryReader rdrGrid = new BinaryReader(streamGrid);
             
+                try
+                {
                  shagGrid = rdrGrid.ReadDouble();
                  RelativeScale = rdrGrid.ReadDouble();
                  sSech = rdrGrid.ReadDouble();
@@ -1254,8 +1293,12 @@ namespace MyMining
 
 
 
+                }
+                finally
+                {
                  rdrGrid.Close();
                  streamGrid.Close();
+                }
            }
 
         }
