@@ -65,6 +65,7 @@ namespace MyMining
 						}
 					}
 
+					streamRead.Close();
 					kTwo = kTwo + 1;
 					indTwo [kTwo] = kMeasur + 1;
 					
@@ -73,6 +74,7 @@ namespace MyMining
 					if (GeoCount < 2)
 					{
 						MessageBox.Show ("Basic Points < 2", "Source Data File Input", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+						myStream.Close();
 						iCond = -99;
 						return;
 					}
@@ -102,6 +104,8 @@ namespace MyMining
 					File.Delete (fileSource);		
 				FileStream fstreamWrt = new FileStream (fileSource, FileMode.CreateNew);
 				BinaryWriter bwriter = new BinaryWriter (fstreamWrt);
+				try
+				{
 
 				// write measurements to file
 				for (k = 2; k<=kTwo; k++)
@@ -238,8 +242,12 @@ namespace MyMining
 						}
 					}
 				}
+				}
+				finally
+				{
 				bwriter.Close();
 				fstreamWrt.Close();
+				}
 
 				if (k1 > 0)
 				{
@@ -307,7 +315,7 @@ namespace MyMining
 
 				//======================================================
 				j = 0;
-				k = 0;
+				k = -1;
 				int n2, n3;
 				n2 = 0;
 				n3 = 0;
@@ -319,6 +327,8 @@ namespace MyMining
 						{
 							FileStream fstramRed = new FileStream (fileSource, FileMode.Open, FileAccess.Read);
 							BinaryReader bread = new BinaryReader (fstramRed);
+							if (k < 0)
+								k = 0;
 
 							k1 = 0;
 							for (l = 1; l <= kStation; l++)
