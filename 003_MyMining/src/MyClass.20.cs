@@ -134,6 +134,8 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    iLong = iWid = iHei = kPix = mClr = 0;
+                    sDscr = sTxt = "";
                 }
                 finally
                 {
@@ -192,7 +194,8 @@ namespace MyMining
                 }
             }
 
-            paper.DrawLines(new Pen(Color.Red, 1F), pnt);
+            using (Pen penR = new Pen(Color.Red, 1F))
+                paper.DrawLines(penR, pnt);
         }
 #endregion BORDER
 
@@ -234,6 +237,8 @@ namespace MyMining
 
             SolidBrush brushB = new SolidBrush(Color.Black);
             SolidBrush brushGray = new SolidBrush(Color.Blue);
+            Font font6 = new Font("Bold", 6);
+            Pen penG = new Pen(Color.Green, 1F);
 
             for (int i = 1; i <= kCrossSect; i++)
             {
@@ -241,7 +246,7 @@ namespace MyMining
                 sOut = string.Format("{0}", nCross[i]);
 
                 paper.FillRectangle(brushGray, x1 - 1, y1 - 1, 3, 3);
-                paper.DrawString(sOut, new Font("Bold", 6), brushGray, x1, y1);
+                paper.DrawString(sOut, font6, brushGray, x1, y1);
 
                 pnt[0].X = x1;
                 pnt[0].Y = y1;
@@ -249,12 +254,16 @@ namespace MyMining
 
                 MiningGeometry.XYtoWIN(xCrossEnd[i], yCrossEnd[i], scaleWin, xBeg, yBeg, xWin, yWin, out x1, out y1);
                 paper.FillRectangle(brushB, x1 - 1, y1 - 1, 3, 3);
-                paper.DrawString(sOut, new Font("Bold", 6), brushB, x1, y1);
+                paper.DrawString(sOut, font6, brushB, x1, y1);
                 pnt[1].X = x1;
                 pnt[1].Y = y1;
 
-                paper.DrawLines(new Pen(Color.Green, 1F), pnt);
+                paper.DrawLines(penG, pnt);
             }
+            penG.Dispose();
+            font6.Dispose();
+            brushGray.Dispose();
+            brushB.Dispose();
         }
 #endregion CrossSect
 
@@ -352,6 +361,7 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kHeight = 0;
                 }
                 finally
                 {
@@ -422,6 +432,7 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kHeight = 0;
                 }
                 finally
                 {
@@ -895,6 +906,7 @@ namespace MyMining
             }
 
             SolidBrush brushB = new SolidBrush(Color.Black);
+            Font font7 = new Font("Bold", 7);
 
             for (int i = 0; i <= kPnt; i++)
             {
@@ -905,9 +917,10 @@ namespace MyMining
                 {
                     sOut = string.Format("{0:F2}", zPnt[i]);
                     paper.FillRectangle(brushB, x1 - 1, y1 - 1, 3, 3);
-                    paper.DrawString(sOut, new Font("Bold", 7), brushB, x1, y1 - 4);
+                    paper.DrawString(sOut, font7, brushB, x1, y1 - 4);
                 }
             }
+            font7.Dispose();
         }
 #endregion // CORE INTERFERENCE
 
@@ -1122,6 +1135,8 @@ namespace MyMining
                     rad1 = 0;
                     kTask = 0;
 
+                    using (myStream)
+                    using (sr)
                     while ((smyStream = sr.ReadLine()) != null)
                     {
                         l1 = l1 + 1;
