@@ -18,7 +18,7 @@ namespace MyMining
             if (kPnt < 0)
                 return;
 
-            SolidBrush sb = new SolidBrush(Color.Black);
+            using (SolidBrush sb = new SolidBrush(Color.Black))
             for (int i = 0; i <= kPnt; i++)
             {
                 MiningGeometry.XYtoWIN(xPnt[i], yPnt[i], scaleToWin, xBegX, yBegY,
@@ -131,6 +131,7 @@ namespace MyMining
             {
                 fLine = new FileStream(foperLine, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 reader = new BinaryReader(fLine);
+                int kDone = kLine;
 
                 try
                 {
@@ -170,10 +171,12 @@ namespace MyMining
                             LinePointZ2[i] = z;
                         }
                         LinePointCounts[kLine] = j;
+                        kDone = kLine;
                     }
                 }
                 catch (Exception e)
                 {
+                    kLine = kDone;
                     Console.WriteLine("The Read operation failed as expected.");
                 }
                 finally
@@ -238,9 +241,11 @@ namespace MyMining
             var fout1 = new FileStream(fileAdd, System.IO.FileMode.CreateNew);
             var writer1 = new BinaryWriter(fout1);
 
-            FileStream fin;
-            BinaryReader reader;
+            FileStream fin = null;
+            BinaryReader reader = null;
 
+            try
+            {
             if (System.IO.File.Exists(fstoreMining))
             {
                 fin = new FileStream(fstoreMining, System.IO.FileMode.Open, System.IO.FileAccess.Read);
@@ -518,8 +523,16 @@ namespace MyMining
                 reader.Close();
                 fin.Close();
             }
-            writer1.Close();
-            fout1.Close();
+            }
+            finally
+            {
+                if (reader != null)
+                    reader.Close();
+                if (fin != null)
+                    fin.Close();
+                writer1.Close();
+                fout1.Close();
+            }
 
             // записать в fstoreMining
             if (System.IO.File.Exists(fstoreMining))
@@ -814,14 +827,18 @@ namespace MyMining
                 FileStream fin = new FileStream(fileCont, System.IO.FileMode.Open,
                           System.IO.FileAccess.Read);
                 BinaryReader reader = new BinaryReader(fin);
+                FileStream fout = null;
+                BinaryWriter writer = null;
+                try
+                {
 
                 wx = reader.ReadDouble();
                 k1 = reader.ReadInt32();
 
                 if (System.IO.File.Exists(fileAdd))
                     System.IO.File.Delete(fileAdd);
-                var fout = new FileStream(fileAdd, System.IO.FileMode.CreateNew);
-                var writer = new BinaryWriter(fout);
+                fout = new FileStream(fileAdd, System.IO.FileMode.CreateNew);
+                writer = new BinaryWriter(fout);
                 writer.Write(wx);
                 writer.Write(k1);
                 double sh = 0.0;
@@ -854,9 +871,9 @@ namespace MyMining
                         xta[l] = reader.ReadDouble();
                         yta[l] = reader.ReadDouble();
                     }
-                    id1 = Convert.ToInt32((x1 / sh) + 0.00001);
+                    id1 = sh != 0.0 ? Convert.ToInt32((x1 / sh) + 0.00001) : 0;
                     proc = x1 - id1 * sh;
-                    if (Math.Abs(proc) < 0.01)
+                    if (sh != 0.0 && Math.Abs(proc) < 0.01)
                     {
                         MiningGeometry.CoordInscr(n4, xta, yta, out dx, out yco, out y1,
                             out id1, out id2);
@@ -882,10 +899,16 @@ namespace MyMining
                         writer.Write(yta[l]);
                     }
                 }
+                }
+                finally
+                {
                 reader.Close();
                 fin.Close();
-                writer.Close();
-                fout.Close();
+                if (writer != null)
+                    writer.Close();
+                if (fout != null)
+                    fout.Close();
+                }
             }
 
             //  снова записать в fileCont
