@@ -28,6 +28,7 @@ namespace MyMining
 		  if(idy < 30) idy = 30;
 
           KolInRow = 525/idx;
+          if(kSymbPnt <= 0) return;
           jp = 0; Yco = -idy/2;
           do
           {
@@ -173,7 +174,7 @@ namespace MyMining
             jtype = nBackCol[jp]; Xco = Xtp + 40; Yco = Ytp;
           if(jtype == 10)
             { SolidBrush brush0 = new SolidBrush(Color.White);
-                g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); }
+                g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); brush0.Dispose(); }
           if(jtype < 10)
              { SolidBrush brush0 = brColor[jtype];
                  g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); }
@@ -208,8 +209,12 @@ namespace MyMining
 				    }
 				}
 			}
+          drawPen1.Dispose();
         }
 
+        drawFont.Dispose();
+        drawBrush.Dispose();
+        drawPen.Dispose();
     return;
         }//SymbProfDraw
 
@@ -255,6 +260,9 @@ namespace MyMining
 
 		}
 
+        drawFont.Dispose();
+        drawBrush.Dispose();
+        drawPen.Dispose();
     return;
         }//SymbPntDraw
 
@@ -485,7 +493,7 @@ namespace MyMining
             jtype = nBackCol[jp]; Xco = Xtp + 40; Yco = Ytp;
           if(jtype == 10)
             { SolidBrush brush0 = new SolidBrush(Color.White);
-                g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); }
+                g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); brush0.Dispose(); }
           if(jtype < 10)
              { SolidBrush brush0 = brColor[jtype];
                  g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); }
@@ -520,6 +528,7 @@ namespace MyMining
 				    }
 				}
 			}
+          drawPen1.Dispose();
         }
 
     return;
