@@ -42,6 +42,8 @@ namespace MyMining
             catch (Exception)
             {
                 Console.WriteLine("The Read operation failed as expected.");
+                iCond = -99;
+                return;
             }
             finally
             {
@@ -49,12 +51,14 @@ namespace MyMining
                 fstrGeo.Close();
             }
 
-            if (!File.Exists(fileSource)) { return; }
+            if (!File.Exists(fileSource)) { iCond = -99; return; }
             FileStream fstrSource = new FileStream(fileSource, System.IO.FileMode.Open, FileAccess.Read);
             BinaryReader brdSource = new BinaryReader(fstrSource);
             if (File.Exists(fileAdd)) { File.Delete(fileAdd); }
             FileStream fstrAdd = new FileStream(fileAdd, System.IO.FileMode.CreateNew);
             BinaryWriter bwrAdd = new BinaryWriter(fstrAdd);
+            try
+            {
             DifferenceCount = 0;
             kGroup = 0;
             for (ii = 1; ii <= kStation; ii++)
@@ -178,10 +182,14 @@ namespace MyMining
                     }
                 }
             }
-            brdSource.Close();
-            fstrSource.Close();
-            bwrAdd.Close();
-            fstrAdd.Close();
+            }
+            finally
+            {
+                brdSource.Close();
+                fstrSource.Close();
+                bwrAdd.Close();
+                fstrAdd.Close();
+            }
 
             kMiddle = 0;
             kzAver = 0;
