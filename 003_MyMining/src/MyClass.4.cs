@@ -541,6 +541,7 @@ namespace MyMining
                 e = 0;
                 while (e == 0)
                 {
+                    ks = AdditionalCount;
                     for (j = 1; j <= kLine; j++)
                     {
                         k2j = 0;
@@ -588,6 +589,11 @@ namespace MyMining
                         }
                     }
                     
+                    if (AdditionalCount == ks)
+                    {
+                        AdditionalCount = 0;
+                        break;
+                    }
                     d = 0;
                     for (j = 1; j <= kPlus; j++)
                     {
@@ -851,7 +857,7 @@ namespace MyMining
                     if (AdditionalCount == 3 && nameDop[1] == nameDop[3]) AdditionalCount = 2;
                     sTmp = "";
                     for (j = 1; j <= AdditionalCount; j++)
-                        sTmp = sTmp + nameDop[j];
+                        sTmp = sTmp + nameDop[j].Length + ":" + nameDop[j];
                     d = 0;
                     if (it1 > 0)
                     {
@@ -901,7 +907,7 @@ namespace MyMining
                     if (AdditionalCount == 3 && nameDop[1] == nameDop[3]) AdditionalCount = 2;
                     sTmp = "";
                     for (k0 = 1; k0 <= AdditionalCount; k0++)
-                        sTmp = sTmp + nameDop[k0];
+                        sTmp = sTmp + nameDop[k0].Length + ":" + nameDop[k0];
                     d = 0;
                     if (it1 > 0)
                     {
