@@ -322,7 +322,7 @@ if(n2==5)
 if(n2>5)
   {
 n1=n2/2;
-FirstPointZ[kHeight]=GroupPointElevations[n1];
+FirstPointZ[kHeight]=(n2%2==1)?GroupPointElevations[n1+1]:0.5*(GroupPointElevations[n1]+GroupPointElevations[n1+1]);
   }
    }
   }
