@@ -30,7 +30,7 @@ namespace MyMining {
                 System.IO.BinaryWriter bw2 = new System.IO.BinaryWriter(fs2);
                 bw2.Write(kNode);  // количество узловых точек
                 for (int k = 1; k <= kNode; k++) {// для каждой узловой точки
-                    if (!File.Exists(fileAdd)) return;
+                    if (!File.Exists(fileAdd)) { bw2.Close(); fs2.Close(); return; }
                     FileStream fs4 = new FileStream(fileAdd, FileMode.Open, FileAccess.Read);
                     BinaryReader br4 = new System.IO.BinaryReader(fs4);
                     kLineTopo = br4.ReadInt32();
@@ -65,9 +65,11 @@ namespace MyMining {
                         }
                     }
                     br4.Close(); fs4.Close();
-                    a = a / kAdd; b = b / kAdd;// коррекция узловых точек
-                    if (kNZ > 0) zz = zz / kNZ;
-                    xNode[k] = a; yNode[k] = b; zNode[k] = zz;
+                    if (kAdd > 0) {
+                        a = a / kAdd; b = b / kAdd;// коррекция узловых точек
+                        if (kNZ > 0) zz = zz / kNZ;
+                        xNode[k] = a; yNode[k] = b; zNode[k] = zz;
+                    }
                     bw2.Write(kAdd);// количество линий с данной точкой
                     for (int k1 = 1; k1 <= kAdd; k1++) {// коррекция вершин полигонов
                         DeltaX = Math.Abs(xAdd[k1] - a);
