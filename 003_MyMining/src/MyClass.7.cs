@@ -121,6 +121,8 @@ namespace MyMining
                             {
                                 MessageBox.Show("Didn't find Basic Point", statName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 iCond = -99;
+                                srData.Close();
+                                sr.Close();
                                 return;
                             }
 
@@ -128,6 +130,8 @@ namespace MyMining
                             {
                                 MessageBox.Show("Didn't find Basic Point", k5, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 iCond = -99;
+                                srData.Close();
+                                sr.Close();
                                 return;
                             }
 
@@ -138,7 +142,7 @@ namespace MyMining
                             if (az < 0) az = az + 2 * pi;
 
                             nSt = nSt + 1;
-                            nameStat[kStation] = statName;
+                            nameStat[nSt] = statName;
                             hStat[nSt] = statHeig;
                             xStat[nSt] = xFin1;
                             yStat[nSt] = yFin1;
@@ -183,6 +187,7 @@ namespace MyMining
                             if (k == 6) nUniq[kAdd] = Convert.ToInt32(rec[6]);
                         }
                     }
+                    srData.Close();
                 }
 
                 sr.Close();
@@ -225,7 +230,12 @@ namespace MyMining
             Pen myPen1 = new Pen(mypenColor1);
             myPen1.Width = 1;
 
-            if (kLine == 0) return;
+            if (kLine == 0)
+            {
+                myPen1.Dispose();
+                myBrush1.Dispose();
+                return;
+            }
 
             a = 0.01 * iScaleMap;
 
@@ -367,7 +377,7 @@ namespace MyMining
                                     j2 = j1 + Convert.ToInt32(6.0 * Math.Sin(angl));
                                 }
 
-                                if (theta1 >= 315 && theta1 < 360)
+                                if (theta1 >= 315 && theta1 <= 360)
                                 {
                                     i2 = i1 - Convert.ToInt32(6.0 * Math.Cos(angl));
                                     j2 = j1 - Convert.ToInt32(6.0 * Math.Sin(angl));
@@ -379,6 +389,8 @@ namespace MyMining
                     }
                 }
             }
+            myPen1.Dispose();
+            myBrush1.Dispose();
         }
 
         public void GeoLineSelect(int kLine, string[] namePnt1, double[] xPnt1, double[] yPnt1, string[] namePnt2, double[] xPnt2, double[] yPnt2,
@@ -476,10 +488,10 @@ namespace MyMining
             }
 
             j = k + 1;
-            x[j] = x[1];
-            y[j] = y[1];
-            dir[j] = dir[1];
-            rs[j] = rs[1];
+            x[j] = x[0];
+            y[j] = y[0];
+            dir[j] = dir[0];
+            rs[j] = rs[0];
 
             qp = 0;
             a = 0;
@@ -1007,12 +1019,6 @@ namespace MyMining
 
                     kLine = kLine + 1;
 
-                    bwOut.Write(namePnt1[j19]);
-                    bwOut.Write(Point1X[j19]);
-                    bwOut.Write(Point1Y[j19]);
-                    bwOut.Write(Point1Z[j19]);
-
-                    bwOut.Write(namePnt2[j19]);
                     if (kAdd > 0)
                     {
                         for (int k10 = 1; k10 <= kAdd; k10++)
@@ -1032,6 +1038,13 @@ namespace MyMining
                             }
                         }
                     }
+
+                    bwOut.Write(namePnt1[j19]);
+                    bwOut.Write(Point1X[j19]);
+                    bwOut.Write(Point1Y[j19]);
+                    bwOut.Write(Point1Z[j19]);
+
+                    bwOut.Write(namePnt2[j19]);
 
                     bwOut.Write(EndX[j19]);
                     bwOut.Write(EndY[j19]);
@@ -1122,6 +1135,15 @@ namespace MyMining
 
                 r2 = r1 - pi2;
                 if (r2 < 0) r2 = r2 + 2 * pi2;
+
+                if (j1 + 1 < k)
+                {
+                    dx = x[j1 + 2] - x[j1 + 1];
+                    dy = y[j1 + 2] - y[j1 + 1];
+                    r1 = Math.Atan2(dy, dx);
+                    if (r1 < 0) r1 = r1 + 2 * pi2;
+                    az[j1 + 1] = r1;
+                }
 
                 ang[j1] = az[j1 + 1] - r2;
                 if (ang[j1] < 0) ang[j1] = ang[j1] + 2 * pi2;
