@@ -127,11 +127,35 @@ if(File.Exists(curModel))
       for(m=1;m<=k;m++)
        {
         n=kModelStrip[m];
+        b=-1;
         FileStream fs210 = new FileStream(fstoreCam, FileMode.Open, FileAccess.Read);
         BinaryReader f210 = new BinaryReader(fs210);
         try
           {
            kCamera=Convert.ToInt32(f210.ReadString());
+           if(kCamera>=str1.Length)
+             {
+              Array.Resize(ref str1,kCamera+1);
+              Array.Resize(ref str2,kCamera+1);
+              Array.Resize(ref str3,kCamera+1);
+              Array.Resize(ref str4,kCamera+1);
+              Array.Resize(ref str5,kCamera+1);
+             }
+           if(kCamera>=str6.Length)
+             {
+              Array.Resize(ref str6,kCamera+1);
+              Array.Resize(ref str7,kCamera+1);
+             }
+           if(kCamera>=numCam.Length)
+             {
+              Array.Resize(ref numCam,kCamera+1);
+              Array.Resize(ref nameCam,kCamera+1);
+              Array.Resize(ref CameraFocalLength,kCamera+1);
+              Array.Resize(ref CameraPrincipalX,kCamera+1);
+              Array.Resize(ref CameraPrincipalY,kCamera+1);
+              Array.Resize(ref markCam,kCamera+1);
+              Array.Resize(ref CameraDistortionCounts,kCamera+1);
+             }
            for(l=1;l<=kCamera;l++)
              {
               str1[l]=f210.ReadString();
@@ -180,6 +204,7 @@ if(File.Exists(curModel))
           }
        catch (Exception)   { System.Console.WriteLine("The Read operation failed as expected."); }
        finally             { f210.Close(); fs210.Close();}
+       if(b<0) { iCond=-1; break; }
        for(l=1;l<=n;l++)
              {
               numModel[l]=f010.ReadInt64();
@@ -205,6 +230,7 @@ if(File.Exists(curModel))
               if(b>3 && a>3)
                  {
                   MiningGeometry.PhotoCorrect(b,nMark,xMark,yMark,xo,yo,a,i,ref xLeft,ref yLeft,out j);
+                  if(j<0) iCond=-1;
                   if(j==-99) return;
                   if(j==-1)
                      {
@@ -225,6 +251,7 @@ if(File.Exists(curModel))
                      return;
                      }
                   MiningGeometry.PhotoCorrect(b,nMark,xMark,yMark,xo,yo,a,i,ref xRight,ref yRight,out j);
+                  if(j<0) iCond=-1;
                   if(j==-99) return;
                   if(j==-1)
                      {
@@ -269,7 +296,7 @@ if(File.Exists(curModel))
                                          if(sTmp.IndexOf('-')>-1) break;
                                          if (!char.IsDigit(sTmp[bb])) { chk++; break; }
                                      }
-                                     if(chk<=0)
+                                     if(chk<=0 && int.TryParse(blockName[e], out d))
                                      {
                                       d=Convert.ToInt32(blockName[e]);
                                       if(d<0)
@@ -312,12 +339,12 @@ if(File.Exists(curModel))
 
           }
     }
-     catch (Exception)   { System.Console.WriteLine("The Read operation failed as expected."); }
-     finally             { fs010.Close(); f010.Close();}
+     catch (Exception)   { System.Console.WriteLine("The Read operation failed as expected."); iCond=-1; }
+     finally             { fs010.Close(); f010.Close(); b011.Close(); f011.Close();}
      f011.Close(); b011.Close();
    } 
 
-if(File.Exists(fileAdd))
+if(iCond==0 && File.Exists(fileAdd))
    {
     FileStream fs010 = new FileStream(fileAdd, FileMode.Open,FileAccess.Read);
     BinaryReader f010 = new BinaryReader(fs010);
@@ -444,7 +471,7 @@ if(File.Exists(fileAero))
           }
        }
     }
-  catch (Exception)   { System.Console.WriteLine("The Read operation failed as expected."); }
+  catch (Exception)   { System.Console.WriteLine("The Read operation failed as expected."); iCond=-1; }
   finally             { f011.Close(); b011.Close();}
   f012.Close();
   b012.Close();
@@ -465,7 +492,7 @@ if(File.Exists(fileAero))
        for(h=1;h<=kStrip;h++)
          {
           j=kModelStrip[h];
-          if(j!=1)
+          if(j>=1)
             {
              for(e=1;e<=j;e++)
                {
@@ -515,7 +542,7 @@ if(File.Exists(fileAero))
                       t2=Convert.ToString(x);
                       s1+="Models "+t1+"-"+t2+"-Pass points are absent;";
                       iCond=-1;
-                      break;
+                      continue;
                      }
                    b014.Write(a);
                    b014.Write(w);
@@ -531,7 +558,7 @@ if(File.Exists(fileAero))
             }
          }
       }
-    catch (Exception)   { System.Console.WriteLine("The Read operation failed as expected."); }
+    catch (Exception)   { System.Console.WriteLine("The Read operation failed as expected."); iCond=-1; }
     finally             { f011.Close(); b011.Close();}
     f013.Close(); b013.Close(); f014.Close(); b014.Close();
    }
@@ -645,7 +672,7 @@ for(m=1;m<=10;m++)
       MiningGeometry.AbsOrient(k,nameBlock,e1Photo,e2Photo,e3Photo,e,fotoName,
                          xFoto,yFoto,zFoto,ref tmpName1,ref xPhoto,ref yPhoto,ref tmpName2,ref xBase,ref yBase,ref zBase,
                          out j,ref nameFin,ref FinalX,ref FinalY,ref FinalZ);
-      if(j==0)  return;
+      if(j==0)  { iCond=-1; return; }
       a=0;
       for(b=r;b<=w;b++)
         {
