@@ -52,6 +52,8 @@ namespace MyMining
             catch (Exception)
             {
                 Console.WriteLine("The Read operation failed as expected.");
+                iCond = -1;
+                return;
             }
             finally
             {
@@ -142,6 +144,8 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    iCond = -1;
+                    return;
                 }
                 finally
                 {
@@ -192,6 +196,7 @@ namespace MyMining
 
                 if (kFin == 0)
                 {
+                    iCond = -1;
                     return;
                 }
 
@@ -199,6 +204,7 @@ namespace MyMining
 
                 if (kDif == 0)
                 {
+                    iCond = -1;
                     return;
                 }
 
@@ -291,6 +297,7 @@ namespace MyMining
 
                     if (kp == 0)
                     {
+                        iCond = -1;
                         return;
                     }
 
@@ -312,6 +319,7 @@ namespace MyMining
 
             if (kDif == 0)
             {
+                iCond = -1;
                 return;
             }
 
@@ -595,6 +603,8 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    iCond = -1;
+                    return;
                 }
                 finally
                 {
@@ -774,6 +784,8 @@ namespace MyMining
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    iCond = -1;
+                    return;
                 }
                 finally
                 {
