@@ -62,8 +62,8 @@ namespace MyMining
 			if(ang2 < 0.0) ang2 += PIx2;
 		    aa = ang2 + 0.5*PI; if(aa >= PIx2) aa -= PIx2;
 			// первые приближения координат сопрягающей дуги - радиального отрезка в подчиненной системе координат
-		    ax1 = x1 + bisec*Math.Cos(angbb); ay1 = y1 + bisec*Math.Sin(angbb);
-		    bx1 = x3 + bisec*Math.Cos(ang2);  by1 = y3 + bisec*Math.Sin(ang2);
+		    ax1 = xw + bisec*Math.Cos(angbb); ay1 = yw + bisec*Math.Sin(angbb);
+		    bx1 = xw + bisec*Math.Cos(ang2);  by1 = yw + bisec*Math.Sin(ang2);
 		    xx = ax1 - bx1; yy = ay1 - by1;  h = Math.Sqrt(xx*xx+yy*yy);
 			if( h < 0.01) return;
 			xntr = 0.5*(ax1 + bx1);
