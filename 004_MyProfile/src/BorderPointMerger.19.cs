@@ -25,10 +25,10 @@ namespace MyProfile
                             ref int[] kn2, ref int[] kn, ref double[] xn, ref double[] yn, double tol)
         {
             //Деление всех линий на мягком основании
-            int[] ktr = new int[200];
-            double[] xTra = new double[200];
-            double[] yTra = new double[200];
-            double[] rTra = new double[200];
+            int[] ktr = new int[Math.Max(200, knd + 4)];
+            double[] xTra = new double[Math.Max(200, knd + 4)];
+            double[] yTra = new double[Math.Max(200, knd + 4)];
+            double[] rTra = new double[Math.Max(200, knd + 4)];
 
             int s, w, ss, nn, kk, kT, kG;
             kG = kT = nn = kk = ss = w = s = 0;
