@@ -446,9 +446,9 @@ internal partial class BorderPointMerger
                                         ffi = ffi - 2.0 * pi;
                                     }
                                     xy = xxc + 0.2 * Math.Cos(ffi);
-                                    xy1 = yyc + 2.0 * Math.Sin(ffi);
+                                    xy1 = yyc + 0.2 * Math.Sin(ffi);
                                     xy2 = xxc - 0.2 * Math.Cos(ffi);
-                                    xy3 = yyc - 2.0 * Math.Sin(ffi);
+                                    xy3 = yyc - 0.2 * Math.Sin(ffi);
                                     Treyg(xx, yy, zz, xy, xy1, out z1);
                                     Treyg(xx, yy, zz, xy2, xy3, out z2);
                                     if (z1 != 0 && z2 != 0)
