@@ -808,6 +808,7 @@ namespace MyProfile
 				}
 			}
 			N = N + 1;
+			if (N >= sFormula.Length) Array.Resize(ref sFormula, N + 1);
 			sFormula[N] = '\0';		// Null string terminator
 
 			// TolerAction fills red1, red2 with the start and end of each top-level group, and
