@@ -402,7 +402,7 @@ namespace MyProfile
 				if (k1 <= 0)
 				{
 					// If no outline edge matched, inset edges of the same length within 0.01 are
-					// tried. Here a positive DistPnt flag for the edge midpoint is enough.
+					// tried, with the same test on the edge midpoint.
 					if (kin > 0)
 					{
 						for (int j = 1; j <= kin; j++)
@@ -427,7 +427,7 @@ namespace MyProfile
 									yk1 = 0.5 * (yk1 + yk2);
 									DistPnt(xk1, yk1, xr[i - 1], yr[i - 1], xr[i], yr[i], out DS, out k2,
 										out Xtemp, out Ytemp);
-									if (k2 > 0)
+									if (k2 > 0 && DS < tol)
 									{
 										k1++;
 										break;
