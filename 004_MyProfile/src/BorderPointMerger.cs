@@ -674,16 +674,16 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
       double[] yTri = new double[10];
       double[] zTri = new double[10];
 
-      int[] nTisn = new int[20];
-      double[] x1Tisn = new double[20];
-      double[] y1Tisn = new double[20];
-      double[] z1Tisn = new double[20];
-      int[] n2Tisn = new int[20];
-      double[] x2Tisn = new double[20];
-      double[] y2Tisn = new double[20];
-      double[] z2Tisn = new double[20];
-      double[] s13 = new double[20];
-      double[] s103 = new double[20];
+      int[] nTisn = new int[Math.Max(20, kBord + 1)];
+      double[] x1Tisn = new double[Math.Max(20, kBord + 1)];
+      double[] y1Tisn = new double[Math.Max(20, kBord + 1)];
+      double[] z1Tisn = new double[Math.Max(20, kBord + 1)];
+      int[] n2Tisn = new int[Math.Max(20, kBord + 1)];
+      double[] x2Tisn = new double[Math.Max(20, kBord + 1)];
+      double[] y2Tisn = new double[Math.Max(20, kBord + 1)];
+      double[] z2Tisn = new double[Math.Max(20, kBord + 1)];
+      double[] s13 = new double[Math.Max(20, kBord + 1)];
+      double[] s103 = new double[Math.Max(20, kBord + 1)];
 
       int kb, i, j, n, k, k3, k4, k5, t12, i1, i2;
       double x1, y1, x2, y2, xx, yy, ss, sd;
