@@ -155,6 +155,10 @@ public class GeneralDllTests
             ref xa, ref ya, ref xt, ref yt);
         Assert.Equal(1 / (Math.Sqrt(2) - 1), r, 5); Assert.Equal(100 + r, xc, 5);
         Assert.Equal(100 + Math.Sqrt(0.5), xt[1], 5);
+        // the same corner with the near ends 3 m and 10 m short of it: the same arc
+        SurveyGeometry.FilletBisect(100, 120, 100, 103, 120, 100, 110, 100, 1, out r, out xc, out yc, out kt,
+            ref xa, ref ya, ref xt, ref yt);
+        Assert.Equal(1 / (Math.Sqrt(2) - 1), r, 5); Assert.Equal(100 + r, xc, 5); Assert.Equal(100 + r, yc, 5);
         // arc through three points
         double[] x3 = { 100, 110, 120, 0, 0 }, y3 = { 100, 110, 100, 0, 0 };
         int il = 0;
