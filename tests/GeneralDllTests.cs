@@ -345,6 +345,10 @@ public class GeneralDllTests
         Assert.Equal(2.0, Toler("(A+1)/(A-1)", 3), 9);
         // a symbol outside the formula alphabet gives no tolerance
         Assert.Equal(0.0, Toler("2*X", 1));
+        // a formula array with no room after its last character
+        char[] whole = "2*A+5".ToCharArray();
+        SurveyGeometry.TolerFormula(ref whole, 100, out double tw);
+        Assert.Equal(205.0, tw, 9);
         // the parts: brackets, operators outside them and the values that follow the operators
         char[] f = "2*(A+1)\0".ToCharArray();
         int[] k1 = new int[10], k2 = new int[10], kai = new int[10], kac = new int[10], ksi = new int[10], ksm = new int[10];
