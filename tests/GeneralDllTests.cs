@@ -781,6 +781,25 @@ public class GeneralDllTests
     }
 
     [Fact]
+    public void CadastreTopology_LineWithManyNodesIsCutAtEach()
+    {
+        const int N = 1000;
+        var panel = new System.Windows.Forms.StatusBarPanel();
+        // a line (100,100)-(400,100) with 250 nodes on it, one every metre from x = 101
+        double[] x = new double[N], y = new double[N], rad = new double[N], xnd = new double[N], ynd = new double[N];
+        x[1] = 100; y[1] = 100; x[2] = 400; y[2] = 100;
+        int[] k1 = new int[N], k2 = new int[N]; k1[1] = 1; k2[1] = 2;
+        for (int i = 1; i <= 250; i++) { xnd[i] = 100 + i; ynd[i] = 100; }
+        double[] rN = new double[N], xn = new double[N], yn = new double[N];
+        int[] kn1 = new int[N], kn2 = new int[N], kn = new int[N];
+        SurveyGeometry.LineDivide(1, ref rad, ref k1, ref k2, ref x, ref y, 250, ref xnd, ref ynd, out int kNew, ref rN,
+            ref kn1, ref kn2, ref kn, ref xn, ref yn, 0.01, panel);
+        Assert.Equal(251, kNew);
+        Assert.Equal(100.0, xn[kn1[1]]); Assert.Equal(101.0, xn[kn2[1]]);
+        Assert.Equal(350.0, xn[kn1[251]]); Assert.Equal(400.0, xn[kn2[251]]);
+    }
+
+    [Fact]
     public void Photogrammetry_TiltedPhotoAndMirroredModel()
     {
         const int N = 50;
