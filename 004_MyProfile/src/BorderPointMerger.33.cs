@@ -1002,12 +1002,12 @@ namespace MyProfile
                     //
                     distMin = (dQsx * dQsx + dPsx * dPsx - dQdx * dQdx) / (2 * dQsx);
                     dist = Math.Sqrt(dPsx * dPsx - distMin * distMin);
-                    if (dQsx < 0.5 * dist)
+                    if (dQsx < 0.5 * dist && (kFlag2 == 1 || i < k))
                     {
                         n = n + 1;
                         nd[n] = i;
-                        xd[n] = 0.5 * (x[i - 1] + x[i + 1]);
-                        yd[n] = 0.5 * (y[i - 1] + y[i + 1]);
+                        xd[n] = 0.5 * (x[i - 1] + x[i < k ? i + 1 : 1]);
+                        yd[n] = 0.5 * (y[i - 1] + y[i < k ? i + 1 : 1]);
                         xp[n] = x[i];
                         yp[n] = y[i];
                     }
@@ -1065,7 +1065,7 @@ namespace MyProfile
                     dx = xt[kx1] - xt[0];
                     dy = yt[kx1] - yt[0];
                     dist = Math.Sqrt(dx * dx + dy * dy);
-                    if (dist < 0.003)
+                    if (dist >= 0.003)
                     {
                         kx1 = kx1 + 1;
                         if (kx1 > maxIndex)
@@ -1124,6 +1124,8 @@ namespace MyProfile
                 k1 = 5;
             if (hSect == 0.1)
                 k1 = 8;
+            if (k1 == 0)
+                return;
             for (j = 1; j <= k; j++)
             {
                 distMin = 9.9999999e+006;
