@@ -70,7 +70,7 @@ namespace MyProfile
                 {
                     Line_Spl(kt2, ref xtd, ref ytd, out n, ref xta, ref yta, ref xnd, ref ynd, nVertex);
                     if (n < 2)
-                        continue;
+                        goto WriteRecord;
                     i1 = 0;
                     for (i=1; i <= n; i++)
                     {
@@ -87,6 +87,7 @@ namespace MyProfile
                     }
                     n = i1;
                 }
+            WriteRecord:
                 kol_period = k / 50;
                 ost_period = k - kol_period * 50;
                 if (ost_period == 0)
