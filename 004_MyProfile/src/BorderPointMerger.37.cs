@@ -887,7 +887,7 @@ partial class BorderPointMerger
 				t2 = t2 - twopi;
 			}
 			t1 = 0.5*dist;
-			dist = Math.Sqrt(rad*rad - t1*t1);
+			dist = Math.Sqrt(Math.Max(0.0, rad*rad - t1*t1));
 			if(dist < 0.002)
 			{
 				return;
