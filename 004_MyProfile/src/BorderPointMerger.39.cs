@@ -738,9 +738,9 @@ namespace MyProfile
                     }
                 }
             }
-            if (iCond == 0)
+            if (iCond == 0 && !double.TryParse(sText, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out tText))
             {
-                tText = Convert.ToDouble (sText);
+                iCond = -99;
             }
         } // End of CheckText
 
