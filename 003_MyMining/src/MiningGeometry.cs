@@ -658,7 +658,7 @@ namespace MyMining
 			}
 			if(iCond==0)
 			{
-				if(!double.TryParse(sText,out tText)){iCond=-99;}
+				if(!double.TryParse(sText,System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture,out tText)){iCond=-99;}
 			}
 		}
 		public static void GridCreate(int iParam,int iWidth,int iHeight,
