@@ -1239,13 +1239,14 @@ namespace MyProfile
                 sFormat.LineAlignment = StringAlignment.Center;
 
                 gr.DrawString(tText, sFont, iColor, 0, 0, sFormat);
+                sFormat.Dispose();
             }
 
             // Undoes the rotation first and then the translation, the reverse of the order in
             // which they were applied.
             gr.RotateTransform(-angle);
             gr.TranslateTransform(-p.X, -p.Y);
-
+            sFont.Dispose();
         }
 
         //========================== Print Points =========================
