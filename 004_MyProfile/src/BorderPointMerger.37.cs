@@ -469,6 +469,7 @@ partial class BorderPointMerger
 	        pen.Width = hText/2;
 	
 	        formGraphics.DrawLine(pen,p2,p3);
+	        pen.Dispose();
 	        //*************************************************************
 	        formGraphics.TranslateTransform(p1.X,p1.Y);
 	        formGraphics.RotateTransform(angle);
@@ -493,11 +494,14 @@ partial class BorderPointMerger
 	            {
 	                formGraphics.DrawString(tText,drawFact,iColor,0,0,drawFormat);
 	            }
+	            drawFormat.Dispose();
 	        }
 	
 	        //***************************************************
 	        formGraphics.RotateTransform(-angle);
 	        formGraphics.TranslateTransform(-p1.X,-p1.Y);
+	        drawFont.Dispose();
+	        drawFact.Dispose();
 	    }
 	    //**********************************************
 	    public static void Print_Vertical(System.Drawing.Printing.PrintPageEventArgs e,
@@ -509,6 +513,7 @@ partial class BorderPointMerger
 	        strFormat.FormatFlags = StringFormatFlags.DirectionVertical;
 	        v_graph.DrawString(tText,xfont,dBrush,ix,iy,strFormat);
 	        xfont.Dispose();
+	        strFormat.Dispose();
 	    }
 	    //*********************************************************
 	    public static void FormLineStyle(int nColor,int iStyle,int iWid,int kr,double[] xr,double[] yr,
