@@ -811,11 +811,13 @@ namespace MyProfile
                     if (iHorVer[i] == 0)
                     {
                         if (iColorPrint == 0)
-                            e.Graphics.DrawString(namePol[i], new Font("Bold", iLetPix), brColor1,
-                                                  ixx0 + iLetPix / 2, iyy0 - iLetPix);
+                            using (Font fnt = new Font("Bold", iLetPix))
+                                e.Graphics.DrawString(namePol[i], fnt, brColor1,
+                                                      ixx0 + iLetPix / 2, iyy0 - iLetPix);
                         if (iColorPrint > 0)
-                            e.Graphics.DrawString(namePol[i], new Font("Bold", iLetPix), brColor2,
-                                                  ixx0 + iLetPix / 2, iyy0 - iLetPix);
+                            using (Font fnt = new Font("Bold", iLetPix))
+                                e.Graphics.DrawString(namePol[i], fnt, brColor2,
+                                                      ixx0 + iLetPix / 2, iyy0 - iLetPix);
                     } // for (iHorVer[i] == 0)
                     if (iHorVer[i] > 0)
                     {
@@ -841,21 +843,23 @@ namespace MyProfile
                         poinPrn[1].X = ixx0 + 4;
                         poinPrn[1].Y = iyy0 + 4;
                         if (iColorPrint == 0)
-                            e.Graphics.DrawLines(new Pen(Color.Black, 2.0f), poinPrn);
+                            using (Pen pn = new Pen(Color.Black, 2.0f)) e.Graphics.DrawLines(pn, poinPrn);
                         if (iColorPrint > 0)
-                            e.Graphics.DrawLines(new Pen(Color.DarkGreen, 2.0f), poinPrn);
+                            using (Pen pn = new Pen(Color.DarkGreen, 2.0f)) e.Graphics.DrawLines(pn, poinPrn);
                         Point[] poinPrn1= new Point[2];
                         poinPrn1[0].X = ixx0 + 4;
                         poinPrn1[0].Y = iyy0 - 4;
                         poinPrn1[1].X = ixx0 - 4;
                         poinPrn1[1].Y = iyy0 + 4;
                         if (iColorPrint == 0)
-                            e.Graphics.DrawLines(new Pen(Color.Black, 2.0f), poinPrn1);
+                            using (Pen pn = new Pen(Color.Black, 2.0f)) e.Graphics.DrawLines(pn, poinPrn1);
                         if (iColorPrint > 0)
-                            e.Graphics.DrawLines(new Pen(Color.DarkGreen, 2.0f), poinPrn1);
+                            using (Pen pn = new Pen(Color.DarkGreen, 2.0f)) e.Graphics.DrawLines(pn, poinPrn1);
                     } // for (iParam == 3)
                 }
             }
+            brColor1.Dispose();
+            brColor2.Dispose();
         }  /* Labels_PrevPrint */
         //
         // The fanction prints the nodes
