@@ -111,6 +111,7 @@ public static void ContTextPrevPrint(System.Drawing.Printing.PrintPageEventArgs 
  System.Drawing.Pen pn1 = new System.Drawing.Pen(System.Drawing.Brushes.White);
  pn1.Width = hText/2;
  g.DrawLine( pn1, pback, pForth);
+ pn1.Dispose();
 
  g.TranslateTransform((float)point1.X, float.Parse(point1.Y.ToString()));
  g.RotateTransform(angle);
@@ -126,9 +127,12 @@ if(iFont == 1) {
 if(iFont == 2) {
  g.DrawString(tText, fnt0, iColor, 0, 0, stringFormat);
 }
+ stringFormat.Dispose();
  }
  g.RotateTransform(-angle);
  g.TranslateTransform(-(float)point1.X, -float.Parse(point1.Y.ToString()));
+ fnt1.Dispose();
+ fnt0.Dispose();
  }
 //===========================================================
 public static void LineInOut( 
