@@ -340,6 +340,11 @@ public class GeneralDllDrawTests
             Assert.Equal(half[i], cy[i], 6);
             Assert.Equal(2.0 * i, cx[i], 6);
         }
+        // A section Smooth1 has no factor for (0.25) leaves the curve as it was.
+        double[] cx3 = { 0, 2, 4, 6, 8, 10 }, cy3 = { 0, 1, 2, 2, 1, 0 };
+        SurveyGeometry.Smooth1(0.25, 1, lx0, ly0, 5, cx3, cy3);
+        Assert.Equal(new double[] { 0, 1, 2, 2, 1, 0 }, cy3);
+        Assert.Equal(new double[] { 0, 2, 4, 6, 8, 10 }, cx3);
 
         // Smooth2 first drops line vertices more than 0.6 from the curve, then does the same.
         double[] lx2 = { 0, 5, 10 }, ly2 = { 0, -3, 0 };
