@@ -165,6 +165,10 @@ public class GeneralDllTests
         SurveyGeometry.Arc_3Pnt(x3, y3, out r, out xc, out yc, out kt, ref xa, ref ya, ref il);
         Assert.Equal(10.0, r, 5); Assert.Equal(110.0, xc, 5); Assert.Equal(100.0, yc, 5);
         Assert.Equal(120.0, xa[kt]); Assert.Contains(110.0, ya);
+        // centre of an arc of radius 10 whose chord (20.01) is a little longer than its diameter: the chord's middle
+        double[] ax = { 100, 110, 120.01 }, ay = { 100, 110, 100 };
+        SurveyGeometry.GetCentre(2, ref ax, ref ay, 10, out xc, out yc);
+        Assert.Equal(110.005, xc, 6); Assert.Equal(100.0, yc, 6);
         // arc of radius 20 enclosing two circles of radius 5 (type 1), touching them from outside (type 2)
         SurveyGeometry.ArcTangent(1, 20, 5, 100, 100, 5, 120, 100, out double xA, out double yA, out double xh, out double yh,
             out double xk, out double yk);
