@@ -59,7 +59,7 @@ namespace MyProfile
         /// <summary>
         /// Returns the names of ready drives other than A and B whose file system is not CDUDF. The
         /// first accepted drive lands in sDrive[1], so slot 0 always stays empty and kDrive equals
-        /// the last filled index. The array has ten slots, which leaves room for nine drives.
+        /// the last filled index. The array starts with ten slots and grows when more drives are ready.
         /// </summary>
         public static void DriveList (out int kDrive, out string[] sDrive)
         { // get list of drives
@@ -90,6 +90,7 @@ namespace MyProfile
                     // The count is raised before storing, which is why the first accepted drive
                     // goes to index 1.
                     kDrive++;
+                    if (kDrive >= sDrive.Length) Array.Resize(ref sDrive, kDrive + 1);
                     sDrive[kDrive] = info.Name;
                 }
             }
