@@ -365,6 +365,7 @@ namespace MyProfile
       nTin1[3] = nTin[j + 2]; xTin1[3] = xTin[j + 2]; yTin1[3] = yTin[j + 2]; zTin1[3] = zTin[j + 2];
       nTin1[4] = nTin[j]; xTin1[4] = xTin[j]; yTin1[4] = yTin[j]; zTin1[4] = zTin[j];
 
+      if (i1 == 0) return;
       if (i1 == 2) k11 = 3;
       if (i1 == 3) k11 = 1;
       if (i1 == 4) k11 = 2;
