@@ -547,6 +547,8 @@ namespace MyProfile
 						continue;
 					first = k1[j];
 					last = k2[j];
+					x2 = x1 + rExt * Math.Cos(rTan);
+					y2 = y1 + rExt * Math.Sin(rTan);
 					//
 					//  find maximum radius of curved line
 					if (Rad[j] > 0.0)
@@ -760,7 +762,7 @@ namespace MyProfile
 				return;
 			//
 			//  extend straight line to tangent point
-			if (distMin < distArc)
+			if (distMin < distArc && (xTan != 0.0 || yTan != 0.0))
 			{
 				kp = 1;
 				xp[0] = xEnd;
