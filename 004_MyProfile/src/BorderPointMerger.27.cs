@@ -964,13 +964,13 @@ namespace MyProfile
             }          
             Form1.ShowDialog();            
             if (txtBox1.Text == "") txtBox1.Text = "0";
-            rRad = Convert.ToDouble(txtBox1.Text);
+            double.TryParse(txtBox1.Text, out rRad);
             sForm = txtBox1.Text;
             if (iParam == 3) 
             {
                 if (txtBox2.Text == "")
                     txtBox2.Text = string.Format("{0:F2}", 0.5 * rRad);
-                pRad = Convert.ToDouble(txtBox2.Text);
+                double.TryParse(txtBox2.Text, out pRad);
                 pForm = txtBox2.Text;
             }
             if (rdo1.Checked) iRadio = 1;
