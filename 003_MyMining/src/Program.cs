@@ -865,11 +865,11 @@ mLblBottom.Text="Radius,m =";
 }
       mFormDialog.ShowDialog();
 if(mValue.Text == "")mValue.Text="0";
-rRad=Convert.ToDouble(mValue.Text);
+double.TryParse(mValue.Text, out rRad);
 sForm=mValue.Text;
 if(iParam == 3) {
 if(mValue1.Text == "")mValue1.Text=string.Format("{0:F2}",0.5*rRad);
-pRad=Convert.ToDouble(mValue1.Text);
+double.TryParse(mValue1.Text, out pRad);
 pForm=mValue1.Text;
 }
       if(mLeft.Checked) { iRadio = 1; }
