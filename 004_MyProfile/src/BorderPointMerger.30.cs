@@ -514,6 +514,12 @@ for (int iline = 1; iline <= kLine1; iline++)
                     if (g > 1)
                     {
                         k++;
+                        if (k >= ar.Length)
+                        {
+                            Array.Resize(ref ar, 2 * ar.Length);
+                            Array.Resize(ref @as, 2 * @as.Length);
+                            Array.Resize(ref av, 2 * av.Length);
+                        }
                         ar[k] = i0;
                         @as[k] = xpn[d];
                         av[k] = ypn[d];
