@@ -491,13 +491,13 @@ namespace GeneralDll
                                 kHole++;
                                 if (kHole == 1)
                                 {
-                                    ki1[1] = 1;
-                                    ki2[1] = nInsCol;
+                                    ki1[1] = kXyPol - nInsCol + 1;
+                                    ki2[1] = kXyPol;
                                 }
                                 if (kHole > 1)
                                 {
-                                    ki1[kHole] = ki2[kHole - 1] + 1;
-                                    ki2[kHole] = ki2[kHole - 1] + nInsCol;
+                                    ki1[kHole] = kXyPol - nInsCol + 1;
+                                    ki2[kHole] = kXyPol;
                                 }
                             }
                         }
