@@ -562,13 +562,13 @@ double[] xCorner, double[] yCorner, int xPrintBeg, int yPrintBeg, int iColorPrin
                         n = n + 1;
                         if (n == 1)
                         {
-                            ki1[1] = 1;
-                            ki2[1] = ij;
+                            ki1[1] = ix - ij + 1;
+                            ki2[1] = ix;
                         }
                         if (n > 1)
                         {
-                            ki1[n] = ki2[n - 1] + 1;
-                            ki2[n] = ki2[n - 1] + ij;
+                            ki1[n] = ix - ij + 1;
+                            ki2[n] = ix;
                         }
                     }
                 }  // End of "Кольца"
