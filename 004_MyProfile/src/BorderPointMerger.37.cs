@@ -378,13 +378,13 @@ partial class BorderPointMerger
 	                    z2 = z2 +1;
 	                    if(z2 == 1)
 	                    {
-	                        ki1[1] = 1;
-	                        ki2[1] = nx;
+	                        ki1[1] = z1 - nx + 1;
+	                        ki2[1] = z1;
 	                    }
 	                    if(z2 > 1)
 	                    {
-	                        ki1[z2] = ki2[z2-1] + 1;
-	                        ki2[z2] = ki2[z2-1] + nx;
+	                        ki1[z2] = z1 - nx + 1;
+	                        ki2[z2] = z1;
 	                    }
 	                }
 	            }
