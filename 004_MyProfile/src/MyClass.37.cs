@@ -174,13 +174,13 @@ public partial class MyClass
                           nw=nw+1;
                           if(nw == 1)
                           {
-                              ki1[1] = 1;
-                              ki2[1] = kp;
+                              ki1[1] = k1-kp+1;
+                              ki2[1] = k1;
                           }
                           if(nw > 1)
                           {
-                              ki1[nw] = ki2[nw-1]+1;
-                              ki2[nw] = ki2[nw-1]+kp;
+                              ki1[nw] = k1-kp+1;
+                              ki2[nw] = k1;
                           }
                     }
         }
