@@ -871,9 +871,11 @@ namespace MyMining
                     }
                     //ищем выработанное пространство
                     CrossPoly(n, xd, yd, j, xr, yr, out kOut, xOut, yOut);
-                    if (kOut < 2) continue; 
-                    PolyArea(kOut, xOut, yOut, out s);
-                    AreaCross += s;
+                    if (kOut >= 2)
+                    {
+                        PolyArea(kOut, xOut, yOut, out s);
+                        AreaCross += s;
+                    }
                 }
 
                 ka = j;
