@@ -275,7 +275,7 @@ namespace MyMining
             do
             {
                 yGrid = yGrid + stepY;
-                if (yGrid >= yCorner[2]) { break; }
+                if (stepY <= 0 || yGrid >= yCorner[2]) { break; }
 
                 if (yGrid > yCorner[1])
                 {
@@ -310,7 +310,7 @@ namespace MyMining
             do
             {
                 xGrid = xGrid + stepX;
-                if (xGrid >= xCorner[4]) { break; }
+                if (stepX <= 0 || xGrid >= xCorner[4]) { break; }
                 if (xGrid > xCorner[1])
                 {
                     strText = string.Format("{0}", xGrid);
