@@ -112,6 +112,7 @@ namespace MyProfile
 			jy = iy + iyPixel + 6 * isize;
 			RotTextPrevPrint(e, s, jx, jy, isize, 270, aBrush, 0);
 			dist = gap_line * step_line;
+			Pen tickPen = new Pen(Color.Black, 3);
 			// Ticks start from -10000000 and advance in whole steps, so with a step of 100 they
 			// land on multiples of 100. For yCorner[1] 5230 and yCorner[2] 5530 the loop draws
 			// 5300, 5400 and 5500 and stops at 5600; values equal to a corner are skipped.
@@ -119,7 +120,7 @@ namespace MyProfile
 			do
 			{
 				dist1 += dist;
-				if (dist1 >= yCorner[2]) { break;}
+				if (dist <= 0 || dist1 >= yCorner[2]) { break;}
 				if (dist1 > yCorner[1])
 				{
 					s = string.Format("{0}", dist1);
@@ -135,7 +136,7 @@ namespace MyProfile
 					ji = ky;
 					// Each tick is 10 pixels long, pointing inward from the left edge, with a
 					// mirrored label and tick at the right edge.
-					g.DrawLine(new Pen(Color.Black, 3), ix, ky, kx, ji);
+					g.DrawLine(tickPen, ix, ky, kx, ji);
 					jx = ix + ixPixel + isize / 2;
 					ky = iy + iyPixel - jy - isize;
 					g.DrawString(s, font, Brushes.Black, jx, ky);
@@ -143,7 +144,7 @@ namespace MyProfile
 					ky = iy + iyPixel - jy;
 					kx = ix + ixPixel - 10;
 					ji = ky;
-					g.DrawLine(new Pen(Color.Black, 3), jx, ky, kx, ji);
+					g.DrawLine(tickPen, jx, ky, kx, ji);
 				}
 			}
 			while (dist1 < yCorner[2]);
@@ -152,7 +153,7 @@ namespace MyProfile
 			do
 			{
 				x += dist;
-				if (x >= xCorner[4]) { break;}
+				if (dist <= 0 || x >= xCorner[4]) { break;}
 				if (x > xCorner[1])
 				{
 					s = string.Format("{0}", x);
@@ -167,7 +168,7 @@ namespace MyProfile
 					jy = iy + iyPixel;
 					ky = ix + ji;
 					kx = iy + iyPixel - 10;
-					g.DrawLine(new Pen(Color.Black, 3), jx, jy, ky, kx);
+					g.DrawLine(tickPen, jx, jy, ky, kx);
 					jx = ix + ji + isize / 4;
 					jy = iy;
 					RotTextPrevPrint(e, s, jx, jy, isize, 270, aBrush, 0);
@@ -175,13 +176,14 @@ namespace MyProfile
 					jy = iy;
 					ky = ix + ji;
 					kx = iy + 10;
-					g.DrawLine(new Pen(Color.Black, 3), jx, jy, ky, kx);
+					g.DrawLine(tickPen, jx, jy, ky, kx);
 				}
 			}
 			while (x < xCorner[4]);
 			s = "Scale 1 : " + string.Format("{0}", iScaleMap);
 			font = new Font("Arial", 12, FontStyle.Regular);
 			g.DrawString(s, font, Brushes.Black, 350, iy + iyPixel + 6 * isize);
+			tickPen.Dispose();
 			return;
 		}
 
