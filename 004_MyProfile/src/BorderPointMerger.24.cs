@@ -83,12 +83,13 @@ namespace MyProfile
 			openFileDialog.RestoreDirectory = true;
 			if(openFileDialog.ShowDialog() == DialogResult.OK)
 			{
-				if(openFileDialog.OpenFile() != null)
+				Stream fsPnt = openFileDialog.OpenFile();
+				if(fsPnt != null)
 				{
 	
 					Cursor.Current =  Cursors.WaitCursor;
 					fCurPnt = openFileDialog.FileName;
-					StreamReader srPnt = new StreamReader(fCurPnt);
+					StreamReader srPnt = new StreamReader(fsPnt);
 						
 					iLine = kk = 0;
 					// k is the index of the last stored point, so after three accepted lines k is
@@ -373,11 +374,33 @@ namespace MyProfile
 							{
 								if(stArray[3].IndexOf(".") > -1)       // value with dot delimiter
 								{
-									z1 = System.Convert.ToDouble(stArray[3]);
+									try
+									{
+										z1 = System.Convert.ToDouble(stArray[3]);
+									}
+									catch(System.FormatException fe)
+									{
+										nCount1 = nCount1 + 1;
+										errLines = errLines + System.Convert.ToString(iLine) + ",";
+										if(nCount1 <= 10)
+											continue;
+										else
+										{
+											iCond = -99;
+											break;
+										}
+									}
 								}
 								else
 								{
-									iter1 = System.Convert.ToInt32(stArray[3]);
+									try
+									{
+										iter1 = System.Convert.ToInt32(stArray[3]);
+									}
+									catch(System.FormatException fe)
+									{
+										iter1 = 0;
+									}
 								}
 							}
 							if(size > 3)
@@ -396,7 +419,14 @@ namespace MyProfile
 								}
 								else
 								{
-									iter1 = System.Convert.ToInt32(stArray[4]);
+									try
+									{
+										iter1 = System.Convert.ToInt32(stArray[4]);
+									}
+									catch(System.FormatException fe)
+									{
+										iter1 = 0;
+									}
 								}
 							}
 							if(size > 4)							 // nCode1, nCode2
@@ -416,8 +446,22 @@ namespace MyProfile
 								else
 								{
 									// In the unnamed layout, fields 4 and 5 hold the two codes.
-									iter1 = System.Convert.ToInt32(stArray[4]);
-									nInd = System.Convert.ToInt32(stArray[5]);
+									try
+									{
+										iter1 = System.Convert.ToInt32(stArray[4]);
+									}
+									catch(System.FormatException fe)
+									{
+										iter1 = 0;
+									}
+									try
+									{
+										nInd = System.Convert.ToInt32(stArray[5]);
+									}
+									catch(System.FormatException fe)
+									{
+										nInd = 0;
+									}
 								}
 							}
 						}  // kk = 99
@@ -430,6 +474,7 @@ namespace MyProfile
 						{
 							MessageBox.Show("Index array PointsInput");
 							iCond = -1;
+							srPnt.Close();
 							return;
 						}
 
@@ -441,6 +486,7 @@ namespace MyProfile
 						nCode1[k] = iter1;
 						nCode2[k] = nInd;
 					}
+					srPnt.Close();
 
 					// Even a single bad line stops the import here with iCond -1, after listing
 					// the bad line numbers. This also replaces a -99 set by the eleventh error.
