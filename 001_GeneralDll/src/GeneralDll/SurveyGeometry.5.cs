@@ -829,6 +829,8 @@ namespace GeneralDll
                             kGar1 = 20;
                             n1 = 0;
                             n2 = n;
+                            if (n2 > kLine1)
+                                n2 = kLine1;
                             for (int j1 = 0; j1 <= kLine1; j1++)
                             {
                                 for (int l1 = n1 + 1; l1 <= n2; l1++)
@@ -862,6 +864,8 @@ namespace GeneralDll
                             kIns = 4;
                             n1 = 0;
                             n2 = n;
+                            if (n2 > kLine1)
+                                n2 = kLine1;
                             for (int j1 = 0; j1 <= kLine1; j1++)
                             {
                                 for (int l1 = n1 + 1; l1 <= n2; l1++)
@@ -963,6 +967,8 @@ namespace GeneralDll
 
                                 n1 = 0;
                                 n2 = n;
+                                if (n2 > n0)
+                                    n2 = n0;
                                 for (int i = 1; i <= n0; i++)
                                 {
                                     for (int j1 = n1 + 1; j1 <= n2; j1++)
@@ -994,6 +1000,8 @@ namespace GeneralDll
 
                                 n1 = 0;
                                 n2 = n;
+                                if (n2 > n0)
+                                    n2 = n0;
                                 for (int j1 = 0; j1 <= n0; j1++)
                                 {
                                     for (int l1 = n1 + 1; l1 <= n2; l1++)
@@ -1027,6 +1035,8 @@ namespace GeneralDll
 
                                 n1 = 0;
                                 n2 = n;
+                                if (n2 > n0)
+                                    n2 = n0;
                                 for (int j1 = 0; j1 <= n0; j1++)
                                 {
                                     for (int l1 = n1 + 1; l1 <= n2; l1++)
@@ -1039,6 +1049,7 @@ namespace GeneralDll
                                         g.DrawLine(penLine, x01, y01, x11, y11);
                                     }
                                     n1 = n2 + nGap;
+                                    if (n1 > n0) break;
                                     x01 = Convert.ToInt32(xd[n1]);
                                     y01 = Convert.ToInt32(yd[n1]);
                                     g.FillRectangle(drawLine, x01 - 1, y01 - 1, 2, 2);
