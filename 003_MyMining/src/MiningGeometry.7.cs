@@ -441,9 +441,12 @@ namespace MyMining
 				}
 				format.LineAlignment = System.Drawing.StringAlignment.Center;
 				graphics.DrawString(tText, font, iColor, 0f, 0f, format);
+				format.Dispose();
 			}
 			graphics.RotateTransform((float)(-angle));
 			graphics.TranslateTransform((float)(-location.X), (float)(-location.Y));
+			font.Dispose();
+			pen.Dispose();
 		}
 
 		public static double GradianToRadian(double gra)
