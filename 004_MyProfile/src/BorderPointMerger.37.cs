@@ -44,7 +44,7 @@ partial class BorderPointMerger
 	            //***********************************************************
 	            if(kPol == 0)
 	            {
-	                graph.DrawString(tt,new Font("Bold",sFont),brush,xg-nd,yg-sFont);
+	                using(Font fnt = new Font("Bold",sFont)) graph.DrawString(tt,fnt,brush,xg-nd,yg-sFont);
 	                continue;
 	            }
 	            if(kPol > 0)
@@ -843,6 +843,7 @@ partial class BorderPointMerger
 	        strFormat.FormatFlags = StringFormatFlags.DirectionVertical;
 	        v_graph.DrawString(tText,xfont,dBrush,ix,iy,strFormat);
 	        xfont.Dispose();
+	        strFormat.Dispose();
 	    }
 	    //************************************************************
 		public static void GetCentre(int k,ref double[] x,ref double[] y,double rad,out double xrad,
