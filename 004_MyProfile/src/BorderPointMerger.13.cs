@@ -252,6 +252,7 @@ namespace MyProfile
       Pen pGreen = new Pen(Color.LightBlue);
       pGreen.Width=1;  
       Line.DrawLines(pGreen, points);
+      pGreen.Dispose();
 
      }  //  DrawSelLine
 
@@ -395,9 +396,13 @@ namespace MyProfile
 	    sf.LineAlignment = StringAlignment.Center;
 	    if( iFont ==1)Line1.DrawString(tText, myFont1, fBrush, 0, 0, sf);
 	    if( iFont ==2)Line1.DrawString(tText, myFont2, fBrush, 0, 0, sf);
+	    sf.Dispose();
 	      }
     Line1.RotateTransform(-angle);
     Line1.TranslateTransform( - startPoint.X, - startPoint.Y);
+    myFont1.Dispose();
+    myFont2.Dispose();
+    myPen3.Dispose();
     
     }    //  ContourText
 
