@@ -896,6 +896,7 @@ namespace MyProfile
             }
             SolidBrush brColor1 = new SolidBrush(Color.Black);
             SolidBrush brColor2 = new SolidBrush(Color.Blue);
+            Font labFont = new Font("Bold", iLetPix);
             sMap = 0.01 * iScaleMap;
             for (int i = 1; i <= 5; i++)
             {
@@ -915,10 +916,10 @@ namespace MyProfile
                     ixx0 = ix + ix0;
                     iyy0 = iy - iy0;
                     if (iColorPrint == 0)
-                        e.Graphics.DrawString(namePol[i], new Font("Bold", iLetPix), brColor1,
+                        e.Graphics.DrawString(namePol[i], labFont, brColor1,
                                                ixx0 + iLetPix / 2, iyy0 - iLetPix);
                     if (iColorPrint > 0)
-                        e.Graphics.DrawString(namePol[i], new Font("Bold", iLetPix), brColor2,
+                        e.Graphics.DrawString(namePol[i], labFont, brColor2,
                                                ixx0 + iLetPix / 2, iyy0 - iLetPix);
                     if (iParam != 3)
                     {
@@ -952,6 +953,7 @@ namespace MyProfile
                     } // for (iParam == 3)
                 }
             }
+            labFont.Dispose();
         }  /* Nodes_PrevPrint */
         /*     ==================================================================                      */
 #endregion
