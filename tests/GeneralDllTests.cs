@@ -755,6 +755,32 @@ public class GeneralDllTests
     }
 
     [Fact]
+    public void PointFile_UnnamedLinesWithWordCodeAndBadZ()
+    {
+        const int N = 20;
+        string[] nm = new string[N], nh = new string[N];
+        double[] x = new double[N], y = new double[N], z = new double[N], xh = new double[N], yh = new double[N], zh = new double[N];
+        int[] c1 = new int[N], c2 = new int[N];
+        int kp = 0, ki = 0, kh = 0, ic = 0;
+        // unnamed lines: a code that is a word reads as 0, as in the named layout
+        string txt = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "g001b_word_" + Guid.NewGuid().ToString("N") + ".txt");
+        System.IO.File.WriteAllText(txt, "100.0 200.0 5 abc\n110.0 210.0 1.5 x2\n120.0 220.0 k7\n");
+        OpenFileDuring(txt, () => SurveyGeometry.PointsInput(out kp, out ki, nm, x, y, z, c1, c2, out kh, nh, xh, yh, zh,
+            out _, out _, out _, out _, out _, out _, out ic));
+        Assert.Equal(0, ic); Assert.Equal(2, kp);
+        Assert.Equal(new[] { "1", "2", "3" }, nm.Take(3));
+        Assert.Equal(new[] { 0, 1.5, 0 }, z.Take(3));
+        Assert.Equal(new[] { 5, 0, 0 }, c1.Take(3)); Assert.Equal(new[] { 0, 0, 0 }, c2.Take(3));
+        // a z with a decimal point that is no number rejects the file, with a warning
+        System.IO.File.WriteAllText(txt, "100.0 200.0 1.5\n110.0 210.0 1.2.3\n");
+        int boxes = 0;
+        OpenFileDuring(txt, () => boxes = CloseDialogsDuring(() => SurveyGeometry.PointsInput(out kp, out ki, nm, x, y, z, c1, c2,
+            out kh, nh, xh, yh, zh, out _, out _, out _, out _, out _, out _, out ic)));
+        System.IO.File.Delete(txt);
+        Assert.Equal(1, boxes); Assert.Equal(-1, ic); Assert.Equal(-1, kp);
+    }
+
+    [Fact]
     public void CadastreTopology_PolylineAndArcKeepTheirVerticesWhenCut()
     {
         const int N = 100;
