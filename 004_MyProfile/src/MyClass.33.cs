@@ -884,6 +884,7 @@ namespace MyProfile
 				catch (Exception e)
 				{
 					Console.WriteLine("The Read operation failed as expected.");
+					kHeight = 0;
 				}
 				finally
 				{
@@ -1042,6 +1043,7 @@ namespace MyProfile
 				catch (Exception e)
 				{
 					Console.WriteLine("The Read operation failed as expected.");
+					kPoly = 0;
 				}
 				finally
 				{
