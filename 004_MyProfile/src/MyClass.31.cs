@@ -472,7 +472,7 @@ namespace MyProfile
 	       }
 	      }
 		catch (Exception) {
-     	  Console.WriteLine("The Read operation failed as expected.");}
+     	  kLineTopo = 0; Console.WriteLine("The Read operation failed as expected.");}
         finally {r.Close();fs.Close();}	
 	 }
 
