@@ -899,6 +899,8 @@ namespace MyProfile
 				catch (Exception)
 				{
 					Console.WriteLine("The Read operation failed as expected.");
+					kPntPlus = -1;
+					kPntInput = -1;
 				}
 				finally
 				{
