@@ -545,6 +545,7 @@ namespace MyProfile
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kLineInput = 0;
                 }
                 finally
                 {
