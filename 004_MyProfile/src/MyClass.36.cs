@@ -1056,6 +1056,7 @@ namespace MyProfile
                     catch (Exception)
                     {
                         Console.WriteLine("The Read operation failed as expected.");
+                        kPolyFinal = 0;
                     }
                 }
                 finally
