@@ -853,6 +853,7 @@ public partial class MyClass
                {
                    System.Console.WriteLine(
                             "The Read operation failed as expected.");
+                   kp=kl=0;
                }
                finally
                {
