@@ -167,9 +167,10 @@ fsz2.Close();
 					        if(ipr != i)
 							{
 						        istate = BorderPointMerger.in_out(kk, ref xa, ref ya, FinalLabelX[i], FinalLabelY[i]);
-						        if(istate > 0)
+						        if(istate > 0 && Array.IndexOf(locInter, i, 1, kPr) < 0)
 						        {
 							        kPr = kPr + 1;
+							        if(kPr >= locInter.Length) Array.Resize(ref locInter, locInter.Length * 2);
 							        locInter[kPr] = i;
 							        }
 							}
