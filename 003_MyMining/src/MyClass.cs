@@ -67,6 +67,7 @@ namespace MyMining
 						pathSymbol = bnr.ReadString();
 					} catch (Exception e) {
 						Console.WriteLine("The Read operation failed as expected.");
+						continue;
 					} finally {
 						bnr.Close();
 						fst.Close();
@@ -99,6 +100,7 @@ namespace MyMining
 				comPath = bnr10.ReadString();
 			} catch (Exception e) {
 				Console.WriteLine("The Read operation failed as expected.");
+				return;
 			} finally {
 				bnr10.Close();
 				fst9.Close();
