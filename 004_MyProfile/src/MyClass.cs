@@ -46,6 +46,7 @@ namespace MyProfile
                         catch (Exception e)
                         {
                             Console.WriteLine("The Read operation failed as expected.");
+                            continue;
                         }
                     }
                     SymbolPointFile = pathSymbol + "brsymb.pnt";
@@ -80,6 +81,7 @@ namespace MyProfile
                 catch (Exception e)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    return;
                 }
             }
             fAllProj = comPath + "brall.dat";//список проектов
