@@ -386,6 +386,9 @@ namespace MyMining
 					}
 				} catch (Exception e) {
 					Console.WriteLine("The Read operation failed as expected.");
+					bnr41.Close(); fst40.Close();
+					File.Delete(fsymbPoly2);
+					throw;
 				} finally {
 					bnr.Close();
 					fst.Close();
@@ -476,6 +479,9 @@ namespace MyMining
 					}
 				} catch (Exception e) {
 					Console.WriteLine("The Read operation failed as expected.");
+					bnr43.Close(); fst42.Close();
+					File.Delete(fsymbLine2);
+					throw;
 				} finally {
 					bnr.Close();
 					fst.Close();
