@@ -426,6 +426,9 @@ namespace MyProfile
     					}
     					catch (Exception e) {
     			   			Console.WriteLine("The Read operation failed as expected.");
+    			   			bwr.Close(); swr.Close();
+    			   			File.Delete(fsymbPoly2);
+    			   			throw;
     			   		}
     					finally {
     						br.Close();
@@ -516,6 +519,9 @@ namespace MyProfile
     					}
     					catch (Exception e) {
     			   			Console.WriteLine("The Read operation failed as expected.");
+    			   			bwr.Close(); swr.Close();
+    			   			File.Delete(fsymbLine2);
+    			   			throw;
     			   		}
     					finally {
     						br.Close();
