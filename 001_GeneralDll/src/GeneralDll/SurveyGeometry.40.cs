@@ -26,6 +26,7 @@ namespace GeneralDll
 			System.Drawing.Font font = new System.Drawing.Font("Arial", (float)hText, System.Drawing.FontStyle.Bold);
 			System.Drawing.SolidBrush brush = brColor[mColor];
 			graphics.DrawString(sText, font, brush, (float)ixh, (float)iyh);
+			font.Dispose();
 		}
 
     }
