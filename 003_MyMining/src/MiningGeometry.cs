@@ -968,8 +968,7 @@ namespace MyMining
 				if(ixSqu[i]>ix){ix=ixSqu[i];}
 				if(iySqu[i]>iy){iy=iySqu[i];}
 			}
-			SolidBrush brW=new SolidBrush(Color.White);
-			g.FillRectangle(brW,ixh-1,iyh-1,ix+1,iy+1);
+			g.FillRectangle(Brushes.White,ixh-1,iyh-1,ix+1,iy+1);
 
 			int icolour;
 			for(int i=1; i<=kPixel; i++)
