@@ -1192,8 +1192,7 @@ namespace MyProfile
                 if (iySqu[k] > hei)
                     hei = iySqu[k];
             }
-            SolidBrush brWr = new SolidBrush(Color.White);
-            g.FillRectangle(brWr, ixh - 1, iyh - 1, wid + 1, hei + 1);
+            g.FillRectangle(Brushes.White, ixh - 1, iyh - 1, wid + 1, hei + 1);
 
             for (k = 1; k <= kPixel; k++)
             {
