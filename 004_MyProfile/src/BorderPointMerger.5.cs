@@ -1394,7 +1394,7 @@ namespace MyProfile
 
                                 if (iBlack == 0)
                                 {
-                                    System.Drawing.SolidBrush brCarSkSp = new SolidBrush(Color.Black);
+                                    System.Drawing.SolidBrush brCarSkSp = brBlack;
                                     e.Graphics.FillRectangle(brCarSkSp, jp, jm, 1, 1);
                                 }
                             }
