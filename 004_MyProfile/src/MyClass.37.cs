@@ -691,7 +691,7 @@ public partial class MyClass
                               }
                               if(iBlack == 0)
                               { 
-                                       SolidBrush black = new SolidBrush(Color.Black);
+                                       SolidBrush black = brText;
                   		               e.Graphics.FillRectangle(black, k1, j1, 1, 1);
                   		     }
                        }
