@@ -219,12 +219,14 @@ public partial class MyClass
            {
                   SolidBrush tBr5 = new SolidBrush(Color.White);
                   gContour.FillPolygon(tBr5,pLine);
+                  tBr5.Dispose();
            }
 
                if(nBack == 1 && iColorPrint == 0)
                {    
                    SolidBrush tBr1 = new SolidBrush(Color.Black);
                    gContour.FillPolygon(tBr1,pLine);
+                   tBr1.Dispose();
                }
 
                if(nBack > 0 && nBack < 10 && iColorPrint > 0)
