@@ -993,6 +993,7 @@ public partial class MyClass
 		                                            szOne,xch, hItem);
                            gContour.DrawString(Text2, fitem2, 
 		                                            xbr,xch, hItem);
+                           fitem2.Dispose();
                       }
                  }
                }
@@ -1004,6 +1005,8 @@ public partial class MyClass
            ay.Close();  
            ry.Close(); 
          }
+       fitem.Dispose();
+       szOne.Dispose();
    }
    
    public void KeepPointFin()
