@@ -191,6 +191,20 @@ public class CadastreTests
     }
 
     [Fact]
+    public void Job3_HeightSorting_ACutShortFileIsLeftAsItIs()
+    {
+        var m = Temp();
+        Write(m.fileHeight, bw =>
+        {
+            bw.Write(4);
+            for (int i = 0; i < 3; i++) { bw.Write("H" + i); bw.Write(0.0); bw.Write(10.0 * (3 - i)); bw.Write(1.0 + i); }
+        });
+        byte[] before = File.ReadAllBytes(m.fileHeight);
+        m.HeightSorting();
+        Assert.Equal(before, File.ReadAllBytes(m.fileHeight));
+    }
+
+    [Fact]
     public void Job4_Tin_FromHeightPoints_KeptAndReadBack()
     {
         var win = new Cadastre();
