@@ -264,6 +264,37 @@ public class CadastreTests
     }
 
     [Fact]
+    public void Job5_Block_TwoPicksInAParcelWithSixtyInside()
+    {
+        var win = new Cadastre();
+        win.NewProject("Block60");
+        var status = (StatusBarPanel)Field(win, "panel1");
+        var m = win.mySub;
+        int k = 0;
+        Square(m, 1, "A", 0, 0, 100, ref k);
+        for (int i = 0; i < 60; i++)
+            Square(m, i + 2, "S" + i, 5 + i % 10 * 9, 5 + i / 10 * 9, 3, ref k);
+        m.kPoly = 61;
+        m.KeepPoly();
+        Call(win, "DataLoad");
+        // two left clicks in A near its label, a right click ends
+        Call(win, "Block_Click", null, EventArgs.Empty);
+        foreach (var p in new[] { new[] { 50.0, 50.0 }, new[] { 49.0, 49.0 } })
+        {
+            int xw, yw;
+            CadastreFileStore.XYtoWIN(p[0], p[1], (double)Field(win, "scaleToWin"), (double)Field(win, "xBegX"), (double)Field(win, "yBegY"),
+                (int)Field(win, "xBegWin"), (int)Field(win, "yBegWin"), out xw, out yw);
+            Call(win, "panel7_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, xw, yw, 0));
+        }
+        Call(win, "panel7_MouseDown", null, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+        Assert.EndsWith(", 60 inside", status.Text);
+        m.LoadKeepPoly(3, m.fpolyInter);
+        Assert.Equal(60, m.kPoly);
+        Assert.Equal(new[] { "S0", "S59" }, new[] { m.namePolyFin[1], m.namePolyFin[60] });
+        win.DeleteProject();
+    }
+
+    [Fact]
     public void Job6_PrintSheet_FillsParcelAndDrawsPoint()
     {
         var m = Temp();
