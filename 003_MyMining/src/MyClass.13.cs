@@ -404,6 +404,26 @@ namespace MyMining
                         try
                         {
                             kCamera = Convert.ToInt32(br1.ReadString());
+                            if (kCamera >= fcam1.Length)
+                            {
+                                Array.Resize(ref fcam1, kCamera + 1); Array.Resize(ref fcam2, kCamera + 1);
+                                Array.Resize(ref fcam3, kCamera + 1); Array.Resize(ref fmark1, kCamera + 1);
+                                Array.Resize(ref fmark2, kCamera + 1);
+                            }
+                            if (kCamera >= fmark3.Length)
+                            {
+                                Array.Resize(ref fmark3, kCamera + 1); Array.Resize(ref fmark4, kCamera + 1);
+                            }
+                            if (kCamera >= numCam.Length)
+                            {
+                                Array.Resize(ref numCam, kCamera + 1);
+                                Array.Resize(ref nameCam, kCamera + 1);
+                                Array.Resize(ref CameraFocalLength, kCamera + 1);
+                                Array.Resize(ref CameraPrincipalX, kCamera + 1);
+                                Array.Resize(ref CameraPrincipalY, kCamera + 1);
+                                Array.Resize(ref markCam, kCamera + 1);
+                                Array.Resize(ref CameraDistortionCounts, kCamera + 1);
+                            }
                             for (i = 1; i <= kCamera; i++)
                             {
 
@@ -878,6 +898,26 @@ namespace MyMining
                         try
                         {
                             kCamera = Convert.ToInt32(br1.ReadString());
+                            if (kCamera >= fcam1.Length)
+                            {
+                                Array.Resize(ref fcam1, kCamera + 1); Array.Resize(ref fcam2, kCamera + 1);
+                                Array.Resize(ref fcam3, kCamera + 1); Array.Resize(ref fmark1, kCamera + 1);
+                                Array.Resize(ref fmark2, kCamera + 1);
+                            }
+                            if (kCamera >= fmark3.Length)
+                            {
+                                Array.Resize(ref fmark3, kCamera + 1); Array.Resize(ref fmark4, kCamera + 1);
+                            }
+                            if (kCamera >= numCam.Length)
+                            {
+                                Array.Resize(ref numCam, kCamera + 1);
+                                Array.Resize(ref nameCam, kCamera + 1);
+                                Array.Resize(ref CameraFocalLength, kCamera + 1);
+                                Array.Resize(ref CameraPrincipalX, kCamera + 1);
+                                Array.Resize(ref CameraPrincipalY, kCamera + 1);
+                                Array.Resize(ref markCam, kCamera + 1);
+                                Array.Resize(ref CameraDistortionCounts, kCamera + 1);
+                            }
                             for (i = 1; i <= kCamera; i++)
                             {
 
