@@ -1388,4 +1388,44 @@ public class MiningTests
         }
         finally { Directory.Delete(dir, true); }
     }
+
+    // ---- issue 28, MyClass.2-11 (traverse, photogrammetry) ----
+
+    // closes every message box from a timer while the call runs; returns how many
+    static int CloseMessageBoxes(Action act)
+    {
+        int closed = 0;
+        var t = new System.Windows.Forms.Timer { Interval = 300 };
+        t.Tick += (s, e) =>
+        {
+            var forms = System.Windows.Forms.Application.OpenForms;
+            for (int i = forms.Count - 1; i >= 0; i--)
+                if (forms[i].GetType().Name.Contains("MessageBox")) { forms[i].Close(); closed++; }
+        };
+        t.Start();
+        try { act(); } finally { t.Stop(); t.Dispose(); }
+        return closed;
+    }
+
+    [Fact]
+    public void Traverse_AllStationsKnown_IsComputed()
+    {
+        // both stations, A and C, are control points; P1 is seen from both (it is at 1000, 1100)
+        MainMining w = null;
+        string dir = null;
+        int boxes = CloseMessageBoxes(() => w = TraverseWindow(out dir, new[] {
+            "A 1000.000 1000.000 100.000", "B 1100.000 1000.000 100.000", "C 1100.000 1100.000 100.000",
+            "A 1.5", "B L 100.000 0.0000 0.0000 1.5", "B R 100.000 180.0000 180.0000 1.5",
+            "P1 L 100.000 90.0000 0.0000 1.5", "P1 R 100.000 270.0000 180.0000 1.5",
+            "C 1.5", "B L 100.000 270.0000 0.0000 1.5", "B R 100.000 90.0000 180.0000 1.5",
+            "P1 L 100.000 180.0000 0.0000 1.5", "P1 R 100.000 0.0000 180.0000 1.5" }));
+        try
+        {
+            Assert.Equal(0, boxes);
+            var p = TraversePoints(w);
+            Assert.Equal(1000.0, p["P1"][0], 3);
+            Assert.Equal(1100.0, p["P1"][1], 3);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
 }
