@@ -1428,4 +1428,30 @@ public class MiningTests
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }
+
+    [Fact]
+    public void Photogrammetry_BackComputation_OfAOneModelStrip_ResectsBothPhotos()
+    {
+        // the strip is the one model 2-3: StereoToMono dropped its right photo (3) with its points
+        WithProject("947", main =>
+        {
+            MyClass m = main.myMin;
+            WriteStereoData(m.minPath);
+            ClickWithFile(main, "StereoInput_Click", m.minPath + "/model23.txt");
+            ClickWithFile(main, "Control_Click", m.minPath + "/control.txt");
+            foreach (var step in new[] { "Interior_Click", "Relative_Click", "Models_Click", "Block_Click", "Back_Click" }) Click(main, step);
+            // brorient.dat: both photos of the model 2-3, each with its own angles
+            using (var br = new BinaryReader(File.OpenRead(m.fbaseOrient)))
+            {
+                Assert.Equal(2, br.ReadInt32());
+                for (int i = 1; i <= 2; i++)
+                {
+                    Assert.Equal(i + 1, br.ReadInt32());
+                    for (int k = 0; k < 6; k++) br.ReadDouble();
+                    for (int k = 0; k < 3; k++) Assert.Equal(PhotoAngles[i][k], br.ReadDouble(), 3);
+                    br.ReadInt32(); br.ReadDouble(); br.ReadDouble();
+                }
+            }
+        });
+    }
 }
