@@ -1454,4 +1454,37 @@ public class MiningTests
             }
         });
     }
+
+    [Fact]
+    public void Traverse_WithALoopOfStationsWithoutControl_Ends()
+    {
+        // the traverse A-P1-C of the control points A, B, C and apart from it the loop of stations Q1-Q2-Q3, which no
+        // known point ties: LineTopology followed the loop round for ever; a watchdog stops the test after 30 s
+        var ci = System.Globalization.CultureInfo.InvariantCulture;
+        Func<string, double, double, string[]> pair = (n, d, h) => new[] {
+            n + " L " + d.ToString("F3", ci) + " " + h.ToString("F4", ci) + " 0.0000 1.5",
+            n + " R " + d.ToString("F3", ci) + " " + ((h + 180) % 360).ToString("F4", ci) + " 180.0000 1.5" };
+        var field = new System.Collections.Generic.List<string> {
+            "A 1000.000 1000.000 100.000", "B 1100.000 1000.000 100.000", "C 1100.000 1100.000 100.000" };
+        field.Add("A 1.5"); field.AddRange(pair("B", 100, 0)); field.AddRange(pair("P1", 100, 90));
+        field.Add("P1 1.5"); field.AddRange(pair("A", 100, 270)); field.AddRange(pair("C", 100, 0));
+        field.Add("C 1.5"); field.AddRange(pair("P1", 100, 180)); field.AddRange(pair("B", 100, 270));
+        field.Add("Q1 1.5"); field.AddRange(pair("Q3", 100, 270)); field.AddRange(pair("Q2", 100, 0));
+        field.Add("Q2 1.5"); field.AddRange(pair("Q1", 100, 180)); field.AddRange(pair("Q3", 141.421, 225));
+        field.Add("Q3 1.5"); field.AddRange(pair("Q2", 141.421, 45)); field.AddRange(pair("Q1", 100, 90));
+        var test = System.Threading.Thread.CurrentThread;
+        using (var watchdog = new System.Threading.Timer(_ => test.Abort(), null, 30000, System.Threading.Timeout.Infinite))
+        {
+            MainMining w = null;
+            string dir = null;
+            CloseMessageBoxes(() => w = TraverseWindow(out dir, field.ToArray()));
+            try
+            {
+                var p = TraversePoints(w);
+                Assert.Equal(1000.0, p["P1"][0], 3);
+                Assert.Equal(1100.0, p["P1"][1], 3);
+            }
+            finally { w.Dispose(); Directory.Delete(dir, true); }
+        }
+    }
 }
