@@ -258,7 +258,7 @@ namespace MyMining {
                         if (kpp > 2) AdditionalCount = kpp; // отрезать часть линии до точки первого пересечения с геологическими объектами
                     }
                     sTmp = "";
-                    for (int k0 = 1; k0 <= AdditionalCount; k0++) sTmp = sTmp + nameDop[k0];
+                    for (int k0 = 1; k0 <= AdditionalCount; k0++) sTmp = sTmp + nameDop[k0].Length + ":" + nameDop[k0];
                     kpp = 0;
                     if (kLN > 0) {
                         for (int k2 = 1; k2 <= kLN; k2++) if (namePnt[k2] == sTmp) { kpp = kpp + 1; break; } // точка уже есть
