@@ -1487,4 +1487,49 @@ public class MiningTests
             finally { w.Dispose(); Directory.Delete(dir, true); }
         }
     }
+
+    [Fact]
+    public void Photogrammetry_RelativeOrientation_WithTheCameraTenthInTheStore()
+    {
+        // the store holds nine other cameras (focus 150) before the strip's camera 0 (focus 100): the ten-element
+        // camera arrays overflowed at it, the error was swallowed and the model was oriented without its focus
+        string dir = Path.Combine(Path.GetTempPath(), "mf" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass { minPath = dir, aeroStrip = dir + "/strip.fot", fileAero = dir + "/measure.mea",
+                fstoreCam = dir + "/brcamera.dat", frelOrient = dir + "/forient.rel", fileAdd = dir + "/bradd.dat" };
+            using (var bw = new BinaryWriter(File.Create(m.fstoreCam)))
+            {
+                bw.Write("10");
+                for (int c = 1; c <= 9; c++) foreach (var v in new[] { c.ToString(), "Other", "150.0", "0.0", "0.0", "0", "0" }) bw.Write(v);
+                foreach (var v in new[] { "0", "Camera", "100.0", "0.0", "0.0", "0", "0" }) bw.Write(v);
+            }
+            using (var bw = new BinaryWriter(File.Create(m.aeroStrip))) { bw.Write(1); bw.Write(1); bw.Write(0L); }
+            // photos 1 and 2, 600 m apart, 1000 m above a 8 x 3 grid
+            double[][] o = { new[] { 0.0, 0, 0 }, new[] { 600.0, 0, 0 } };
+            double[][] a = { new[] { 0.01, 0, 0.02 }, new[] { -0.015, 0.01, 0.01 } };
+            using (var bw = new BinaryWriter(File.Create(m.fileAero)))
+            {
+                bw.Write(10002L); bw.Write(1); bw.Write(2); bw.Write(0); bw.Write(24);
+                for (int ix = 0; ix <= 7; ix++)
+                    for (int iy = -1; iy <= 1; iy++)
+                    {
+                        double[] p = { 100.0 * ix, 250.0 * iy, -1000 + 10 * Math.Sin(ix + iy) };
+                        Image(o[0], a[0], p, 100, out double xl, out double yl);
+                        Image(o[1], a[1], p, 100, out double xr, out double yr);
+                        bw.Write("g" + ix + "_" + iy); bw.Write(xl); bw.Write(yl); bw.Write(xr); bw.Write(yr);
+                    }
+            }
+            m.RelOrient(out int iCond);
+            using (var br = new BinaryReader(File.OpenRead(m.frelOrient)))
+            {
+                Assert.Equal(10002L, br.ReadInt64());
+                br.ReadInt32(); br.ReadInt32();
+                double[] truth = { 0.01, 0.02, -0.015, 0.01, 0.01 };
+                for (int i = 0; i < 5; i++) Assert.Equal(truth[i], br.ReadDouble(), 6);
+            }
+        }
+        finally { Directory.Delete(dir, true); }
+    }
 }
