@@ -830,9 +830,12 @@ if (iParam == 2)
               br.Close();
               fp.Close();
               }
-      dx = dx / nXY;
-      dy = dy / nXY;
-      dz = dz / nZ; 
+      if (nXY > 0)
+        {
+         dx = dx / nXY;
+         dy = dy / nXY;
+        }
+      if (nZ > 0) dz = dz / nZ; 
      }
    kControl = n2;
   }  
