@@ -600,6 +600,74 @@ public class MiningTests
         Assert.Equal(0, k);
     }
 
+    // Models and strips, a common point of two models measured with a gross error in the second: the join tags it
+    // (its name with the model's suffix) in the models' file coord.fot and gives the strip file its plain name back
+    [Fact]
+    public void Photogrammetry_ModelsJoin_TagsTheCommonPointWithAGrossError_StripKeepsItsName()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mj" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass();
+            m.aeroStrip = dir + "/strip.fot"; m.fileAero = dir + "/measure.mea"; m.fstoreCam = dir + "/brcamera.dat";
+            m.frelOrient = dir + "/forient.rel"; m.aeroBlock = dir + "/block.geo"; m.fotoAero = dir + "/coord.fot";
+            m.fotoStrip = dir + "/fstrip.fot"; m.fileAdd = dir + "/bradd.dat";
+            using (var bw = new BinaryWriter(File.Create(m.fstoreCam)))
+                foreach (var s in new[] { "1", "0", "Camera", "100.0", "0.0", "0.0", "0", "0" }) bw.Write(s);
+            using (var bw = new BinaryWriter(File.Create(m.aeroStrip))) { bw.Write(1); bw.Write(2); bw.Write(0L); }
+            // photos 1, 2, 3 600 m apart, 1000 m above a 13 x 3 grid; in the model 2-3 the point g6_0 has 0.5 mm
+            // of x-parallax too much (some 8 m in height)
+            double[][] o = { new[] { 0.0, 0, 0 }, new[] { 600.0, 0, 0 }, new[] { 1200.0, 0, 0 } };
+            double[][] a = { new[] { 0.01, 0, 0.02 }, new[] { -0.015, 0.01, 0.01 }, new[] { 0.005, -0.012, -0.015 } };
+            using (var bw = new BinaryWriter(File.Create(m.fileAero)))
+                for (int mod = 0; mod < 2; mod++)
+                {
+                    bw.Write((mod + 1) * 10000L + mod + 2); bw.Write(mod + 1); bw.Write(mod + 2); bw.Write(0); bw.Write(24);
+                    for (int ix = 5 * mod; ix <= 7 + 5 * mod; ix++)
+                        for (int iy = -1; iy <= 1; iy++)
+                        {
+                            double[] p = { 100.0 * ix, 250.0 * iy, -1000 + 10 * Math.Sin(ix + iy) };
+                            Image(o[mod], a[mod], p, 100, out double xl, out double yl);
+                            Image(o[mod + 1], a[mod + 1], p, 100, out double xr, out double yr);
+                            if (mod == 1 && ix == 6 && iy == 0) xr -= 0.5;
+                            bw.Write("g" + ix + "_" + iy); bw.Write(xl); bw.Write(yl); bw.Write(xr); bw.Write(yr);
+                        }
+                }
+            m.RelOrient(out int iCond);
+            m.ModelPhoto(out iCond);
+            m.ModelsJoin(out iCond);
+            Assert.Equal(0, iCond);
+            var tagged = new System.Collections.Generic.List<string>();
+            using (var br = new BinaryReader(File.OpenRead(m.fotoAero)))
+                for (int mod = 0; mod < 2; mod++)
+                {
+                    br.ReadInt32(); br.ReadInt64();
+                    int k = br.ReadInt32();
+                    br.ReadDouble(); br.ReadDouble(); br.ReadDouble();
+                    for (int i = 0; i < k; i++)
+                    {
+                        string name = br.ReadString();
+                        if (name.Length > 5) tagged.Add(name);
+                        br.ReadDouble(); br.ReadDouble(); br.ReadDouble();
+                    }
+                }
+            Assert.Contains("g6_02_g6_0", tagged);
+            using (var br = new BinaryReader(File.OpenRead(m.fotoStrip)))
+            {
+                Assert.Equal(1, br.ReadInt32());
+                br.ReadInt32(); br.ReadInt32(); br.ReadInt32();
+                int n = br.ReadInt32();
+                for (int i = 0; i < n; i++)
+                {
+                    Assert.Matches(@"^(g\d+_-?\d|-\d)$", br.ReadString());
+                    br.ReadDouble(); br.ReadDouble(); br.ReadDouble();
+                }
+            }
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
     [Fact]
     public void PatternEditor_RectangleOnA5x5GridGivesItsBorderPixels()
     {
