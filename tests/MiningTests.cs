@@ -668,6 +668,32 @@ public class MiningTests
         finally { Directory.Delete(dir, true); }
     }
 
+    // Block to control on a control of plan points only ("name x y"): the mean height difference is 0, not NaN
+    [Fact]
+    public void Photogrammetry_BlockToControl_PlanControlOnly_MeanDifferencesAreNumbers()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "ml" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass();
+            m.difControl = dir + "/difcontr.dif";
+            using (var bw = new BinaryWriter(File.Create(m.difControl)))
+            {
+                bw.Write(2);
+                bw.Write("c1"); bw.Write(0.02); bw.Write(-0.04); bw.Write(0.0);
+                bw.Write("c2"); bw.Write(-0.04); bw.Write(0.02); bw.Write(0.0);
+            }
+            m.LoadControl(2, out int kControl, new string[10], new double[10], new double[10], new double[10],
+                out double dx, out double dy, out double dz);
+            Assert.Equal(2, kControl);
+            Assert.Equal(0.03, dx, 6);
+            Assert.Equal(0.03, dy, 6);
+            Assert.Equal(0.0, dz);
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
     [Fact]
     public void PatternEditor_RectangleOnA5x5GridGivesItsBorderPixels()
     {
