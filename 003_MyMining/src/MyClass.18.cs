@@ -175,6 +175,8 @@ namespace MyMining
                 FileStream streamBorder = new FileStream(fCurBorder, FileMode.Open, FileAccess.Read);
                 BinaryReader rdrBorder = new BinaryReader(streamBorder);
             
+                try
+                {
                 kBordOper = rdrBorder.ReadInt32();
 
                  for (int k = 0; k <= kBordOper; k++)
@@ -182,8 +184,12 @@ namespace MyMining
                          xBordOper[k] = rdrBorder.ReadDouble();
                          yBordOper[k] = rdrBorder.ReadDouble();
                   }
+                }
+                finally
+                {
                  rdrBorder.Close();
                  streamBorder.Close();
+                }
 
            }
         
