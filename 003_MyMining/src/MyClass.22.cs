@@ -451,6 +451,9 @@ namespace MyMining
         g.DrawRectangle(drawPen, Xtp-1, Ytp-j/2,idx, idy);
         
    }
+        drawFont.Dispose();
+        drawBrush.Dispose();
+        drawPen.Dispose();
     return;
       }//SymbLineDraw
 
@@ -531,6 +534,9 @@ namespace MyMining
           drawPen1.Dispose();
         }
 
+        drawFont.Dispose();
+        drawBrush.Dispose();
+        drawPen.Dispose();
     return;
         }//SymbPolyDraw
 
