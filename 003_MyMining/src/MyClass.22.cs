@@ -58,6 +58,7 @@ namespace MyMining
           idx = 150;  idy = 2*hSymbLine;
           int Xco,Yco,jp;
           int KolInRow = 500/idx;
+          if(kSymbLine <= 0) return;
 
           jp = 0; Yco = -idy/2;
           do
@@ -88,6 +89,7 @@ namespace MyMining
           idx = 90;  idy = 2*hSymbLine;
           int Xco,Yco,jp;
           int KolInRow = 450/idx;
+          if(kSymbLine <= 0) return;
 
           jp = 0; Yco = -idy/2;
           do
@@ -118,6 +120,7 @@ namespace MyMining
           idx = 90;  idy = 2*hSymbLine;
           int Xco,Yco,jp;
           int KolInRow = 450/idx;
+          if(kSymbLine <= 0) return;
 
           jp = 0; Yco = -idy/2;
           do
