@@ -236,7 +236,7 @@ namespace MyProfile
             jtype = nBackCol[jp]; Xco = Xtp + 40; Yco = Ytp;
           if(jtype == 10)
             { SolidBrush brush0 = new SolidBrush(Color.White);
-                g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); }
+                g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); brush0.Dispose(); }
           if(jtype < 10)
              { SolidBrush brush0 = brColor[jtype];
                  g.FillRectangle( brush0, Xco, Yco, Xsize, nHei); }
@@ -271,8 +271,12 @@ namespace MyProfile
 				    }
 				}
 			}
+          drawPen1.Dispose();
         }
 
+        drawFont.Dispose();
+        drawBrush.Dispose();
+        drawPen.Dispose();
     return;
         }//SymbProfDraw
     }
