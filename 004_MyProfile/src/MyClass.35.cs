@@ -799,14 +799,18 @@ if(File.Exists(fileCont))
 {
 FileStream fs = new FileStream(fileCont, FileMode.Open, FileAccess.Read);
 BinaryReader br = new BinaryReader(fs);
+FileStream fsw = null;
+BinaryWriter bw = null;
+try
+{
 step = br.ReadDouble();
 kCaveiI = br.ReadInt32();
 if(File.Exists(fileAdd))
     {
     File.Delete(fileAdd);
     }
-FileStream fsw = new FileStream(fileAdd, FileMode.CreateNew);
-BinaryWriter bw = new BinaryWriter(fsw);
+fsw = new FileStream(fileAdd, FileMode.CreateNew);
+bw = new BinaryWriter(fsw);
 bw.Write(step);
 bw.Write(kCaveiI);
 cmax = 0.0;
@@ -842,9 +846,9 @@ for (int i = 1; i <= kCaveiI; i++)
 		xta[j] = br.ReadDouble();
 		yta[j] = br.ReadDouble();
 		}
-    stepp = Convert.ToInt32(cx/cmax + 1E-5);
+    stepp = cmax != 0.0 ? Convert.ToInt32(cx/cmax + 1E-5) : 0;
     xxc = cx - stepp*cmax;
-    if(Math.Abs(xxc) < 0.01)
+    if(cmax != 0.0 && Math.Abs(xxc) < 0.01)
 		{
 		BorderPointMerger.CoordInscr(nnar, xta, yta, out xc, out yc, out cy, out ic1, out ic2);
 		}
@@ -867,10 +871,16 @@ for (int i = 1; i <= kCaveiI; i++)
 		bw.Write(yta[j]);
 		}
     }
+}
+finally
+{
 br.Close();
 fs.Close();
-bw.Close();
-fsw.Close();
+if(bw != null)
+    bw.Close();
+if(fsw != null)
+    fsw.Close();
+}
 } 
 if(File.Exists(fileAdd))
     {
