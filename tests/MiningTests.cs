@@ -1626,4 +1626,86 @@ public class MiningTests
         }
         finally { Directory.Delete(dir, true); }
     }
+
+    // Contour files (ContoursInput layout): the step, the count, each contour as its label line, its label
+    // (height, angle, x, y), two ints and its points
+    static void WriteContours(string f, double step, params double[][] contours)
+    {
+        using (var bw = new BinaryWriter(File.Create(f)))
+        {
+            bw.Write(step); bw.Write(contours.Length);
+            foreach (var c in contours)
+            {
+                bw.Write(1); bw.Write(c[0]); bw.Write(c[1]); bw.Write(c[c.Length - 2]); bw.Write(c[c.Length - 1]);
+                bw.Write(10.0 + c[0]); bw.Write(0.5); bw.Write(77.0); bw.Write(88.0); bw.Write(0); bw.Write(0);
+                bw.Write(c.Length / 2 - 1); foreach (double v in c) bw.Write(v);
+            }
+        }
+    }
+
+    [Fact]
+    public void SplitContour_PickOnTheYAxisSplitsItsContour_TruncatedFileKept()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mw" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass { fileAdd = dir + "/bradd.dat" };
+            string fCont = dir + "/fhoriz.lin";
+            var xtd = new double[20]; var ytd = new double[20]; var xcn = new double[20]; var ycn = new double[20];
+            var xa = new double[20]; var ya = new double[20];
+            int kCont = 0, kSplit = 0;
+            double hSect = 0, xSplit, ySplit;
+            double[] sx = new double[10], sy = new double[10];
+            // a contour on x = 0 and one on x = 5: the pick (0, 2.1) splits the first at its point (0, 2)
+            WriteContours(fCont, 1.0, new double[] { 0, 0, 0, 1, 0, 2, 0, 3, 0, 4 }, new double[] { 5, 0, 5, 1, 5, 2, 5, 3, 5, 4 });
+            m.SplitContour(1, ref kCont, ref hSect, fCont, 0.0, 2.1, out xSplit, out ySplit, 0, 0, xtd, ytd, xcn, ycn, xa, ya,
+                ref kSplit, ref sx, ref sy);
+            Assert.Equal(0.0, xSplit); Assert.Equal(2.0, ySplit);
+            using (var br = new BinaryReader(File.OpenRead(fCont)))
+            {
+                Assert.Equal(1.0, br.ReadDouble()); Assert.Equal(3, br.ReadInt32());
+                var points = new string[3];
+                for (int c = 0; c < 3; c++)
+                {
+                    int n = br.ReadInt32();
+                    for (int i = 0; i <= n; i++) { br.ReadDouble(); br.ReadDouble(); }
+                    for (int i = 0; i < 4; i++) br.ReadDouble();
+                    br.ReadInt32(); br.ReadInt32();
+                    n = br.ReadInt32();
+                    for (int i = 0; i <= n; i++) points[c] += br.ReadDouble() + "," + br.ReadDouble() + " ";
+                }
+                Assert.Equal(new[] { "0,0 0,1 0,2 ", "0,2 0,3 0,4 ", "5,0 5,1 5,2 5,3 5,4 " }, points);
+                Assert.Equal(br.BaseStream.Length, br.BaseStream.Position);
+            }
+
+            // a contour file cut short: a pick leaves it as it was
+            WriteContours(fCont, 1.0, new double[] { 1, 0, 1, 1, 1, 2 }, new double[] { 5, 0, 5, 1, 5, 2, 5, 3, 5, 4 });
+            byte[] whole = File.ReadAllBytes(fCont);
+            byte[] cut = whole.Take(whole.Length - 20).ToArray();
+            File.WriteAllBytes(fCont, cut);
+            m.SplitContour(1, ref kCont, ref hSect, fCont, 1.0, 1.1, out xSplit, out ySplit, 0, 0, xtd, ytd, xcn, ycn, xa, ya,
+                ref kSplit, ref sx, ref sy);
+            Assert.Equal(cut, File.ReadAllBytes(fCont));
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
+    public void NewInscript_StepOutsideTheLabelledOnes_KeepsTheLabels()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mw" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass { fileAdd = dir + "/bradd.dat" };
+            // contours every 3 m (no thick contours for that step): each keeps its label
+            string fCont = dir + "/fcont.lin";
+            WriteContours(fCont, 3.0, new double[] { 0, 5, 1, 5, 2, 5, 3, 5 }, new double[] { 0, 6, 1, 6, 2, 6, 3, 6 });
+            byte[] before = File.ReadAllBytes(fCont);
+            m.NewInscript(fCont, new double[20], new double[20], new double[20], new double[20]);
+            Assert.Equal(before, File.ReadAllBytes(fCont));
+        }
+        finally { Directory.Delete(dir, true); }
+    }
 }
