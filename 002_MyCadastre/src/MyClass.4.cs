@@ -473,6 +473,7 @@ namespace MyCadastre
                 catch (Exception e)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kHeight = 0;
                 }
                 finally
                 {
@@ -516,6 +517,7 @@ namespace MyCadastre
                 catch (Exception e)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kTriang = 0;
                 }
                 finally
                 {
