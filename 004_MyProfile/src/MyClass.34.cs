@@ -472,6 +472,7 @@ namespace MyProfile
           catch (Exception e)
           {
             Console.WriteLine("The Read operation failed as expected.");
+            kItemCoord = 0;
           }
           finally
           {
@@ -919,6 +920,7 @@ namespace MyProfile
         catch (Exception e)
         {
           Console.WriteLine("The Read operation failed as expected.");
+          kHeight = 0;
         }
         finally
         {
