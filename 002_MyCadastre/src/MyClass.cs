@@ -729,6 +729,7 @@ namespace MyCadastre
                     catch(Exception) 
                     { 
                         Console.WriteLine("The Read operation failed as expected."); 
+                        kItemCoord = 0;
                     } 
 
                     finally 
