@@ -1692,6 +1692,26 @@ public class MiningTests
     }
 
     [Fact]
+    public void PointLoad_TruncatedPointsFile_LeavesTheHeightsFile()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mw" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            WriteSurvey(dir + "/p.pnt", dir + "/l.lin");
+            new MyClass().PointLoad(dir + "/p.pnt", dir + "/h.pnt");
+            byte[] heights = File.ReadAllBytes(dir + "/h.pnt");
+            // the points file cut in its third point: loading it again keeps the heights of the whole file
+            byte[] pnt = File.ReadAllBytes(dir + "/p.pnt");
+            File.WriteAllBytes(dir + "/p.pnt", pnt.Take(4 + 6 * 8 + 2 * 34 + 10).ToArray());
+            new MyClass().PointLoad(dir + "/p.pnt", dir + "/h.pnt");
+            Assert.True(File.Exists(dir + "/h.pnt"));
+            Assert.Equal(heights, File.ReadAllBytes(dir + "/h.pnt"));
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
+    [Fact]
     public void NewInscript_StepOutsideTheLabelledOnes_KeepsTheLabels()
     {
         string dir = Path.Combine(Path.GetTempPath(), "mw" + Guid.NewGuid().ToString("N"));
