@@ -1728,4 +1728,65 @@ public class MiningTests
         }
         finally { Directory.Delete(dir, true); }
     }
+
+    // Points input: a line "x y code" whose code is no number is a bad line (listed in the warning, nothing read),
+    // as a bad coordinate is; before, the FormatException ended the job
+    [Fact]
+    public void PointsInput_CodeThatIsNoNumber_RejectsTheFileWithAWarning()
+    {
+        var w = TempWindow(out string dir);
+        try
+        {
+            MyClass m = w.myMin;
+            m.finitPnt = dir + "/fInitPnt.pnt"; m.foperPnt = dir + "/foperate.pnt";
+            File.WriteAllLines(dir + "/pts.txt", new[] { "1000.0 2000.0 150.5", "1100.0 2000.0 X" });
+            int boxes = 0;
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                var forms = System.Windows.Forms.Application.OpenForms;
+                for (int i = forms.Count - 1; i >= 0; i--)
+                    if (forms[i].GetType().Name.Contains("MessageBox")) { forms[i].Close(); boxes++; }
+            };
+            timer.Start();
+            try { ClickWithFile(w, "PointsInput_Click", dir + "/pts.txt"); } finally { timer.Stop(); timer.Dispose(); }
+            Assert.Equal(1, boxes);
+            Assert.False(File.Exists(m.finitPnt));
+            // with a number for the code the file is read
+            File.WriteAllLines(dir + "/pts.txt", new[] { "1000.0 2000.0 150.5", "1100.0 2000.0 7" });
+            ClickWithFile(w, "PointsInput_Click", dir + "/pts.txt");
+            Assert.Equal(1, m.kPntPlus);
+            Assert.Equal(7, m.nCode1[1]);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
+
+    // Mining lines: the spacing of the vertices is the median of the distances from every line's vertices to the
+    // nearest other line (10, 30, 50 from each of these two lines), not the smallest from the first line only
+    [Fact]
+    public void MiningLines_VertexSpacing_IsTheMedianDistanceBetweenTheLines()
+    {
+        int[] k1 = { 0, 0, 3 }, k2 = { 0, 2, 5 };
+        double[] x = { 0, 0, 0, 10, 30, 50 }, y = { 0, 50, 100, 0, 50, 100 };
+        MiningGeometry.DistanceMining(2, new int[3], k1, k2, x, y, new double[6], out double sDist, new double[20]);
+        Assert.Equal(30.0, sDist, 6);
+    }
+
+    // Map: a rounded dashed line that falls within one pixel at the map's scale (3 m at 0.01 pixel a metre) is
+    // painted; before, the dash loop did not advance and the paint never ended
+    [Fact]
+    public void MapLines_RoundedDashedLineWithinOnePixel_IsPainted()
+    {
+        int[] k1 = { 0, 0, 0, 0, 0 }, k2 = { 0, 3, 0, 0, 0 }, nSymb = { 0, 1, 0, 0, 0 };
+        double[] rRad = { 0, 1, 0, 0, 0 }, xLin = { 0, 1, 2, 3 }, yLin = { 0, 1, 0, 1 };
+        var brColor = new System.Drawing.SolidBrush[16];
+        var pnColor = new System.Drawing.Pen[16];
+        MiningGeometry.SetColour(brColor, pnColor);
+        var paint = System.Threading.Tasks.Task.Run(() => Paint(e => MiningGeometry.DrawInputLine(e, 1, k1, k2, xLin, yLin, nSymb,
+            new double[5], rRad, new double[5], new double[5], 0.01, 0, 0, 300, 150,
+            new[] { 0, 2 }, new[] { 0, 1 }, new[] { 0, 1 }, new[] { 0, 3 }, new[] { 0, 3 }, new[] { 0, 1 },
+            new double[100], new double[100], new double[100], new double[100], new double[100], new double[100],
+            1, new[] { 0, 1 }, new[] { 0, 0 }, brColor, pnColor, 0)));
+        Assert.True(paint.Wait(20000), "the paint did not end");
+    }
 }
