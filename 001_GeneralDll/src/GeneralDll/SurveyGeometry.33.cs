@@ -912,7 +912,7 @@ namespace GeneralDll
 			int i, j, k, l, m, n, kk=0;
 			double rr, rw, dist, dmin;
 // Нахождение всех расстояний
-			for (i=1;i<kLine;i++)
+			for (i=1;i<=kLine;i++)
 			{
 				k=k1[i];
 				l=k2[i];
@@ -958,7 +958,7 @@ namespace GeneralDll
 				}
 			}
 // Выбор среднего радиуса 
-			n=(int)(kk/2);
+			n=(int)((kk+1)/2);
 			sDist=rd[n];
 		}
 	}
