@@ -261,7 +261,7 @@ namespace MyProfile
 
                     // The same conversion for the short dash iDop: 4 px segments with iDop 10 give
                     // d = 3, and iDop 0 gives d = 1. When k is 0 or less, all three loops are
-                    // skipped and d1, r1 and d stay 0.
+                    // skipped, d1 and d stay 0 and r1 is 1.
                     d = 0.0;
                     for( j=1; j<=k; j++)
                     {
@@ -275,6 +275,11 @@ namespace MyProfile
                             d=j;
                             break;
                         }
+                    }
+
+                    if( r1 < 1 )
+                    {
+                        r1 = 1;
                     }
 
                     // Single lines: x, y hold window positions with last index k, and each style
