@@ -240,8 +240,8 @@ namespace MyProfile
                         if (bt == 1 || bt == 2)
                         {
                             // Линия из черточек
-                            q = Convert.ToInt32(x[1 - 1 + 1]);
-                            r = Convert.ToInt32(y[1 - 1 + 1]);
+                            q = Convert.ToInt32(x[0]);
+                            r = Convert.ToInt32(y[0]);
                             WINtoXY(q, r, scaleToGeo, xBeg, yBeg, xWin, yWin, out am, out ao);
                             kLinePart++;
                             xPart1[kLinePart - 1 + 1] = am;
@@ -284,8 +284,8 @@ namespace MyProfile
                         {
                             // Линия из точек
                             p = bq + br + bs;
-                            q = Convert.ToInt32(x[1 - 1 + 1]);
-                            r = Convert.ToInt32(y[1 - 1 + 1]);
+                            q = Convert.ToInt32(x[0]);
+                            r = Convert.ToInt32(y[0]);
                             WINtoXY(q, r, scaleToGeo, xBeg, yBeg, xWin, yWin, out am, out ao);
                             kLinePart++;
                             xPart1[kLinePart - 1 + 1] = am;
@@ -531,7 +531,7 @@ namespace MyProfile
                             do
                             {
                                 by = by + bw;
-                                if (by >= c)
+                                if (by >= c || bw <= 0)
                                 {
                                     break;
                                 }
@@ -710,7 +710,7 @@ namespace MyProfile
                                     }
                                     by = bz + bw;
                                 }
-                                while (by < c && bz < c);
+                                while (by < c && bz < c && bv + bw > 0);
                             }
                             if (bt == 5)
                             {
@@ -796,7 +796,7 @@ namespace MyProfile
                                     }
                                     by = bz + bw;
                                 }
-                                while (by < c && bz < c);
+                                while (by < c && bz < c && bv + bw + bx > 0);
                             }
                             if (bt == 6)
                             {
@@ -867,7 +867,7 @@ namespace MyProfile
                                     nBruPnt[kPntPart - 1 + 1] = h;
                                     by = by + 2 * bw;
                                 }
-                                while (by < c && bz < c);
+                                while (by < c && bz < c && bv + bw + bx > 0);
                             }
                             if (bt == 7)
                             {
@@ -876,7 +876,7 @@ namespace MyProfile
                                 do
                                 {
                                     by = by + bw;
-                                    if (by >= c)
+                                    if (by >= c || bw <= 0)
                                     {
                                         break;
                                     }
