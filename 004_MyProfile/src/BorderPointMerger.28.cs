@@ -731,7 +731,7 @@ namespace MyProfile
 								if (dist < distClip)
 								{
 									distClip = dist;
-									indTan = k - 1;
+									indTan = k;
 									xs = hh;
 									ys = kk;
 								}
@@ -740,8 +740,7 @@ namespace MyProfile
 					}
 				}
 				// The crossing replaces xr[indTan], and points after it are dropped. An indTan of
-				// 0, whether from no crossing or from a crossing on the first arc segment, leaves
-				// xp and kp as they were.
+				// 0, from no crossing, leaves xp and kp as they were.
 				if (indTan > 0)
 				{
 					kp = indTan;
