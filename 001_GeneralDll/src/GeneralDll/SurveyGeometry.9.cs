@@ -879,7 +879,7 @@ namespace GeneralDll
                 indCir = indSide;
                 // Every chord of every entity except m, including the line picked above, is tested
                 // against every chord of the new arc. The crossing wins that is nearest xt[0] in
-                // straight-line distance, and n1 is set to the index of the start of the arc chord
+                // straight-line distance, and n1 is set to the index of the end of the arc chord
                 // it lies on.
                 dt1 = 9999999.9;
                 n1 = 0;
@@ -911,7 +911,7 @@ namespace GeneralDll
                                     if (dt2 < dt1)
                                     {
                                         dt1 = dt2;
-                                        n1 = p - 1;
+                                        n1 = p;
                                         xs = xt1;
                                         ys = yt1;
                                     }
@@ -920,10 +920,9 @@ namespace GeneralDll
                         }
                     }
                 }
-                // The arc is cut at the crossing: the vertex that starts the crossed chord is
+                // The arc is cut at the crossing: the vertex that ends the crossed chord is
                 // moved onto the crossing and becomes the last point, and xr[0..n1] is copied out
-                // with kp = n1. A crossing on the very first chord gives n1 = 0, which leaves xp
-                // and kp untouched.
+                // with kp = n1. No crossing leaves n1 = 0, and xp and kp untouched.
                 if (n1 > 0)
                 {
                     kp = n1;
