@@ -933,6 +933,11 @@ namespace MyProfile
                             ys[ks] = y[i];
                             break;
                         }
+                        if (ks > numMax)
+                        {
+                            MessageBox.Show("Index array SplineToSpl");
+                            return;
+                        }
                         ks++;
                         xs[ks] = x[i - 1] + ss * Math.Cos(dl1);
                         ys[ks] = y[i - 1] + ss * Math.Sin(dl1);
