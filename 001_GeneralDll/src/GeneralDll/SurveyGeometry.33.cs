@@ -288,10 +288,10 @@ namespace GeneralDll
 				{
 					if (yPnt[l]>yy && yPnt[l]<zz)
 					{
-						rw=System.Math.Abs(yPnt[l]-ry);
-						if (rw>0.003)
-							break;
-						if (rw<0.003)
+						rw=yPnt[l]-ry;
+						if (System.Math.Abs(rw)>0.003)
+							continue;
+						if (System.Math.Abs(rw)<0.003)
 						{
 							if (rw>=0)
 								yPnt[l]=ry+0.002500;
