@@ -576,7 +576,7 @@ namespace MyProfile
 					{
 						signedGap = yPnt[i]-y2;
 						gap = Math.Abs(signedGap);
-						if (gap > 0.003) break;
+						if (gap > 0.003) continue;
 						if (gap < 0.003)
 						{
 							if (signedGap >= 0.0) yPnt[i] = y2+0.0025;
