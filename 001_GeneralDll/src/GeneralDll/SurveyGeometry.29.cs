@@ -936,9 +936,10 @@ namespace GeneralDll
                     }
                 }
             }
-            // With no plan points kxy is 0 and the plan centroids become NaN; likewise for height
-            // with kz 0.
-            xg /= kxy; yg /= kxy; zg /= kz; xf /= kxy; yf /= kxy; zf /= kz;
+            // With no plan points kxy is 0 and the plan centroids become NaN; with kz 0 the height
+            // centroids stay 0.
+            xg /= kxy; yg /= kxy; xf /= kxy; yf /= kxy;
+            if (kz > 0) { zg /= kz; zf /= kz; }
             dk = 0;
             for (i = 1; i <= kPnt; i++)
             {
@@ -989,8 +990,8 @@ namespace GeneralDll
                 }
             }
             kDop = dk;
-            // Two entries are averaged. With more, the entry at dk / 2 (integer division) is
-            // taken, e.g. entry 2 for dk 4 or 5, and its own angle comes with it. With one entry
+            // Two entries are averaged. With more, the entry at (dk + 1) / 2 (integer division) is
+            // taken, e.g. entry 2 for dk 3 or 4, and its own angle comes with it. With one entry
             // or none, scale and angle stay 0.
             if (dk == 2)
             {
@@ -999,7 +1000,7 @@ namespace GeneralDll
             }
             if (dk > 2)
             {
-                i = dk / 2; scaleM = dopScl[i]; tempAngle = dopAng[i];
+                i = (dk + 1) / 2; scaleM = dopScl[i]; tempAngle = dopAng[i];
             }
             pFact[1] = xg;
             pFact[2] = yg;
