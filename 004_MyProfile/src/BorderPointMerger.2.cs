@@ -188,9 +188,9 @@ namespace MyProfile
 					}
 					else 
 					{
-						// TwoLine reports "no crossing" as (0,0), so a hit is counted only when
-						// both coordinates are non-zero.
-						if(xm != 0 && ym != 0) 
+						// TwoLine reports "no crossing" as (0,0), so a hit is counted unless
+						// both coordinates are zero.
+						if(xm != 0 || ym != 0) 
 						{
 							j++;
 						}
@@ -518,6 +518,10 @@ namespace MyProfile
 						ia=ixPix[ii-1];
 						ic=ixPix[ii];
 						kCell=kCell+1;
+						if(kCell > num_max2)
+						{
+							MessageBox.Show("Index array GridRectangle") ;return;
+						}
 						xCell[kCell]=1*ia;
 						yCell[kCell]=1*ib;
 						kCell=kCell+1;
