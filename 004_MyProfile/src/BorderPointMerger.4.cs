@@ -907,7 +907,9 @@ namespace MyProfile
                 }
                 // GridLine returns m points in xr/yr from index 1, and they are copied to the end
                 // of the cell list.
-                GridLine(kPxy, x1Pix, y1Pix, x2Pix, y2Pix, xBeg, yBeg, xEnd, yEnd, out m, xr, yr, out iCond);
+                int lc;
+                GridLine(kPxy, x1Pix, y1Pix, x2Pix, y2Pix, xBeg, yBeg, xEnd, yEnd, out m, xr, yr, out lc);
+                if (lc < 0) iCond = lc;
                 if (m > 0)
                 {
                     for (k = 1; k <= m; k++)
@@ -1049,7 +1051,9 @@ namespace MyProfile
                     iCond = -99; continue;
                 }
                 //
-                GridLine(kPxy, x1Pix, y1Pix, x2Pix, y2Pix, xBeg, yBeg, xEnd, yEnd, out m, xr, yr, out iCond);
+                int lc;
+                GridLine(kPxy, x1Pix, y1Pix, x2Pix, y2Pix, xBeg, yBeg, xEnd, yEnd, out m, xr, yr, out lc);
+                if (lc < 0) iCond = lc;
                 if (m > 0)
                 {
                     for (nPoint = 1; nPoint <= m; nPoint++)
