@@ -51,6 +51,7 @@ namespace GeneralDll
                 if (nLeng != 0 && s != "")
                 {
                     k = k + 1;
+                    if (k >= sPart.Length) Array.Resize(ref sPart, k + 1);
                     sPart[k] = s;
                 }
             }
