@@ -100,7 +100,7 @@ namespace MyProfile
         /// Splits sLine at any of the characters in seps, drops empty pieces and stores the rest in
         /// sPart from index 1, with k the number kept. Example: " a,,b " with seps {','} is trimmed
         /// to "a,,b", splits into "a", an empty piece and "b", and gives sPart[1] = "a", sPart[2] =
-        /// "b", k = 2. Because slot 0 is unused, kPart must be larger than the number of non-empty
+        /// "b", k = 2. Slot 0 is unused, and sPart grows when there are kPart or more non-empty
         /// pieces.
         /// </summary>
         public static void ShareString(string sLine, int kPart, char[] seps, out int k, out string[] sPart)
@@ -131,6 +131,7 @@ namespace MyProfile
                 if (kk != 0 && word != "")
                 {
                     k++;
+                    if (k >= sPart.Length) Array.Resize(ref sPart, k + 1);
                     sPart[k] = word;
                 }
             }
