@@ -406,7 +406,7 @@ namespace GeneralDll
                 }
                 if (str1 == "") continue;
                 if (j < 0) continue;
-                k = Convert.ToInt32(str1);
+                if (!int.TryParse(str1, out k)) continue;
                 if (k > nName) nName = k;
             }
 
