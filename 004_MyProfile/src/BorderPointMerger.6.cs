@@ -339,8 +339,8 @@ namespace MyProfile
 					}
 				}
 				if (s == "" || k < 0) { continue; }
-				// A digit run too large for int makes Convert.ToInt32 throw an OverflowException.
-				n = Convert.ToInt32(s);
+				// A digit run too large for int is skipped.
+				if (!int.TryParse(s, out n)) { continue; }
 				if (n > nName) { nName = n; }
 			}
 			if (nName < 0) { nName = 998; }
