@@ -1097,7 +1097,8 @@ namespace GeneralDll
             // Convert.ToInt32 with halves going to even. Area 10000 with 400 triangles gives
             // 0.5·√25 = 2.5, which becomes 2. Values below 1 are first set to 1.5, which becomes
             // 2, while values from 1 up to 1.5 round to 1.
-            shagGrid = 0.5 * Math.Sqrt(square / kPnt);
+            if (kPnt > 0)
+                shagGrid = 0.5 * Math.Sqrt(square / kPnt);
             if (shagGrid < 1) shagGrid = 1.5;
 
             int it = Convert.ToInt32(shagGrid);
