@@ -738,7 +738,7 @@ if(d1 >= 230.0)    { iCond=0;  return; }
         n = n + number; k = n;   
         yRect[n] = yRect[n] + 1.0 * dly;
         if(n == kRect)     return;          
-        for(j=1;j<=l;j++) {
+        for(j=1;j<l;j++) {
            k++;
            yRect[k] = yRect[k] + 1.0 * dly;
            if(k == kRect)     break;
