@@ -452,7 +452,7 @@ namespace MyProfile
             int iMax = 999999;
             doubleArray(xit, ref iMax);
             doubleArray(yit, ref iMax);
-            // kit is checked against this bound only before the first marker of each segment.
+            // kit is checked against this bound before every marker.
             iMax = iMax - 3;
             //
             if (nBase == 1 || nBase == 2 || nBase == 3 || nBase == 7)
@@ -509,6 +509,11 @@ namespace MyProfile
                         // four markers.
                         dDist = dDist + dist;
                         if (dDist >= dxy) break;
+                        if (kit > iMax)
+                        {
+                            System.Windows.Forms.MessageBox.Show("Index array CoordLineItem");
+                            return;
+                        }
                         kit = kit + 1;
                         xit[kit] = xAng[n - 1] + dDist * Math.Cos(ash);
                         yit[kit] = yAng[n - 1] + dDist * Math.Sin(ash);
