@@ -46,10 +46,13 @@ namespace MyCadastre
 
                 BinaryReader brA = new BinaryReader(fsA);
 
+                long wPos = 0;
+                int ix = 1;
                 try
                 {
-                    for (int ix = 1; ix <= i; ix++)
+                    for (ix = 1; ix <= i; ix++)
                     {
+                        wPos = fsB.Position;
                         sT = brA.ReadString();
 
                         int nT = brA.ReadInt32();
@@ -137,6 +140,9 @@ namespace MyCadastre
                 catch (Exception e)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    bwB.Flush();
+                    fsB.SetLength(wPos);
+                    i = ix - 1;
                 }
 
                 brA.Close();
@@ -844,10 +850,13 @@ namespace MyCadastre
 
                 BinaryReader brA = new BinaryReader(fsA);
 
+                long wPos = 0;
+                int ix = 1;
                 try
                 {
-                    for (int ix = 1; ix <= i; ix++)
+                    for (ix = 1; ix <= i; ix++)
                     {
+                        wPos = fsB.Position;
                         sT = brA.ReadString();
 
                         int nT = brA.ReadInt32();
@@ -910,6 +919,9 @@ namespace MyCadastre
                 catch (Exception e)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    bwB.Flush();
+                    fsB.SetLength(wPos);
+                    i = ix - 1;
                 }
 
                 brA.Close();
