@@ -547,7 +547,7 @@ namespace MyProfile
     // the file nor the count changes.
     int j;   
     int iLong,iWid,iHei,kPix,ix;
-    int ia,i,n,n1,n2;
+    int ia,i = 0,n,n1,n2;
     string s1 = "",s2 = "",s3 = "";
     double a,b;
 
@@ -573,10 +573,12 @@ namespace MyProfile
         FileStream inPoint = new FileStream(fPointPixel,FileMode.Open, 
                          FileAccess.Read);        
         BinaryReader readPoint = new BinaryReader(inPoint); 
+        long wPos = 0;
         try {
             // Each record is copied field by field in the layout SelSymbPnt reads: a string, the
             // flag ia, then a body chosen by ia.
             for(i=1;i<=j;i++) {
+                wPos = output.Position;
                 s3 = readPoint.ReadString();      ia = readPoint.ReadInt32();   
                 writer.Write(s3);  writer.Write(ia);
                 // The ia = 0 body is an int, a string, two doubles, width, height, kPix triples of
@@ -625,6 +627,9 @@ namespace MyProfile
             }  // END for i        
         } catch (Exception e) {
               Console.WriteLine("The Read operation failed as expected.");
+              writer.Flush();
+              output.SetLength(wPos);
+              j = i - 1;
         }
 //
         readPoint.Close();    inPoint.Close();       writer.Close();      
