@@ -58,13 +58,16 @@ namespace MyProfile
                 // Read information
                 FileStream fsRead = new FileStream(fPolyPixel, FileMode.Open, FileAccess.Read);
                 BinaryReader bwRead = new BinaryReader(fsRead);
+                long wPos = 0;
+                int m = 1;
                 try
                 {
                     // The format has no index, so records are copied strictly in order. Each
                     // record is written field by field as soon as it is read, so the output keeps
                     // the input layout exactly.
-                    for (int m = 1; m <= ip; m++)
+                    for (m = 1; m <= ip; m++)
                     {
+                        wPos = fsWrite.Position;
                         sident = bwRead.ReadString();
                         nx1 = bwRead.ReadInt32();
                         //
@@ -128,9 +131,12 @@ namespace MyProfile
                 catch (System.Exception)
                 {
                     // Reached when fPolyPixel holds fewer than ip complete records, so a read runs
-                    // past the end. Records already written stay in fitemPoly, and the count below
-                    // is still set to ip.
+                    // past the end. The part record is cut off, the records already written stay in
+                    // fitemPoly, and the count below is set to their number.
                     System.Console.WriteLine("The Read operation failed as expected.");
+                    bwWrite.Flush();
+                    fsWrite.SetLength(wPos);
+                    ip = m - 1;
                 }
                 // The streams are closed after the try, so both files are released whether or not
                 // a read failed. Closing the writer flushes what was written.
