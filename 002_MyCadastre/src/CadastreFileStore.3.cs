@@ -483,6 +483,7 @@ namespace MyCadastre
         {
 
             kSymbLine = 0; hSymbLine = 0;
+            int i = 1;
 
             if (File.Exists(fSymbLine))
             {
@@ -496,7 +497,7 @@ namespace MyCadastre
                     kSymbLine = brN.ReadInt32();
                     hSymbLine = brN.ReadInt32();
 
-                    for (int i = 1; i <= kSymbLine; i++)
+                    for (i = 1; i <= kSymbLine; i++)
                     {
 
 
@@ -531,6 +532,7 @@ namespace MyCadastre
                 }
                 catch (Exception e)
                 {
+                    kSymbLine = i - 1;
                     Console.WriteLine("The Read operation failed as expected.");
                 }
                 finally
