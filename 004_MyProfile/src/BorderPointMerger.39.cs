@@ -306,7 +306,7 @@ namespace MyProfile
         /// Reads a line symbol file: a header with the symbol count and hSymbLine, then that many
         /// fixed-layout records. Each field goes to its own array at index jj, counting from 1, so
         /// every array must be longer than kSymbLine. On a read failure, entries already filled are
-        /// kept, and kSymbLine still holds the header count rather than the number actually read.
+        /// kept, and kSymbLine is the number of records read whole.
         /// </summary>
         public static void LineSymbolLoad(string fSymbLine, out int kSymbLine, out int hSymbLine, string[] sSymbLine,
                                           int[] x1Line, int[] y1Line, int[] x2Line, int[] y2Line,
@@ -319,6 +319,7 @@ namespace MyProfile
         { // Load from file array of line symbols
             kSymbLine = 0;
             hSymbLine = 0;
+            int jj = 1;
             if (File.Exists(fSymbLine))
             {
                 FileStream fsLine = new FileStream(fSymbLine, FileMode.Open, FileAccess.Read);
@@ -332,7 +333,7 @@ namespace MyProfile
                     // All fields are Int32 except sSymbLine and sInscr, which are length-prefixed
                     // strings, and hInscr, which is a double. Each record is therefore 24 integers
                     // and one double (104 bytes) plus its two strings.
-                    for (int jj = 1; jj <= kSymbLine; jj++)
+                    for (jj = 1; jj <= kSymbLine; jj++)
                     {
                         sSymbLine[jj] = brLine.ReadString();
                         x1Line[jj] = brLine.ReadInt32();
@@ -365,6 +366,7 @@ namespace MyProfile
                 }
                 catch (Exception exc)
                 {
+                    kSymbLine = jj - 1;
                     Console.WriteLine("The Read operation failed as expected.");
                 }
                 finally
