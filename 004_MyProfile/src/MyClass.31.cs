@@ -402,13 +402,14 @@ namespace MyProfile
 	   string[] sInscr, double[] hInscr, int[] iColInscr, int[] iDensity)
 	   {
 	    kSymbLine = 0;hSymbLine = 0;
+	    int n = 1;
 	    if(!File.Exists(fSymbLine)){return;}
 	    
 		FileStream fs = new FileStream(fSymbLine, FileMode.Open, FileAccess.Read);
 		BinaryReader r = new BinaryReader(fs);
 		try
 		{kSymbLine = r.ReadInt32();hSymbLine = r.ReadInt32();
-	     for(int n=1;n<=kSymbLine;n++)
+	     for(n=1;n<=kSymbLine;n++)
 		    {
 		     sSymbLine[n] = r.ReadString();
 		     x1Line[n] = r.ReadInt32();
@@ -440,6 +441,7 @@ namespace MyProfile
 	       }
 		  }
 		catch (Exception) {
+     	  kSymbLine = n - 1;
      	  Console.WriteLine("The Read operation failed as expected.");}
 
         finally {r.Close();fs.Close();}
