@@ -17,7 +17,8 @@ namespace GeneralDll
     // Finds the record for user code nCodePnt and returns its fields. First it looks up nCodePnt's
     // position nr in numUser[1..kSymbPnt]. Then it reads the records of fsymbPnt in order until
     // one whose leading string, as an integer, equals nr. Outputs stay zero or empty when nCodePnt
-    // is 0, when the code is not in numUser, or when the file is missing.
+    // is 0, when the code is not in numUser, or when the file is missing, and are cleared when a
+    // read fails.
     int i,ix,kp,nr,nn;
     string s1,s3;
     sDscr = ""; s1 = "";
@@ -49,8 +50,7 @@ namespace GeneralDll
             for(i=1;i<=kSymbPnt;i++) {
                 s3 = readSymb.ReadString(); 
                 // The leading string must be a plain integer, or Convert.ToInt32 throws
-                // FormatException. The catch below absorbs it, leaving whatever fields were read
-                // last.
+                // FormatException. The catch below absorbs it and clears the outputs.
                 nn = System.Convert.ToInt32(s3);
                 iLong = readSymb.ReadInt32(); 
                 if(iLong == 0)   { 
@@ -94,6 +94,8 @@ namespace GeneralDll
            }  //END for i    
         }catch (Exception e)  {
              Console.WriteLine("The Read operation failed as expected.");
+             iLong = 0;   iWid = 0;   iHei = 0;   kPix = 0;   mClr = 0;
+             sDscr = "";   sTxt = "";
         }
 //                
         readSymb.Close();        inSymb.Close();
