@@ -1065,6 +1065,13 @@ namespace MyProfile
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    iLong = 0;
+                    iWid = 0;
+                    iHei = 0;
+                    kPix = 0;
+                    sDscr = "";
+                    sTxt = "";
+                    mClr = 0;
                 }
 
                 br10.Close();
