@@ -253,8 +253,17 @@ namespace MyProfile
                 FileStream fStoreBase = new FileStream(fStore1, FileMode.Open, FileAccess.Read);
                 BinaryReader bBase = new BinaryReader(fStoreBase);
 
-                if (File.Exists(fStore2)) File.Delete(fStore2);
-                FileStream fs15 = new FileStream(fStore2, FileMode.CreateNew);
+                FileStream fs15;
+                try
+                {
+                    if (File.Exists(fStore2)) File.Delete(fStore2);
+                    fs15 = new FileStream(fStore2, FileMode.CreateNew);
+                }
+                catch
+                {
+                    bBase.Close();
+                    throw;
+                }
                 BinaryWriter bw15 = new BinaryWriter(fs15);
 
                 try
@@ -322,6 +331,7 @@ namespace MyProfile
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    throw;
                 }
                 finally
                 {
