@@ -1651,6 +1651,8 @@ namespace GeneralDll
                             if (j5 > j1)
                             {
                                 // Анализ сторон только последующих треугольников
+                                xTin2 = 0.5 * (x[j4 - 1] + x[j4]);
+                                yTin2 = 0.5 * (y[j4 - 1] + y[j4]);
                                 //
                                 nTin3temp[1] = nTin[j3];
                                 xTin3temp[1] = xTin[j3];
