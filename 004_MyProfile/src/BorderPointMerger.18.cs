@@ -405,6 +405,8 @@ namespace MyProfile
                         {
                             n2 = n2 + 4;
                             if (j15 <= j5) continue;
+                            xm = 0.5 * (xsw[k15 - 1] + xsw[k15]);
+                            ym = 0.5 * (ysw[k15 - 1] + ysw[k15]);
 
                             jsw1[1] = nTin[n2];
                             xsw1[1] = xTin[n2];
