@@ -325,13 +325,14 @@ namespace MyProfile
 					  {
 			        SolidBrush sBrush1 = new SolidBrush(Color.Sienna);
 					    XYtoWIN(xx1, yy1, scaleWin, xBeg, yBeg, xWin, yWin, out xs1, out ys1);
-					    if(xs1==0 && ys1==0) continue;
+					    if(xs1==0 && ys1==0) { sBrush1.Dispose(); continue; }
 					    
 					    rot = RadGrad(halfLine);
 					    rot = 360 - rot;
 							ix =  Convert.ToInt32(endLine);
 					    sContour = string.Format("{0}", ix); 
 					    ContourText (e, sContour, xs1, ys1, 7, rot, sBrush1, 1, 2);
+					    sBrush1.Dispose();
 					    }
 					    
 				  }			// for(kCont=1; kCont<=jxContour; kCont++)
@@ -345,6 +346,7 @@ namespace MyProfile
            {
             oBR.Close();
             Betaload.Close(); 
+            AxisPen1.Dispose();
            }  
     }
     }     // ContourDraw
