@@ -76,10 +76,15 @@ namespace MyProfile
 
             Pen penBlack = new Pen(Color.Black);
             penBlack.Width = 1;
+            Font fontPnt = new Font("Bold", kk);
 
             // Mode -2 draws nothing at all; it is tested after the brushes and pen are created but
             // before any loop runs.
-            if (iParam == -2) return;
+            if (iParam == -2)
+            {
+                brBlack.Dispose(); brWhite.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
+                return;
+            }
 
             // Symbol-only mode: every drawable point gets a 2x2 marker and its symbol, and no
             // inscription is drawn.
@@ -125,6 +130,7 @@ namespace MyProfile
                     }
                 }
 
+                brBlack.Dispose(); brWhite.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
                 return;
             }
 
@@ -177,7 +183,7 @@ namespace MyProfile
                             // Vertical names, and every name beside a text glyph, are drawn
                             // rotated to 270 degrees and shifted 3 px upward.
                             if (iHorVerPnt[k] == 0 && ii == 0)
-                                gr.DrawString(namePnt[k], new Font("Bold", kk), brBlack,
+                                gr.DrawString(namePnt[k], fontPnt, brBlack,
                                     (float)(xp + widSymbPix / 2), (float)(yp - heiSymbPix / 2));
 
                             if (iHorVerPnt[k] > 0 || ii > 0)
@@ -189,7 +195,7 @@ namespace MyProfile
                         if (kCode1 == 0)
                         {
                             if (iHorVerPnt[k] == 0)
-                                gr.DrawString(namePnt[k], new Font("Bold", kk), brBlack,
+                                gr.DrawString(namePnt[k], fontPnt, brBlack,
                                     (float)(xp + kk / 2), (float)(yp - kk + 2));
 
                             if (iHorVerPnt[k] > 0)
@@ -214,7 +220,7 @@ namespace MyProfile
                             if (kCode1 > 0 && zPnt[k] != 0)
                             {
                                 if (iHorVerPnt[k] == 0 && ii == 0)
-                                    gr.DrawString(sZ, new Font("Bold", kk), brBlack,
+                                    gr.DrawString(sZ, fontPnt, brBlack,
                                         (float)(xp + widSymbPix / 2), (float)(yp - kk + 2));
 
                                 if (iHorVerPnt[k] > 0 || ii > 0)
@@ -224,7 +230,7 @@ namespace MyProfile
                             if (kCode1 == 0 && zPnt[k] != 0)
                             {
                                 if (iHorVerPnt[k] == 0)
-                                    gr.DrawString(sZ, new Font("Bold", kk), brBlack,
+                                    gr.DrawString(sZ, fontPnt, brBlack,
                                         (float)(xp + kk / 2), (float)(yp - kk + 2));
 
                                 if (iHorVerPnt[k] > 0)
@@ -234,6 +240,7 @@ namespace MyProfile
                     }
                 }
             }
+            brBlack.Dispose(); brWhite.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
         }
 
         //======================================================
