@@ -1382,6 +1382,7 @@ namespace MyProfile
                            System.Drawing.SolidBrush brWhite = new SolidBrush(Color.White);
 
                             e.Graphics.FillRectangle(brWhite, xp - 1, yp - 1, 3, 3);
+                            brWhite.Dispose();
 
                             for (int jj = 1; jj < jSkSp; jj++)
                             {
@@ -1403,6 +1404,7 @@ namespace MyProfile
                                 {
                                     System.Drawing.SolidBrush brCarSkSp = brBlack;
                                     e.Graphics.FillRectangle(brCarSkSp, jp, jm, 1, 1);
+                                    brCarSkSp.Dispose();
                                 }
                             }
                         }
@@ -1489,6 +1491,9 @@ namespace MyProfile
                     }
                 }
             }
+            brBlack.Dispose();
+            brBlack1.Dispose();
+            kFont.Dispose();
         }
     }
 }
