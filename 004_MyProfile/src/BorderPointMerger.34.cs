@@ -584,6 +584,7 @@ namespace MyProfile
                         Pen pnBr = new Pen(Color.White);
                         pnBr.Width = 5f;
                         e.Graphics.DrawLine(pnBr, ixRasch, iyRasch, ixRasch1, iyRasch1);
+                        pnBr.Dispose();
                         if (iColorPrint == 0)
                             RotTextPrevPrint(e, s, ixx0, iyy0, ih, imod, brBlack, 1);
                         if (iColorPrint > 0)
@@ -654,6 +655,7 @@ namespace MyProfile
                 }
                 /*   END OF NEAP & INSCRIPTION PRINT */
             } // for (neapOb
+            brBlack.Dispose();
         }  /* Print_ItemLine */
 
         //  This function prints the part of graph includes profiles,
