@@ -407,13 +407,23 @@ namespace MyProfile
                 BinaryReader brSymb1 = new BinaryReader(fsSymb1);
 
                 //Create new file New
-                if (File.Exists(fsymbPnt2))
-                {// kill already exist new file if it so
-                    // The target is removed first because FileMode.CreateNew throws IOException
-                    // when the file already exists.
-                    File.Delete(fsymbPnt2);
+                FileStream fsSymb2;
+                try
+                {
+                    if (File.Exists(fsymbPnt2))
+                    {// kill already exist new file if it so
+                        // The target is removed first because FileMode.CreateNew throws IOException
+                        // when the file already exists.
+                        File.Delete(fsymbPnt2);
+                    }
+                    fsSymb2 = new FileStream(fsymbPnt2, FileMode.CreateNew);
                 }
-                FileStream fsSymb2 = new FileStream(fsymbPnt2, FileMode.CreateNew);
+                catch
+                {
+                    brSymb1.Close();
+                    fsSymb1.Close();
+                    throw;
+                }
                 BinaryWriter bwSymb2 = new BinaryWriter(fsSymb2);
                 try
                 {
@@ -932,6 +942,7 @@ namespace MyProfile
                 y2Sqm = iyPix[k];
                 g.DrawLine(pnGray, x1Sqm, y1Sqm, x2Sqm, y2Sqm);
             }
+            pnGray.Dispose();
         } // End of GridDraw
 
         /// <summary>
@@ -968,7 +979,17 @@ namespace MyProfile
                 int xkGrid, ykGrid, iColor;
                 int kUser;
                 int numSymb, kSymbol;
-                FileStream fsSymb1 = new FileStream(fPointPixel, FileMode.Open, FileAccess.Read);
+                FileStream fsSymb1;
+                try
+                {
+                    fsSymb1 = new FileStream(fPointPixel, FileMode.Open, FileAccess.Read);
+                }
+                catch
+                {
+                    bwSymb.Close();
+                    fsSymb.Close();
+                    throw;
+                }
                 BinaryReader brSymb1 = new BinaryReader(fsSymb1);
                 try
                 {
