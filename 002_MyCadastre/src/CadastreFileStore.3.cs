@@ -328,12 +328,22 @@ namespace MyCadastre
 
                 BinaryReader brA = new BinaryReader(fsA);
 
-                if (File.Exists(fitemLine2))
+                FileStream fsB;
+                try
                 {
-                    File.Delete(fitemLine2);
-                }
+                    if (File.Exists(fitemLine2))
+                    {
+                        File.Delete(fitemLine2);
+                    }
 
-                FileStream fsB = new FileStream(fitemLine2, FileMode.CreateNew);
+                    fsB = new FileStream(fitemLine2, FileMode.CreateNew);
+                }
+                catch
+                {
+                    brA.Close();
+                    fsA.Close();
+                    throw;
+                }
 
                 BinaryWriter bwB = new BinaryWriter(fsB);
 
@@ -608,12 +618,22 @@ namespace MyCadastre
                 BinaryReader brA = new BinaryReader(fsA);
 
 
-                if (File.Exists(fsymbPnt2))
+                FileStream fsB;
+                try
                 {
-                    File.Delete(fsymbPnt2);
-                }
+                    if (File.Exists(fsymbPnt2))
+                    {
+                        File.Delete(fsymbPnt2);
+                    }
 
-                FileStream fsB = new FileStream(fsymbPnt2, FileMode.CreateNew);
+                    fsB = new FileStream(fsymbPnt2, FileMode.CreateNew);
+                }
+                catch
+                {
+                    brA.Close();
+                    fsA.Close();
+                    throw;
+                }
 
                 BinaryWriter bwB = new BinaryWriter(fsB);
 
@@ -988,12 +1008,22 @@ namespace MyCadastre
 
                 BinaryReader brA = new BinaryReader(fsA);
 
-                if (File.Exists(fitemPoly2))
+                FileStream fsB;
+                try
                 {
-                    File.Delete(fitemPoly2);
-                }
+                    if (File.Exists(fitemPoly2))
+                    {
+                        File.Delete(fitemPoly2);
+                    }
 
-                FileStream fsB = new FileStream(fitemPoly2, FileMode.CreateNew);
+                    fsB = new FileStream(fitemPoly2, FileMode.CreateNew);
+                }
+                catch
+                {
+                    brA.Close();
+                    fsA.Close();
+                    throw;
+                }
 
                 BinaryWriter bwB = new BinaryWriter(fsB);
 
