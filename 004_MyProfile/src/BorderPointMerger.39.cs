@@ -553,11 +553,21 @@ namespace MyProfile
                 BinaryReader brItem1 = new BinaryReader(fsItem1);
 
                 //Create new file New
-                if (File.Exists(fitemLine2))
-                {// kill already exist new file if it so
-                    File.Delete(fitemLine2);
+                FileStream fsItem2;
+                try
+                {
+                    if (File.Exists(fitemLine2))
+                    {// kill already exist new file if it so
+                        File.Delete(fitemLine2);
+                    }
+                    fsItem2 = new FileStream(fitemLine2, FileMode.CreateNew);
                 }
-                FileStream fsItem2 = new FileStream(fitemLine2, FileMode.CreateNew);
+                catch
+                {
+                    brItem1.Close();
+                    fsItem1.Close();
+                    throw;
+                }
                 BinaryWriter bwItem2 = new BinaryWriter(fsItem2);
                 try
                 {
@@ -652,11 +662,21 @@ namespace MyProfile
                 BinaryReader brItem1 = new BinaryReader(fsItem1);
 
                 //Create new file New
-                if (File.Exists(fitemPoly2))
-                {// kill already exist new file if it so
-                    File.Delete(fitemPoly2);
+                FileStream fsItem2;
+                try
+                {
+                    if (File.Exists(fitemPoly2))
+                    {// kill already exist new file if it so
+                        File.Delete(fitemPoly2);
+                    }
+                    fsItem2 = new FileStream(fitemPoly2, FileMode.CreateNew);
                 }
-                FileStream fsItem2 = new FileStream(fitemPoly2, FileMode.CreateNew);
+                catch
+                {
+                    brItem1.Close();
+                    fsItem1.Close();
+                    throw;
+                }
                 BinaryWriter bwItem2 = new BinaryWriter(fsItem2);
                 try
                 {
