@@ -487,6 +487,8 @@ namespace GeneralDll
 
             FileStream f1 = new FileStream(fileAdd, FileMode.CreateNew);
             BinaryWriter f2 = new BinaryWriter(f1);
+            try
+            {
 
             for (kk = 1; kk <= kCont; kk++)
             {
@@ -655,8 +657,12 @@ namespace GeneralDll
                 }
             }
 
-            f2.Close();
-            f1.Close();
+            }
+            finally
+            {
+                f2.Close();
+                f1.Close();
+            }
 
             // With no usable contours the method returns before touching fCurContour, so an older
             // contour file stays on disk.
