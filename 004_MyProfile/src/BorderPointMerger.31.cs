@@ -630,6 +630,8 @@ internal partial class BorderPointMerger
         }
         FileStream fWrite = new FileStream(fileAdd, FileMode.CreateNew);
         BinaryWriter bWrite = new BinaryWriter(fWrite);
+        try
+        {
 
         for (int k = 1; k <= kCont; k++)
         {
@@ -787,8 +789,12 @@ internal partial class BorderPointMerger
                 }
             }
         }
-        bWrite.Close();
-        fWrite.Close();
+        }
+        finally
+        {
+            bWrite.Close();
+            fWrite.Close();
+        }
         // If no line produced a record, fCurContour is left untouched.
         if (ksm == 0)
         {
