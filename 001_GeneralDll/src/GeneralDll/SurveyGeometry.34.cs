@@ -842,6 +842,7 @@ namespace GeneralDll
                         XYtoWIN(x0, y0, scaleWin, xBeg, yBeg, xWin, yWin, out jx, out jy);
                         if (jx == 0 && jy == 0)
                         {
+                            redBrush.Dispose();
                             continue;
                         }
 
@@ -853,6 +854,7 @@ namespace GeneralDll
                         kCurve = Convert.ToInt32(zhKont);
                         scon = String.Format("{0}", kCurve);
                         ContourText(e, scon, jx, jy, 7, nt, redBrush, 1, 2);
+                        redBrush.Dispose();
                     }
                 }
             }
@@ -864,6 +866,7 @@ namespace GeneralDll
             {
                 f2.Close();
                 f1.Close();
+                redPen.Dispose();
             }
         }
 
