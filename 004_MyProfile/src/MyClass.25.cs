@@ -240,8 +240,10 @@ namespace MyProfile
             SolidBrush sBrush2 = new SolidBrush(Color.Black);
             Pen mypen = new Pen(Color.Black);
             mypen.Width = 1;
+            Font fontPnt = new Font("Bold", (float)ih);
             if (iParam < -1)
             {
+                sBrush7.Dispose(); sBrush2.Dispose(); mypen.Dispose(); fontPnt.Dispose();
                 return;
             }
             if (iParam == -1)
@@ -317,7 +319,7 @@ namespace MyProfile
                                 {
                                     if (iHorVerPnt[k] == 0 && iOrder == 0)
                                     {
-                                        g.DrawString(namePnt[k], new Font("Bold", (float)ih), sBrush7,
+                                        g.DrawString(namePnt[k], fontPnt, sBrush7,
                                                         (float)(ixScr + ixSquare / 2), (float)(iyScr - iySquare / 2));
                                     }
                                     if (iHorVerPnt[k] > 0 || iOrder > 0)
@@ -330,7 +332,7 @@ namespace MyProfile
                                 {
                                     if (iHorVerPnt[k] == 0)
                                     {
-                                        g.DrawString(namePnt[k], new Font("Bold", (float)ih), sBrush7,
+                                        g.DrawString(namePnt[k], fontPnt, sBrush7,
                                                         (float)(ixScr + ih / 2), (float)(iyScr - ih + 2));
                                     }
                                     if (iHorVerPnt[k] > 0)
@@ -351,7 +353,7 @@ namespace MyProfile
                                 {
                                     if (iHorVerPnt[k] == 0 && iOrder == 0)
                                     {
-                                        g.DrawString(s2, new Font("Bold", (float)ih), sBrush7,
+                                        g.DrawString(s2, fontPnt, sBrush7,
                                                         (float)(ixScr + ixSquare / 2), (float)(iyScr - ih + 2));
                                     }
                                     if (iHorVerPnt[k] > 0 || iOrder > 0)
@@ -363,7 +365,7 @@ namespace MyProfile
                                 {
                                     if (iHorVerPnt[k] == 0)
                                     {
-                                        g.DrawString(s2, new Font("Bold", (float)ih), sBrush7,
+                                        g.DrawString(s2, fontPnt, sBrush7,
                                                         (float)(ixScr + ih / 2), (float)(iyScr - ih + 2));
                                     }
                                     if (iHorVerPnt[k] > 0)
@@ -376,6 +378,7 @@ namespace MyProfile
                     }
                 }
             }
+            sBrush7.Dispose(); sBrush2.Dispose(); mypen.Dispose(); fontPnt.Dispose();
         }
 
 //************************************************************************************************
