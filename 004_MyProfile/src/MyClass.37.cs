@@ -680,6 +680,7 @@ public partial class MyClass
                                  new SolidBrush(Color.White);
                       e.Graphics.FillRectangle(white, 
                                      xPixel-1, yPixel-1, 3, 3);
+                      white.Dispose();
                       //==== draw 1 pixel --------
                       for(j=1;j < symbSiz;j++)
                        {
@@ -695,6 +696,7 @@ public partial class MyClass
                               { 
                                        SolidBrush black = brText;
                   		               e.Graphics.FillRectangle(black, k1, j1, 1, 1);
+                  		               black.Dispose();
                   		     }
                        }
                   }
@@ -766,6 +768,9 @@ public partial class MyClass
               }
            }
         }
+        brText.Dispose();
+        Front1.Dispose();
+        fnt.Dispose();
     }// end Print_Points
  
  public void KeepLoadParts(int iParam,
