@@ -512,7 +512,7 @@ namespace MyMining
 			myMin.KeepLine(CurLine);
 			MiningGeometry.DistanceMining(kLine1, myMin.nLineCode, myMin.LineStart, myMin.LineEnd, myMin.LineX, myMin.LineY,
 				myMin.LinePointZ2, out sDist, myMin.rWork);
-			// vertices every sDist along the lines; lines that touch give no spacing (0) and no vertices
+			// vertices every sDist along the lines; a spacing of 0 (half the vertices or more lie on another line) gives none
 			kVertex = 0;
 			if (sDist > 0)
 				MiningGeometry.VertexPlus(sDist, kLine1, myMin.rRadLine, myMin.LineStart, myMin.LineEnd, myMin.nameLin,
