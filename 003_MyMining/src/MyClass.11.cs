@@ -175,16 +175,7 @@ namespace MyMining
                         {
                             Array.Resize(ref xk, kCamera + 1); Array.Resize(ref yk, kCamera + 1);
                         }
-                        if (kCamera >= numCam.Length)
-                        {
-                            Array.Resize(ref numCam, kCamera + 1);
-                            Array.Resize(ref nameCam, kCamera + 1);
-                            Array.Resize(ref CameraFocalLength, kCamera + 1);
-                            Array.Resize(ref CameraPrincipalX, kCamera + 1);
-                            Array.Resize(ref CameraPrincipalY, kCamera + 1);
-                            Array.Resize(ref markCam, kCamera + 1);
-                            Array.Resize(ref CameraDistortionCounts, kCamera + 1);
-                        }
+                        CameraFieldsGrow(kCamera);
                         for (p1 = 1; p1 <= kCamera; p1++)
                         {
                             a[p1] = tReader1.ReadString();b[p1] = tReader1.ReadString();

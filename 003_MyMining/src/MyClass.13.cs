@@ -414,16 +414,7 @@ namespace MyMining
                             {
                                 Array.Resize(ref fmark3, kCamera + 1); Array.Resize(ref fmark4, kCamera + 1);
                             }
-                            if (kCamera >= numCam.Length)
-                            {
-                                Array.Resize(ref numCam, kCamera + 1);
-                                Array.Resize(ref nameCam, kCamera + 1);
-                                Array.Resize(ref CameraFocalLength, kCamera + 1);
-                                Array.Resize(ref CameraPrincipalX, kCamera + 1);
-                                Array.Resize(ref CameraPrincipalY, kCamera + 1);
-                                Array.Resize(ref markCam, kCamera + 1);
-                                Array.Resize(ref CameraDistortionCounts, kCamera + 1);
-                            }
+                            CameraFieldsGrow(kCamera);
                             for (i = 1; i <= kCamera; i++)
                             {
 
@@ -908,16 +899,7 @@ namespace MyMining
                             {
                                 Array.Resize(ref fmark3, kCamera + 1); Array.Resize(ref fmark4, kCamera + 1);
                             }
-                            if (kCamera >= numCam.Length)
-                            {
-                                Array.Resize(ref numCam, kCamera + 1);
-                                Array.Resize(ref nameCam, kCamera + 1);
-                                Array.Resize(ref CameraFocalLength, kCamera + 1);
-                                Array.Resize(ref CameraPrincipalX, kCamera + 1);
-                                Array.Resize(ref CameraPrincipalY, kCamera + 1);
-                                Array.Resize(ref markCam, kCamera + 1);
-                                Array.Resize(ref CameraDistortionCounts, kCamera + 1);
-                            }
+                            CameraFieldsGrow(kCamera);
                             for (i = 1; i <= kCamera; i++)
                             {
 

@@ -7,6 +7,19 @@ namespace MyMining
 public partial class MyClass
 {
 
+// grows the camera fields (numCam ... CameraDistortionCounts) to hold kCamera cameras
+void CameraFieldsGrow(int kCamera)
+{
+if(kCamera<numCam.Length) return;
+Array.Resize(ref numCam,kCamera+1);
+Array.Resize(ref nameCam,kCamera+1);
+Array.Resize(ref CameraFocalLength,kCamera+1);
+Array.Resize(ref CameraPrincipalX,kCamera+1);
+Array.Resize(ref CameraPrincipalY,kCamera+1);
+Array.Resize(ref markCam,kCamera+1);
+Array.Resize(ref CameraDistortionCounts,kCamera+1);
+}
+
 public void StereoDeform(out int iCond,string curModel)
 {
 int a,b,c,d,e,h,i,j,k,l,m,n,p;
@@ -146,16 +159,7 @@ if(File.Exists(curModel))
               Array.Resize(ref str6,kCamera+1);
               Array.Resize(ref str7,kCamera+1);
              }
-           if(kCamera>=numCam.Length)
-             {
-              Array.Resize(ref numCam,kCamera+1);
-              Array.Resize(ref nameCam,kCamera+1);
-              Array.Resize(ref CameraFocalLength,kCamera+1);
-              Array.Resize(ref CameraPrincipalX,kCamera+1);
-              Array.Resize(ref CameraPrincipalY,kCamera+1);
-              Array.Resize(ref markCam,kCamera+1);
-              Array.Resize(ref CameraDistortionCounts,kCamera+1);
-             }
+           CameraFieldsGrow(kCamera);
            for(l=1;l<=kCamera;l++)
              {
               str1[l]=f210.ReadString();
