@@ -815,7 +815,7 @@ namespace MyProfile
                     {
                     BorderPointMerger.XYtoWIN(mySub.xNode[i-1],mySub.yNode[i-1],scaleToWin,xBegX,yBegY,xBegWin,yBegWin,out x1,out y1);
                     BorderPointMerger.XYtoWIN(mySub.xNode[i],mySub.yNode[i],scaleToWin,xBegX,yBegY,xBegWin,yBegWin,out x2,out y2);
-                    graph.DrawLine(new Pen(Color.Black,1), x1,y1,x2,y2);
+                    using(Pen pen = new Pen(Color.Black,1)) graph.DrawLine(pen, x1,y1,x2,y2);
                     }
 
                 for(int i=1; i<=kDop; i++)
@@ -915,8 +915,11 @@ namespace MyProfile
 
                     ip++;
                     datName = String.Format("{0}",ip);
-                    graph.DrawString(datName, new Font("Bold",iHeight),br1,x1,y1+iHeight/2);
-                    graph.DrawString(datName, new Font("Bold",iHeight),br1,x2,y2-2*iHeight);
+                    using(Font fntSeg = new Font("Bold",iHeight))
+                        {
+                        graph.DrawString(datName, fntSeg,br1,x1,y1+iHeight/2);
+                        graph.DrawString(datName, fntSeg,br1,x2,y2-2*iHeight);
+                        }
                     }
 
                 for(int i=1; i<=kDop; i++)
@@ -1241,6 +1244,12 @@ namespace MyProfile
 						mySub.PickX[kSel] = mySub.xNode[i];
 						mySub.PickY[kSel] = mySub.yNode[i];
 						}
+					}
+
+				if(kDat == 0)
+					{
+					kSel = 0;
+					return;
 					}
 
 				for(int j=1; j<=kArchProf; j++)
