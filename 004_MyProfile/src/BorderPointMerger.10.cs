@@ -140,6 +140,10 @@ namespace MyProfile
                             kLineTemp ++;
                             nPntSide[kLineTemp] = nLine1;
                         }
+                        else
+                        {
+                            kPointTemp -= nLine1;
+                        }
                     }
                 }
                 // Задаем начальный номер и конечный номер первой стороны 
