@@ -156,10 +156,6 @@ namespace MyProfile
                                 w = i;
                                 bp = xSideLine[a];
                                 bq = ySideLine[a];
-                                q++;
-                                bv[q] = i;
-                                bw[q] = xSideLine[a];
-                                bx[q] = ySideLine[a];
                             }
                             DistPnt(xSideLine[b], ySideLine[b], bl, bm, bn, bo,
                                 out bg, out j, out @as, out av);
@@ -169,14 +165,14 @@ namespace MyProfile
                                 w = i;
                                 bp = xSideLine[b];
                                 bq = ySideLine[b];
-                                q++;
-                                bv[q] = i;
-                                bw[q] = xSideLine[b];
-                                bx[q] = ySideLine[b];
                             }
                         }
 
                         if (w == 0) break;
+                        q++;
+                        bv[q] = w;
+                        bw[q] = bp;
+                        bx[q] = bq;
 
                     }  //k=1,9
 
@@ -605,12 +601,9 @@ namespace MyProfile
                     if (kPointLine == 3)
                     {
 
-                        if (xPointLake[2] > bh && xPointLake[2] < bj)
+                        if (xPointLake[2] > bh && xPointLake[2] < bj
+                            && xPointLake[2] - bh >= 0.1 && bj - xPointLake[2] >= 0.1)
                         {
-                            @as = xPointLake[2] - bh;
-                            if (@as < 0.1) continue;
-                            @as = bj - xPointLake[2];
-                            if (@as < 0.1) continue;
                             bf = xPointLake[2] - bh;
                             bg = bj - bh;
                             az = bk - bi;
