@@ -774,11 +774,12 @@ namespace MyProfile
 
             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                if (openFileDialog.OpenFile() != null)
+                Stream fs = openFileDialog.OpenFile();
+                if (fs != null)
                 {
                     filename = openFileDialog.FileName;
 
-                    StreamReader sr = new StreamReader(filename);
+                    StreamReader sr = new StreamReader(fs);
 
                     kPnt = 0;
 
@@ -787,6 +788,7 @@ namespace MyProfile
 
                     k = kErr = 0; 
 
+                    using (sr)
                     while ((line = sr.ReadLine()) != null)
                     {
                         pikRad = 0;
@@ -799,7 +801,7 @@ namespace MyProfile
 
                         ShareString(line, n, ch, out i, out st);
 
-                        if (iParam == 1 && i < 3)
+                        if (i < 3 || !double.TryParse(st[2], out xPoint) || !double.TryParse(st[3], out yPoint))
                         {
                             kErr++;
                             str = Convert.ToString(k);
