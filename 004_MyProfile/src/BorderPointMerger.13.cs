@@ -84,6 +84,7 @@ namespace MyProfile
 		       }
 		}
 
+		QuestFont2.Dispose();
 	}  //  WellHoleDraw
 
 
@@ -180,7 +181,7 @@ namespace MyProfile
 	    // определяем вспомогательные координаты
 	    for(l=1; l<=kLayer; l++)
 	    {
-	      ix1[l] = Convert.ToInt32(h*x[l]);
+	      ix1[l] = Convert.ToInt32(jy*x[l]/sum);
 		  }
 		
 		  for( j=1; j<=kLayer; j++)
@@ -239,19 +240,22 @@ namespace MyProfile
       }
     
     Point[] points = new Point[kSel+1];
+    int kDraw = 0;
     // определяем координаты экранных значений
      for(k=0; k<=kSel; k++)
       {
       XYtoWIN(xLin[k], yLin[k], scaleWin, xBeg, yBeg, xWin, yWin, out x, out y);
       if(x==0 && y==0) continue;
-      points[k].X = x;
-      points[k].Y = y;
+      points[kDraw].X = x;
+      points[kDraw].Y = y;
+      kDraw++;
       }
       
       // Draw line using an array of points.
       Pen pGreen = new Pen(Color.LightBlue);
       pGreen.Width=1;  
-      Line.DrawLines(pGreen, points);
+      Array.Resize(ref points, kDraw);
+      if(kDraw > 1) Line.DrawLines(pGreen, points);
       pGreen.Dispose();
 
      }  //  DrawSelLine
@@ -667,6 +671,7 @@ namespace MyProfile
 		else
 			{			//  условные обозначения
 				int symbAdd=0;
+				alf = "";
 				//	поиск условного обозначения
 				for(l=1; l<=kProfSymb; l++)		// ищем условный знак в таблице символов
 				{
@@ -773,6 +778,7 @@ namespace MyProfile
 			  XYtoWIN(xp, yp, scaleWellToWin, xWellBegX, yWellBegY, xWellBegWin, yWellBegWin, out xs2, out ys2);
 			  Pen myPen = new Pen(Color.Black, 1);
 		      Line.DrawLine(myPen, xs1, ys1, xs2, ys2);
+		      myPen.Dispose();
 
   			}  // for (k=c+1; k<=d; k++)
   
@@ -868,7 +874,7 @@ namespace MyProfile
 		polyTrans[1].Y = ky1 - 1;	
 		polyTrans[2].X = kx1 + wText + 3;
 		polyTrans[2].Y = ky1 + height + 1;	
-		polyTrans[3].X = kx1;
+		polyTrans[3].X = kx1 - 3;
 		polyTrans[3].Y = ky1 + height + 1;	
 		polyTrans[4].X = kx1 - 3;
 		polyTrans[4].Y = ky1 - 1;
@@ -878,6 +884,9 @@ namespace MyProfile
 		SolidBrush textBrush = new SolidBrush(Color.Black);
 		Font myFont = new Font("Arial",  len, FontStyle.Italic);  //  Bold  Italic
 		Line.DrawString(myString, myFont, textBrush, kx1 - 2, ky1 - len/3);
+		ps.Dispose();
+		textBrush.Dispose();
+		myFont.Dispose();
 
 		} // for (j=1; j<=kFullText; j++)
 		
