@@ -197,6 +197,9 @@ namespace MyProfile {
                     }
                 }
             }
+            br1.Dispose();
+            br2.Dispose();
+            pen1.Dispose();
         }
         public static void Print_FakeWell(PrintPageEventArgs e,double pikZero,double sPixInch,double pik1, double pik2,int ixBeg,int iyBeg,int nPage,
                                          int xNet, int yNet, double hLevel,double heiFont,
@@ -233,7 +236,7 @@ namespace MyProfile {
                 if (k == kFake)
                 {
                     d = Math.Abs(xc - pik2);
-                    if (d > 0.6) return;
+                    if ((d > 0.6) && ((xc < pik1) || (xc > pik2))) continue;
                     if (d <= 0.6) xc = pik2;
                 }
                     h1 = kFake1[k];
@@ -273,9 +276,13 @@ namespace MyProfile {
                         polygonWell[4].Y = ywt;
                         SolidBrush whiteBrushWell = new SolidBrush(Color.White);
                         gr.FillPolygon(whiteBrushWell, polygonWell);
+                        whiteBrushWell.Dispose();
                         RotTextPrevPrint(e, sWell,xWell, ywt, lfont, 90,brText, 0);
                     }
             }
+            penFakeLine.Dispose();
+            brText.Dispose();
+            fontSimple.Dispose();
         }
         public static void Print_Water(PrintPageEventArgs e, double pikZero, double sPixInch, int ixBeg, int iyBeg,
                                        int xNet, int yNet,
@@ -399,9 +406,10 @@ namespace MyProfile {
              for (k=1;k<=kFake ;k++)
             {
                 if (zFake[k] == 0.0) continue;
-                d = xFake[k] - pik2;
-                if (d > 0.6) return;
-                d = (xFake[k] - pik1) / scaleHor;
+                if (xFake[k] + pikZero < pik1) continue;
+                d = xFake[k] + pikZero - pik2;
+                if (d > 0.6) break;
+                d = (xFake[k] + pikZero - pik1) / scaleHor;
                 yt = yHorLine1 + Convert.ToInt32(10.0 * d / sPixInch);
                 d = (yFake[k] - zFake[k] - hLevel) / scaleVer;
                 xt = xNetPix + Convert.ToInt32(10.0 * d / sPixInch);
@@ -420,6 +428,9 @@ namespace MyProfile {
                 RotTextPrevPrint(e, s3, xt, yt+ waterDelta / 2, nTempFont, 90,blackBrush, 0);
 
             }
+            penLine.Dispose();
+            blackBrush.Dispose();
+            whiteBrush.Dispose();
         }
 
         public static void ProfPage(double pikZero,
