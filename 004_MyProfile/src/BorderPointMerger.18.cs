@@ -113,7 +113,7 @@ namespace MyProfile
                             TwoLine(xt1, yt1, xv1, yv1,
                               xt2, yt2, xv2, yv2, out xp, out yp,
                               ref i);
-                            if (xp != 0.0 && yp != 0.0)
+                            if (xp != 0.0 || yp != 0.0)
                             {
                                 l1 = l1 + 1;
                                 break;
