@@ -750,6 +750,7 @@ namespace MyProfile
                 g.DrawLine(sp, xm, ym, x2, y2);
                 xm = x2; ym = y2;
             }
+            sp.Dispose();
         }
         static public void PrintAltitude
                     (
@@ -828,11 +829,15 @@ namespace MyProfile
                     y1 = y1 + Convert.ToInt32(10.0 * dy / sPixInch);
                     if (k == j)
                     {
+                        sp.Dispose();
+                        sb.Dispose();
                         return;
                     }
                     fp = ff;
                 }
             }
+            sp.Dispose();
+            sb.Dispose();
         }
         static public void PrintPicket
                     (
@@ -890,6 +895,8 @@ namespace MyProfile
                     RotTextPrevPrint(e, ss, x, y2, iFont, 90, sb, 0);
                 }
             } while (fp < pik2);
+            sp.Dispose();
+            sb.Dispose();
         }
         static public void PrintDistance
                     (
@@ -968,12 +975,16 @@ namespace MyProfile
                     y2 = y;
                     if (kk == kp2)
                     {
+                        sp.Dispose();
+                        sb.Dispose();
                         return;
                     }
                     g.DrawLine(sp, x, y, x2, y2);
                     fp1 = fp;
                 }
             }
+            sp.Dispose();
+            sb.Dispose();
         }
     }
 }
