@@ -193,6 +193,9 @@ namespace MyProfile
                     }
                 }
             }
+            p1.Dispose();
+            sb1.Dispose();
+            sb2.Dispose();
 		}
 
 
@@ -260,7 +263,7 @@ namespace MyProfile
                     }
                 }
                 dd = xr2;
-                if (Math.Abs(yr2) < yr1)
+                if (Math.Abs(yr2) > yr1)
                 {
                     dd = xr1;
                 }
@@ -278,6 +281,8 @@ namespace MyProfile
                     nps[kys] = iii;
                 }
             }
+            sb1.Dispose();
+            sb2.Dispose();
         }
 
 
