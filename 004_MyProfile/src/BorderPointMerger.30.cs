@@ -149,7 +149,7 @@ break;
 
 j++;b[j]=(char)0;
 
-TolerForm1(j,ref sTemp,out ao);
+TolerForm1(j,ref b,out ao);
 
 r++;al[r]=aa[e];am[r]=ao;
 
@@ -285,7 +285,7 @@ break;
 
 j++;b[j]=(char)0;
 
-TolerForm1(j,ref sTemp,out aa);
+TolerForm1(j,ref b,out aa);
 
 n++;z[n]=y[e];al[n]=aa;
 
@@ -393,7 +393,10 @@ for (int i = 1; i <= kLineTopo; i++)
     {
         radLine[i] = 0.0;
     }
-    radLine[i] = rWork[i];
+    else
+    {
+        radLine[i] = rWork[i];
+    }
     kl1[i] = k1[i];
     kl2[i] = k2[i];
 }
