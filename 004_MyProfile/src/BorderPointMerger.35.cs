@@ -88,7 +88,11 @@ namespace MyProfile
 					nX = xPrintBeg + kX;
 					// Subtracted because printer Y grows downward while map Y grows upward.
 					nY = yPrintBeg - kY;
-					if (kver == 0) g.DrawString(name, new Font("Bold", khor), brush, nX - kow, nY - khor);
+					if (kver == 0)
+					{
+						using (Font font = new Font("Bold", khor))
+							g.DrawString(name, font, brush, nX - kow, nY - khor);
+					}
 					// Any positive nHorVer draws the label vertically; a negative value draws
 					// nothing.
 					if (kver > 0) Print_Vertical(e, name, nX - khor / 2, nY - kow, khor, brush);
