@@ -496,8 +496,9 @@ namespace MyProfile
                 ash = Math.Atan2(dy, dx);
                 //
                 dDist = 0;
-                // A segment no longer than dist gets no marker at all.
-                if (dist < dxy)
+                // A segment no longer than dist gets no marker at all, and a base symbol with no
+                // spacing gets none either.
+                if (dist > 0 && dist < dxy)
                 {
                     if (kit > iMax)
                     {
