@@ -258,9 +258,9 @@ namespace MyProfile
             int i;
             double r, dr, dx, dy, delDist, dist;
             r = Math.Sqrt(xp * xp + yp * yp);
-            // For the interval (rDist[i-1], rDist[i]] that holds r, the step in dDist (scaled by
-            // 0.001) divided by the interval width and multiplied by r gives the radial shift,
-            // which is taken off along the radius.
+            // For the interval (rDist[i-1], rDist[i]] that holds r, dDist (scaled by 0.001) is
+            // interpolated linearly between the interval ends to give the radial shift, which is
+            // taken off along the radius.
             for (i = 2; i <= 20; i++)
             {
                 if (r > rDist[i - 1] && r <= rDist[i])
@@ -269,7 +269,7 @@ namespace MyProfile
                     delDist = 0.001 * dDist[i];
                     // Example: rDist 0 and 50, dDist 0 and 5, point (30, 40): r = 50, dist = 0.005
                     // * 50 / 50 = 0.005, and the point becomes (29.997, 39.996).
-                    dist = (delDist - dr) * r / (rDist[i] - rDist[i - 1]);
+                    dist = dr + (delDist - dr) * (r - rDist[i - 1]) / (rDist[i] - rDist[i - 1]);
                     dx = xp * dist / r;
                     dy = yp * dist / r;
                     x = xp - dx; y = yp - dy;
