@@ -842,6 +842,11 @@ namespace MyProfile
               nWork[kPntProf] = n2Layer;
               sPntProf[kPntProf] = string.Format("{0}", n2Layer);
             }
+            else if ((maxDist > 0) && (dLina > minDist) && (dLina < maxDist) && (n1Layer > 94) && (n1Layer < 100))
+            {
+              nWork[kPntProf] = n1Layer;
+              sPntProf[kPntProf] = string.Format("{0}", n1Layer);
+            }
           }
         }
       }
