@@ -261,7 +261,7 @@ namespace MyProfile
                     }
                     ns = k0;
                     ne = kPntProf - ns;
-                    if (ne > 2)
+                    if (k0 > 0 && ne > 2)
                     {
                         yPntProf[k0] = yPntProf[k0 + 1];
                         yPointLake[1] = yPntProf[k0 + 1];
