@@ -162,7 +162,11 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
                         ro1 = ro1 + 2 * s1r;
 
                      difang = Math.Abs(Alpha - ro1);
+                     if (difang > s1r)
+                        difang = 2 * s1r - difang;
                      difang1 = Math.Abs(Alpha1 - ro1);
+                     if (difang1 > s1r)
+                        difang1 = 2 * s1r - difang1;
 
                      if (difang < difang1)
                         asum = -ro;
@@ -224,8 +228,14 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
          }
       }
 
+      myPen.Dispose();
+
       if (k5 == 0)
+      {
+         myBrush.Dispose();
+         myBrushW.Dispose();
          return;
+      }
 
       //Нанесение отметок отсеченных участков
       for (ll = 1; ll <= k5; ll++)
@@ -242,6 +252,9 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
                      jj2 - iFont, iFont, 90, 
                      myBrush, 0);
       }
+
+      myBrush.Dispose();
+      myBrushW.Dispose();
    }
 
    public static void Print_Curve(PrintPageEventArgs e,
@@ -370,6 +383,11 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
                endTop[i] = endTop[i] - pikZero;
          }
 
+         myPen.Dispose();
+         orYellowPen.Dispose();
+         orYellowPenW.Dispose();
+         myBrush.Dispose();
+         myBrushW.Dispose();
          return;
       }
 
@@ -513,6 +531,12 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
          if (endTop[i] > 0)
             endTop[i] = endTop[i] - pikZero;
       }
+
+      myPen.Dispose();
+      orYellowPen.Dispose();
+      orYellowPenW.Dispose();
+      myBrush.Dispose();
+      myBrushW.Dispose();
    }
    
    /// <summary>
@@ -579,10 +603,10 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
       {
          if (n1 > N)
          {
-            xpb = 0.5 * (dxb / sb + (xb[1] - xb[0])) / sb_bef;
-            ypb = 0.5 * (dyb / sb + (yb[1] - yb[0])) / sb_bef;
+            xpb = 0.5 * (dxb / sb + (xb[1] - xb[0]) / sb_bef);
+            ypb = 0.5 * (dyb / sb + (yb[1] - yb[0]) / sb_bef);
          }
-         else if (n1 == N && it == 0)
+         else if (n1 == N && it <= 0)
          {
             xnb = xb[N - 1] - xb[N - 2];
             ynb = yb[N - 1] - yb[N - 2];
@@ -614,12 +638,14 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
          xpr = cnb * Math.Sqrt(sb);
          ypr = snb * Math.Sqrt(sb);
          ntt = Convert.ToInt32(sb / shag + 1.0e-6);
+         if (ntt < 1)
+            ntt = 1;
          dt = Math.Sqrt(sb) / ntt;
          lim_k = ntt - 1;
          if (n1 == n)
             lim_k = ntt;
 
-         for (j = 0; j <= lim_k + 1; j++)
+         for (j = 0; j <= lim_k; j++)
          {
             t = j * dt;
             if (k > iM)
