@@ -72,8 +72,7 @@ namespace MyProfile
 			try
 			{
 				// The file holds a count, then a name and X, Y, Z doubles for each point, stored
-				// from index 1. A read error is only logged, so kFile and the arrays keep whatever
-				// was read before it.
+				// from index 1. A read error shows a message and ends the method with iCond -1.
 				kFile = rFile.ReadInt32();
 				for (i = 1; i <= kFile; i++)
 				{
@@ -91,6 +90,11 @@ namespace MyProfile
 			catch (System.Exception)
 			{
 				System.Console.WriteLine("The Read operation failed as expected.");
+				System.Windows.Forms.MessageBox.Show("Input Control Points",
+					"Aerotriangulation", System.Windows.Forms.MessageBoxButtons.OK,
+					System.Windows.Forms.MessageBoxIcon.Warning);
+				iCond = -1;
+				return;
 			}
 			finally
 			{
@@ -187,6 +191,11 @@ namespace MyProfile
 				catch (System.Exception)
 				{
 					System.Console.WriteLine("The Read operation failed as expected.");
+					System.Windows.Forms.MessageBox.Show("Input Strip Horizontal Control Points",
+						"Aerotriangulation", System.Windows.Forms.MessageBoxButtons.OK,
+						System.Windows.Forms.MessageBoxIcon.Warning);
+					iCond = -1;
+					return;
 				}
 				finally
 				{
