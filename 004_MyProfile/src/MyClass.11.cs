@@ -61,8 +61,7 @@ namespace MyProfile
             {
                 using (fsReadCheck)
                 {
-                    // A short read is caught below; n and the strip tables keep whatever was read
-                    // before the failure, and the method carries on with that data.
+                    // A short read is caught below; the method then stops and the caller gets -1.
                     try
                     {
                         // Strip file layout: an int strip count, then for each strip an int model
@@ -77,6 +76,8 @@ namespace MyProfile
                     catch (System.Exception excTS)
                     {
                         System.Console.WriteLine("The Read operation failed as expected.");
+                        iCond = -1;
+                        return;
                     }
                 }
             }
@@ -172,12 +173,17 @@ namespace MyProfile
                     catch (System.Exception excMono)
                     {
                         System.Console.WriteLine("The Read operation failed as expected.");
+                        iCond = -1;
                     }
                 }
             }
             // Closing the stream flushes fileAdd before it is reopened for reading below.
             fsAdd.Close();
             fsWriteAdd.Close();
+            if (iCond == -1)
+            {
+                return;
+            }
 // Read camera file, and build the point list of each photo
             n7 = 0;
             iPhoto = 0;
@@ -195,6 +201,7 @@ namespace MyProfile
             {
                 System.Windows.Forms.MessageBox.Show("Try again from Beginning", "Aerotriangulation",
                     System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                fsReadAdd1.Close();
                 iCond = -1;
                 return;
             }
@@ -327,6 +334,22 @@ namespace MyProfile
                                         namePhoto[n7] = nameTmp1[k];
                                         xPhoto[n7] = xLeft[k];
                                         yPhoto[n7] = yLeft[k];
+                                    }
+                                    if (j == n1)
+                                    {
+                                        iPhoto++;
+                                        ktPhoto[iPhoto] = i2Right;
+                                        numPhoto[iPhoto] = i1Right;
+                                        focPhoto[iPhoto] = focTmp;
+                                        xoPhoto[iPhoto] = xoTmp;
+                                        yoPhoto[iPhoto] = yoTmp;
+                                        for (k = 1; k <= i2Right; k++)
+                                        {
+                                            n7++;
+                                            namePhoto[n7] = nameTmp2[k];
+                                            xPhoto[n7] = xRight[k];
+                                            yPhoto[n7] = yRight[k];
+                                        }
                                     }
                                     ii4 = i2Right;
                                     for (k = 1; k <= i2Right; k++)
@@ -492,14 +515,13 @@ namespace MyProfile
                 for (j = 1; j <= iDone; j++)
                 {
                     // Only block names containing '-' count as photo centres. Trim removes hyphens
-                    // only at the ends, so "-12" becomes 12. Any such name must parse as an int,
-                    // or Convert.ToInt32 throws out of the method, because this loop has no catch.
+                    // only at the ends, so "-12" becomes 12. A name that does not then parse as an
+                    // int is skipped.
                     n1str = blockName[j].IndexOf('-');
                     if (n1str > -1)
                     {
                         resStr = blockName[j].Trim(new[] {'-'});
-                        n1str = System.Convert.ToInt32(resStr);
-                        if (n1str == numPhoto[i])
+                        if (int.TryParse(resStr, out n1str) && n1str == numPhoto[i])
                         {
                             // The first matching block point sets the centre, and the search stops
                             // there.
