@@ -17,8 +17,9 @@ namespace MyProfile
     public partial class MyClass
     {
         /// <summary>
-        /// iCond is set to -1 only when the control points or a required input file are missing;
-        /// every other exit, including the early returns after a failed resection or an empty
+        /// iCond is set to -1 only when the control points or a required input file are missing, or
+        /// when the photo file cannot be read whole; every other exit, including the early returns
+        /// after a failed resection or an empty
         /// merge, leaves it at 0. numXYZ picks the residuals that are scored: 1 uses X, Y and Z, 2
         /// only X and Y, 3 only Z. It also picks which ToleranceDx/Dy/Dz slot (3, 4 or 5) receives
         /// this run's result.
@@ -78,13 +79,14 @@ namespace MyProfile
                 BinaryReader bReader = new BinaryReader(fStr);
                 try
                 {
-                    nGeo = bReader.ReadInt32();
-                    for (i = 1; i <= nGeo; i++)
+                    k = bReader.ReadInt32();
+                    for (i = 1; i <= k; i++)
                     {
                         geoName[i] = bReader.ReadString();
                         GeoX[i] = bReader.ReadDouble();
                         GeoY[i] = bReader.ReadDouble();
                         GeoZ[i] = bReader.ReadDouble();
+                        nGeo = i;
                         if (GeoX[i] != 0 && GeoY[i] != 0 && GeoZ[i] != 0)
                         {
                             s = s + 1; // Input all coordinates
@@ -102,7 +104,7 @@ namespace MyProfile
                 catch (Exception)
                 {
                     // A read failure stops reading at that point and keeps the entries read so
-                    // far, while nGeo keeps the count taken from the header.
+                    // far, while nGeo counts only the entries read whole.
                     Console.WriteLine("The Read operation failed as expected.");
                 }
                 finally
@@ -140,13 +142,14 @@ namespace MyProfile
                 MaxY = binRd.ReadDouble();
                 zmin = binRd.ReadDouble();
                 MaxZ = binRd.ReadDouble();
-                nBlock = binRd.ReadInt32();
-                for (i = 1; i <= nBlock; i++)
+                k = binRd.ReadInt32();
+                for (i = 1; i <= k; i++)
                 {
                     nameBlock[i] = binRd.ReadString();
                     xBlock[i] = binRd.ReadDouble();
                     yBlock[i] = binRd.ReadDouble();
                     zBlock[i] = binRd.ReadDouble();
+                    nBlock = i;
                 }
             }
             catch (Exception)
@@ -208,6 +211,8 @@ namespace MyProfile
             catch (Exception)
             {
                 Console.WriteLine("The Read operation failed as expected.");
+                iCond = -1;
+                return;
             }
             finally
             {
