@@ -674,7 +674,11 @@ namespace MyProfile
                             // When the first four outputs are all zero the method returns at once,
                             // so no later model is written and the curFoto stage does not run.
                             if (aOmgModel == 0 && aPhiModel == 0 && aRepModel == 0 && bOmgModel == 0)
+                            {
+                                sw.Close();
+                                fs.Close();
                                 return;
+                            }
                             // Orientation record: model number, left and right photo numbers,
                             // seven doubles from Relative, focal, principal x and y, point count,
                             // then name and both image pairs per point; the next stage reads the
@@ -784,7 +788,11 @@ namespace MyProfile
                             // An all-zero right station ends the method before this strip's block
                             // is written.
                             if (xsRight == 0 && ysRight == 0 && zsRight == 0)
+                            {
+                                bwAdd.Close();
+                                fsAdd.Close();
                                 return;
+                            }
                             // Both stations are appended after the model points and named by their
                             // negated photo numbers, so left photo 17 becomes point "-17" at the
                             // origin; 6 model points give a block of 8 entries.
@@ -997,7 +1005,11 @@ namespace MyProfile
                             // An all-zero result for the first four outputs ends the method; no
                             // later model is written to frelOrient.
                             if (aOmgModel == 0 && aPhiModel == 0 && aRepModel == 0 && bOmgModel == 0)
+                            {
+                                fsRight.Close();
+                                brRight.Close();
                                 return;
+                            }
                             sw.Write(numModel[k1]);
                             sw.Write(modLeft[k1]);
                             sw.Write(modRight[k1]);
