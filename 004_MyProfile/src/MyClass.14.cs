@@ -152,9 +152,9 @@ namespace MyProfile
 
         /// <summary>
         /// Chains the models of each strip into one coordinate system, scaling and shifting each
-        /// model from the one before it through their common point names. iCond becomes -1 only
-        /// when two neighbouring models share no point name; the returns after a zero Basis result
-        /// leave it at 0.
+        /// model from the one before it through their common point names. iCond becomes -1 when
+        /// two neighbouring models share no point name or fotoAero cannot be read in full; the
+        /// returns after a zero Basis result leave it at 0.
         /// </summary>
         public void ModelsJoin(out int iCond)
         {
@@ -188,7 +188,7 @@ namespace MyProfile
                 finally { fstripRead.Close(); fsStrip.Close(); }
             }
 
-            // kkf counts renamed points over all strips; nameTmp1 holds each temporary suffix and
+            // kkf counts renamed points over all strips; nameTmp1 holds each temporary name and
             // nameTmp2 the original name.
             kkf = 0;
             FileStream fsPhoto;
@@ -369,6 +369,7 @@ namespace MyProfile
                                                 c12 = zBlock[k] - zBlock[j];
                                                 n = n + 1;
                                                 pBlock[n] = Math.Sqrt(a12 * a12 + b12 * b12 + c12 * c12);
+                                                pntName[n] = fotoName[k];
                                                 break;
                                             }
                                         }
@@ -382,9 +383,9 @@ namespace MyProfile
                                         sc0 = 0.0; maxx = 0.0;
                                         for (j = 1; j <= n; j++)
                                         {
-                                            // namet takes the entry of namePhoto at the position
+                                            // namet takes the common point name at the position
                                             // of the largest distance.
-                                            if (pBlock[j] > maxx) { maxx = pBlock[j]; namet = namePhoto[j]; }
+                                            if (pBlock[j] > maxx) { maxx = pBlock[j]; namet = pntName[j]; }
                                             sc0 = sc0 + pBlock[j];
                                         }
                                         sc0 = sc0 / n;
@@ -398,7 +399,7 @@ namespace MyProfile
                                                     tr11 = Convert.ToString(i);
                                                     picName = tr11 + "_" + namet;
                                                     kkf++;
-                                                    nameTmp1[kkf] = picName;
+                                                    nameTmp1[kkf] = fotoName[k] + picName;
                                                     nameTmp2[kkf] = fotoName[k];
                                                     // Appending the model index and name makes the point
                                                     // unique, e.g. point P7 in model 3 becomes P73_P7,
@@ -461,15 +462,14 @@ namespace MyProfile
                         }
                     }
                 }
-                catch (Exception) { Console.WriteLine("The Read operation failed as expected."); }
-                finally { wFot.Close(); fsFotout.Close(); }
-                // The input and fileAdd are closed only here, after the try block.
-                fotRead.Close(); fsPhoto.Close(); wtmod.Close(); fsmodout.Close();
+                catch (Exception) { Console.WriteLine("The Read operation failed as expected."); iCond = -1; }
+                finally { wFot.Close(); fsFotout.Close(); fotRead.Close(); fsPhoto.Close(); wtmod.Close(); fsmodout.Close(); }
+                // The input and fileAdd are closed in the finally block.
             } // Object models are created in all strips
 
-            // fileAdd is copied record by record over fotoAero, so fotoAero afterwards holds block
-            // coordinates instead of model coordinates in the same layout.
-            if (File.Exists(fileAdd))
+            // After a complete join, fileAdd is copied record by record over fotoAero, so fotoAero
+            // afterwards holds block coordinates instead of model coordinates in the same layout.
+            if (iCond == 0 && File.Exists(fileAdd))
             {
                 fsPhoto = new FileStream(fileAdd, FileMode.Open, FileAccess.Read);
                 fotRead = new BinaryReader(fsPhoto);
@@ -632,9 +632,8 @@ for (k = 1; k <= kControl; k++) { blockName[k] = fmodRead.ReadString(); xBlock[k
                     finally { ctrlRead.Close(); fsControl.Close(); }
                     // The results are means of absolute values, e.g. (0.2,-0.4,0.1), (0.6,0.2,0)
                     // and (0,0,-0.3) give dx 0.4, dy 0.3 and dz 0.2.
-                    dx = dx / dxn;
-                    dy = dy / dxn;
-                    dz = dz / dzn;
+                    if (dxn > 0) { dx = dx / dxn; dy = dy / dxn; }
+                    if (dzn > 0) { dz = dz / dzn; }
                 }
                 // kControl reports every record read, including those left out of the means, and 0
                 // when the file is missing.
@@ -682,9 +681,8 @@ for (k = 1; k <= kControl; k++) { blockName[k] = fmodRead.ReadString(); xBlock[k
                     }
                     catch (Exception) { Console.WriteLine("The Read operation failed as expected."); }
                     finally { ctrlRead.Close(); fsControl.Close(); }
-                    dx = dx / dxn;
-                    dy = dy / dxn;
-                    dz = dz / dzn;
+                    if (dxn > 0) { dx = dx / dxn; dy = dy / dxn; }
+                    if (dzn > 0) { dz = dz / dzn; }
                 }
                 kControl = kctrl;
             }
