@@ -110,22 +110,34 @@ namespace MyProfile
                         // height-only point (0, 0, 125.4), a three-field line gives a plan-only
                         // point with TargetZ 0, and a four-field line gives a full point.
                         // GeoSelect later classifies points by exactly these zero values.
-                        switch (marker)
+                        try
                         {
-                            case 2:
-                                yCoord = zCoord = 0.0;
-                                xCoord = Convert.ToDouble(workLine2[2]);
-                                break;
-                            case 3:
-                                yCoord = Convert.ToDouble(workLine2[2]);
-                                zCoord = Convert.ToDouble(workLine2[3]);
-                                xCoord = 0.0;
-                                break;
-                            case 4:
-                                yCoord = Convert.ToDouble(workLine2[2]);
-                                zCoord = Convert.ToDouble(workLine2[3]);
-                                xCoord = Convert.ToDouble(workLine2[4]);
-                                break;
+                            switch (marker)
+                            {
+                                case 2:
+                                    yCoord = zCoord = 0.0;
+                                    xCoord = Convert.ToDouble(workLine2[2]);
+                                    break;
+                                case 3:
+                                    yCoord = Convert.ToDouble(workLine2[2]);
+                                    zCoord = Convert.ToDouble(workLine2[3]);
+                                    xCoord = 0.0;
+                                    break;
+                                case 4:
+                                    yCoord = Convert.ToDouble(workLine2[2]);
+                                    zCoord = Convert.ToDouble(workLine2[3]);
+                                    xCoord = Convert.ToDouble(workLine2[4]);
+                                    break;
+                            }
+                        }
+                        catch (FormatException)
+                        {
+                            erLine++; //erorr line
+                            message = string.Concat(message, Convert.ToString(numberLine));
+                            message += ",";
+                            if (erLine <= 1) continue;
+                            iCond = -99;
+                            break;
                         }
                         numPoint++; //num of point
                         // numPoint is incremented before the check, so the last usable index is
@@ -133,6 +145,8 @@ namespace MyProfile
                         // deleted or written.
                         if (numPoint > minArray)
                         {
+                            filestream.Close();
+                            fsDef.Close();
                             MessageBox.Show(@"Index array ControlInput");
                             return;
                         }
@@ -143,6 +157,7 @@ namespace MyProfile
                     }
 
                     filestream.Close();
+                    fsDef.Close();
                     // The empty check comes before the error check, so a file whose only line is
                     // bad shows "File is Empty" and not the line list.
                     if (numPoint == 0) //file is empty
