@@ -89,7 +89,15 @@ namespace MyProfile
 						// code.
 						if(LineAll == 1)
 						{
-							iCode = long.Parse(StrArray[1]);
+							if(!long.TryParse(StrArray[1], out iCode))
+							{
+								iErr++;
+								curWrn = System.Convert.ToString(LineAll);
+								mistakeLine = mistakeLine+curWrn;
+								mistakeLine = mistakeLine+",";
+								if(iErr > 10) {iCond=-99; break;}
+								continue;
+							}
 							// A header with code 0 or less that comes right after a model was
 							// closed (iNumber 1) ends the strip: the strip's model count goes into
 							// kModelStrip and the counters restart for the next strip.
@@ -147,12 +155,18 @@ namespace MyProfile
 									if(sLine.IndexOf('-') > -1) break;
 									if(!Char.IsDigit(sLine[i])){iNumInd++; break;}
 								}
-								if(iNumInd == 0) nNumber = System.Convert.ToInt32(StrArray[1]);
+								if(iNumInd == 0 && !int.TryParse(StrArray[1], out nNumber)) nNumber = 9999;
 								if(iNumInd > 0) nNumber = 9999;
-								dX = System.Convert.ToDouble(StrArray[2]);
-								dY = System.Convert.ToDouble(StrArray[3]);
-								dX1 = System.Convert.ToDouble(StrArray[4]);
-								dY1 = System.Convert.ToDouble(StrArray[5]);
+								if(!double.TryParse(StrArray[2], out dX) || !double.TryParse(StrArray[3], out dY) ||
+									!double.TryParse(StrArray[4], out dX1) || !double.TryParse(StrArray[5], out dY1))
+								{
+									iErr++;
+									curWrn = System.Convert.ToString(LineAll);
+									mistakeLine = mistakeLine+curWrn;
+									mistakeLine = mistakeLine+",";
+									if(iErr > 10) {iCond=-99; break;}
+									continue;
+								}
 							}
 							if(nNumber > 0)
 							{
@@ -195,7 +209,7 @@ namespace MyProfile
 										if(!Char.IsDigit(intWrn[i])){iNumInd++; break;}
 									}
 									if(iNumInd > 0) break;
-									nFid=System.Convert.ToInt32(pntName[iFid]);
+									if(!int.TryParse(pntName[iFid], out nFid)) break;
 									iNumInd=0;
 									for(int i=1; i<=8; i++) 
 									{
@@ -257,6 +271,7 @@ namespace MyProfile
 						}
 					}
 					myStream.Close();
+					srInput.Close();
 					fileAdd1w.Close();
 					fileAdd1.Close();
 					// Any recorded error abandons the run here with iCond -1, which also replaces
@@ -721,8 +736,8 @@ namespace MyProfile
 						if(gName.IndexOf('-') > -1)
 						{
 							gName=gName.Trim('-');
+							numPhoto[nTmp+1]=System.Convert.ToInt32(gName);
 							nTmp++;
-							numPhoto[nTmp]=System.Convert.ToInt32(gName);
 							xsPhoto[nTmp]=xBlock[i];
 							ysPhoto[nTmp]=yBlock[i];
 						}
