@@ -199,7 +199,7 @@ namespace MyProfile
                         }
                     }
                 }
-                catch (Exception) { Console.WriteLine("The Read operation failed as expected."); }
+                catch (Exception) { Console.WriteLine("The Read operation failed as expected."); return; }
                 finally
                 {
                     fsR.Close();
@@ -915,7 +915,12 @@ namespace MyProfile
                     k1 = 0;
                     for (k = isp1; k <= kRec; k++)
                     {
-                        k1 = k1 + 1; sRec1[k1] = sRec1[k]; sRec2[k1] = sRec2[k];
+                        if (k1 < kp && !HasRec(sRec1, sRec2, k1, sRec1[k], sRec2[k]) && HasRec(sWell1, sWell2, kp, sRec1[k], sRec2[k]))
+                        { k1 = k1 + 1; sRec1[k1] = sRec1[k]; sRec2[k1] = sRec2[k]; }
+                    }
+                    for (j = 1; j <= kp; j++)
+                    {
+                        if (!HasRec(sRec1, sRec2, k1, sWell1[j], sWell2[j])) { k1 = k1 + 1; sRec1[k1] = sWell1[j]; sRec2[k1] = sWell2[j]; }
                     }
                     kRec = kp;
                 }
@@ -1050,6 +1055,11 @@ namespace MyProfile
                 }
                 fsW.Close(); bwW.Close();
             }
+        }
+        private static bool HasRec(string[] s1, string[] s2, int n, string a, string b)
+        {
+            for (int m = 1; m <= n; m++) { if (s1[m] == a && s2[m] == b) { return true; } }
+            return false;
         }
         #endregion ПРОГРАММА СОРТИРОВКИ ПРОФИЛЕЙ ПО ИХ ЦЕПОЧКЕ
     }
