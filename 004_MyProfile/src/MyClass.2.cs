@@ -94,6 +94,7 @@ namespace MyProfile
                             if (l < 3) { kTwo++; indTwo[kTwo] = kMeasur; }
                         }
                     }
+                    sr.Close();
                     // A sentinel one past the last stored line closes the final block; in the
                     // example kTwo becomes 2 and indTwo[2] = 6, so block i runs from indTwo[i-1]
                     // to indTwo[i]-1.
@@ -107,7 +108,7 @@ namespace MyProfile
 
                     // Fewer than two known points ends the method with -99 before fileSource is
                     // written.
-                    if (GeoCount < 2) { MessageBox.Show("Basic Points < 2", "Source Data File Input", MessageBoxButtons.OK, MessageBoxIcon.Warning); iCond = -99; return; }
+                    if (GeoCount < 2) { MessageBox.Show("Basic Points < 2", "Source Data File Input", MessageBoxButtons.OK, MessageBoxIcon.Warning); iCond = -99; str.Close(); return; }
                     // Element 1 is the name, 2 and 3 are X and Y, and Z is read only when exactly
                     // four elements are present, otherwise it stays 0.
                     for (i = 1; i <= GeoCount; i++)
@@ -170,9 +171,9 @@ namespace MyProfile
                         {
                             sTemp = strMeas[m];
                             BorderPointMerger.ShareString(sTemp, imax, seps, out l, out sTemps);  // Differ elements of a string
-                            // A line with fewer than five elements whose first element repeats the
-                            // station name is not stored but counted in nC and echoed into sDiag.
-                            if (l < 5 && sTemps[1] == statName) { nC++; sDiag = sDiag + "\n" + "Station " + statName + ": " + sTemp; }
+                            // A line with fewer than five elements is not stored but counted in nC
+                            // and echoed into sDiag.
+                            if (l < 5) { nC++; sDiag = sDiag + "\n" + "Station " + statName + ": " + sTemp; }
                             else
                             {
                                 // Observations are numbered from 1 per station in namePnt and the
@@ -200,9 +201,10 @@ namespace MyProfile
                         {
                             // this.sTemp is a class field, distinct from the local sTemp, holding
                             // the reference face; it keeps its earlier value when observation 1's
-                            // face is neither "L" nor "R".
+                            // face is not "L", "R" or "N".
                             if (circPnt[1] == "L") { this.sTemp = "L"; }
                             if (circPnt[1] == "R") { this.sTemp = "R"; }
+                            if (circPnt[1] == "N") { this.sTemp = "N"; }
                             iPoi = 0;
                             // Odd-numbered observations must all share the face of observation 1;
                             // the first that differs is logged with a question mark.
@@ -217,6 +219,7 @@ namespace MyProfile
                             // from R, so it is logged.
                             if (circPnt[2] == "L") { this.sTemp = "L"; }
                             if (circPnt[2] == "R") { this.sTemp = "R"; }
+                            if (circPnt[2] == "N") { this.sTemp = "N"; }
                             iPoi = 0;
                             for (m = 2; m <= k; m += 2)
                             {
@@ -246,6 +249,7 @@ namespace MyProfile
                                 br.Write(PointSightHeights[j]);
                             }
                         }
+                        else { kStation = kStation - 1; }
                     }
                 }
                 br.Close();
