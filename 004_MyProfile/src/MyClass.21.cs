@@ -25,6 +25,8 @@ namespace MyProfile
                 string xx, yy;
                 FileStream fs = new FileStream(fSideLayer, FileMode.Open, FileAccess.Read);
                 BinaryReader binr = new BinaryReader(fs);
+                try
+                {
 
                 //----------------------------------------------------------------------
                 //
@@ -107,9 +109,13 @@ namespace MyProfile
                     { break;}
                 } // kSide=1
                 
-                fs.Close();
-                binr.Close();
-                if (kount == 0) { kLineSide = 0; }
+                }
+                finally
+                {
+                    fs.Close();
+                    binr.Close();
+                }
+                if (kount == 0) { kLineSide = 0; kPntProf = 0; kPntSign = 0; kPntSide = 0; kPointLine = 0; }
             }
         }
 
@@ -278,7 +284,7 @@ namespace MyProfile
                                 n = 1;
                                 BorderPointMerger.TwoLine(xRight, yUp, x1, y1, xRight1, yLower,
                                     x2, y2, out xdel, out ydel, ref n);
-                                if (xdel != 0.0 && ydel != 0.0)
+                                if (xdel != 0.0 || ydel != 0.0)
                                 {
                                     kk = kk + 1;
                                     xPnt[kk] = xdel; yPnt[kk] = ydel;
@@ -470,6 +476,9 @@ namespace MyProfile
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    fs.Close(); binr.Close();
+                    fs1.Close(); binw1.Close();
+                    return;
                 }
 
                 fs.Close(); binr.Close();
@@ -598,6 +607,7 @@ namespace MyProfile
                 }
 
                 fs.Close(); binr.Close();
+                if (c == 0) { kPolyLayer = 0; }
 
             }
 
@@ -728,6 +738,9 @@ namespace MyProfile
             catch (Exception)
             {
                 Console.WriteLine("The Read operation failed as expected.");
+                fs.Close(); binw.Close();
+                File.Delete(fSidePoly);
+                throw;
             }
             fs.Close(); binw.Close();
         }
