@@ -112,6 +112,7 @@ namespace MyProfile
                         BorderPointMerger.TwoLine(xxc, Y, X1, Y1, xxc, YTop, X2, Y2, out bx, out by, ref jo);
                         if (bx == 0.0 && by == 0.0) { continue; }
                         jj = jj + 1;
+                        if (jj >= iX.Length) { Array.Resize(ref iX, iX.Length * 2); Array.Resize(ref iY, iY.Length * 2); }
                         iX[jj] = bx;
                         iY[jj] = by;
                     }
@@ -248,6 +249,8 @@ namespace MyProfile
                 if (System.IO.File.Exists(fTopLine)) { System.IO.File.Delete(fTopLine); }
                     System.IO.FileStream outFile = new System.IO.FileStream(fTopLine, System.IO.FileMode.CreateNew);
                 System.IO.BinaryWriter stwriter = new System.IO.BinaryWriter(outFile);
+                try
+                {
                 stwriter.Write(kTop);
                 for (int i = 1; i <= kTop; i++)
                 {
@@ -258,8 +261,12 @@ namespace MyProfile
                 {
                     for (int i = 1; i <= k; i++) { stwriter.Write(x[i]); stwriter.Write(y[i]);}
                 }
+                }
+                finally
+                {
                 stwriter.Close();
                 outFile.Close();
+                }
             }
             if (iParam == 2)
             {
@@ -585,6 +592,7 @@ namespace MyProfile
             {
                 System.IO.FileStream outFile = new System.IO.FileStream(fProfGeo, System.IO.FileMode.Append, System.IO.FileAccess.Write);
                 System.IO.BinaryWriter stwriter = new System.IO.BinaryWriter(outFile);
+                long startPos = outFile.Length;
                 try
                 {
                     stwriter.Write(wellName);
@@ -599,6 +607,7 @@ namespace MyProfile
                 catch (Exception s)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    outFile.SetLength(startPos);
                 }
                 outFile.Close();
                 stwriter.Close();
@@ -607,6 +616,7 @@ namespace MyProfile
             {
                 System.IO.FileStream outFile = new System.IO.FileStream(fProfGeo, System.IO.FileMode.CreateNew);
                 System.IO.BinaryWriter stwriter = new System.IO.BinaryWriter(outFile);
+                long startPos = outFile.Length;
                 try
                 {
                     stwriter.Write(wellName);
@@ -621,6 +631,7 @@ namespace MyProfile
                 catch (Exception s)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    outFile.SetLength(startPos);
                 }
                 outFile.Close();
                 stwriter.Close();
