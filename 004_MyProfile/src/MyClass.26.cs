@@ -245,7 +245,7 @@ namespace MyProfile
 								writerB.Write(kPointLine);
 								if (kPointLine > 0) { for (int i = 1; i <= kPointLine; i++) { writerB.Write(xPointLake[i]); writerB.Write(yPointLake[i]); } };
 							}
-							} catch (Exception e) { Console.WriteLine("The Read operation failed as expected."); } finally { fileN.Close(); readerN.Close(); fileB .Close(); writerB.Close(); }
+							} catch (EndOfStreamException e) { Console.WriteLine("The Read operation failed as expected."); } finally { fileN.Close(); readerN.Close(); fileB .Close(); writerB.Close(); }
 
 					if (File.Exists(fNetSide) == true) { File.Delete(fNetSide); } // уничтожаем файл с координатами
 					FileStream fileN1= new FileStream(fNetSide, FileMode.CreateNew); // сохраняем в нем вновь запомненный разрез
@@ -293,6 +293,23 @@ namespace MyProfile
 							if (kPointLine > 0) { for (int i = 1; i <= kPointLine; i++) { writerN1.Write(xPointLake[i]); writerN1.Write(yPointLake[i]); } };
 						}
 						} catch (Exception e) { Console.WriteLine("The Read operation failed as expected."); } finally { fileP.Close(); readerP.Close(); fileN1.Close(); writerN1.Close(); }
+
+					FileStream fileA2= new FileStream(fileAdd, FileMode.Open, FileAccess.Read); // Открываем файл fileAdd=STRPATHPO[15]
+					BinaryReader readerA2= new BinaryReader(fileA2);
+					try { nameNet = readerA2.ReadString();
+						sName1 = readerA2.ReadString(); x1Well  = readerA2.ReadDouble();y1Well = readerA2.ReadDouble(); z1Well = readerA2.ReadDouble(); w1Well = readerA2.ReadDouble();
+						k1Layer  = readerA2.ReadInt32();  if (k1Layer > 0) { for (int i=1; i<=k1Layer; i++){ n1Layer[i] = readerA2.ReadInt32(); h1Layer[i] = readerA2.ReadDouble(); } }
+						sName2 = readerA2.ReadString(); x2Well  = readerA2.ReadDouble();y2Well = readerA2.ReadDouble(); z2Well = readerA2.ReadDouble(); w2Well = readerA2.ReadDouble();
+						k2Layer  = readerA2.ReadInt32();  if (k2Layer > 0) { for (int i=1; i<=k2Layer; i++){ n2Layer[i] = readerA2.ReadInt32(); h2Layer[i] = readerA2.ReadDouble(); }}
+						kLineSide = readerA2.ReadInt32();
+						if (kLineSide > 0) { for (int i=1; i<=kLineSide; i++) { kSide1[i] = readerA2.ReadInt32(); kSide2[i] = readerA2.ReadInt32(); 
+								int k1 = kSide1[i], k2 = kSide2[i];
+								for (int k = k1; k <= k2; k++) { xSideLine[k]= readerA2.ReadDouble();ySideLine[k]= readerA2.ReadDouble(); } } }
+						kPntProf = readerA2.ReadInt32(); if (kPntProf > 0) { for (int i = 1; i <= kPntProf; i++) { xPntProf[i] = readerA2.ReadDouble(); yPntProf[i] = readerA2.ReadDouble(); } };
+						kPntSign = readerA2.ReadInt32(); if (kPntSign > 0) { for (int i = 1; i <= kPntSign; i++) { nPntSign[i] = readerA2.ReadInt32(); xPntSign[i] = readerA2.ReadDouble(); yPntSign[i] = readerA2.ReadDouble(); } };
+						kPntSide = readerA2.ReadInt32(); if (kPntSide > 0) { for (int i = 1; i <= kPntSide; i++) { xPntSide[i] = readerA2.ReadDouble(); yPntSide[i] = readerA2.ReadDouble(); } };
+						kPointLine = readerA2.ReadInt32(); if (kPointLine > 0) { for (int i = 1; i <= kPointLine; i++) { xPointLake[i] = readerA2.ReadDouble(); yPointLake[i] = readerA2.ReadDouble(); } };
+					} catch (Exception e) { Console.WriteLine("The Read operation failed as expected."); } finally { fileA2.Close(); readerA2.Close(); }
 				}
 
 			} // предыдущий разрез сохранен в файле fNetSide
