@@ -448,6 +448,8 @@ namespace MyProfile
                 catch (System.Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    sName1 = sName2 = "";
+                    k1Layer = k2Layer = kLineSide = kPntProf = kPntSign = kPntSide = kPointLine = 0;
                 }
                 finally
                 {
@@ -637,7 +639,9 @@ namespace MyProfile
                     }
                     catch (System.Exception)
                     {
-                        Console.WriteLine("The Read operation failed as expected.");
+                        Console.WriteLine("The Read operation failed.");
+                        k1Layer = k2Layer = kLineSide = 0;
+                        kPntProf = kPntSide = kPntSign = 0;
                     }
                     finally
                     {
