@@ -238,7 +238,7 @@ namespace MyProfile
                     fileIzm.Close();
                     IzmInFile.Close();
 
-                    if (nLineSide > 0)
+                    if (nLineSide >= 0)
                     {
                         m++;
                         OutIstAdd.Write(stName1);
@@ -704,7 +704,7 @@ namespace MyProfile
                     fileIzm.Close();
                     IzmInFile.Close();
 
-                    if (nLineSide > 0)
+                    if (nLineSide >= 0)
                     {
                         m++;
                         OutIstAdd.Write(stName1);
