@@ -614,7 +614,27 @@ namespace MyProfile
             {
                 while ((kTmp = ReadOldFile.ReadString()) != null)
                 {
-                    kFake = ReadOldFile.ReadInt32();
+                    int kRec = ReadOldFile.ReadInt32();
+                    if (nameNet != kTmp)
+                    {
+                        for (int j = 1; j <= kRec; j++)
+                        {
+                            ReadOldFile.ReadString();
+                            ReadOldFile.ReadDouble();
+                            ReadOldFile.ReadDouble();
+                            ReadOldFile.ReadDouble();
+                            ReadOldFile.ReadDouble();
+                            n1 = ReadOldFile.ReadInt32();
+                            n2 = ReadOldFile.ReadInt32();
+                            for (int i = n1; i <= n2; i++)
+                            {
+                                ReadOldFile.ReadInt32();
+                                ReadOldFile.ReadDouble();
+                            }
+                        }
+                        continue;
+                    }
+                    kFake = kRec;
                     if (kFake > 0)
                         for (int j = 1; j <= kFake; j++)
                         {
@@ -633,8 +653,6 @@ namespace MyProfile
                                 hFake[i] = ReadOldFile.ReadDouble();
                             }
                         }
-
-                    if (nameNet == kTmp) break;
                 }
 
             }
