@@ -48,8 +48,8 @@ namespace MyProfile
 
             System.IO.FileStream fs1 = new System.IO.FileStream(GeoGeoFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             System.IO.BinaryReader R = new System.IO.BinaryReader(fs1);
-            // If the file ends early or is malformed, the exception is swallowed and the points
-            // read so far stay in place, while GeoCount keeps the count from the header.
+            // If the file ends early or is malformed, GeoCount is cleared and iCond reports -99,
+            // as for a missing file.
             try
             {
 
@@ -67,8 +67,11 @@ namespace MyProfile
             }
             catch (Exception)
             {
-                // Thrown exception is ignored because it is expected.
-                Console.WriteLine("The Read operation failed as expected.");
+                // A short or malformed control point file cannot be used.
+                Console.WriteLine("The Read operation failed.");
+                GeoCount = 0;
+                iCond = -99;
+                return;
             }
             finally
             {
