@@ -216,9 +216,14 @@ namespace MyProfile
 					}
 				}
 			}
+			catch (EndOfStreamException)
+			{
+				Console.WriteLine("The Read operation failed as expected.");
+			}
 			catch (Exception)
 			{
 				Console.WriteLine("The Read operation failed as expected.");
+				nCol = 0;
 			}
 			finally
 			{
