@@ -36,10 +36,12 @@ namespace MyProfile
 			openFileDialog1.FilterIndex = 2;
 			openFileDialog1.RestoreDirectory = true;
 			if(openFileDialog1.ShowDialog() == DialogResult.OK)
-	    {if(openFileDialog1.OpenFile() != null)
+	    {Stream st0 = openFileDialog1.OpenFile();
+	     if(st0 != null) st0.Close();
+	     if(st0 != null)
 	    {Cursor.Current = Cursors.WaitCursor;	
 	     ofile = openFileDialog1.FileName;
-	     StreamReader srf = new StreamReader(ofile);
+	     using(StreamReader srf = new StreamReader(ofile)){
 		   n = 0; iChk = 0; nwell = " ";
 		   kn2 = 0; x11 = 0; y11 = 0; z11 = 0; s12 = 0; h12 = 0;
 		   nol = 0; kn1= 0; kwLay = 0; i = 0;
@@ -104,7 +106,7 @@ namespace MyProfile
 		             noErrorLine = noErrorLine + kerr + ",";
 		             if(kn2 > 10){iCond = -99; break;}
 		            }
-		          nl = System.Convert.ToInt32(rez[1]);
+		          int.TryParse(rez[1], out nl);
 		          BorderPointMerger.CheckText(rez[2],out h12, out iChk);
 		          if(iChk < 0)
 		            {kn2++;kerr = System.Convert.ToString(n);
@@ -145,6 +147,7 @@ namespace MyProfile
 		     {System.Windows.Forms.MessageBox.Show(noErrorLine, "WellFileInput",  
 		      MessageBoxButtons.OK, MessageBoxIcon.Warning); 
 		      iCond = -1;return;}
+		 }
 		 
 		  }
 		 }else{iCond = -99;}
@@ -221,7 +224,7 @@ namespace MyProfile
 	 	   
 	   n2 = System.Convert.ToInt32(n1/h1Layer[impix]);
 	 	 for(int j=1;j<=impix;j++)
-	 	  {n1Layer[j] = ixBeg+n1-System.Convert.ToInt32(n2*h1Layer[j]);
+	 	  {n1Layer[j] = ixBeg+n1-System.Convert.ToInt32(n1*h1Layer[j]/h1Layer[impix]);
 	 	   n3 = n1Layer[j];
 	 	   if(j < impix)
 	 	     {g.DrawLine(pn0,n3,n4,n3,n4+n12);}
@@ -285,6 +288,7 @@ namespace MyProfile
 	          }
 	     }
 
+	     pn0.Dispose(); br0.Dispose(); br2.Dispose(); dFont.Dispose();
 	     if(kMixter == 0){return;}
 	
 	   for(int j=2;j<=impix;j++)
