@@ -148,6 +148,7 @@ namespace MyProfile
 
                             gr.DrawLine(pen2, ix2, iy2, ix3, iy3);
                         }
+                        pen2.Dispose();
                     }
 
                     if (nLab[k] < 0)
@@ -169,6 +170,7 @@ namespace MyProfile
 
                             gr.DrawLine(pen1, ix2, iy2, ix3, iy3);
                         }
+                        pen1.Dispose();
                     }
 
                 }
@@ -176,6 +178,9 @@ namespace MyProfile
                 {
 
                     mBrush = 0;
+                    iLab = 0;
+                    kOne = 0;
+                    line = "";
                    
 
                     for (j = 1; j <= kProfSymb; j++)           // on symbule from ProfSymb.dat
@@ -195,6 +200,7 @@ namespace MyProfile
 
                         SolidBrush bBrush = new SolidBrush(Color.White);
                         gr.FillPolygon(bBrush, ptss); // Заполняет многоугольник указанным кистью объекта Graphics (Fills the polygon specified by the brush of the Graphics object)
+                        bBrush.Dispose();
 
                     }
 
@@ -240,10 +246,8 @@ namespace MyProfile
                         // центр полигона (заплатки) 
                         BorderPointMerger.FullPolySymb(npts, xp, yp, kOne, kBranding, numitem, out kFix, xCent, yCent);
 
-                        if (kFix == 0)
+                        if (kFix > 0)
                         {
-                            continue;
-                        }
 
                         for (i = 1; i <= kFix; i++)            // Full symbol - (заплатка _Full symbol_) - symbol-фрагмент в центре полигона (many on item)
                         {
@@ -266,6 +270,7 @@ namespace MyProfile
                                     gr.FillRectangle(dBrush, i2_pix, j2_pix, 1, 1);
                                 }
                             }
+                        }
                         }
                     }
 
@@ -342,6 +347,7 @@ namespace MyProfile
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kSymbolFull = 0;
                 }
                 finally
                 {
@@ -381,6 +387,8 @@ namespace MyProfile
 
                 FileStream fs12 = new FileStream(fileAdd, FileMode.CreateNew);
                 BinaryWriter bw12 = new BinaryWriter(fs12);
+                try
+                {
 
                 kSymbolFull = br11.ReadInt32();
 
@@ -448,11 +456,14 @@ namespace MyProfile
                 }
 
                 kSymbolFull = kSymbolFull + 1;
-
-                fs11.Close();
-                br11.Close();
-                fs12.Close();
-                bw12.Close();
+                }
+                finally
+                {
+                    fs11.Close();
+                    br11.Close();
+                    fs12.Close();
+                    bw12.Close();
+                }
             }
 
             if (kSymbolFull > 0)
@@ -867,6 +878,11 @@ namespace MyProfile
                 }
             }
 
+            if (n2 == 0)
+            {
+                return;
+            }
+
             for (j = 1; j <= 2; j++)
             {
 
@@ -1239,6 +1255,13 @@ namespace MyProfile
                     }
                 }
             }
+
+            pen1.Dispose();
+            aBrush.Dispose();
+            drawFont.Dispose();
+            cBrush.Dispose();
+            pen2.Dispose();
+            bBrush.Dispose();
         }
 
     }
