@@ -16,14 +16,18 @@ namespace MyProfile
 				double xpc, ypc;
 				FileStream fsReadTmp = new FileStream(fProfItem, FileMode.Open, FileAccess.Read);
 				BinaryReader brReadTmp = new BinaryReader(fsReadTmp);
+				FileStream fsWriteAdd = null;
+				BinaryWriter bwWriteAdd = null;
+				try
+				{
 
 				if (File.Exists(fileAdd))
 				{
 					File.Delete(fileAdd);
 				}
 
-				FileStream fsWriteAdd = new FileStream(fileAdd, FileMode.CreateNew);
-				BinaryWriter bwWriteAdd = new BinaryWriter(fsWriteAdd);
+				fsWriteAdd = new FileStream(fileAdd, FileMode.CreateNew);
+				bwWriteAdd = new BinaryWriter(fsWriteAdd);
 
 				kRepeat = brReadTmp.ReadInt32();
 				if (kRepeat > 0)
@@ -84,11 +88,20 @@ namespace MyProfile
 					}
 				}
 				kRepeat += 1;
-
-				fsReadTmp.Close();
-				brReadTmp.Close();
-				fsWriteAdd.Close();
-				bwWriteAdd.Close();
+				}
+				finally
+				{
+					brReadTmp.Close();
+					fsReadTmp.Close();
+					if (bwWriteAdd != null)
+					{
+						bwWriteAdd.Close();
+					}
+					if (fsWriteAdd != null)
+					{
+						fsWriteAdd.Close();
+					}
+				}
 			}
 
 			if (kRepeat > 0)
