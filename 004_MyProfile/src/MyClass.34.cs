@@ -95,7 +95,7 @@ namespace MyProfile
         }//end finally
       }//end if(File.Exists(fileDtm)) 
 
-      if (kPnt0 <= 0)
+      if (kPnt0 < 0)
       {
         iCond = -99;
         MessageBox.Show("Data is absent", "DTM Store", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -713,11 +713,11 @@ namespace MyProfile
           for (int j = 1; j <= kInter; j++)
           {
             dr.Write(sInter[j]);
-            dr.Write(IntersectionStart[i]);
-            dr.Write(IntersectionEnd[i]);
+            dr.Write(IntersectionStart[j]);
+            dr.Write(IntersectionEnd[j]);
 
-            k1 = IntersectionStart[i];
-            k2 = IntersectionEnd[i];
+            k1 = IntersectionStart[j];
+            k2 = IntersectionEnd[j];
 
             for (int ki = k1; ki <= k2; ki++)
             {
