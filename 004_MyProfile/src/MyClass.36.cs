@@ -628,7 +628,10 @@ namespace MyProfile
 
             s = 9999999.0;
             e = 0;
-            FileStream f1 = new FileStream(fileContour, FileMode.Open, FileAccess.Read);
+            FileStream f1 = null, f2 = null, f3 = null, f4 = null, f5 = null;
+            try
+            {
+            f1 = new FileStream(fileContour, FileMode.Open, FileAccess.Read);
             BinaryReader f11 = new BinaryReader(f1);
 
             w = f11.ReadDouble();
@@ -663,7 +666,7 @@ namespace MyProfile
             f1.Close();
 
             // Write file
-            FileStream f2 = new FileStream(fileContour, FileMode.Open, FileAccess.Read);
+            f2 = new FileStream(fileContour, FileMode.Open, FileAccess.Read);
             BinaryReader f21 = new BinaryReader(f2);
 
             w = f21.ReadDouble();
@@ -672,7 +675,7 @@ namespace MyProfile
             {
                 File.Delete(fileAdd);
             }
-            FileStream f3 = new FileStream(fileAdd, FileMode.CreateNew);
+            f3 = new FileStream(fileAdd, FileMode.CreateNew);
             BinaryWriter f31 = new BinaryWriter(f3);
 
             f31.Write(w);
@@ -711,22 +714,23 @@ namespace MyProfile
                     {
                         BorderPointMerger.Line_Spl(j, ref xtd, ref ytd, out c, ref xta, ref yta, ref xnd, ref ynd, nVertex);
 
-                        if (c < 2) continue;
-
-                        b = 0;
-                        for (a = 1; a <= c; a++)
+                        if (c >= 2)
                         {
-                            p = xta[a] - xta[b];
-                            q = yta[a] - yta[b];
-                            r = Math.Sqrt(p * p + q * q);
-                            if (r < m && a < c) continue;
-                            if (r < 0.003 && a == c) continue;
-                            b += 1;
-                            xta[b] = xta[a];
-                            yta[b] = yta[a];
-                        }
+                            b = 0;
+                            for (a = 1; a <= c; a++)
+                            {
+                                p = xta[a] - xta[b];
+                                q = yta[a] - yta[b];
+                                r = Math.Sqrt(p * p + q * q);
+                                if (r < m && a < c) continue;
+                                if (r < 0.003 && a == c) continue;
+                                b += 1;
+                                xta[b] = xta[a];
+                                yta[b] = yta[a];
+                            }
 
-                        c = b;
+                            c = b;
+                        }
                     }
                     kLin = c;
                     for (a = 0; a <= c; a++)
@@ -751,7 +755,7 @@ namespace MyProfile
             f2.Close();
 
             // Write file
-            FileStream f4 = new FileStream(fileAdd, FileMode.Open, FileAccess.Read);
+            f4 = new FileStream(fileAdd, FileMode.Open, FileAccess.Read);
             BinaryReader f41 = new BinaryReader(f4);
 
             w = f41.ReadDouble();
@@ -760,7 +764,7 @@ namespace MyProfile
             {
                 File.Delete(fileContour);
             }
-            FileStream f5 = new FileStream(fileContour, FileMode.CreateNew);
+            f5 = new FileStream(fileContour, FileMode.CreateNew);
             BinaryWriter f51 = new BinaryWriter(f5);
 
             f51.Write(w);
@@ -800,6 +804,15 @@ namespace MyProfile
             f5.Close();
             f41.Close();
             f4.Close();
+            }
+            finally
+            {
+                if (f1 != null) f1.Close();
+                if (f2 != null) f2.Close();
+                if (f3 != null) f3.Close();
+                if (f4 != null) f4.Close();
+                if (f5 != null) f5.Close();
+            }
         }
 
         public void PolyInter()
