@@ -274,7 +274,8 @@ namespace MyProfile
                         out xWin, out yWin);
 
                     sTempStr = Convert.ToString(nLab[j]);
-                    g.DrawString(sTempStr, new Font("Bold", nLab1), new SolidBrush(Color.Black), xWin, yWin);
+                    using (Font fnLab = new Font("Bold", nLab1))
+                        g.DrawString(sTempStr, fnLab, Brushes.Black, xWin, yWin);
                 }
             }
 
@@ -304,7 +305,7 @@ namespace MyProfile
                     if (nTemp != 0)
                     {
                         if (nTemp == 10)
-                            g.FillPolygon(new SolidBrush(Color.White), winPoints);
+                            g.FillPolygon(Brushes.White, winPoints);
 
                         if (nTemp < 10)
                             g.FillPolygon(brColor[nTemp], winPoints);
@@ -326,6 +327,8 @@ namespace MyProfile
                         continue;
                     }
 
+                    sTempStr = "";
+
                     for (j34j = 1; j34j <= kProfSymb; j34j++)
                         if (nprSign2[j34j] == nLab[j])
                         {
@@ -341,7 +344,8 @@ namespace MyProfile
                     BorderPointMerger.XYtoWIN(x, y, scaleWellToWin, xWellBegX, yWellBegY, xWellBegWin, yWellBegWin,
                         out xWin, out yWin);
 
-                    g.DrawString(sTempStr, new Font("Bold", nLab1), new SolidBrush(Color.Black), xWin, yWin);
+                    using (Font fnLab = new Font("Bold", nLab1))
+                        g.DrawString(sTempStr, fnLab, Brushes.Black, xWin, yWin);
                 }
             }
 
@@ -368,7 +372,7 @@ namespace MyProfile
                     BorderPointMerger.XYtoWIN(xPol[j73], yPol[j73], scaleWellToWin, xWellBegX, yWellBegY,
                         xWellBegWin, yWellBegWin, out xWin2, out yWin2);
 
-                    g.DrawLine(new Pen(Color.Black, 1), xWin, yWin, xWin2, yWin2);
+                    g.DrawLine(Pens.Black, xWin, yWin, xWin2, yWin2);
                 }
             }
         }
@@ -410,6 +414,8 @@ namespace MyProfile
                 for (int j61 = 1; j61 < winPoints.Length; j61++)
                     g.DrawLine(pnRed, winPoints[j61 - 1].X, winPoints[j61 - 1].Y,
                         winPoints[j61].X, winPoints[j61].Y);
+
+                pnRed.Dispose();
             }
 
             if (nLabel < 0)
@@ -425,6 +431,8 @@ namespace MyProfile
                 for (int j61 = 1; j61 < winPoints.Length; j61++)
                     g.DrawLine(pnBlack, winPoints[j61 - 1].X, winPoints[j61 - 1].Y,
                         winPoints[j61].X, winPoints[j61].Y);
+
+                pnBlack.Dispose();
             }
         }
 
