@@ -740,6 +740,7 @@ namespace MyProfile
                             e = 0;
                             while (e == 0)
                             {
+                                q = DopCount;
                                 for (j = 1; j <= kLine; j++)
                                 {
                                     f = 0;
@@ -788,6 +789,12 @@ namespace MyProfile
                                             indLine[g] = j;
                                         }
                                     }
+                                }
+
+                                if (DopCount == q)
+                                {
+                                    DopCount = 0;
+                                    break;
                                 }
 
                                 // Only the last appended entry is tested. If it is unknown,
