@@ -28,7 +28,7 @@ namespace MyProfile
             // The single-letter counters are reused for unrelated roles in each phase, so a value
             // left in k, m, p or q by one block must not be assumed to mean the same thing in the
             // next.
-            int i, j, k, g, h, m, n, p, q, r, s, w, x, kHeight, kAdd;
+            int i, j, k, g, h, m, n, p, q, r, s, w, x, kHeight, kAdd, anchor;
             int swapIndex;
             double swapZ;
 
@@ -215,31 +215,31 @@ namespace MyProfile
                             // later pass.
                             if (w == 0 && x == 0)
                             {
-                                i = 0;
+                                anchor = 0;
                                 for (k = m + 1; k < n; k++)
                                 {
                                     for (g = 1; g <= GeoCount; g++)
                                     {
                                         if (GeoZ[g] != 0.0 && nameStat[k] == nameGeo[g])
                                         {
-                                            i = k;
+                                            anchor = k;
                                             zStat[k] = GeoZ[g];
                                             break;
                                         }
                                     }
-                                    if (i > 0) break;
+                                    if (anchor > 0) break;
                                 }
 
-                                if (i == 0) continue;
-                                for (k = i; k < n; k++)
+                                if (anchor == 0) continue;
+                                for (k = anchor; k < n; k++)
                                 {
                                     q++;
                                     // Forward step: the next height is this height plus the
                                     // difference to the next station.
                                     zStat[k + 1] = zStat[k] + hStat[k];
                                 }
-                                k = i;
-                                for (h = m; h < i; h++)
+                                k = anchor;
+                                for (h = m; h < anchor; h++)
                                 {
                                     q++; k--;
                                     // Backward step: the earlier height is the later height minus
@@ -326,7 +326,7 @@ namespace MyProfile
                 // Gathers the entries of the known-point list by station name. From here
                 // LineStartIndex records which entries are already grouped and LineEndIndex holds
                 // a group's line numbers, so the line ranges built above are lost.
-                for (i = 1; i < p; i++)
+                for (i = 1; i <= p; i++)
                 {
                     r = 0;
                     if (m > 0)
@@ -396,8 +396,8 @@ namespace MyProfile
 
                         // Stores one height per station name: the single value for 1, the mean of
                         // the middle pair for 2 or 4, and the middle value for 3 or 5. Above five
-                        // it takes EndPointZ[n / 2], so n = 7 gives the third lowest and n = 8 the
-                        // fourth.
+                        // it takes EndPointZ[(n + 1) / 2], so n = 7 gives the fourth lowest and
+                        // n = 8 the fourth.
                         kHeight++;
                         Line1Points[kHeight] = EndPointNames[1];
                         StartPointZ[kHeight] = EndPointZ[1];
@@ -408,7 +408,7 @@ namespace MyProfile
                         if (n == 5) StartPointZ[kHeight] = EndPointZ[3];
                         if (n > 5)
                         {
-                            q = n / 2;
+                            q = (n + 1) / 2;
                             StartPointZ[kHeight] = EndPointZ[q];
                         }
                     }
