@@ -693,6 +693,8 @@ namespace MyProfile
                     kk = 0;
                     GeoCount = 0;
                     kAdd = -1;
+                    try
+                    {
                     while ((strReader = sr.ReadLine()) != null)
                     {
                         kk++;
@@ -770,7 +772,7 @@ namespace MyProfile
                             // nStat numbers stations from 1. hStat, xStat, yStat and zStat at that
                             // index hold the station used by all following observations.
                             nStat++;
-                            nameStat[kStation] = statName;
+                            nameStat[nStat] = statName;
                             hStat[nStat] = statHeig;
                             xStat[nStat] = xFn;
                             yStat[nStat] = yFn;
@@ -817,7 +819,13 @@ namespace MyProfile
                             if (kSeparator == 6) nUniq[kAdd] = Convert.ToInt32(seatch[6]);
                         }
                     }
-                    sr.Close();
+                    }
+                    finally
+                    {
+                        sr.Close();
+                        myStream.Close();
+                        Cursor.Current = Cursors.Default;
+                    }
                 }
                 // The stream from OpenFile only tests that the file opens and is closed here. The
                 // data are read through the StreamReader opened by file name.
@@ -1020,6 +1028,8 @@ namespace MyProfile
                     }
                 }
             }
+            pen.Dispose();
+            blackBrush.Dispose();
         }
         public void GeoLineSelect(int kLine, string[] namePnt1, double[] xPnt1, double[] yPnt1, string[] namePnt2, double[] xPnt2, double[] yPnt2,
                                   int kGeo, string[] nameGeo, out int kLineGeo, double[] xLineGeo, double[] yLineGeo)
