@@ -478,9 +478,8 @@ namespace MyProfile
                                                     }
                                                 }
 
-                                                if (k1 <= 0)
+                                                if (k1 <= 0 && int.TryParse(blockName[j1], out int kNum))
                                                 {
-                                                    int kNum = Convert.ToInt32(blockName[j1]);
                                                     // Only negative numbers mark photo centres: the
                                                     // absolute value is compared with the model's left
                                                     // and right photo numbers. For example, block point
@@ -554,14 +553,16 @@ namespace MyProfile
                 catch (Exception e)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    w1.Close();
+                    File.Delete(fileAdd);
                 }
                 finally
                 {
                     r.Close();
                     fs.Close();
+                    w1.Close();
+                    fs1.Close();
                 }
-                w1.Close();
-                fs1.Close();
             }
 ////////
             if (File.Exists(fileAdd))
@@ -791,7 +792,7 @@ namespace MyProfile
                         {
                             kTest1 = kModelStrip[i1];
                             // A strip with a single model yields no pairs.
-                            if (kTest1 != 1)
+                            if (kTest1 > 0)
                             {
                                 for (int i = 1; i <= kTest1; i++)
                                 {
@@ -855,7 +856,7 @@ namespace MyProfile
 
                                         // No shared pass point: the pair is recorded, iCond
                                         // becomes -1, nothing is written for the pair, and the
-                                        // rest of this strip is skipped.
+                                        // next pair of this strip is checked.
                                         if(kPoint == 0)
                                         {
                                             kErr = kErr + 1;
@@ -864,7 +865,7 @@ namespace MyProfile
                                             sTmp3 = sTmp3 + "Models " + sTmp1 + "-" + sTmp2 + 
                                                     "-Pass points are absent;";
                                             iCond = -1;
-                                            break;
+                                            continue;
                                         }
 
                                         // difMeasure record: point count, both model numbers, then
