@@ -17,8 +17,8 @@ namespace MyProfile
     public partial class MyClass
     {
         /// <summary>
-        /// iCond becomes -1 only when the control file is missing or too few horizontal or vertical
-        /// points are found. Every other early return, such as a single strip or an empty result
+        /// iCond becomes -1 only when the control file is missing or cannot be read in full, or too
+        /// few horizontal or vertical points are found. Every other early return, such as a single strip or an empty result
         /// from AbsOrient or DifCoord, leaves it at 0. nParam allows a worst point to be flagged
         /// only when it is 0 or 600.
         /// </summary>
@@ -82,9 +82,13 @@ namespace MyProfile
                 }
                 catch (Exception)
                 {
-                    // After a read error the counts come from the records read before it, while kt
-                    // keeps the count from the header.
+                    // After a read error the control file holds fewer records than its header
+                    // count, so the method warns and stops here.
                     Console.WriteLine("The Read operation failed as expected.");
+                    MessageBox.Show("Control Points file is incomplete", "Aerotriangulation",
+                        MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    iCond = -1;
+                    return;
                 }
                 finally
                 {
