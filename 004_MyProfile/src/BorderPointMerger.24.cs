@@ -356,7 +356,22 @@ namespace MyProfile
 
 							if(stArray[2].IndexOf(".") > -1)       // value with dot delimiter
 							{
-								y1 = System.Convert.ToDouble(stArray[2]);	
+								try
+								{
+									y1 = System.Convert.ToDouble(stArray[2]);	
+								}
+								catch(System.FormatException fe)
+								{
+									nCount1 = nCount1 + 1;
+									errLines = errLines + System.Convert.ToString(iLine) + ",";
+									if(nCount1 <= 10)
+										continue;
+									else
+									{
+										iCond = -99;
+										break;
+									}
+								}
 							}
 							else
 							{
