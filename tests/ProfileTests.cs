@@ -1114,4 +1114,38 @@ public class ProfileTests : IDisposable
             Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(112, 54).ToArgb());
         }
     }
+
+    // Job 2: a lake point 5 cm past a border vertex (x 50) is left out of the border, and the vertex after it (x 100) is kept
+    [Fact]
+    public void ProfilGeoUse_LakePointNearAVertex_KeepsTheBorderEnd()
+    {
+        int kNew;
+        int[] kSideLine = new int[10], kBord1 = new int[10], kBord2 = new int[10];
+        double[] xNew = new double[20], yNew = new double[20];
+        BorderPointMerger.ProfilGeoUse(3, new double[] { 0, 0, 50, 100 }, new double[] { 0, 10, 10, 10 }, 3,
+            new double[] { 0, 0, 50.05, 100 }, new double[] { 0, 10, 5, 10 }, 1, kSideLine, new[] { 0, 1 }, new[] { 0, 3 },
+            new double[] { 0, 0, 50, 100 }, new double[] { 0, 0, 0, 0 }, out kNew, kBord1, kBord2, xNew, yNew,
+            new double[20], new double[20], new double[20], new double[20], new double[20]);
+        Assert.Equal(new[] { 1, 1, 3 }, new[] { kNew, kBord1[1], kBord2[1] });
+        Assert.Equal(new[] { 0, 50, 100.0 }, new[] { xNew[1], xNew[2], xNew[3] });
+    }
+
+    // Job 4: a line crossing the route downwards prints the station of its end nearer the route, as upwards
+    [Fact]
+    public void PrintIntersect_DownwardCrossing_StationOfTheNearerEnd()
+    {
+        int kys = 0;
+        int[] iys = new int[14], nps = new int[14];
+        using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(200, 200))
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        {
+            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 200, 200),
+                new System.Drawing.Rectangle(0, 0, 200, 200), new System.Drawing.Printing.PageSettings());
+            // upwards: from 1 below (station 1234) to 5 above (station 1256)
+            BorderPointMerger.PrintIntersect(ev, 0, new string[1], new int[1], 0, 1234, -1, 1256, 5, 50, 50, 8, ref kys, iys, nps);
+            // downwards: from 5 above (station 1234) to 1 below (station 1256)
+            BorderPointMerger.PrintIntersect(ev, 0, new string[1], new int[1], 0, 1234, 5, 1256, -1, 50, 100, 8, ref kys, iys, nps);
+        }
+        Assert.Equal(new[] { 2, 34, 56 }, new[] { kys, nps[1], nps[2] });
+    }
 }
