@@ -130,7 +130,7 @@ namespace MyProfile
 							}
 						}
 					}
-					if (db > lineMin)
+					if (db > lineMin && lineMin < 999999.9)
 					{
 						db = lineMin;
 						best = j;
