@@ -751,9 +751,9 @@ internal partial class BorderPointMerger
                             // Example: with ft = 5, z = 15 gives js = 3 and dzz = 0, so it is
                             // labelled. z = 16 gives js = 3 and dzz = 1, so it is not, and the
                             // label fields are written as 0.
-                            js = Convert.ToInt32(z/ft + 0.00001);
+                            js = ft > 0 ? Convert.ToInt32(z/ft + 0.00001) : 0;
                             dzz = z - js*ft;
-                            if (Math.Abs(dzz) < 0.01)
+                            if (ft > 0 && Math.Abs(dzz) < 0.01)
                             {
                                 CoordInscr(ns, xta, yta, out xInscr, out yInscr, out ypoint, out icontLine,
                                            out icontPoint);
