@@ -764,6 +764,7 @@ namespace MyProfile
                     zQ = zPnt[i2];
                     j = 1;
                     TwoLine(xh, yh, xP, yP, xk, yk, xQ, yQ, out xM, out yM, ref j);
+                    zM = 0;
                     if (zh != 0 && zk != 0)
                     {
                         dx = xM - xh;
@@ -909,6 +910,7 @@ namespace MyProfile
                     yVert[kVert] = yM;
                     zVert[kVert] = zM;
                     rVert[kVert] = 0.5 * dist;
+                    break;
                 }
             }
         }
