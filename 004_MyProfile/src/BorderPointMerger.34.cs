@@ -940,18 +940,18 @@ namespace MyProfile
                         poinPrn[1].X = ixx0 + 4;
                         poinPrn[1].Y = iyy0 + 4;
                         if (iColorPrint == 0)
-                            e.Graphics.DrawLines(new Pen(Color.Black, 2.0f), poinPrn);
+                            using (Pen pn = new Pen(Color.Black, 2.0f)) e.Graphics.DrawLines(pn, poinPrn);
                         if (iColorPrint > 0)
-                            e.Graphics.DrawLines(new Pen(Color.DarkGreen, 2.0f), poinPrn);
+                            using (Pen pn = new Pen(Color.DarkGreen, 2.0f)) e.Graphics.DrawLines(pn, poinPrn);
                         Point[] poinPrn1= new Point[2];
                         poinPrn1[0].X = ixx0 + 4;
                         poinPrn1[0].Y = iyy0 - 4;
                         poinPrn1[1].X = ixx0 - 4;
                         poinPrn1[1].Y = iyy0 + 4;
                         if (iColorPrint == 0)
-                            e.Graphics.DrawLines(new Pen(Color.Black, 2.0f), poinPrn1);
+                            using (Pen pn = new Pen(Color.Black, 2.0f)) e.Graphics.DrawLines(pn, poinPrn1);
                         if (iColorPrint > 0)
-                            e.Graphics.DrawLines(new Pen(Color.DarkGreen, 2.0f), poinPrn1);
+                            using (Pen pn = new Pen(Color.DarkGreen, 2.0f)) e.Graphics.DrawLines(pn, poinPrn1);
                     } // for (iParam == 3)
                 }
             }
