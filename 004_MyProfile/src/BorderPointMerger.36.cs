@@ -201,7 +201,7 @@ namespace MyProfile
                         ar = Math.Sqrt(am * am + ao * ao);
                         m = Convert.ToInt32(ar);
                         bv += m;
-                        if (bv >= bq)
+                        if (bv >= bq || cl == c)
                         {
                             bv = cl;
                             break;
@@ -215,7 +215,7 @@ namespace MyProfile
                         ar = Math.Sqrt(am * am + ao * ao);
                         m = Convert.ToInt32(ar);
                         bw += m;
-                        if (bw >= br)
+                        if (bw >= br || cm == c)
                         {
                             bw = cm;
                             break;
@@ -229,7 +229,7 @@ namespace MyProfile
                         ar = Math.Sqrt(am * am + ao * ao);
                         m = Convert.ToInt32(ar);
                         bx += m;
-                        if (bx >= bs)
+                        if (bx >= bs || cn == c)
                         {
                             bx = cn;
                             break;
