@@ -413,6 +413,7 @@ partial class BorderPointMerger
 	                System.Drawing.Color myBack = System.Drawing.Color.White;
 	                System.Drawing.SolidBrush myBackBrush = new SolidBrush(myBack);
 	                graph.FillPolygon(myBackBrush,curvePoints);
+	                myBackBrush.Dispose();
 	            }
 	            if(nCol > 0 && nCol < 10)
 	            {
