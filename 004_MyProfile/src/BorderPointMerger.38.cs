@@ -507,7 +507,7 @@ namespace MyProfile
                         {
 
                             iCod1[k1] = iCod2[ip];
-                            break;
+                            continue;
 
                         }
                     }
