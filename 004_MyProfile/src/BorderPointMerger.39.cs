@@ -57,7 +57,7 @@ namespace MyProfile
         } // End of doubleArray
 
         /// <summary>
-        /// Returns the names of ready drives other than A and B whose file system is not CDUDF. The
+        /// Returns the names of ready drives other than A and B that are not optical drives. The
         /// first accepted drive lands in sDrive[1], so slot 0 always stays empty and kDrive equals
         /// the last filled index. The array starts with ten slots and grows when more drives are ready.
         /// </summary>
@@ -83,9 +83,9 @@ namespace MyProfile
             foreach (DriveInfo info in driveInfo)
             {
                 // The && chain stops at the first false term, so IsReady is only checked after the
-                // letter tests and DriveFormat is never queried on a drive that is not ready.
+                // letter tests and DriveType is only tested on a drive that is ready.
                 if (info.Name[0] != 'A' && info.Name[0] != 'a' && info.Name[0] != 'B' && info.Name[0] != 'b' &&
-                    info.IsReady && info.DriveFormat != "CDUDF")
+                    info.IsReady && info.DriveType != DriveType.CDRom)
                 { // exclude 'A:' and 'B:' and 'CD' drives
                     // The count is raised before storing, which is why the first accepted drive
                     // goes to index 1.
@@ -1182,8 +1182,7 @@ namespace MyProfile
                 if (iySqu[k] > hei)
                     hei = iySqu[k];
             }
-            SolidBrush brWr = new SolidBrush(Color.White);
-            g.FillRectangle(brWr, ixh - 1, iyh - 1, wid + 1, hei + 1);
+            g.FillRectangle(Brushes.White, ixh - 1, iyh - 1, wid + 1, hei + 1);
 
             if (iPrintCol > 0)
             {
@@ -1207,8 +1206,7 @@ namespace MyProfile
                     numNew = nColor[k];
                     if (numNew > 15)
                         numNew = 1;
-                    SolidBrush brCol = new SolidBrush(Color.Black);
-                    g.FillRectangle(brCol, x1Sqm, y1Sqm, 1, 1);
+                    g.FillRectangle(Brushes.Black, x1Sqm, y1Sqm, 1, 1);
                 }
             }
 
