@@ -425,6 +425,13 @@ public class ProfileTests : IDisposable
         f = "Sqrt(A)/x10 ".ToCharArray();
         BorderPointMerger.TolerFormula(ref f, 400, out toler);
         Assert.Equal(0.0, toler);
+        // numbers inside nested groups: 2 * (400 + 1), and one level deeper
+        f = "(2*(A+1)) ".ToCharArray();
+        BorderPointMerger.TolerFormula(ref f, 400, out toler);
+        Assert.Equal(802.0, toler, 6);
+        f = "(1*(2*(A+1))) ".ToCharArray();
+        BorderPointMerger.TolerFormula(ref f, 400, out toler);
+        Assert.Equal(802.0, toler, 6);
     }
 
     // Job 11: project data of the cadastre kind
