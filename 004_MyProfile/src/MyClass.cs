@@ -146,7 +146,7 @@ namespace MyProfile
             }
             catch (Exception e)
             {
-                Console.WriteLine("The delete operation failed as expected.");
+                Console.WriteLine("The create operation failed.");
             }
             fileLine = cadPath + @"\dtm.lin";//контур тин-модели
             fileGeo = cadPath + @"\fgeo.xyz";
@@ -327,6 +327,7 @@ namespace MyProfile
     		   			}
     		   		}
     		   		catch (Exception e) {
+    		   				kPolySymb = 0;
     		   				Console.WriteLine("The Read operation failed as expected.");
     		   		}
     		   		finally {
@@ -640,6 +641,7 @@ namespace MyProfile
     		   			}
     		   		}
     		   		catch (Exception e) {
+    			   		kProfSymb = 0;
     			   		Console.WriteLine("The Read operation failed as expected.");
     			   	}
     		   		finally {
