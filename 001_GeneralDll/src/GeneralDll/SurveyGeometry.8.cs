@@ -987,7 +987,7 @@ namespace GeneralDll
                 //Вычисление параметров ломаной линии
                 LineSpln(izam, ref xe, ref ye, ke, ref x, ref y, out k21, shag);
 
-                if (k21 > j)
+                if (k21 == 0)
                 {
                     MessageBox.Show("Index array Line_Spl");
                     k = 0;
@@ -1263,11 +1263,11 @@ namespace GeneralDll
             {
                 if (n > N)
                 {
-                    k = 0.5 * (a0 / c0 + (xb[1] - xb[0])) / hui0;
-                    x = 0.5 * (b0 / c0 + (yb[1] - yb[0])) / hui0;
+                    k = 0.5 * (a0 / c0 + (xb[1] - xb[0]) / hui0);
+                    x = 0.5 * (b0 / c0 + (yb[1] - yb[0]) / hui0);
                 }
 
-                if (n == N && it == 0)
+                if (n == N && it <= 0)
                 {
                     x110 = xb[N - 1] - xb[N - 2];
                     y110 = yb[N - 1] - yb[N - 2];
@@ -1305,13 +1305,14 @@ namespace GeneralDll
                 //   Формирование определенного числа вершин сплайна
 
                 j1 = System.Convert.ToInt32(c0 / shag + 0.000001);
+                if (j1 < 1) j1 = 1;
                 shag0 = Math.Sqrt(c0) / j1;
 
                 //Для последней итерации
                 if (n == ik) j1++;
 
                 //Формирование определенного числа вершин сплайна
-                for (j = 0; j <= j1; j++)
+                for (j = 0; j < j1; j++)
                 {
                     t = j * shag0;
                     kend = kend + 1;
