@@ -578,6 +578,7 @@ namespace GeneralDll
             }
 
             Point[] pooo = new Point[kSel + 1];
+            int kDraw = 0;
             for (jtemp = 0; jtemp <= kSel; jtemp++)
             {
                 XYtoWIN(xLin[jtemp], yLin[jtemp], scaleWin, xBeg, yBeg, xWin, yWin, out kx, out ky);
@@ -585,10 +586,13 @@ namespace GeneralDll
                 {
                     continue;
                 }
-                pooo[jtemp].X = kx;
-                pooo[jtemp].Y = ky;
+                pooo[kDraw].X = kx;
+                pooo[kDraw].Y = ky;
+                kDraw++;
             }
-            using (Pen goldPen = new Pen(Color.Gold, 1)) gr.DrawLines(goldPen, pooo);
+            Array.Resize(ref pooo, kDraw);
+            if (kDraw > 1)
+                using (Pen goldPen = new Pen(Color.Gold, 1)) gr.DrawLines(goldPen, pooo);
         }
         public static void BorderCorrect(int iParam, double xSel, double ySel, ref int kBord, double[] xBord, double[] yBord, double[] xa, double[] ya)
         {
