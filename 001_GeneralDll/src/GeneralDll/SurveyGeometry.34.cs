@@ -137,11 +137,11 @@ namespace GeneralDll
                             j3 = 1;
                             x5 = 0.0;
                             y5 = 0.0;
-                            // TwoLine reports a crossing through x5/y5. A result with both
-                            // coordinates nonzero is taken as a hit, and one hit stops the scan of
-                            // the rectangle's edges.
+                            // TwoLine reports a crossing through x5/y5. A result other than
+                            // (0,0) is taken as a hit, and one hit stops the scan of the
+                            // rectangle's edges.
                             TwoLine(x1, y1, x3, y3, x2, y2, x4, y4, out x5, out y5, j3);
-                            if (x5 != 0d && y5 != 0d)
+                            if (x5 != 0d || y5 != 0d)
                             {
                                 kk++;
                                 break;
@@ -477,7 +477,8 @@ namespace GeneralDll
             panel1.Text = "Smoothing Contours";
 
             // The index-contour spacing is ten, five or four times hSect depending on its value;
-            // e.g. hSect 0.5 gives 2.0 and hSect 1 gives 5.0. Any other hSect leaves it at 0.
+            // e.g. hSect 0.5 gives 2.0 and hSect 1 gives 5.0. Any other hSect leaves it at 0,
+            // and then no contour is labeled.
             hIzoline = 0.0;
             if (hSect == 0.1) hIzoline = 10.0 * hSect;
             if (hSect == 0.2 || hSect == 1 || hSect == 2 || hSect == 10 || hSect == 20) hIzoline = 5 * hSect;
@@ -622,9 +623,9 @@ namespace GeneralDll
                 // Only index contours are labeled. With hIzoline 2.0, zhKont 6.0 gives n = 3 and
                 // dX = 0, so CoordInscr is called. zhKont 7.0 gives 3.50001, which rounds to 4, so
                 // dX = -1 and there is no label.
-                n = Convert.ToInt32(zhKont / hIzoline + 0.00001);
+                n = hIzoline > 0 ? Convert.ToInt32(zhKont / hIzoline + 0.00001) : 0;
                 dX = zhKont - n * hIzoline;
-                if (Math.Abs(dX) < 0.01)
+                if (hIzoline > 0 && Math.Abs(dX) < 0.01)
                 {
                     // CoordInscr's dr, kOut and dOut become the record's zz, s1 and dOut.
                     // Unlabeled contours keep all three at 0, which ContourDraw takes as no label.
