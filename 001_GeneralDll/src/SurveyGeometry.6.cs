@@ -356,7 +356,23 @@ namespace GeneralDll { public partial class SurveyGeometry
                         }
                         if (arrayRead[2].IndexOf('.') > -1)
                         {
-                            zz = Convert.ToDouble(arrayRead[2]);
+                            try
+                            {
+                                zz = Convert.ToDouble(arrayRead[2]);
+                            }
+                            catch (System.FormatException)
+                            {
+                                kCount++;
+                                ss = Convert.ToString(k);
+                                sback = sback + ss;
+                                sback = sback + ",";
+                                if (kCount > 10)
+                                {
+                                    iCond = -99;
+                                    break;
+                                }
+                                continue;
+                            }
                         }
                         else
                         {
