@@ -183,10 +183,10 @@ namespace GeneralDll
                             }
                         }
                     }
-                    // A line replaces the overall best only when its dm is smaller, and only here
-                    // are xs, ys and the angle chord xs1..ys2 taken from it, so all of them
-                    // describe the same winning segment.
-                    if (dmin > dm)
+                    // A line replaces the overall best only when its dm is smaller and it has a
+                    // candidate segment, and only here are xs, ys and the angle chord xs1..ys2
+                    // taken from it, so all of them describe the same winning segment.
+                    if (dmin > dm && dm < 999999.9)
                     {
                         dmin = dm;
                         j1 = i;
