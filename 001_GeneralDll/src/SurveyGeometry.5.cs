@@ -105,11 +105,11 @@ namespace GeneralDll { public partial class SurveyGeometry
                     bPoint[1].Y = mLabel + 4;
                     if (iColorPrint == 0)
                     {
-                        e.Graphics.DrawLines(new System.Drawing.Pen(Color.Black, 2.0F), bPoint);
+                        using (Pen crossPen = new System.Drawing.Pen(Color.Black, 2.0F)) e.Graphics.DrawLines(crossPen, bPoint);
                     }
                     if (iColorPrint > 0)
                     {
-                        e.Graphics.DrawLines(new System.Drawing.Pen(Color.DarkGreen, 2.0F), bPoint);
+                        using (Pen crossPen = new System.Drawing.Pen(Color.DarkGreen, 2.0F)) e.Graphics.DrawLines(crossPen, bPoint);
                     }
 
                     Point[] bPoint1 = { new Point(), new Point() };
@@ -119,11 +119,11 @@ namespace GeneralDll { public partial class SurveyGeometry
                     bPoint1[1].Y = mLabel + 4;
                     if (iColorPrint == 0)
                     {
-                        e.Graphics.DrawLines(new System.Drawing.Pen(System.Drawing.Color.Black, 2.0F), bPoint1);
+                        using (Pen crossPen = new System.Drawing.Pen(System.Drawing.Color.Black, 2.0F)) e.Graphics.DrawLines(crossPen, bPoint1);
                     }
                     if (iColorPrint > 0)
                     {
-                        e.Graphics.DrawLines(new System.Drawing.Pen(Color.DarkGreen, 2.0F), bPoint1);
+                        using (Pen crossPen = new System.Drawing.Pen(Color.DarkGreen, 2.0F)) e.Graphics.DrawLines(crossPen, bPoint1);
                     }
                 }
             }
@@ -232,8 +232,9 @@ namespace GeneralDll { public partial class SurveyGeometry
                 //                                    Horizontal inscription
                 if (yHor == 0)
                 {
-                    g.DrawString(inscript, new Font("Bold", loY),
-                    cBrush, ix - nLength, iy - loY);
+                    using (Font inscrFont = new Font("Bold", loY))
+                        g.DrawString(inscript, inscrFont,
+                        cBrush, ix - nLength, iy - loY);
                 }
                 //                                    Vertical inscription
                 if (yHor > 0)
@@ -301,9 +302,10 @@ namespace GeneralDll { public partial class SurveyGeometry
         Font myFont = new Font("Arial", 12, FontStyle.Regular);
         g.DrawString(txt, myFont, System.Drawing.Brushes.Black, 370, 10);
         //                                Coord.plane
-        g.DrawRectangle(new System.Drawing.Pen(Color.Black, 2.0F), ix, iy, ixPixel, iyPixel);
+        using (Pen framePen = new System.Drawing.Pen(Color.Black, 2.0F)) g.DrawRectangle(framePen, ix, iy, ixPixel, iyPixel);
         // -------------------------стороны рамки документа --------------------------------
         k1 = 10;
+        myFont.Dispose();
         myFont = new Font("Arial", k1, FontStyle.Regular);
         txt = string.Format("{0}", yCorner[1]);
         ixText = ix - 5 * k1 - k1 / 2;  //  views for Y
@@ -405,10 +407,13 @@ namespace GeneralDll { public partial class SurveyGeometry
         } while (sCountr < xCorner[4]);
         //
         txt = "Scale 1 : " + string.Format("{0}", iScaleMap);
+        myFont.Dispose();
         myFont = new Font("Arial", 12, FontStyle.Regular);
         g.DrawString(txt, myFont, System.Drawing.Brushes.Black,
         350, iy + iyPixel + 6 * k1);
         tickPen.Dispose();
+        myFont.Dispose();
+        blackBrush.Dispose();
     }
     //---------------------------------------------------------------------
     //     Print Table of Actions
