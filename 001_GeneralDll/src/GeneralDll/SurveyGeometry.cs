@@ -23,7 +23,7 @@ namespace GeneralDll
             {
                 if (d.Name[0] != 'A' && d.Name[0] != 'a' && d.Name[0] != 'B' && d.Name[0] != 'b' && d.IsReady == true)
                 {
-                    if (d.DriveFormat != "CDUDF")
+                    if (d.DriveType != DriveType.CDRom)
                     {
                         kDrive = kDrive + 1;
                         if (kDrive >= sDrive.Length) Array.Resize(ref sDrive, kDrive + 1);
