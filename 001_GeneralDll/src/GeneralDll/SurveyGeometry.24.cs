@@ -50,7 +50,7 @@ namespace GeneralDll
                     pos = in_out(kp, ref xp, ref yp, x[ip], y[ip]);
                     if (pos == 0)
                     {
-                        if (kPnt > 0)
+                        if (kPnt >= 0)
                         {
                             kPnt = kPnt + 1;
                             kOut = kOut + 1;
@@ -254,7 +254,7 @@ namespace GeneralDll
 
                     if (kSeg > 0)
                     {
-                        for (iq = 0; iq <= kSeg; iq++)
+                        for (iq = 0; iq <= kSeg + 1; iq++)
                         {
                             if (iq == 0)
                             {
@@ -262,16 +262,16 @@ namespace GeneralDll
                                 ym = 0.5 * (ya + nyr[iq]);
                             }
 
-                            if (iq > 0 && iq < kSeg)
+                            if (iq > 0 && iq <= kSeg)
                             {
                                 xm = 0.5 * (nxr[iq - 1] + nxr[iq]);
                                 ym = 0.5 * (nyr[iq - 1] + nyr[iq]);
                             }
 
-                            if (iq == kSeg)
+                            if (iq == kSeg + 1)
                             {
-                                xm = 0.5 * (nxr[iq] + xb);
-                                ym = 0.5 * (nyr[iq] + yb);
+                                xm = 0.5 * (nxr[iq - 1] + xb);
+                                ym = 0.5 * (nyr[iq - 1] + yb);
                             }
 
                             pos = in_out(kp, ref xp, ref yp, xm, ym);
@@ -289,7 +289,7 @@ namespace GeneralDll
                                     yl[kOut] = nyr[iq];
                                 }
 
-                                if (iq > 0 && iq < kSeg)
+                                if (iq > 0 && iq <= kSeg)
                                 {
                                     kPnt = kPnt + 1;
                                     kOut = kOut + 1;
@@ -301,12 +301,12 @@ namespace GeneralDll
                                     yl[kOut] = nyr[iq];
                                 }
 
-                                if (iq == kSeg)
+                                if (iq == kSeg + 1)
                                 {
                                     kPnt = kPnt + 1;
                                     kOut = kOut + 1;
-                                    xl[kOut] = nxr[iq];
-                                    yl[kOut] = nyr[iq];
+                                    xl[kOut] = nxr[iq - 1];
+                                    yl[kOut] = nyr[iq - 1];
                                     kPnt = kPnt + 1;
                                     kOut = kOut + 1;
                                     xl[kOut] = xb;
