@@ -551,4 +551,48 @@ public class GeneralDllDrawTests
         b = Print(e => SurveyGeometry.Print_Area(e, 1, 800, 1100, 10, 2, area, 1, new[] { 0, 1 }, new[] { 0, 2 }, 1, 1, 2, 0, new char[0]));
         Assert.True(LowestInk(b) >= oneRow + 14);
     }
+
+    [Fact]
+    public void Contours_StepOutsideTheLabelList_AreWrittenUnlabelled()
+    {
+        double[] xPnt = D(), yPnt = D(), zPnt = D(), xB = D(), yB = D(), xTre = D(), yTre = D(), zTre = D();
+        int kB, kz;
+        int kPnt = Grid(10, 10, xPnt, yPnt, zPnt, xB, yB, out kB);
+        int kTre = Create(kB, xB, yB, kPnt, xPnt, yPnt, zPnt, xTre, yTre, zTre);
+        double[] zcon = D(), xg = D(), yg = D();
+        int[] k1 = I(), k2 = I();
+        SurveyGeometry.ContSquare(15, kTre, xTre, yTre, zTre, I(), D(), D(), D(), D(), D(), D(), D(), D(), D(), D(), out kz, zcon, k1, k2, I(), xg, yg, new StatusBarPanel());
+        Assert.True(kz > 0);
+        // A step of 15 has no index-contour spacing: the contours are written, none is labelled.
+        string fa = Path.GetTempFileName(), fc = Path.GetTempFileName();
+        SurveyGeometry.ContToDraw(fa, fc, 15, kz, zcon, k1, k2, xg, yg, I(), D(), D(), D(), D(), D(), D(), D(), D(), new StatusBarPanel(), 500);
+        using (var r = new BinaryReader(File.OpenRead(fc)))
+        {
+            Assert.Equal(15.0, r.ReadDouble());
+            Assert.Equal(kz, r.ReadInt32());
+            for (int c = 1; c <= kz; c++)
+            {
+                int j = r.ReadInt32();
+                for (int q = 0; q <= 2 * j + 1; q++) r.ReadDouble();
+                r.ReadDouble(); r.ReadDouble();
+                Assert.Equal(new[] { 0.0, 0.0 }, new[] { r.ReadDouble(), r.ReadDouble() });
+                r.ReadInt32(); r.ReadInt32();
+                int m = r.ReadInt32();
+                for (int q = 0; q <= 2 * m + 1; q++) r.ReadDouble();
+            }
+        }
+        File.Delete(fa); File.Delete(fc);
+    }
+
+    [Fact]
+    public void ClipLine_SegmentLeavingAndReenteringTheBorder_IsCutInTwo()
+    {
+        // A U-shaped border: the segment (1,5)-(9,5) has both ends inside and crosses the notch 3 < x < 7.
+        double[] ux = { 0, 10, 10, 7, 7, 3, 3, 0, 0, 0 }, uy = { 0, 0, 10, 10, 3, 3, 10, 10, 0, 0 };
+        double[] xl = D(20), yl = D(20);
+        int kl; int[] l1 = I(20), l2 = I(20);
+        SurveyGeometry.ClipLine(8, ux, uy, 1, new double[] { 1, 9 }, new double[] { 5, 5 }, 0, 0, 0, out kl, l1, l2, xl, yl, I(20), D(20), D(20));
+        Assert.Equal(1, kl);
+        Assert.Equal(new[] { 1.0, 3, 7, 9 }, new[] { xl[l1[0]], xl[l2[0]], xl[l1[1]], xl[l2[1]] });
+    }
 }

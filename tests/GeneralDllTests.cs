@@ -945,4 +945,21 @@ public class GeneralDllTests
         Assert.Equal(2, kDan); Assert.Equal(new[] { 5, 4 }, new[] { nLin[1], nLin[2] });
         Assert.Equal("[100,100 110,100][110,100 105,110][105,110 100,100]", Lines(kL2, kt1, kt2, x2, y2));
     }
+
+    [Fact]
+    public void PointFile_UnnamedLineWithMalformedY_IsRejectedNotThrown()
+    {
+        const int N = 20;
+        string[] nm = new string[N], nh = new string[N];
+        double[] x = new double[N], y = new double[N], z = new double[N], xh = new double[N], yh = new double[N], zh = new double[N];
+        int[] c1 = new int[N], c2 = new int[N];
+        int kp = 0, ki = 0, kh = 0, ic = 0, boxes = 0;
+        // unnamed layout: a y with a decimal point that is no number is a bad line, like a bad z
+        string txt = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "g001b_bady_" + Guid.NewGuid().ToString("N") + ".txt");
+        System.IO.File.WriteAllText(txt, "100.0 200.0 1.5\n110.0 210.5x 1.2\n");
+        OpenFileDuring(txt, () => boxes = CloseDialogsDuring(() => SurveyGeometry.PointsInput(out kp, out ki, nm, x, y, z, c1, c2,
+            out kh, nh, xh, yh, zh, out _, out _, out _, out _, out _, out _, out ic)));
+        System.IO.File.Delete(txt);
+        Assert.Equal(1, boxes); Assert.Equal(-1, ic); Assert.Equal(-1, kp);
+    }
 }
