@@ -162,7 +162,9 @@ namespace MyCadastre
 	        } 
 	        catch(Exception) 
 	        { 
-	            Console.WriteLine("The delete operation failed as expected."); 
+	            Console.WriteLine("The create operation failed."); 
+	            cadPath = "";
+	            return;
 	        } 
 
             filePnt = cadPath + "\\dtm.pnt";
@@ -309,6 +311,7 @@ namespace MyCadastre
                 catch (Exception)
                 {
                     Console.WriteLine("The Read operation failed as expected.");
+                    kPolySymb = 0;
                 }
 
                 finally
