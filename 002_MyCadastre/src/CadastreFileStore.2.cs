@@ -357,6 +357,7 @@ int[] ixSqu, int[] iySqu, int[] nColor, int xPageBeg, int yPageBeg, SolidBrush[]
                     {
                         SolidBrush brWhite = new SolidBrush(Color.White);
                         e.Graphics.FillRectangle(brWhite, m1 - 1, m2 - 1, 3, 3);
+                        brWhite.Dispose();
 
                         for (int i = 1; i < k5; i++)
                         {
