@@ -820,11 +820,12 @@ namespace MyCadastre
 
             if (openFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                if (openFileDialog1.OpenFile() != null)
+                Stream fs = openFileDialog1.OpenFile();
+                if (fs != null)
                 {
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                     filename = openFileDialog1.FileName;
-                    StreamReader sr = new StreamReader(filename);
+                    StreamReader sr = new StreamReader(fs);
                     kLine = nCond = 0;
                     kDop = -1;
                     Field1 = " ";
@@ -832,6 +833,7 @@ namespace MyCadastre
                     xDop = yDop = zDop = 0;
                     int kShare1 = 0;
                     int kMode = 50;
+                    using (sr)
                     while ((sLine = sr.ReadLine()) != null)
                     {
                         kLine++;
@@ -852,6 +854,8 @@ namespace MyCadastre
                         xDop = yDop = zDop = 0;
                         kCode1 = kCode2 = 0;
                         nCond = 0;
+                        try
+                        {
                         if (stringFields[1].IndexOf('.') > -1)
                         {
                             nCond = 99;
@@ -1022,6 +1026,17 @@ namespace MyCadastre
                                 }
                             }
                         }
+                        }
+                        catch (Exception e) when (e is FormatException || e is OverflowException)
+                        {
+                            k++;
+                            Field1 = System.Convert.ToString(kLine);
+                            m += Field1;
+                            m += ",";
+                            if (k <= 10) continue;
+                            iCond = -99;
+                            break;
+                        }
                         kDop++;
                         if (kDop > nMaxim)
                         {
@@ -1035,7 +1050,6 @@ namespace MyCadastre
                         nProj1[kDop] = kCode1;
                         nProj2[kDop] = kCode2;
                     }
-                    sr.Close();
                     if (k > 0)
                     {
                         System.Windows.Forms.MessageBox.Show(m, "Points File Input",
