@@ -824,4 +824,23 @@ public class CadastreTests
         Assert.Equal(new[] { 1, 3, 4, 7 }, new[] { m.kCont1[1], m.kCont2[1], m.kCont1[2], m.kCont2[2] });
         Assert.Equal(new[] { 100.0, 102.0, 200.0, 203.0 }, new[] { m.xCont[1], m.xCont[3], m.xCont[4], m.xCont[7] });
     }
+
+    [Fact]
+    public void Job1_DesignPoints_ANonNumericCodeIsABadLine()
+    {
+        var win = new Cadastre();
+        win.NewProject("Codes");
+        string txt = Path.Combine(Path.GetTempPath(), "codes" + Guid.NewGuid().ToString("N") + ".txt");
+        File.WriteAllText(txt, "D1 100.0 200.0\nD2 150.0 200.0 road\nD4 130.0 240.0 10.5 99999999999\nD3 120.0 230.0 1\n");
+        int iCond;
+        var t = Answer(txt);
+        try { win.mySub.PointsDesign(out iCond); }
+        finally { t.Stop(); }
+        Assert.Equal(-1, iCond);
+        win.mySub.PointProjLoad();
+        Assert.Equal(1, win.mySub.PointProjCount);
+        Assert.Equal("D3", win.mySub.nameProj[1]);
+        Assert.Equal(1, win.mySub.nProj1[1]);
+        win.DeleteProject();
+    }
 }
