@@ -164,7 +164,7 @@ namespace MyMining
 					Directory.CreateDirectory((minPath));
 				}
 			} catch (Exception e) {
-				Console.WriteLine("The delete operation failed as expected.");
+				Console.WriteLine("The create operation failed.");
 			}
 			fpointInscr = (minPath + "\\fpntInscr.pnt");
 			finitPnt = (minPath + "\\fInitPnt.pnt");
@@ -260,10 +260,11 @@ namespace MyMining
 			if ((File.Exists(fileSymbPoly))) {
 				var fst = new FileStream(fileSymbPoly, FileMode.Open, FileAccess.Read);
 				var bnr = new BinaryReader(fst);
+				int m1 = 1;
 				try {
 					kPolySymb = bnr.ReadInt32();
 					hSymbPoly = bnr.ReadInt32();
-					for (int m1 = 1; m1 <= kPolySymb; m1++) {
+					for (m1 = 1; m1 <= kPolySymb; m1++) {
 						sPolySymb[m1] = bnr.ReadString();
 						npSign1[m1] = bnr.ReadInt32();
 						xpSign1[m1] = bnr.ReadInt32();
@@ -283,6 +284,7 @@ namespace MyMining
 					}
 				} catch (Exception e) {
 					Console.WriteLine("The Read operation failed as expected.");
+					kPolySymb = m1 - 1;
 				} finally {
 					bnr.Close();
 					fst.Close();
@@ -588,7 +590,7 @@ namespace MyMining
 			}
 			var fst = new FileStream(fileSymbProf, FileMode.CreateNew);
 			var bnr = new BinaryWriter(fst);
-
+			try {
 			bnr.Write((int) kProfSymb);
 			bnr.Write((int) hSymbProf);
 			for (int m1 = 1; m1 <= kProfSymb; m1++) {
@@ -613,8 +615,10 @@ namespace MyMining
 				bnr.Write((string) sprInscr[m1]);
 				bnr.Write((double) kOneProf[m1]);
 			}
-			bnr.Close();
-			fst.Close();
+			} finally {
+				bnr.Close();
+				fst.Close();
+			}
 		}
 
 
@@ -626,10 +630,11 @@ namespace MyMining
 			if ((File.Exists(fileSymbProf))) {
 				var fst = new FileStream(fileSymbProf, FileMode.Open, FileAccess.Read);
 				var bnr = new BinaryReader(fst);
+				int m1 = 1;
 				try {
 					kProfSymb = bnr.ReadInt32();
 					hSymbProf = bnr.ReadInt32();
-					for (int m1 = 1; m1 <= kProfSymb; m1++) {
+					for (m1 = 1; m1 <= kProfSymb; m1++) {
 						sProfSymb[m1] = bnr.ReadString();
 						nprSign1[m1] = bnr.ReadInt32();
 						xprSign1[m1] = bnr.ReadInt32();
@@ -652,6 +657,7 @@ namespace MyMining
 					}
 				} catch (Exception e) {
 					Console.WriteLine("The Read operation failed as expected.");
+					kProfSymb = m1 - 1;
 				} finally {
 					bnr.Close();
 					fst.Close();
