@@ -501,7 +501,7 @@ k1 = 1; ke = ke - 1;
 //
 LineSpln( k1,ref xe,ref ye, ke,
 	ref x, ref y, out n, shag); 
-if(n > kb) {
+if(n == 0) {
 MessageBox.Show("Index array Line_Spl");
 k = 0;
 return;
@@ -699,8 +699,8 @@ it1 = - 1;
 for( i=1; i<=i3; i++ ){
 // Tangent line in the second point
 if( i > N ){
-xin2 = .5*(xi1/ruBy + (xb[1]-xb[0]));
-yin2 = .5*(yi1/ruBy + (yb[1]-yb[0]));
+xin2 = .5*(xi1/ruBy*ruByMax + (xb[1]-xb[0]));
+yin2 = .5*(yi1/ruBy*ruByMax + (yb[1]-yb[0]));
 xin2 = xin2/ruByMax;
 yin2 = yin2/ruByMax;
 }
@@ -732,10 +732,11 @@ w1 = 3.0*yi1/ruBy - 2.0*yinp - yin2;
 v5 = xinp*Math.Sqrt(ruBy);
 v6 = yinp*Math.Sqrt(ruBy);
 it2 = Convert.ToInt32(ruBy/shag + .000001);
+if(it2 < 1) { it2 = 1; }
 si = Math.Sqrt(ruBy)/it2;
 n1 = it2 - 1;
 if(i == i3) { n1 = it2; }
-n = n1 + 1;
+n = n1;
 for( j=0; j<=n; j++ ){
 rx = j*si;
 it1 = it1 + 1;
