@@ -145,7 +145,7 @@ namespace MyMining
 						{
 							strTemp = strMeas [k3];
 							MiningGeometry.ShareString(strTemp,n1,seps,out m, out str);
-							if ((m < 5) && (str [1] == statName))
+							if (m < 5)
 							{
 								k1 = k1 + 1;
 								sDiag = sDiag + "\nStation " + statName + ": " + strTemp;
@@ -185,6 +185,8 @@ namespace MyMining
 								sTemp = "L";
 							if (circPnt [1] == "R")
 								sTemp = "R";
+							if (circPnt [1] == "N")
+								sTemp = "N";
 
 							m = 0;
 							for (l = 1; l <= i; l = l + 2)
@@ -206,6 +208,8 @@ namespace MyMining
 								sTemp = "L";
 							if (circPnt [2] == "R")
 								sTemp = "R";
+							if (circPnt [2] == "N")
+								sTemp = "N";
 
 							m = 0;
 							for (l = 2; l <= i; l = l + 2)
@@ -239,6 +243,10 @@ namespace MyMining
 								bwriter.Write (PointVertical [m]);
 								bwriter.Write (PointVisibilities [m]);
 							}
+						}
+						else
+						{
+							kStation = kStation - 1;
 						}
 					}
 				}
