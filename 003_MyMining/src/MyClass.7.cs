@@ -62,6 +62,8 @@ namespace MyMining
                     GeoCount = 0;
                     iDiag = 0;
                     kAdd = -1;
+                    try
+                    {
                     while ((k5 = srData.ReadLine()) != null)
                     {
                         iDiag = iDiag + 1;
@@ -187,7 +189,12 @@ namespace MyMining
                             if (k == 6) nUniq[kAdd] = Convert.ToInt32(rec[6]);
                         }
                     }
-                    srData.Close();
+                    }
+                    finally
+                    {
+                        srData.Close();
+                        sr.Close();
+                    }
                 }
 
                 sr.Close();
