@@ -128,6 +128,7 @@ namespace MyMining
             catch (Exception x1)
             {
                 System.Console.WriteLine("The Read operation failed as expected.");
+                iCond = -1;
             }
             finally
             {
@@ -135,6 +136,7 @@ namespace MyMining
                 readFile12.Close();
             }
             writeFile11.Close();aFile2.Close();
+            if (iCond == -1) return;
             r1 = 0;k4 = 0;
             
             if (!(File.Exists(fileAdd)))
@@ -427,8 +429,7 @@ namespace MyMining
                   {
                       a123 = blockName[i];
                       nameTmp = a123.Trim('-');
-                      l = Convert.ToInt32 (nameTmp);
-                      if (l == numPhoto[p1])
+                      if (int.TryParse (nameTmp, out l) && l == numPhoto[p1])
                       {
                           xsPhoto[p1] = xBlock[i];
                           ysPhoto[p1] = yBlock[i];
