@@ -76,13 +76,27 @@ namespace MyMining
                             else
                             {
                                 zap = s2[1];
+                                try
+                                {
                                 if (k == 2) { XPt = 0; YPt = 0; ZPt = System.Convert.ToDouble(s2[2]); }
                                 if (k == 3) { XPt = System.Convert.ToDouble(s2[2]); YPt = System.Convert.ToDouble(s2[3]); ZPt = 0; }
                                 if (k == 4) { XPt = System.Convert.ToDouble(s2[2]); YPt = System.Convert.ToDouble(s2[3]); ZPt = System.Convert.ToDouble(s2[4]); }
+                                }
+                                catch (System.FormatException)
+                                {
+                                    NomLine = NomLine + 1;
+                                    ss2 = System.Convert.ToString(Countline);
+                                    strFileName = strFileName + ss2;
+                                    strFileName = strFileName + ",";
+                                    if (NomLine > 1)
+                                    { iCond = -99; break; }
+                                    continue;
+                                }
                                 h = h + 1;
                                 if (h > minArray)
                                 {
                                     objReader.Close();
+                                    myStream.Close();
                                     System.Windows.Forms.MessageBox.Show("Index array ControlInput");
                                     return;
                                 }
