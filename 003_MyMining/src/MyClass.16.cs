@@ -96,7 +96,20 @@ namespace MyMining
 
                    if (iModel == 1 ) 
                    {      
-                      model = Int64.Parse(string_List[1]); 
+                      if (!Int64.TryParse(string_List[1], out model))
+                      {
+                        lineErr++;
+                        tmpS = Convert.ToString(iModel); 
+                        errorLine += tmpS; 
+                        errorLine += ","; 
+                        if (lineErr > 10)
+                        {
+                            iCond = -99; 
+                            break;
+                        }
+                        else
+                        continue; 
+                      }
                       if (newMod == 1 && model <= 0 )
                       {
                          newGeo++; 
@@ -143,14 +156,27 @@ namespace MyMining
                                break; 
                             }
                          }
+                         if (idel == 0 && !int.TryParse(string_List[1], out num))
+                           idel = 1;
                          if (idel == 0)
                            tmpXr = Convert.ToInt32(string_List[1]); 
                          if (idel > 0)
                            tmpXr = 9999; 
-                         tmpXr1 = Convert.ToDouble(string_List[2]);
-                         tmpYr1 = Convert.ToDouble(string_List[3]);
-                         tmpXr2 = Convert.ToDouble(string_List[4]);
-                         tmpYr2 = Convert.ToDouble(string_List[5]);
+                         if (!double.TryParse(string_List[2], out tmpXr1) || !double.TryParse(string_List[3], out tmpYr1) ||
+                             !double.TryParse(string_List[4], out tmpXr2) || !double.TryParse(string_List[5], out tmpYr2))
+                         {
+                            lineErr++;
+                            tmpS = Convert.ToString(iModel); 
+                            errorLine += tmpS; 
+                            errorLine += ","; 
+                            if (lineErr > 10)
+                            {
+                                iCond = -99; 
+                                break;
+                            }
+                            else
+                            continue; 
+                         }
                       }
 
                       if (tmpXr > 0)
@@ -194,7 +220,8 @@ namespace MyMining
                              if (idel > 0)
                              break; 
                            
-                             num = Convert.ToInt32(pntName[j]); 
+                             if (!int.TryParse(pntName[j], out num))
+                             break; 
 
                              idel = 0; 
                              for ( i = 1; i <= 8; i++)
@@ -937,8 +964,8 @@ namespace MyMining
                                 if (tmpS.IndexOf('-') > -1)
                                 {
                                       tmpS = tmpS.Trim(new Char[] { '-' });
+                                      numPhoto[k + 1] = Convert.ToInt32(tmpS);  
                                       k += 1;
-                                      numPhoto[k] = Convert.ToInt32(tmpS);  
                                       xsPhoto[k] = xBlock[i]; 
                                       ysPhoto[k] = yBlock[i]; 
                                 }
