@@ -96,7 +96,7 @@ namespace MyMining
                             x4 = 0; y4 = 0;
                             TwoLine(xx, yy, x2, y2, x1, y1, x3, y3,
                                 out x4, out y4, ref jd);
-                            if (x4 != 0 && y4 != 0)
+                            if (x4 != 0 || y4 != 0)
                             {
                                 jk = jk + 1;
                                 break;
