@@ -489,7 +489,7 @@ namespace MyMining
                                 }
                                 continue;
                             }
-                            if (dataString[2].IndexOf('.') > -1)
+                            if (dataString[2].IndexOf('.') > -1 && double.TryParse(dataString[2], out yl))
                             {
                                 yl = System.Convert.ToDouble(dataString[2]);
                             }
@@ -508,7 +508,7 @@ namespace MyMining
                             }
                             if (na > 2)
                             {
-                                if (dataString[3].IndexOf('.') > -1)
+                                if (dataString[3].IndexOf('.') > -1 && double.TryParse(dataString[3], out zl))
                                 {
                                     zl = System.Convert.ToDouble(dataString[3]);
                                 }
