@@ -730,7 +730,7 @@ namespace MyMining
 				ikr = ii;
 				yRect[ii] = yRect[ii] - 1.0*dy;
 				if ( ii == kRect ) break ;
-				for ( jt = 1 ; jt <= jr ; jt ++ ) 
+				for ( jt = 1 ; jt < jr ; jt ++ ) 
 				{
 					ikr = ikr + 1;
 					yRect[ikr] = yRect[ikr] - 1.0*dy;
@@ -791,7 +791,7 @@ namespace MyMining
 				ikr = ii;
 				yRect[ii] = yRect[ii] + 1.0*dy;
 				if ( ii == kRect ) return ;
-				for ( jt = 1 ; jt <= jr ; jt ++ ) 
+				for ( jt = 1 ; jt < jr ; jt ++ ) 
 				{
 					ikr = ikr + 1;
 					yRect[ikr] = yRect[ikr] + 1.0*dy;
