@@ -292,6 +292,7 @@ namespace MyMining
 
 
             g.DrawString(sText, fontObj, drawBrush, ixh, iyh);
+            fontObj.Dispose();
         }
 
         public static void SelItemProf(string fitemProf, int nSelect,
@@ -896,7 +897,7 @@ namespace MyMining
                 sinb = cosb;
 
                 d = 0;
-                if (lenghItem < c)
+                if (lenghItem > 0 && lenghItem < c)
                 {
 
                     if (kit > max)
