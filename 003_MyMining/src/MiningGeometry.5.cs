@@ -223,7 +223,7 @@ namespace MyMining
                     kT = in_out(kp, ref xp, ref yp, x[m], y[m]);
                     if (kT == 0)
                     {
-                        if (n > 0)
+                        if (n >= 0)
                         {
                             n += 1;
                             k3 += 1;
@@ -391,20 +391,20 @@ namespace MyMining
                     }
                     if (md > 0)
                     {
-                        for (md0 = 0; md0 <= md; md0++)
+                        for (md0 = 0; md0 <= md + 1; md0++)
                         {
                             if (md0 == 0)
                             {
                                 xtr = 0.5 * (x1 + xtlin[md0]); ytr = 0.5 * (y1 + ytlin[md0]);
                             }
-                            if (md0 > 0 && md0 < md)
+                            if (md0 > 0 && md0 <= md)
                             {
                                 xtr = 0.5 * (xtlin[md0 - 1] + xtlin[md0]);
                                 ytr = 0.5 * (ytlin[md0 - 1] + ytlin[md0]);
                             }
-                            if (md0 == md)
+                            if (md0 == md + 1)
                             {
-                                xtr = 0.5 * (xtlin[md0] + x2); ytr = 0.5 * (ytlin[md0] + y2);
+                                xtr = 0.5 * (xtlin[md0 - 1] + x2); ytr = 0.5 * (ytlin[md0 - 1] + y2);
                             }
                             kT = in_out(kp, ref xp, ref yp, xtr, ytr);
                             if (kT > 0)
@@ -416,17 +416,17 @@ namespace MyMining
                                     n++; k3++;
                                     xl[k3] = xtlin[md0]; yl[k3] = ytlin[md0];
                                 }
-                                if (md0 > 0 && md0 < md)
+                                if (md0 > 0 && md0 <= md)
                                 {
                                     n += 1; k3 += 1;
                                     xl[k3] = xtlin[md0 - 1]; yl[k3] = ytlin[md0 - 1];
                                     n += 1; k3 += 1;
                                     xl[k3] = xtlin[md0]; yl[k3] = ytlin[md0];
                                 }
-                                if (md0 == md)
+                                if (md0 == md + 1)
                                 {
                                     n += 1; k3 += 1;
-                                    xl[k3] = xtlin[md0]; yl[k3] = ytlin[md0];
+                                    xl[k3] = xtlin[md0 - 1]; yl[k3] = ytlin[md0 - 1];
                                     n += 1; k3 += 1;
                                     xl[k3] = x2; yl[k3] = y2;
                                 }
@@ -800,7 +800,7 @@ namespace MyMining
             ikod = loc = 0;
             iPoint = isymb = loc = xx = yy = 0;
 
-            if (kPnt <= 0)
+            if (kPnt < 0)
             {
                 return;
             }
