@@ -912,16 +912,18 @@ namespace MyMining
             int ddd1 = 0;
             nn = ddd1;  yW = ddd1;  xW = ddd1;
 
-            if (kPnt <= 0)
+            if (kPnt < 0)
             {
                 return;
             }
             SolidBrush brushBlack = new SolidBrush(Color.Black);
             Pen pen = new Pen(Color.Black);   // to DRAW a point
             pen.Width = 1;
+            Font fntLabel = new Font("Bold", sizeFont);
 
             if (iParam == -2)
             {
+                brushBlack.Dispose(); pen.Dispose(); fntLabel.Dispose();
                 return;
             }
             if (iParam == -1)
@@ -979,14 +981,14 @@ namespace MyMining
                         if (nLayer > 0)
                         {
                             if (iHorVerPnt[kPntAll] == 0 && nn == 0)  // горизонт. шрифт
-                                G.DrawString(namePnt[kPntAll], new Font("Bold", sizeFont), brushBlack, (float)(iX + xW / 2), (float)(iY - yW / 2));
+                                G.DrawString(namePnt[kPntAll], fntLabel, brushBlack, (float)(iX + xW / 2), (float)(iY - yW / 2));
                             if (iHorVerPnt[kPntAll] > 0 || nn > 0)  //остальные шрифты
                                 MiningGeometry.RotText(e, namePnt[kPntAll], iX, iY - 3, sizeFont, 270, brushBlack, 0);
                         }
                         else
                         {
                             if (iHorVerPnt[kPntAll] == 0)  // горизонт. шрифт 
-                                G.DrawString(namePnt[kPntAll], new Font("Bold", sizeFont), brushBlack, (float)(iX + sizeFont / 2), (float)(iY - sizeFont + 2));
+                                G.DrawString(namePnt[kPntAll], fntLabel, brushBlack, (float)(iX + sizeFont / 2), (float)(iY - sizeFont + 2));
                             if (iHorVerPnt[kPntAll] > 0)  //остальные шрифты
                                 MiningGeometry.RotText(e, namePnt[kPntAll], iX, iY - sizeFont / 2, sizeFont, 270, brushBlack, 0);
                         }
@@ -1002,20 +1004,21 @@ namespace MyMining
                         if (nLayer > 0 && zPnt[kPntAll] != 0)  //горизонт., наклонный, вертикальный шрифт
                         {
                             if (iHorVerPnt[kPntAll] == 0 && nn == 0)  // горизонт. шрифт 
-                                G.DrawString(sut, new Font("Bold", sizeFont), brushBlack, (float)(iX + xW / 2), (float)(iY - sizeFont + 2));
+                                G.DrawString(sut, fntLabel, brushBlack, (float)(iX + xW / 2), (float)(iY - sizeFont + 2));
                             if (iHorVerPnt[kPntAll] > 0 || nn > 0)  //остальные шрифты
                                 MiningGeometry.RotText(e, sut, iX, iY - 3, sizeFont, 270, brushBlack, 0);
                         }
                         if (nLayer == 0 && zPnt[kPntAll] != 0)
                         {
                             if (iHorVerPnt[kPntAll] == 0)  // горизонт. шрифт 
-                                G.DrawString(sut, new Font("Bold", sizeFont), brushBlack, (float)(iX + sizeFont / 2), (float)(iY - sizeFont + 2));
+                                G.DrawString(sut, fntLabel, brushBlack, (float)(iX + sizeFont / 2), (float)(iY - sizeFont + 2));
                             if (iHorVerPnt[kPntAll] > 0)  //остальные шрифты
                                 MiningGeometry.RotText(e, sut, iX, iY - sizeFont / 2, sizeFont, 270, brushBlack, 0);
                         }
                     }  //iParam > 0
                 }  //kPntAll
             }
+            brushBlack.Dispose(); pen.Dispose(); fntLabel.Dispose();
         }  //PointsDraw
     }//MyClass
 }//namespace
