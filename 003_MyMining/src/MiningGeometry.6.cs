@@ -222,9 +222,10 @@ namespace MyMining
             grPrint.DrawString(strText, ffName, Brushes.Black, 370, 10);
 
             // Отрисовка фрейма
-            grPrint.DrawRectangle(new Pen(Color.Black, 2), ix, iy, ixPixel, iyPixel);
+            using (Pen pnFrame = new Pen(Color.Black, 2)) { grPrint.DrawRectangle(pnFrame, ix, iy, ixPixel, iyPixel); }
 
             fontSize = 10;
+            ffName.Dispose();
             ffName = new System.Drawing.Font("Arial", fontSize, FontStyle.Regular);
             strText = string.Format("{0}", yCorner[1]);
             xText = ix - 5 * fontSize - fontSize / 2;
@@ -340,8 +341,11 @@ namespace MyMining
 
             // Print scale
             strText = "Scale 1 : " + string.Format("{0}", iScaleMap);
+            ffName.Dispose();
             ffName = new System.Drawing.Font("Arial", 12, FontStyle.Regular);
             grPrint.DrawString(strText, ffName, Brushes.Black, 350, iy + iyPixel + 6 * fontSize);
+            ffName.Dispose();
+            brText.Dispose();
 
         }
 
