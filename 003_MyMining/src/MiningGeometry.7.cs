@@ -724,7 +724,7 @@ namespace MyMining
 					double distortion;
 					double lowerDist = 0.001 * dDist[idx - 1];
 					double upperDist = 0.001 * dDist[idx];
-					distortion = (upperDist - lowerDist) * radius / (rDist[idx] - rDist[idx - 1]);
+					distortion = lowerDist + (upperDist - lowerDist) * (radius - rDist[idx - 1]) / (rDist[idx] - rDist[idx - 1]);
 					dx = xp * distortion / radius;
 					dy = yp * distortion / radius;
 					x = xp - dx;
