@@ -145,7 +145,7 @@ namespace MyMining
                         dy = y[jj] - y[jj - 1];
                         dst1 = Math.Sqrt(dx * dx + dy * dy);
                         jj1 = jj1 + Convert.ToInt32(dst1);
-                        if (jj1 >= iOut[1])
+                        if (jj1 >= iOut[1] || jj == k3)
                         {
                             jj1 = jj;
                             break;
@@ -158,7 +158,7 @@ namespace MyMining
                         dy = y[jj] - y[jj - 1];
                         dst2 = Math.Sqrt(dx * dx + dy * dy);
                         jj2 = jj2 + Convert.ToInt32(dst2);
-                        if (jj2 >= iOut[2])
+                        if (jj2 >= iOut[2] || jj == k3)
                         {
                             jj2 = jj;
                             break;
@@ -288,7 +288,7 @@ namespace MyMining
                                 dstLen = dstLen + Math.Sqrt(x1 * x1 + y1 * y1);
                             }
 
-                            i31 = Convert.ToInt32(x[1]); i32 = Convert.ToInt32(y[1]);
+                            i31 = Convert.ToInt32(x[0]); i32 = Convert.ToInt32(y[0]);
                             WINtoXY(i31, i32, scaleToGeo, xBeg, yBeg, xWin, yWin, out x1, out y1);
                             kLinePart = kLinePart + 1;
                             xPart1[kLinePart] = x1; yPart1[kLinePart] = y1;
@@ -376,7 +376,7 @@ namespace MyMining
                                 dstLen = dstLen + Math.Sqrt(x1 * x1 + y1 * y1);
                             }
 
-                            i31 = Convert.ToInt32(x[1]); i32 = Convert.ToInt32(y[1]);
+                            i31 = Convert.ToInt32(x[0]); i32 = Convert.ToInt32(y[0]);
                             WINtoXY(i31, i32, scaleToGeo, xBeg, yBeg, xWin, yWin, out x1, out y1);
                             kLinePart = kLinePart + 1;
                             xPart1[kLinePart] = x1; yPart1[kLinePart] = y1;
