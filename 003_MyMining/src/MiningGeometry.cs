@@ -46,7 +46,7 @@ namespace MyMining
 			{
 				// Reject floppy Disk drives
 				if(drive.Name[0]=='A' || drive.Name[0]=='a' || drive.Name[0]=='B' || drive.Name[0]=='b'){}else
-				if(drive.IsReady==true && (drive.DriveFormat!="CDUDF"))
+				if(drive.IsReady==true && (drive.DriveType!=DriveType.CDRom))
 				{
 					kDrive=kDrive+1;
 					sDrive[kDrive]=drive.Name;
@@ -796,6 +796,7 @@ namespace MyMining
 					throw;
 				}
 				BinaryReader bnr1=new BinaryReader(fStr1);
+				bool lFail=false;
 				try
 				{
 					// Read records until end of file.
@@ -887,11 +888,17 @@ namespace MyMining
 				catch(Exception e2)
 				{
 					Console.WriteLine("The Read operation failed as expected.");
+					lFail=true;
 				}
 					bnr1.Close();
 					fStr1.Close();
 					bnr2.Close();
 					fStr2.Close();
+				if(lFail)
+				{
+					File.Copy(fPointPixel,fsymbPnt,true);
+					MessageBox.Show("Symbol library update failed","Symbol update",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+				}
 			}
 		}
 		public static void DrawGrid(System.Windows.Forms.PaintEventArgs e,
@@ -930,7 +937,7 @@ namespace MyMining
 				if(iySqu[i]>iy){iy=iySqu[i];}
 			}
 
-			SolidBrush brW=new SolidBrush(Color.White);
+			Brush brW=Brushes.White;
 			g.FillRectangle(brW,ixh-1,iyh-1,ix+1,iy+1);
 
 			int icolour;
@@ -952,7 +959,7 @@ namespace MyMining
 					ix=ixh+ixSqu[i];
 					iy=iyh+iySqu[i];
 					icolour=nColor[i]; if(icolour>15){icolour=1;}
-					SolidBrush br=new SolidBrush(Color.Black);
+					Brush br=Brushes.Black;
 					g.FillRectangle(br,ix,iy,1,1);
 				}
 			}
