@@ -663,6 +663,7 @@ namespace MyMining
 
             if (kAdd == 0)
             {
+                brushB.Dispose(); penB.Dispose(); brushGray.Dispose(); penGray.Dispose();
                 return;
             }
 
@@ -824,6 +825,7 @@ namespace MyMining
             }
             r3.Close();
             fs3.Close();
+            brushB.Dispose(); penB.Dispose(); brushGray.Dispose(); penGray.Dispose();
         }
 
         /// <summary>
