@@ -1749,9 +1749,17 @@ public class MiningTests
                     if (forms[i].GetType().Name.Contains("MessageBox")) { forms[i].Close(); boxes++; }
             };
             timer.Start();
-            try { ClickWithFile(w, "PointsInput_Click", dir + "/pts.txt"); } finally { timer.Stop(); timer.Dispose(); }
+            try { ClickWithFile(w, "PointsInput_Click", dir + "/pts.txt"); } finally { timer.Stop(); }
             Assert.Equal(1, boxes);
             Assert.False(File.Exists(m.finitPnt));
+            // a height with a decimal point that is no number rejects the file the same way
+            File.WriteAllLines(dir + "/pts.txt", new[] { "1000.0 2000.0 150.5", "1100.0 2000.0 15a.5" });
+            boxes = 0;
+            timer.Start();
+            try { ClickWithFile(w, "PointsInput_Click", dir + "/pts.txt"); } finally { timer.Stop(); }
+            Assert.Equal(1, boxes);
+            Assert.False(File.Exists(m.finitPnt));
+            timer.Dispose();
             // with a number for the code the file is read
             File.WriteAllLines(dir + "/pts.txt", new[] { "1000.0 2000.0 150.5", "1100.0 2000.0 7" });
             ClickWithFile(w, "PointsInput_Click", dir + "/pts.txt");
@@ -1788,5 +1796,19 @@ public class MiningTests
             new double[100], new double[100], new double[100], new double[100], new double[100], new double[100],
             1, new[] { 0, 1 }, new[] { 0, 0 }, brColor, pnColor, 0)));
         Assert.True(paint.Wait(20000), "the paint did not end");
+    }
+
+    // Contour smoothing: a closed contour with a segment shorter than half the spline step (0.2 m of a 0.75 m step) is
+    // splined to points that are all numbers; before, the step count of that segment rounded to 0 and its points were NaN
+    [Fact]
+    public void LineSpl_SegmentShorterThanHalfTheStep_GivesNoNaN()
+    {
+        double[] xe = new double[100], ye = new double[100], x = new double[100], y = new double[100];
+        double[] xr = new double[100], yr = new double[100];
+        double[] px = { 0, 5, 5.2, 5, 0, 0 }, py = { 0, 0, 0.1, 5, 5, 0 };
+        for (int i = 0; i < 6; i++) { xe[i] = px[i]; ye[i] = py[i]; }
+        MiningGeometry.Line_Spl(5, ref xe, ref ye, out int k, ref x, ref y, ref xr, ref yr, 90);
+        Assert.True(k > 5);
+        for (int i = 0; i <= k; i++) { Assert.False(double.IsNaN(x[i]) || double.IsNaN(y[i]), "point " + i + " is NaN"); }
     }
 }
