@@ -1811,4 +1811,29 @@ public class MiningTests
         Assert.True(k > 5);
         for (int i = 0; i <= k; i++) { Assert.False(double.IsNaN(x[i]) || double.IsNaN(y[i]), "point " + i + " is NaN"); }
     }
+
+    // Traverse: a station line with no observation lines after it (here the last line) is left out; before, it was
+    // counted as a station of the source file, and the later passes read past the file's end
+    [Fact]
+    public void Traverse_StationWithoutObservations_IsLeftOut()
+    {
+        var field = new System.Collections.Generic.List<string> {
+            "A 1000.000 1000.000 100.000", "B 1100.000 1000.000 100.000", "C 1100.000 1100.000 100.000",
+            "A 1.5", "B L 100.000 0.0000 0.0000 1.5", "B R 100.000 180.0000 180.0000 1.5",
+            "P1 L 100.000 90.0000 0.0000 1.5", "P1 R 100.000 270.0000 180.0000 1.5",
+            "P1 1.5", "A L 100.000 270.0000 0.0000 1.5", "A R 100.000 90.0000 180.0000 1.5",
+            "C L 100.000 0.0000 0.0000 1.5", "C R 100.000 180.0000 180.0000 1.5",
+            "C 1.5", "P1 L 100.000 180.0000 0.0000 1.5", "P1 R 100.000 0.0000 180.0000 1.5",
+            "B L 100.000 270.0000 0.0000 1.5", "B R 100.000 90.0000 180.0000 1.5", "B 1.5" };
+        MainMining w = null;
+        string dir = null;
+        CloseMessageBoxes(() => w = TraverseWindow(out dir, field.ToArray()));
+        try
+        {
+            var p = TraversePoints(w);
+            Assert.Equal(1000.0, p["P1"][0], 3);
+            Assert.Equal(1100.0, p["P1"][1], 3);
+        }
+        finally { w.Dispose(); Directory.Delete(dir, true); }
+    }
 }
