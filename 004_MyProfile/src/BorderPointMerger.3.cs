@@ -472,7 +472,7 @@ namespace MyProfile
         // A row start equal to kRect means a one-entry last row, and the method ends after
         // shifting it.
         if (n == kRect) return;
-        for (j = 1; j <= l; j++)
+        for (j = 1; j < l; j++)
         {
             k++;
             yRect[k] = yRect[k] - 1.0 * dly;
@@ -526,7 +526,7 @@ namespace MyProfile
         n = n + number; k = n;
         yRect[n] = yRect[n] + 1.0 * dly;
         if (n == kRect) return;
-        for (j = 1; j <= l; j++)
+        for (j = 1; j < l; j++)
         {
             k++;
             yRect[k] = yRect[k] + 1.0 * dly;
@@ -649,6 +649,7 @@ namespace MyProfile
     System.Drawing.Font vv = new Font("Arial",hText,System.Drawing.FontStyle.Bold);
     SolidBrush ch = brColor[mColor];
     g.DrawString(sText,vv,ch,ixh,iyh);
+    vv.Dispose();
 }
 ///###################################################################
         public static void SelItemProf(string fitemProf,int nSelect, out int iLong,
