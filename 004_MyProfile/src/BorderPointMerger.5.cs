@@ -384,10 +384,10 @@ namespace MyProfile
                     if (isIn == 0)
                     {
                         // An outside vertex ends the current run. If the run already has at least
-                        // two points (ka > 0), this outside vertex is appended as the run's last
+                        // one point (ka >= 0), this outside vertex is appended as the run's last
                         // point, so the segment leaving the border is kept whole, and the run
                         // becomes a subline.
-                        if (ka > 0)
+                        if (ka >= 0)
                         {
                             ka++;
                             kxr++;
@@ -1404,7 +1404,6 @@ namespace MyProfile
                                 {
                                     System.Drawing.SolidBrush brCarSkSp = brBlack;
                                     e.Graphics.FillRectangle(brCarSkSp, jp, jm, 1, 1);
-                                    brCarSkSp.Dispose();
                                 }
                             }
                         }
