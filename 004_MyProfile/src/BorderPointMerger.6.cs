@@ -71,8 +71,11 @@ namespace MyProfile
 			s = "Page  " + string.Format("{0}", nPage);
 			System.Drawing.Font font = new Font("Arial", 12, FontStyle.Regular);
 			g.DrawString(s, font, Brushes.Black, 370, 10);
-			g.DrawRectangle(new Pen(Color.Black, 2), ix, iy, ixPixel, iyPixel);
+			Pen framePen = new Pen(Color.Black, 2);
+			g.DrawRectangle(framePen, ix, iy, ixPixel, iyPixel);
+			framePen.Dispose();
 			int isize = 10;
+			font.Dispose();
 			font = new Font("Arial", isize, FontStyle.Regular);
 			// Northing labels go left of the frame at the bottom and top for corners 1 and 2, then
 			// right of it at the top and bottom for corners 3 and 4.
@@ -181,8 +184,11 @@ namespace MyProfile
 			}
 			while (x < xCorner[4]);
 			s = "Scale 1 : " + string.Format("{0}", iScaleMap);
+			font.Dispose();
 			font = new Font("Arial", 12, FontStyle.Regular);
 			g.DrawString(s, font, Brushes.Black, 350, iy + iyPixel + 6 * isize);
+			font.Dispose();
+			aBrush.Dispose();
 			tickPen.Dispose();
 			return;
 		}
