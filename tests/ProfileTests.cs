@@ -1155,4 +1155,49 @@ public class ProfileTests : IDisposable
         }
         Assert.Equal(new[] { 2, 34, 56 }, new[] { kys, nps[1], nps[2] });
     }
+
+    // a smoothed open line: every point once, the last one the line's own end (open is 0 or -1 alike)
+    [Fact]
+    public void LineSpln_OpenLineEndsAtItsLastPoint()
+    {
+        foreach (int it in new[] { 0, -1 })
+        {
+            double[] xb = { 0, 10, 20, 0, 0 }, yb = { 0, 5, 0, 0, 0 }, xt = new double[100], yt = new double[100];
+            int kxy;
+            BorderPointMerger.LineSpln(it, ref xb, ref yb, 2, ref xt, ref yt, out kxy, 1.0);
+            // 11 steps a segment: points 0..10 of the first, 11..22 of the second, which ends on (20, 0)
+            Assert.Equal(22, kxy);
+            Assert.Equal(new[] { 10, 5, 20, 0.0 }, new[] { xt[11], yt[11], Math.Round(xt[22], 6), Math.Round(yt[22], 6) });
+            for (int i = 1; i <= kxy; i++)
+                Assert.True(Math.Abs(xt[i] - xt[i - 1]) + Math.Abs(yt[i] - yt[i - 1]) > 0.1);
+        }
+    }
+
+    // the camera's radial distortion table is interpolated within each interval, not only the first
+    [Fact]
+    public void RadialDist_InterpolatesEachInterval()
+    {
+        double[] rDist = new double[21], dDist = new double[21];
+        rDist[2] = 50; rDist[3] = 100; dDist[2] = 5; dDist[3] = 5;
+        double x, y;
+        BorderPointMerger.RadialDist(rDist, dDist, 30, 40, out x, out y);        // r 50: 5 microns
+        Assert.Equal(new[] { 29.997, 39.996 }, new[] { Math.Round(x, 6), Math.Round(y, 6) });
+        BorderPointMerger.RadialDist(rDist, dDist, 45, 60, out x, out y);        // r 75: still 5 microns
+        Assert.Equal(new[] { 44.997, 59.996 }, new[] { Math.Round(x, 6), Math.Round(y, 6) });
+    }
+
+    // vertex clipping (a line with a radius): a line that starts inside the frame keeps its leaving segment
+    [Fact]
+    public void ClipLine_ByVertices_LineStartingInside()
+    {
+        double[] xp = { 0, 0, 10, 10, 0 }, yp = { 0, 10, 10, 0, 0 };
+        double[] x = { 5, 15, 15, 8, 0, 0 }, y = { 5, 5, 8, 8, 0, 0 };      // (ClipLine asks for room beyond the last index)
+        int[] k1 = new int[20], k2 = new int[20], ind = new int[20];
+        double[] xl = new double[20], yl = new double[20], xr = new double[20], yr = new double[20];
+        int kl;
+        BorderPointMerger.ClipLine(4, xp, yp, 3, x, y, 1.0, 0, 0, out kl, k1, k2, xl, yl, ind, xr, yr);
+        // (5,5)-(15,5) leaving the frame and (15,8)-(8,8) coming back
+        Assert.Equal(new[] { 1, 0, 1, 2, 3 }, new[] { kl, k1[0], k2[0], k1[1], k2[1] });
+        Assert.Equal(new double[] { 5, 5, 15, 5, 15, 8, 8, 8 }, new[] { xl[0], yl[0], xl[1], yl[1], xl[2], yl[2], xl[3], yl[3] });
+    }
 }
