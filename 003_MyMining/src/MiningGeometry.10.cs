@@ -655,7 +655,7 @@ namespace MyMining
             }
           }
 
-          if (dj > vj)
+          if (dj > vj && vj < 999999.9)
           {
             dj = vj;
             kod = mj;
