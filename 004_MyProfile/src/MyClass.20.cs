@@ -214,6 +214,8 @@ namespace MyProfile
                     }
                     catch (Exception)
                     {
+                        kCent = 0;
+                        kTre = 0;
                         Console.WriteLine("The Read operation failed as expected.");
                     }
                     finally
@@ -826,6 +828,8 @@ namespace MyProfile
                     }
                     FileStream fs3 = new FileStream(fileAdd, FileMode.CreateNew);
                     BinaryWriter Writer3 = new BinaryWriter(fs3);
+                    try
+                    {
                     kSideTre = Reader.ReadInt32();
                     for (int Hi = 1; Hi <= kSideTre; Hi++)
                     {
@@ -1035,10 +1039,14 @@ namespace MyProfile
                             }
                         }
                     }
+                    }
+                    finally
+                    {
                     fs.Close();
                     Reader.Close();
                     fs3.Close();
                     Writer3.Close();
+                    }
                     kSideTre = y3Well;
                     FileStream fs2 = new FileStream(fileAdd, FileMode.Open, FileAccess.Read);
                     BinaryReader Reader2 = new BinaryReader(fs2);
