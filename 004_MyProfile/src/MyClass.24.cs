@@ -107,12 +107,15 @@ namespace MyProfile
 				BinaryWriter tw2 = new BinaryWriter(tr2);
 
 
+				try
+				{
 				k9 = tw1.ReadInt32();
 				for (int j9 = 1; j9 <= k9; j9++)
 				{
 					s1 = tw1.ReadString();
 					s2 = tw1.ReadString();
 					p = tw1.ReadInt32();
+					if (p >= xp9.Length) { Array.Resize(ref xp9, p + 1); Array.Resize(ref yp9, p + 1); }
 					if (p > 0)
 						for (int j6 = 1; j6 <= p; j6++)
 						{
@@ -120,6 +123,7 @@ namespace MyProfile
 							yp9[j6] = tw1.ReadDouble();
 						}
 					q = tw1.ReadInt32();
+					if (q >= n9.Length) { Array.Resize(ref n9, q + 1); Array.Resize(ref xs9, q + 1); Array.Resize(ref ys9, q + 1); }
 					if (q > 0)
 						for (int j6 = 1; j6 <= q; j6++)
 						{
@@ -128,6 +132,7 @@ namespace MyProfile
 							ys9[j6] = tw1.ReadDouble();
 						}
 					r = tw1.ReadInt32();
+					if (r >= xPnt9.Length) { Array.Resize(ref xPnt9, r + 1); Array.Resize(ref yPnt9, r + 1); }
 					if (r > 0)
 						for (int j6 = 1; j6 <= r; j6++)
 						{
@@ -135,6 +140,7 @@ namespace MyProfile
 							yPnt9[j6] = tw1.ReadDouble();
 						}
 					s = tw1.ReadInt32();
+					if (s >= xLin9.Length) { Array.Resize(ref xLin9, s + 1); Array.Resize(ref yLin9, s + 1); }
 					if (s > 0)
 						for (int j6 = 1; j6 <= s; j6++)
 						{
@@ -257,10 +263,14 @@ namespace MyProfile
 							tw2.Write(ySideLine[j8]);
 						}
 					}
-				tr1.Close();
-				tw1.Close();
-				tr2.Close();
-				tw2.Close();
+				}
+				finally
+				{
+					tr1.Close();
+					tw1.Close();
+					tr2.Close();
+					tw2.Close();
+				}
 
 				k9 = e;
 				FileStream tr3 = new FileStream(fileAdd, FileMode.Open, FileAccess.Read);
@@ -454,6 +464,10 @@ namespace MyProfile
 				if (k9 == 0)
 				{
 					kLineSide = 0;
+					kPntProf = 0;
+					kPntSign = 0;
+					kPntSide = 0;
+					kPointLine = 0;
 				}
 			}
 		}
@@ -651,6 +665,7 @@ namespace MyProfile
 				catch (Exception)
 				{
 					Console.WriteLine("The Read operation failed as expected.");
+					return;
 				}
 				finally
 				{
@@ -774,6 +789,7 @@ namespace MyProfile
 					tr1.Close();
 					tw1.Close();
 				}
+				if (c == 0) kProfLayer = 0;
 
 			}
 		}
