@@ -560,6 +560,9 @@ namespace MyProfile
                     g.DrawString(s, fh10, brYellow, (float)(xWinScr + ih), (float)(yWinScr - ih));
                 }
             }
+            mypen.Dispose();
+            fh11.Dispose();
+            fh10.Dispose();
         }
 //**************************************************************************************
 //                              LoadProfItem
@@ -653,9 +656,11 @@ namespace MyProfile
                                     }
                                 }
 //   2) рисуем надпись
-                                SolidBrush mySquareB = new SolidBrush(Color.Black);
-                                Font myfont7 = new Font("Arial", korder, FontStyle.Regular);
-                                g.DrawString(s, myfont7, mySquareB, (float)ix, (float)iy);
+                                using (SolidBrush mySquareB = new SolidBrush(Color.Black))
+                                using (Font myfont7 = new Font("Arial", korder, FontStyle.Regular))
+                                {
+                                    g.DrawString(s, myfont7, mySquareB, (float)ix, (float)iy);
+                                }
                             }
                         }
 
@@ -698,8 +703,8 @@ namespace MyProfile
             }
             iy1 = System.Convert.ToInt32(jy / s1);
             for (int i = 1; i <= kLayerCol; i++)
-            { //iy - ордината положения колонки, iy1 - коэф. для отложения высоты слоя
-                iLayer[i] = System.Convert.ToInt32(iy1 * dLayer[i]);
+            { //iy - ордината положения колонки, jy / s1 - коэф. для отложения высоты слоя
+                iLayer[i] = System.Convert.ToInt32(jy / s1 * dLayer[i]);
             }
 
             SolidBrush sBrush7 = new SolidBrush(Color.Black);
@@ -866,6 +871,11 @@ namespace MyProfile
                     }
                 }
             }
+            sBrush7.Dispose();
+            mypen.Dispose();
+            myfont5.Dispose();
+            myfont9.Dispose();
+            myBlackPen2.Dispose();
         }
 //************************************************************************************
 //                          Select  side   
