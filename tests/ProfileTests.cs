@@ -1200,4 +1200,49 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 1, 0, 1, 2, 3 }, new[] { kl, k1[0], k2[0], k1[1], k2[1] });
         Assert.Equal(new double[] { 5, 5, 15, 5, 15, 8, 8, 8 }, new[] { xl[0], yl[0], xl[1], yl[1], xl[2], yl[2], xl[3], yl[3] });
     }
+
+    // issue 30: layers asked for a pair of wells that has none stored are none, not the last stored pair's
+    [Fact]
+    public void ProfLayer_AbsentPairLoadsNoLayers()
+    {
+        MyClass my = new MyClass();
+        my.fileAdd = dir + "/bradd.dat";
+        string f = dir + "/fprLayer.pol";
+        foreach (string a in new[] { "A", "C" })
+        {
+            int k = 1;
+            int[] p1 = { 0, 1 }, p2 = { 0, 5 };
+            my.KeepProfLayer(f, a, a + "2", ref k, new[] { 0, 1 }, new[] { 0, 20.0 }, new[] { 0, 97.0 }, new[] { 0, 200.0 }, ref p1, ref p2,
+                             new double[] { 0, 0, 40, 40, 0, 0 }, new double[] { 0, 100, 101, 95, 95, 100 },
+                             new int[5], new int[5], new int[5], new double[5], new double[5], new double[5], new double[10], new double[10]);
+        }
+        int kLayer;
+        my.LoadProfLayer(f, "A2", "A", out kLayer, my.nWork1, my.xWork1, my.yWork1, my.zAdd, my.DopFirstIndices, my.DopIndex2,
+                         my.xWork2, my.yWork2);
+        Assert.Equal(1, kLayer);
+        my.LoadProfLayer(f, "X", "Y", out kLayer, my.nWork1, my.xWork1, my.yWork1, my.zAdd, my.DopFirstIndices, my.DopIndex2,
+                         my.xWork2, my.yWork2);
+        Assert.Equal(0, kLayer);
+    }
+
+    // issue 30: the 800 geology of a net saved twice loads as last saved; a net never saved loads empty
+    [Fact]
+    public void Set800Geo_ResavedAndAbsentNet()
+    {
+        MyClass my = new MyClass();
+        my.fileAdd = dir + "/bradd.dat";
+        my.GeoCacheFile = dir + "/f800Geo.geo";
+        foreach (int n in new[] { 2, 1 })
+            my.Keep800Geo(my.GeoCacheFile, my.fileAdd, "N1", n, new[] { "", "w" + n, "v" + n }, new[] { 0, 1.0, 2.0 },
+                          new[] { 0, 10.0, 20.0 }, new[] { 0, 100.0, 102.0 }, new[] { 0, 1.5, 2.0 }, new[] { 0, 1, 2 }, new[] { 0, 1, 2 },
+                          new[] { 0, 1, 1 }, new[] { 0, 4.0, 5.0 }, new int[5], new double[5]);
+        int kFake;
+        string[] sf = new string[5];
+        double[] xf = new double[5], yf = new double[5], zf = new double[5], df = new double[5], hf = new double[5];
+        int[] k1 = new int[5], k2 = new int[5], nf = new int[5];
+        my.Load800Geo(my.GeoCacheFile, "N1", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
+        Assert.Equal(new[] { "1", "w1" }, new[] { kFake.ToString(), sf[1] });
+        my.Load800Geo(my.GeoCacheFile, "N9", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
+        Assert.Equal(0, kFake);
+    }
 }
