@@ -410,7 +410,14 @@ public partial class MyClass
       }
         //===  прибавили дополнительные изолинии
                
-      if(k24 == 0) return;
+      if(k24 == 0)
+      {
+          brText.Dispose();
+          penContour.Dispose();
+          brText1.Dispose();
+          penContour1.Dispose();
+          return;
+      }
 
         // пробег по присоединенным записям
 
@@ -573,6 +580,10 @@ public partial class MyClass
                     fontSize,kAngle,brText1,1,2);
          }
      }
+       brText.Dispose();
+       penContour.Dispose();
+       brText1.Dispose();
+       penContour1.Dispose();
        ay1.Close();
        ry1.Close();           
   }
