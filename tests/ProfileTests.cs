@@ -1245,4 +1245,26 @@ public class ProfileTests : IDisposable
         my.Load800Geo(my.GeoCacheFile, "N9", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
         Assert.Equal(0, kFake);
     }
+
+    // Job 4: the printed layer column (3 layers, 14 m) spans its box: top border at its right edge, bottom at its left
+    [Fact]
+    public void PrintedColumn_LayerBordersSpanTheBox()
+    {
+        MyClass my = new MyClass();
+        BorderPointMerger.SetColour(my.brColor, my.pnColor);
+        int[] n1Layer = new int[5];
+        double[] h1Layer = new double[5];
+        using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(827, 1169))
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+        {
+            var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 827, 1169),
+                new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
+            my.PrintColonka(ev, 100, 100, 200, 300, 0.254, 1000, 2000, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 3.0, 4.5, 6.5 },
+                            0, new int[5], new double[5], new double[5], n1Layer, h1Layer, 0, my.sProfSymb, my.nprSign1,
+                            my.nprSign2, my.nprItem, my.nColor, my.kOneProf, my.SquareX, my.SquareY, my.brColor, my.pnColor);
+        }
+        int n1 = 200 - Convert.ToInt32(20 / 0.254);                  // the box's width
+        Assert.Equal(new[] { 100 + n1, 100 }, new[] { n1Layer[1], n1Layer[4] });
+        Assert.Equal(100 + n1 - Convert.ToInt32(n1 * 3.0 / 14), n1Layer[2]);
+    }
 }
