@@ -159,7 +159,7 @@ namespace MyMining
                          if (idel == 0 && !int.TryParse(string_List[1], out num))
                            idel = 1;
                          if (idel == 0)
-                           tmpXr = Convert.ToInt32(string_List[1]); 
+                           tmpXr = num; 
                          if (idel > 0)
                            tmpXr = 9999; 
                          if (!double.TryParse(string_List[2], out tmpXr1) || !double.TryParse(string_List[3], out tmpYr1) ||

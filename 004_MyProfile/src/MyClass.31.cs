@@ -37,11 +37,10 @@ namespace MyProfile
 			openFileDialog1.RestoreDirectory = true;
 			if(openFileDialog1.ShowDialog() == DialogResult.OK)
 	    {Stream st0 = openFileDialog1.OpenFile();
-	     if(st0 != null) st0.Close();
 	     if(st0 != null)
 	    {Cursor.Current = Cursors.WaitCursor;	
 	     ofile = openFileDialog1.FileName;
-	     using(StreamReader srf = new StreamReader(ofile)){
+	     using(StreamReader srf = new StreamReader(st0)){
 		   n = 0; iChk = 0; nwell = " ";
 		   kn2 = 0; x11 = 0; y11 = 0; z11 = 0; s12 = 0; h12 = 0;
 		   nol = 0; kn1= 0; kwLay = 0; i = 0;
