@@ -7,7 +7,7 @@ namespace MyProfile
 {
     public partial class MyClass
     {
-        // Copy of MyCadastre's MyClass.ContoursInput (002 MyClass.4.cs): reads fileContour for NewInscript.
+        // Copy of MyCadastre's MyClass.ContoursInput: reads fileContour for NewInscript.
         public void ContoursInput()
         {
             int i, nCavei;
@@ -168,7 +168,7 @@ namespace MyProfile
             bwAW.Close();
         }
 
-        // Copy of MyMining's MyClass.RectProfSign and SymbProfDraw (003 MyClass.22.cs): the cells and the
+        // Copy of MyMining's MyClass.RectProfSign and SymbProfDraw: the cells and the
         // drawing of the section symbol library for ProfSymbols.
         public void RectProfSign(int pixWid, int pixHei,
                       int kSymbLine, int hSymbLine,
