@@ -958,7 +958,7 @@ namespace GeneralDll
 				}
 			}
 // Выбор среднего радиуса 
-			n=(int)((kk+1)/2);
+			n=(kk+1)/2;
 			sDist=rd[n];
 		}
 	}

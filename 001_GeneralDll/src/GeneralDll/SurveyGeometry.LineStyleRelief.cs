@@ -382,7 +382,7 @@ namespace GeneralDll
             // Замкнутая ломаная x,y[0..kLast], смещенная на dist:
             // iMode = 1 - наружу (охват точек контура), 2 - внутрь.
             // Результат xOut,yOut[0..kOut], xOut[kOut] = xOut[0].
-            double x2, y2, angx, param, sArea, dl, cs, XN, YN;
+            double x2, y2, angPrev, angNext, sArea, dl, cs, XN, YN;
             int i, kv, l_prev, l_next;
 
             kOut = 0;
@@ -422,22 +422,22 @@ namespace GeneralDll
                 if (i == kv) l_next = 0;
                 // Биссектриса нормалей двух сторон вершины: каждая сторона
                 // смещается ровно на dist
-                angx = Math.Atan2(y[i] - y[l_prev], x[i] - x[l_prev]);
-                param = Math.Atan2(y[l_next] - y[i], x[l_next] - x[i]);
-                x2 = -Math.Sin(angx) - Math.Sin(param);
-                y2 = Math.Cos(angx) + Math.Cos(param);
+                angPrev = Math.Atan2(y[i] - y[l_prev], x[i] - x[l_prev]);
+                angNext = Math.Atan2(y[l_next] - y[i], x[l_next] - x[i]);
+                x2 = -Math.Sin(angPrev) - Math.Sin(angNext);
+                y2 = Math.Cos(angPrev) + Math.Cos(angNext);
                 dl = Math.Sqrt(x2 * x2 + y2 * y2);
                 cs = 1;
                 if (dl < 0.001)
                 {
-                    x2 = -Math.Sin(angx);
-                    y2 = Math.Cos(angx);
+                    x2 = -Math.Sin(angPrev);
+                    y2 = Math.Cos(angPrev);
                 }
                 else
                 {
                     x2 = x2 / dl;
                     y2 = y2 / dl;
-                    cs = -x2 * Math.Sin(angx) + y2 * Math.Cos(angx);
+                    cs = -x2 * Math.Sin(angPrev) + y2 * Math.Cos(angPrev);
                     if (cs < 0.1) cs = 0.1;
                 }
                 if (sArea > 0)
