@@ -39,10 +39,10 @@ public class CadastreTests
     static void Square(MyClass m, int n, string name, double x, double y, double d, ref int k)
     {
         m.namePoly[n] = name; m.LabelX[n] = x + d / 2; m.LabelY[n] = y + d / 2; m.areaPol[n] = d * d;
-        m.KeyValues1[n] = k + 1;
+        m.kPol1[n] = k + 1;
         double[] px = { x, x, x + d, x + d, x }, py = { y, y + d, y + d, y, y };
         for (int i = 0; i < 5; i++) { k++; m.PolyPointX[k] = px[i]; m.PolyPointY[k] = py[i]; }
-        m.KeyValues2[n] = k;
+        m.kPol2[n] = k;
     }
 
     // Answers the modal forms the job opens: a file dialog gets the file name and Open, a message box OK
@@ -160,7 +160,7 @@ public class CadastreTests
             m.nameHeig[i] = name[i]; m.xHeig[i] = 10 * i; m.yHeig[i] = 5 * i; m.zHeig[i] = 100 + i;
         }
         int kHeight = 4;
-        CadastreFileStore.KeepPntHeig(m.filePnt, m.fileHeight, ref m.xmin, ref m.ymin, ref m.xmax, ref m.MaxY, ref m.zmin, ref m.MaxZ,
+        CadastreFileStore.KeepPntHeig(m.filePnt, m.fileHeight, ref m.xmin, ref m.ymin, ref m.xmax, ref m.ymax, ref m.zmin, ref m.zmax,
             4, 4, m.namePnt, m.PointX, m.PointY, m.PointZ, m.nCode1, m.nCode2, ref kHeight, m.nameHeig, m.xHeig, m.yHeig, m.zHeig);
         var r = Temp(); r.filePnt = m.filePnt; r.fileHeight = m.fileHeight;
         r.PointLoad();
@@ -218,7 +218,7 @@ public class CadastreTests
         win.mySub.TriangInput(win.mySub.fileTrian);
         Assert.True(win.mySub.kTriang >= 8 * 4);
         Assert.Equal(0, win.mySub.kTriang % 4);
-        Assert.Equal(win.mySub.TreeX[1], win.mySub.TreeX[4]);
+        Assert.Equal(win.mySub.xTre[1], win.mySub.xTre[4]);
     }
 
     static object Field(object o, string name) =>
@@ -309,13 +309,13 @@ public class CadastreTests
         {
             g.Clear(Color.White);
             var e = new PrintPageEventArgs(g, new Rectangle(0, 0, 900, 1100), new Rectangle(0, 0, 1000, 1200), new PageSettings());
-            CadastreFileStore.Print_Polygons(e, m.fitemPoly, 1, m.namePoly, m.KeyValues1, m.KeyValues2, m.LabelX, m.LabelY, m.areaPol,
+            CadastreFileStore.Print_Polygons(e, m.fitemPoly, 1, m.namePoly, m.kPol1, m.kPol2, m.LabelX, m.LabelY, m.areaPol,
                 m.areaLeg, m.nSymbPoly, new int[10], m.PolyPointX, m.PolyPointY, new int[10], new int[10], new double[100], new double[100],
                 1, m.npSign1, m.npSign2, m.npItem, m.nBackCol, m.npTxtCol, m.hpFont, m.spInscr, m.nOneSymb, new int[100], new int[100],
                 m.nColorItm, m.brColor, m.pnColor, 0.254, 500, xc, yc, 50, 50, 1,
                 new double[100], new double[100], new double[100], new double[100], new int[100], new double[100], new double[100]);
             m.namePnt[0] = "A"; m.PointX[0] = 40; m.PointY[0] = -60;
-            CadastreFileStore.Print_Points(e, m.PointSymbolFile, 0.254, 500, xc, yc, 0, m.namePnt, m.PointX, m.PointY, m.PointZ,
+            CadastreFileStore.Print_Points(e, m.fsymbPnt, 0.254, 500, xc, yc, 0, m.namePnt, m.PointX, m.PointY, m.PointZ,
                 0, m.PointX, m.PointY, new int[10], m.nCode1, m.nCode2, 0, m.numRec, m.numbUser, new int[100], new int[100],
                 m.nColor, 50, 50, m.brColor, m.pnColor, 1);
         }
@@ -333,7 +333,7 @@ public class CadastreTests
         // the square (100,200)-(120,220) from its upper left vertex; its lower left vertex is the data's minimum
         double[] px = { 100, 120, 120, 100, 100 }, py = { 220, 220, 200, 200, 220 };
         for (int i = 0; i < 5; i++) { m.PolyPointX[i + 1] = px[i]; m.PolyPointY[i + 1] = py[i]; }
-        m.kPoly = 1; m.namePoly[1] = "S"; m.LabelX[1] = 110; m.LabelY[1] = 210; m.areaPol[1] = 400; m.KeyValues1[1] = 1; m.KeyValues2[1] = 5;
+        m.kPoly = 1; m.namePoly[1] = "S"; m.LabelX[1] = 110; m.LabelY[1] = 210; m.areaPol[1] = 400; m.kPol1[1] = 1; m.kPol2[1] = 5;
         m.nSymbPoly[1] = 7; m.kPolySymb = 1; m.npSign1[1] = 7; m.nBackCol[7] = 3;
         var sheet = new PrintSheet(m, 100, 200, 120, 220, false);
         var bmp = new Bitmap(1000, 1200);
@@ -351,7 +351,7 @@ public class CadastreTests
         Assert.InRange(filled, 0.95 * 394 * 394, 1.05 * 394 * 394);
     }
 
-    static void PointSymbolFile(string file)
+    static void fsymbPnt(string file)
     {
         Write(file, bw =>
         {
@@ -366,13 +366,13 @@ public class CadastreTests
     public void Job7_PointSymbol_OnPixelGridAndBack()
     {
         var m = Temp();
-        PointSymbolFile(m.PointSymbolFile);
-        CadastreFileStore.PointSymbLoad(m.PointSymbolFile, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
+        fsymbPnt(m.fsymbPnt);
+        CadastreFileStore.PointSymbLoad(m.fsymbPnt, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
         Assert.Equal(2, m.kSymbPnt);
         int iLong, iWid, iHei, kPix, mClr, kPixel;
         string sDscr, sTxt;
         int[] ix = new int[10], iy = new int[10], col = new int[10];
-        CadastreFileStore.SelSymbPnt(m.PointSymbolFile, 7, m.kSymbPnt, m.numRec, m.numbUser,
+        CadastreFileStore.SelSymbPnt(m.fsymbPnt, 7, m.kSymbPnt, m.numRec, m.numbUser,
             out iLong, out iWid, out iHei, out sDscr, out kPix, ix, iy, col, out sTxt, out mClr);
         Assert.Equal("Pole", sDscr);
         Assert.Equal(2, kPix);
@@ -422,7 +422,7 @@ public class CadastreTests
         Assert.Equal(5.0, r.LineY[2]);
         r.PolygonLoad(ref r.kPolyInside);
         Assert.Equal(2, r.kPoly);
-        Assert.Equal(20.0, r.PolyPointX[r.KeyValues1[2]]);
+        Assert.Equal(20.0, r.PolyPointX[r.kPol1[2]]);
         Assert.Equal(new[] { 1, 1 }, new[] { r.kPolyInside[1], r.kPolyInside[2] });
         Assert.Equal(new[] { 1.5, 2.5 }, new[] { r.sInter[1], r.sInter[2] });
         Assert.Equal(new[] { 3, 4 }, new[] { r.NodeKey1[2], r.NodeKey2[2] });
@@ -464,7 +464,7 @@ public class CadastreTests
         r.NodeProjLoad(); r.AddInscrLoad(); r.PointLoadFin();
         Assert.Equal(new object[] { 2, 4.0, 1, "Txt", 6.0, 3, 7, 1, "F1", 4.0, 2, 5.0 },
             new object[] { r.kNodeProj, r.yNodeProj[2], r.kAddInscript, r.sAddInscr[1], r.yAddInscr[1], r.nInsCol[1], r.kProjInput,
-                r.FinalPointCount, r.namePntFin[1], r.FinalPointZ[1], r.nCode2Fin[1], r.MaxZ });
+                r.FinalPointCount, r.namePntFin[1], r.FinalPointZ[1], r.nCode2Fin[1], r.zmax });
     }
 
     [Fact]
@@ -479,7 +479,7 @@ public class CadastreTests
         }
         for (int i = 0; i <= 4; i++)
         {
-            m.LineZ[i] = i; m.PikZ[i] = 10 * i; m.xLinProj[i] = 2 * i; m.yLinProj[i] = 20 * i;
+            m.xLine[i] = i; m.yLine[i] = 10 * i; m.xLinProj[i] = 2 * i; m.yLinProj[i] = 20 * i;
             m.xLinTopo[i] = 3 * i; m.yLinTopo[i] = 30 * i; m.xBorder[i] = 4 * i; m.yBorder[i] = 40 * i;
         }
         m.iLongProj[1] = 1; m.RadProj[1] = 5; m.xRadProj[1] = 6; m.yRadProj[1] = 7; m.LineStartIndex[1] = 1; m.LineEndIndex[1] = 3;
@@ -489,7 +489,7 @@ public class CadastreTests
         r.LineTopoLoad(); r.LineProjLoad(); r.TopoProjLoad(); r.ItemLoadKeep(1); r.KeepLoadBorder(2);
         Assert.Equal(new[] { 2, 1, 1, 2, 2 }, new[] { r.kLineTopo, r.kLineProj, r.kTopoProj, r.kItemCoord, r.kBorder });
         Assert.Equal(new[] { 2.0, 3, 4, 4, 40, 6, 7, 3, 6, 60, 9, 2, 3, 60, 6, 8, 1, 7.5, 8.5, 80 },
-            new[] { r.radLine[2], r.LineKey1[2], r.LineKey2[2], r.LineZ[4], r.PikZ[4], r.xRadProj[1], r.yRadProj[1], r.LineEndIndex[1],
+            new[] { r.radLine[2], r.LineKey1[2], r.LineKey2[2], r.xLine[4], r.yLine[4], r.xRadProj[1], r.yRadProj[1], r.LineEndIndex[1],
                 r.xLinProj[3], r.yLinProj[3], r.RadTopo[1], r.ProjectTopoKey2[1], r.xLinTopo[1], r.yLinTopo[2], r.numItem[2], r.yItem[2],
                 r.azItem[2], r.sArea, r.arExter, r.yBorder[2] });
         m.sArea = 1.5; m.arExter = 2.5; m.KeepExter();
@@ -579,7 +579,7 @@ public class CadastreTests
         Square(m, 1, "Big", 0, 0, 10, ref k);
         Square(m, 2, "Small", 2, 2, 3, ref k);
         m.kPoly = 2; m.kLineTopo = 1; m.radLine[1] = 4; m.LineKey1[1] = 1; m.LineKey2[1] = 2;
-        m.LineZ[1] = 1; m.PikZ[1] = 2; m.LineZ[2] = 3; m.PikZ[2] = 4;
+        m.xLine[1] = 1; m.yLine[1] = 2; m.xLine[2] = 3; m.yLine[2] = 4;
         m.kNodeTopo = 1; m.nameNode[1] = "N1"; m.xNode[1] = 5; m.yNode[1] = 6;
         m.nAction = 0;
         m.KeepActionZero();
@@ -599,7 +599,7 @@ public class CadastreTests
         r.TopoActLoad(0); r.NodeActLoad(0); r.PolyActPrev(ref r.kPolyInside, 0);
         Assert.Equal(new object[] { 1, 4.0, 2, 3.0, 4.0, 1, "N1", 6.0, 2, "Small", 5.0, 6, 1, 1, 1, 2 },
             new object[] { r.kLineAct, r.radAct[1], r.kActLine2[1], r.xLineAct[2], r.yLineAct[2], r.kNodeAct, r.nameNodeAct[1], r.yNodeAct[1],
-                r.kPolyPrev, r.namePoly[2], r.LabelX[1], r.KeyValues1[2], r.kPolyInside[1], r.kInter, r.PolyIndex[1], r.indInter[1] });
+                r.kPolyPrev, r.namePoly[2], r.LabelX[1], r.kPol1[2], r.kPolyInside[1], r.kInter, r.PolyIndex[1], r.indInter[1] });
         r.LineCancelLoad(2); r.PolyCancelLoad(2); r.LineNewLoad(1);
         Assert.Equal(new object[] { 1, 3, 23.0, "C2", 8.0, 1, 7.0, 9.0 },
             new object[] { r.kLineCancel, r.kLinCanc2[1], r.xLinCanc[3], r.nameCanc[1], r.aLegCanc[1], r.kLineNew, r.RadNew[1], r.yLinNew[2] });
@@ -656,7 +656,7 @@ public class CadastreTests
         Square(m, 1, "P1", 0, 0, 10, ref k);
         Square(m, 2, "P2", 10, 0, 10, ref k);
         m.areaLeg[2] = 99;
-        CadastreFileStore.PolyFinal(2, m.namePoly, m.LabelX, m.LabelY, m.areaPol, m.areaLeg, m.KeyValues1, m.KeyValues2, m.PolyPointX, m.PolyPointY,
+        CadastreFileStore.PolyFinal(2, m.namePoly, m.LabelX, m.LabelY, m.areaPol, m.areaLeg, m.kPol1, m.kPol2, m.PolyPointX, m.PolyPointY,
             out m.kPolyFinal, m.namePolyFin, m.FinalLabelX, m.FinalLabelY, m.arCalcFin, m.FinalPolyLegendArea, m.nSymbFin,
             m.FinalPolyKey1, m.FinalEndIndex, m.FinalPolyX, m.FinalPolyY);
         Assert.Equal(new object[] { 2, "P2", 99.0, 6, 10, 20.0 },
@@ -720,15 +720,15 @@ public class CadastreTests
     public void Job11_PointSymbolLibrary_CopyReadsBack()
     {
         var m = Temp();
-        PointSymbolFile(m.fPointPixel);
-        CadastreFileStore.PointSymbolCopy(m.fPointPixel, m.PointSymbolFile);
-        CadastreFileStore.PointSymbLoad(m.PointSymbolFile, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
+        fsymbPnt(m.fPointPixel);
+        CadastreFileStore.PointSymbolCopy(m.fPointPixel, m.fsymbPnt);
+        CadastreFileStore.PointSymbLoad(m.fsymbPnt, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
         Assert.Equal(2, m.kSymbPnt);
         Assert.Equal(new[] { 7, 8 }, new[] { m.numbUser[1], m.numbUser[2] });
         Assert.Equal(new[] { 6, 9 }, new[] { m.heiSymb[1], m.heiSymb[2] });
         string sOrder, sUser, sDescript;
         int iLong;
-        CadastreFileStore.SymbolSelect(m.PointSymbolFile, 2, out sOrder, out sUser, out sDescript, out iLong);
+        CadastreFileStore.SymbolSelect(m.fsymbPnt, 2, out sOrder, out sUser, out sDescript, out iLong);
         Assert.Equal("Text", sDescript);
     }
 
@@ -778,11 +778,11 @@ public class CadastreTests
         };
         Write(m.fLinePixel, items);
         Write(m.fPolyPixel, items);
-        PointSymbolFile(m.fPointPixel);
+        fsymbPnt(m.fPointPixel);
         int kL = 3, kP = 3, kS = 2;
         CadastreFileStore.LastLineItem(ref kL, m.fitemLine, m.fLinePixel);
         CadastreFileStore.PolyLastItem(ref kP, m.fitemPoly, m.fPolyPixel);
-        CadastreFileStore.LastDelete(m.PointSymbolFile, m.fPointPixel, ref kS);
+        CadastreFileStore.LastDelete(m.fsymbPnt, m.fPointPixel, ref kS);
         CadastreFileStore.LineItemCopy(m.fitemLine, m.fitemLine + ".copy");
         CadastreFileStore.PolyItemCopy(m.fitemPoly, m.fitemPoly + ".copy");
         Assert.Equal(new[] { 2, 2, 1 }, new[] { kL, kP, kS });
@@ -793,7 +793,7 @@ public class CadastreTests
         Assert.Equal(new[] { 0, 6, 4, 1, 3 }, new[] { iLong, iWid, iHei, kPix, col[1] });
         CadastreFileStore.SelItemPoly(m.fitemPoly + ".copy", 2, out iLong, out iWid, out iHei, out kPix, ix, iy, col, out sTxt, out mClr);
         Assert.Equal(new object[] { 1, 8, 9, 5, "T" }, new object[] { iLong, iWid, iHei, mClr, sTxt });
-        CadastreFileStore.PointSymbLoad(m.PointSymbolFile, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
+        CadastreFileStore.PointSymbLoad(m.fsymbPnt, out m.kSymbPnt, m.numRec, m.numbUser, m.heiSymb);
         Assert.Equal(new[] { 1, 7 }, new[] { m.kSymbPnt, m.numbUser[1] });
 
         // the last one deleted removes the library

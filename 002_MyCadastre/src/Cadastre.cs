@@ -204,7 +204,7 @@ namespace MyCadastre
             {
             CadastreFileStore.SetColour(mySub.brColor, mySub.pnColor);
 
-            CadastreFileStore.PointSymbLoad(mySub.PointSymbolFile, out mySub.kSymbPnt, mySub.numRec, mySub.numbUser, mySub.heiSymb);
+            CadastreFileStore.PointSymbLoad(mySub.fsymbPnt, out mySub.kSymbPnt, mySub.numRec, mySub.numbUser, mySub.heiSymb);
             CadastreFileStore.LineSymbolLoad(mySub.fsymbLine, out mySub.kSymbLine, out hSymbLine, mySub.sSymbLine,
                               mySub.x1Line, mySub.y1Line, mySub.x2Line, mySub.y2Line,
                               mySub.xDescr, mySub.yDescr, mySub.x1Dens, mySub.y1Dens,
@@ -241,10 +241,10 @@ namespace MyCadastre
             if(mySub.kLineInput > 0)
                 for(int i = mySub.Index1[1]; i <= mySub.Index2[mySub.kLineInput]; i++) Extent(mySub.LineX[i], mySub.LineY[i]);
             if(mySub.kPoly > 0)
-                for(int i = mySub.KeyValues1[1]; i <= mySub.KeyValues2[mySub.kPoly]; i++) Extent(mySub.PolyPointX[i], mySub.PolyPointY[i]);
+                for(int i = mySub.kPol1[1]; i <= mySub.kPol2[mySub.kPoly]; i++) Extent(mySub.PolyPointX[i], mySub.PolyPointY[i]);
             if(kHeightShow > 0)
                 for(int i = 0; i <= mySub.kHeight; i++) Extent(mySub.xHeig[i], mySub.yHeig[i]);
-            for(int i = 1; i <= mySub.kTriang; i++) Extent(mySub.TreeX[i], mySub.TreeY[i]);
+            for(int i = 1; i <= mySub.kTriang; i++) Extent(mySub.xTre[i], mySub.yTre[i]);
 
             WinScale();
             }
@@ -283,11 +283,11 @@ namespace MyCadastre
                 return;
 
             if(mySub.kTriang > 0)
-                CadastreFileStore.DrawTre(e, mySub.kTriang, mySub.TreeX, mySub.TreeY, 0, mySub.xCent, mySub.yCent,
+                CadastreFileStore.DrawTre(e, mySub.kTriang, mySub.xTre, mySub.yTre, 0, mySub.xCent, mySub.yCent,
                          scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 
             if(mySub.kPoly > 0)
-                CadastreFileStore.DrawPoly(e, mySub.kPoly, mySub.namePoly, mySub.LabelX, mySub.LabelY, mySub.KeyValues1, mySub.KeyValues2,
+                CadastreFileStore.DrawPoly(e, mySub.kPoly, mySub.namePoly, mySub.LabelX, mySub.LabelY, mySub.kPol1, mySub.kPol2,
                          mySub.PolyPointX, mySub.PolyPointY, scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 
             if(mySub.kLineInput > 0)
@@ -344,7 +344,7 @@ namespace MyCadastre
                 }
             }
 
-        // Job 1: design points from a text file into fproj.pnt
+        // design points from a text file into fproj.pnt
         private void DesignPoints_Click(object sender, System.EventArgs e)
             {
             if(mySub.cadPath == "") return;
@@ -352,25 +352,25 @@ namespace MyCadastre
             DataLoad();
             }
 
-        // Job 2: survey points with heights into dtm.pnt and fheight.pnt
+        // survey points with heights into dtm.pnt and fheight.pnt
         private void SurveyPoints_Click(object sender, System.EventArgs e)
             {
             if(mySub.cadPath == "") return;
             CadastreFileStore.PointsInput(out mySub.kPntPlus, out mySub.kPntInput, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
                          mySub.nCode1, mySub.nCode2, out mySub.kHeight, mySub.nameHeig, mySub.xHeig, mySub.yHeig, mySub.zHeig,
-                         out mySub.xmin, out mySub.ymin, out mySub.xmax, out mySub.MaxY, out mySub.zmin, out mySub.MaxZ, out iCond);
+                         out mySub.xmin, out mySub.ymin, out mySub.xmax, out mySub.ymax, out mySub.zmin, out mySub.zmax, out iCond);
             if(iCond < 0)
                 return;
             if(File.Exists(mySub.filePnt)) File.Delete(mySub.filePnt);
             if(File.Exists(mySub.fileHeight)) File.Delete(mySub.fileHeight);
-            CadastreFileStore.KeepPntHeig(mySub.filePnt, mySub.fileHeight, ref mySub.xmin, ref mySub.ymin, ref mySub.xmax, ref mySub.MaxY,
-                         ref mySub.zmin, ref mySub.MaxZ, mySub.kPntPlus, mySub.kPntInput, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
+            CadastreFileStore.KeepPntHeig(mySub.filePnt, mySub.fileHeight, ref mySub.xmin, ref mySub.ymin, ref mySub.xmax, ref mySub.ymax,
+                         ref mySub.zmin, ref mySub.zmax, mySub.kPntPlus, mySub.kPntInput, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
                          mySub.nCode1, mySub.nCode2, ref mySub.kHeight, mySub.nameHeig, mySub.xHeig, mySub.yHeig, mySub.zHeig);
             kHeightShow = 0;
             DataLoad();
             }
 
-        // Job 3: sort the heights, drop repeats, show them
+        // sort the heights, drop repeats, show them
         private void SortHeights_Click(object sender, System.EventArgs e)
             {
             if(mySub.cadPath == "") return;
@@ -381,7 +381,7 @@ namespace MyCadastre
             panel1.Text = String.Format("Heights: {0}", mySub.kHeight + 1);
             }
 
-        // Job 4: TIN over the height points inside their border
+        // TIN over the height points inside their border
         private void Tin_Click(object sender, System.EventArgs e)
             {
             if(mySub.cadPath == "") return;
@@ -417,7 +417,7 @@ namespace MyCadastre
             CadastreFileStore.KeepTriang(mySub.fileTrian, xmin, ymin, xmax, ymax, kTriang, nTre, xTre, yTre, zTre);
             }
 
-        // Job 5: pick points on the panel, then the parcels around them make the block
+        // pick points on the panel, then the parcels around them make the block
         private void Block_Click(object sender, System.EventArgs e)
             {
             if(mySub.cadPath == "") return;
@@ -438,7 +438,7 @@ namespace MyCadastre
             panel1.Text = String.Format("Block: {0} parcel(s), {1} inside", kBlock, kInside);
             }
 
-        // Job 6: print preview of the map sheet
+        // print preview of the map sheet
         private void PrintSheet_Click(object sender, System.EventArgs e)
             {
             if(kExtent == 0) return;
@@ -447,7 +447,7 @@ namespace MyCadastre
             sheet.Dispose();
             }
 
-        // Job 7: point symbols on a pixel grid and the polygon items
+        // point symbols on a pixel grid and the polygon items
         private void Symbols_Click(object sender, System.EventArgs e)
             {
             nControl = 7;
@@ -462,7 +462,7 @@ namespace MyCadastre
             int cell = 8;
             for(int i = 1; i <= mySub.kSymbPnt; i++)
                 {
-                CadastreFileStore.SelSymbPnt(mySub.PointSymbolFile, mySub.numbUser[i], mySub.kSymbPnt, mySub.numRec, mySub.numbUser,
+                CadastreFileStore.SelSymbPnt(mySub.fsymbPnt, mySub.numbUser[i], mySub.kSymbPnt, mySub.numRec, mySub.numbUser,
                          out iLong, out iWid, out iHei, out sDscr, out kPix, mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, out sTxt, out mClr);
                 int x0 = 20 + (i - 1) * 150;
                 int y0 = 40;
@@ -477,11 +477,11 @@ namespace MyCadastre
                     for(int m = 0; m < 5; m++)
                         {
                         kSqu++;
-                        mySub.SquareX[kSqu] = xc[m]; mySub.SquareY[kSqu] = yc[m]; mySub.numCol[kSqu] = mySub.nColor[j];
+                        mySub.xSqu[kSqu] = xc[m]; mySub.ySqu[kSqu] = yc[m]; mySub.numCol[kSqu] = mySub.nColor[j];
                         }
                     }
-                CadastreFileStore.DrawGrid(e, kSqu, mySub.SquareX, mySub.SquareY, mySub.numCol, mySub.brColor);
-                CadastreFileStore.GridPixel(kSqu, mySub.SquareX, mySub.SquareY, mySub.numCol, out kPixel,
+                CadastreFileStore.DrawGrid(e, kSqu, mySub.xSqu, mySub.ySqu, mySub.numCol, mySub.brColor);
+                CadastreFileStore.GridPixel(kSqu, mySub.xSqu, mySub.ySqu, mySub.numCol, out kPixel,
                          mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, x0, y0);
                 CadastreFileStore.SignDraw(e, x0 + 110, y0, kPixel, mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, mySub.brColor);
                 }

@@ -366,13 +366,11 @@ int[] ixSqu, int[] iySqu, int[] nColor, int xPageBeg, int yPageBeg, SolidBrush[]
                             if (iBlack > 0)
                             {
                                 isymbCol = nColor[i];
-                                SolidBrush br1 = brCol[isymbCol];
-                                e.Graphics.FillRectangle(br1, i1, i2, 1, 1);
+                                e.Graphics.FillRectangle(brCol[isymbCol], i1, i2, 1, 1);
                             }
                             if (iBlack == 0)
                             {
-                                SolidBrush br3 = br;
-                                e.Graphics.FillRectangle(br3, i1, i2, 1, 1);
+                                e.Graphics.FillRectangle(br, i1, i2, 1, 1);
                             }
                         }
                     }

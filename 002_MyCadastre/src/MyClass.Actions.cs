@@ -31,8 +31,8 @@ namespace MyCadastre
                     for (int l = k1; l <= k2; l++)
                     {
                         kL = kL + 1;
-                        xLineAct[kL] = LineZ[l];
-                        yLineAct[kL] = PikZ[l];
+                        xLineAct[kL] = xLine[l];
+                        yLineAct[kL] = yLine[l];
                     }
 
                 }
@@ -52,10 +52,10 @@ namespace MyCadastre
                     aActCalc[k] = areaPol[k];
                     aActLeg[k] = areaLeg[k];
 
-                    kActPoly1[k] = KeyValues1[k];
-                    kActPoly2[k] = KeyValues2[k];
-                    k1 = KeyValues1[k];
-                    k2 = KeyValues2[k];
+                    kActPoly1[k] = kPol1[k];
+                    kActPoly2[k] = kPol2[k];
+                    k1 = kPol1[k];
+                    k2 = kPol2[k];
                     for (int l = k1; l <= k2; l++)
                     {
                         xPolyAct[l] = PolyPointX[l];
@@ -544,11 +544,11 @@ namespace MyCadastre
 
                         for (int i = 1; i <= k; i++)
                         {
-                            ExtraX[i] = Reader.ReadDouble();
-                            ExtraY[i] = Reader.ReadDouble();
+                            xDop[i] = Reader.ReadDouble();
+                            yDop[i] = Reader.ReadDouble();
                             k1 = k1 + 1;
-                            LineZ[k1] = ExtraX[i];
-                            PikZ[k1] = ExtraY[i];
+                            xLine[k1] = xDop[i];
+                            yLine[k1] = yDop[i];
                         }
                     }
                 }
@@ -588,10 +588,10 @@ namespace MyCadastre
                         areaPol[n] = Reader.ReadDouble();
                         areaLeg[n] = Reader.ReadDouble();
                         nSymbPoly[n] = Reader.ReadInt32();
-                        KeyValues1[n] = Reader.ReadInt32();
-                        KeyValues2[n] = Reader.ReadInt32();
-                        k1 = KeyValues1[n];
-                        k2 = KeyValues2[n];
+                        kPol1[n] = Reader.ReadInt32();
+                        kPol2[n] = Reader.ReadInt32();
+                        k1 = kPol1[n];
+                        k2 = kPol2[n];
 
                         for (k = k1; k <= k2; k++)
                         {
@@ -1009,9 +1009,9 @@ namespace MyCadastre
             xmin = 9.9999999e06;
             ymin = 9.9999999e06;
             xmax = -9.9999999e06;
-            MaxY = -9.9999999e06;
+            ymax = -9.9999999e06;
             zmin = 9.9999999e06;
-            MaxZ = -9.9999999e06;
+            zmax = -9.9999999e06;
 
             if (File.Exists(fileHeight))
             {
@@ -1032,8 +1032,8 @@ namespace MyCadastre
                         if (yHeig[n] < ymin) ymin = yHeig[n];
                         if (zHeig[n] < zmin) zmin = zHeig[n];
                         if (xHeig[n] > xmax) xmax = xHeig[n];
-                        if (yHeig[n] > MaxY) MaxY = yHeig[n];
-                        if (zHeig[n] > MaxZ) MaxZ = zHeig[n];
+                        if (yHeig[n] > ymax) ymax = yHeig[n];
+                        if (zHeig[n] > zmax) zmax = zHeig[n];
                     }
                 }
                 catch (Exception exc)

@@ -321,10 +321,10 @@ namespace MyCadastre
                         LabelY[i] = reader.ReadDouble();
                         areaPol[i] = reader.ReadDouble();
                         areaLeg[i] = reader.ReadDouble();
-                        KeyValues1[i] = reader.ReadInt32();
-                        KeyValues2[i] = reader.ReadInt32();
-                        n1 = KeyValues1[i];
-                        n2 = KeyValues2[i];
+                        kPol1[i] = reader.ReadInt32();
+                        kPol2[i] = reader.ReadInt32();
+                        n1 = kPol1[i];
+                        n2 = kPol2[i];
                         for (t1 = n1; t1 <= n2; t1++)
                         {
                             PolyPointX[t1] = reader.ReadDouble();
@@ -444,9 +444,9 @@ namespace MyCadastre
             xmin = 9.9999999E6;
             ymin = 9.9999999E6;
             xmax = -9.9999999E6;
-            MaxY = -9.9999999E6;
+            ymax = -9.9999999E6;
             zmin = 9.9999999E6;
-            MaxZ = -9.9999999E6;
+            zmax = -9.9999999E6;
 
             if (File.Exists(fileHeight))
             {
@@ -465,8 +465,8 @@ namespace MyCadastre
                         if (yHeig[i] < ymin) ymin = yHeig[i];
                         if (zHeig[i] < zmin) zmin = zHeig[i];
                         if (xHeig[i] > xmax) xmax = xHeig[i];
-                        if (yHeig[i] > MaxY) MaxY = yHeig[i];
-                        if (zHeig[i] > MaxZ) MaxZ = zHeig[i];
+                        if (yHeig[i] > ymax) ymax = yHeig[i];
+                        if (zHeig[i] > zmax) zmax = zHeig[i];
                     }
 
                 }
@@ -507,10 +507,10 @@ namespace MyCadastre
                     kTriang = reader.ReadInt32();
                     for (i = 1; i <= kTriang; i++)
                     {
-                        TreeNumbers[i] = reader.ReadInt32();
-                        TreeX[i] = reader.ReadDouble();
-                        TreeY[i] = reader.ReadDouble();
-                        TreeZ[i] = reader.ReadDouble();
+                        nTre[i] = reader.ReadInt32();
+                        xTre[i] = reader.ReadDouble();
+                        yTre[i] = reader.ReadDouble();
+                        zTre[i] = reader.ReadDouble();
                     }
 
                 }
@@ -629,10 +629,10 @@ namespace MyCadastre
                     writer.Write(LabelX[i]);
                     writer.Write(LabelY[i]);
                     writer.Write(areaPol[i]);
-                    writer.Write(KeyValues1[i]);
-                    writer.Write(KeyValues2[i]);
-                    n1 = KeyValues1[i];
-                    n2 = KeyValues2[i];
+                    writer.Write(kPol1[i]);
+                    writer.Write(kPol2[i]);
+                    n1 = kPol1[i];
+                    n2 = kPol2[i];
                     for (int k = n1; k <= n2; k++)
                     {
                         writer.Write(PolyPointX[k]);

@@ -14,9 +14,9 @@ namespace MyCadastre
             xmin = +9999999.0;
             ymin = +9999999.0;
             xmax = -9999999.0;
-            MaxY = -9999999.0;
+            ymax = -9999999.0;
             zmin = +9999999.0;
-            MaxZ = -9999999.0;
+            zmax = -9999999.0;
 
             for (n = 0; n <= kPntPlus; n++)
             {
@@ -35,19 +35,19 @@ namespace MyCadastre
                 }
 
                 if (PointX[n] > xmax) xmax = PointX[n];
-                if (PointY[n] > MaxY) MaxY = PointY[n];
+                if (PointY[n] > ymax) ymax = PointY[n];
 
                 if (I_ > 0 && PointZ[n] != 0)
                 {
-                    if (PointZ[n] > MaxZ)
-                        MaxZ = PointZ[n];
+                    if (PointZ[n] > zmax)
+                        zmax = PointZ[n];
                 }
 
             }
             if (I_ == 0)
             {
                 zmin = 0.0;
-                MaxZ = 0.0;
+                zmax = 0.0;
             }
 
             if (File.Exists(filePnt))
@@ -64,8 +64,8 @@ namespace MyCadastre
             w.Write(ymin);
             w.Write(zmin);
             w.Write(xmax);
-            w.Write(MaxY);
-            w.Write(MaxZ);
+            w.Write(ymax);
+            w.Write(zmax);
 
             for (i = 0; i <= kPntPlus; i++)
             {
@@ -158,8 +158,8 @@ namespace MyCadastre
                                     aLegCanc[i] = reader.ReadDouble();
                                     k2++;
                                     nameDop[k2] = nameCanc[i];
-                                    ExtraX[k2] = xLabCanc[i];
-                                    ExtraY[k2] = yLabCanc[i];
+                                    xDop[k2] = xLabCanc[i];
+                                    yDop[k2] = yLabCanc[i];
                                     xOut[k2] = aCalcCanc[i];
                                     yOut[k2] = aLegCanc[i];
                                 }
@@ -193,8 +193,8 @@ namespace MyCadastre
                 for (kDop = 1; kDop <= k2; kDop++)
                 {
                     w.Write(nameDop[kDop]);
-                    w.Write(ExtraX[kDop]);
-                    w.Write(ExtraY[kDop]);
+                    w.Write(xDop[kDop]);
+                    w.Write(yDop[kDop]);
                     w.Write(xOut[kDop]);
                     w.Write(yOut[kDop]);
                 }
@@ -298,12 +298,12 @@ namespace MyCadastre
                                         yLinCanc[j] = reader.ReadDouble();
                                         j2_++;
                                         k2++;
-                                        ExtraX[k2] = xLinCanc[j];
-                                        ExtraY[k2] = yLinCanc[j];
+                                        xDop[k2] = xLinCanc[j];
+                                        yDop[k2] = yLinCanc[j];
                                     }
                                     k1++;
-                                    ExtraZ[k1] = RadCanc[i];
-                                    ExtraIndices3[k1] = j2_;
+                                    zDop[k1] = RadCanc[i];
+                                    nDop3[k1] = j2_;
                                 }
                             }
                         }
@@ -321,14 +321,14 @@ namespace MyCadastre
                 }
             }
             if (k1 == 0) return;
-            ExtraIndices1[1] = 1;
-            ExtraIndices2[1] = ExtraIndices3[1];
+            nDop1[1] = 1;
+            nDop2[1] = nDop3[1];
             if (k1 > 1)
             {
                 for (int k = 2; k <= k1; k++)
                 {
-                    ExtraIndices1[k] = ExtraIndices2[k - 1] + 1;
-                    ExtraIndices2[k] = ExtraIndices2[k - 1] + ExtraIndices3[k];
+                    nDop1[k] = nDop2[k - 1] + 1;
+                    nDop2[k] = nDop2[k - 1] + nDop3[k];
                 }
             }
             if (File.Exists(fCancLine))
@@ -341,15 +341,15 @@ namespace MyCadastre
             w.Write(k1);
             for (kDop = 1; kDop <= k1; kDop++)
             {
-                w.Write(ExtraIndices1[kDop]);
-                w.Write(ExtraIndices2[kDop]);
-                w.Write(ExtraZ[kDop]);
-                j1 = ExtraIndices1[kDop];
-                j2 = ExtraIndices2[kDop];
+                w.Write(nDop1[kDop]);
+                w.Write(nDop2[kDop]);
+                w.Write(zDop[kDop]);
+                j1 = nDop1[kDop];
+                j2 = nDop2[kDop];
                 for (int k = j1; k <= j2; k++)
                 {
-                    w.Write(ExtraX[k]);
-                    w.Write(ExtraY[k]);
+                    w.Write(xDop[k]);
+                    w.Write(yDop[k]);
                 }
             }
             w.Close();
@@ -562,14 +562,14 @@ namespace MyCadastre
                 for (int j = j1; j <= j2; j++)
                 {
                     k++;
-                    ExtraX[k] = LineZ[j];
-                    ExtraY[k] = PikZ[j];
+                    xDop[k] = xLine[j];
+                    yDop[k] = yLine[j];
                 }
                 w.Write(k);
                 for (int j = 1; j <= k; j++)
                 {
-                    w.Write(ExtraX[j]);
-                    w.Write(ExtraY[j]);
+                    w.Write(xDop[j]);
+                    w.Write(yDop[j]);
                 }
             }
             w.Close();
@@ -618,10 +618,10 @@ namespace MyCadastre
 
                 w.Write(nSymbPoly[i]);
 
-                w.Write(KeyValues1[i]);
-                w.Write(KeyValues2[i]);
-                k1 = KeyValues1[i];
-                k2 = KeyValues2[i];
+                w.Write(kPol1[i]);
+                w.Write(kPol2[i]);
+                k1 = kPol1[i];
+                k2 = kPol2[i];
                 for (int j = k1; j <= k2; j++)
                 {
                     w.Write(PolyPointX[j]);
@@ -813,8 +813,7 @@ namespace MyCadastre
             openFileDialog1.Title = "Input Points File";
             openFileDialog1.Filter = "All files (*.*)|*.*";
 
-            string filename = "";
-            openFileDialog1.FileName = filename;
+            openFileDialog1.FileName = "";
             openFileDialog1.FilterIndex = 2;
             openFileDialog1.RestoreDirectory = true;
 
@@ -824,7 +823,6 @@ namespace MyCadastre
                 if (fs != null)
                 {
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-                    filename = openFileDialog1.FileName;
                     StreamReader sr = new StreamReader(fs);
                     kLine = nCond = 0;
                     kDop = -1;

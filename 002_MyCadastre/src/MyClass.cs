@@ -22,7 +22,7 @@ namespace MyCadastre
             kLineDop,nLeft,nRight,
             kCamera,kChange,nChange,numApprox;
         private int kPlus,dopCount;
-        public double hSect,xmin,ymin,xmax,MaxY,zmin,MaxZ,statHeig,
+        public double hSect,xmin,ymin,xmax,ymax,zmin,zmax,statHeig,
             Horizontal1,Horizontal2,Vertical,Vertical1,Vertical2,dist1,dist2,HeightDiff1,HeightDiff2,HeightDiffTotal,
             HeightDiff,DeltaX,DeltaY,Azimuth,dir,sArea,arExter;
         private double xMod1,yMod1,xMod2,yMod2,zMod1,zMod2;
@@ -63,7 +63,7 @@ namespace MyCadastre
                         fs.Close(); 
                     }
                     
-                	PointSymbolFile = pathSymbol+"brsymb.pnt";  
+                	fsymbPnt = pathSymbol+"brsymb.pnt";  
                 	fsymbLine=pathSymbol+"brsymb.lin"; 
 		            fsymbPoly=pathSymbol+"brsymb.pol";		               
 		            fitemLine= pathSymbol+"britem.lin";
@@ -220,7 +220,7 @@ namespace MyCadastre
             fVertLine = cadPath + "\\fVertLine.lin";
             fGeoInscr= cadPath + "\\finscr.geo";
 		    fileGeo= cadPath + "\\fgeo.xyz";
-            GeoDataFile = cadPath + "\\fgeoGeo.xyz";
+            fgeoGeo = cadPath + "\\fgeoGeo.xyz";
 		    fGeoAll= cadPath + "\\fgeoall.pnt";
 		    flinePoly= cadPath +"\\fline.pol";
 
@@ -341,8 +341,8 @@ namespace MyCadastre
                     ymin = br.ReadDouble();
                     zmin = br.ReadDouble();
                     xmax = br.ReadDouble();
-                    MaxY = br.ReadDouble();
-                    MaxZ = br.ReadDouble();
+                    ymax = br.ReadDouble();
+                    zmax = br.ReadDouble();
                     for (i = 0; i <= kPntPlus; i++)
                     {
                         namePnt[i] = br.ReadString();
@@ -452,8 +452,8 @@ namespace MyCadastre
                     ymin = br.ReadDouble();
                     zmin = br.ReadDouble();
                     xmax = br.ReadDouble();
-                    MaxY = br.ReadDouble();
-                    MaxZ = br.ReadDouble();
+                    ymax = br.ReadDouble();
+                    zmax = br.ReadDouble();
                     for (i = 0; i <= FinalPointCount; i++)
                     {
                         namePntFin[i] = br.ReadString();
@@ -892,8 +892,8 @@ namespace MyCadastre
                                 xmax = LineX[j]; 
                             if (LineY[j] < ymin) 
                                 ymin = LineY[j]; 
-                            if (LineY[j] > MaxY) 
-                                MaxY = LineY[j];
+                            if (LineY[j] > ymax) 
+                                ymax = LineY[j];
                         }
                     }
                 } 

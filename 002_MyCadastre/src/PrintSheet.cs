@@ -90,14 +90,13 @@ namespace MyCadastre
 
         void docToPreview_PrintPage(object sender, PrintPageEventArgs e)
         {
-            Pen pen = new Pen(Color.Black);
             int px = Convert.ToInt32(10 * dxPage / sPixInch);
             int py = Convert.ToInt32(10 * dyPage / sPixInch);
-            e.Graphics.DrawRectangle(pen, xPageBeg, yPageBeg, px, py);
+            e.Graphics.DrawRectangle(Pens.Black, xPageBeg, yPageBeg, px, py);
             e.Graphics.DrawString("Project " + mySub.curProject + "   1:" + iScaleMap, new Font("Arial", 10), Brushes.Black, xPageBeg, yPageBeg - 20);
 
             if (mySub.kPoly > 0)
-                CadastreFileStore.Print_Polygons(e, mySub.fitemPoly, mySub.kPoly, mySub.namePoly, mySub.KeyValues1, mySub.KeyValues2,
+                CadastreFileStore.Print_Polygons(e, mySub.fitemPoly, mySub.kPoly, mySub.namePoly, mySub.kPol1, mySub.kPol2,
                     mySub.LabelX, mySub.LabelY, mySub.areaPol, mySub.areaLeg, mySub.nSymbPoly, nZero, mySub.PolyPointX, mySub.PolyPointY,
                     ki1, ki2, mySub.xInter, mySub.yInter, mySub.kPolySymb, mySub.npSign1, mySub.npSign2, mySub.npItem, mySub.nBackCol,
                     mySub.npTxtCol, mySub.hpFont, mySub.spInscr, mySub.nOneSymb, mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColorItm,
@@ -110,7 +109,7 @@ namespace MyCadastre
                     mySub.xWork2, mySub.yWork2, mySub.xAdd, mySub.yAdd, mySub.xOut, mySub.yOut, mySub.xParc, mySub.yParc, 1, xPageBeg, yPageBeg);
 
             if (isPoint)
-                CadastreFileStore.Print_Points(e, mySub.PointSymbolFile, sPixInch, iScaleMap, xCorner, yCorner, mySub.kPntPlus,
+                CadastreFileStore.Print_Points(e, mySub.fsymbPnt, sPixInch, iScaleMap, xCorner, yCorner, mySub.kPntPlus,
                     mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ, 0, mySub.PointX, mySub.PointY, nZero,
                     mySub.nCode1, mySub.nCode2, mySub.kSymbPnt, mySub.numRec, mySub.numbUser,
                     mySub.SquareIndexX, mySub.SquareIndexY, mySub.nColor, xPageBeg, yPageBeg, mySub.brColor, mySub.pnColor, 1);
