@@ -139,7 +139,7 @@ public class MiningTests
             Assert.True(m.kTriang >= 4 * 16, "a 5 x 5 grid gives at least 16 triangles");
             Assert.Equal(0, m.kTriang % 4);
             for (int k = 1; k <= m.kTriang; k += 4)
-                Assert.Equal(m.TriangleX[k], m.TriangleX[k + 3]);
+                Assert.Equal(m.xTre[k], m.xTre[k + 3]);
             Assert.True(File.Exists(w.myMin.finitBorder));
 
             Click(w, "Contours_Click");
@@ -776,7 +776,7 @@ public class MiningTests
     {
         var w = TempWindow(out dir);
         MyClass m = w.myMin;
-        foreach (var f in new[] { "fileSource", "GeoGeoFile", "fileLine", "fileDifer", "fileNode", "fileForm", "flineTopo",
+        foreach (var f in new[] { "fileSource", "fgeoGeo", "fileLine", "fileDifer", "fileNode", "fileForm", "flineTopo",
             "ferrorNode", "fgeoPoly", "filePoints", "flineLine", "faddFile", "flineFile", "fDoubtful", "fpointFile",
             "fileCheck", "fileInscr", "ftahPoint", "fGeoInscr", "fGeoAll", "finitPnt", "finitVertex" })
             typeof(MyClass).GetField(f).SetValue(m, dir + "/" + f);
@@ -1483,7 +1483,7 @@ public class MiningTests
         finally { Directory.Delete(dir, true); }
     }
 
-    // ---- issue 28, MyClass.2-11 (traverse, photogrammetry) ----
+    // ---- traverse and photogrammetry ----
 
     // closes every message box from a timer while the call runs; returns how many
     static int CloseMessageBoxes(Action act)

@@ -7,7 +7,7 @@ namespace MyMining
 	public partial class MainMining
 	{
 		//----------------------------------------------------------
-		// Job 1: traverse from field measurements ("Source Data" file)
+		// Traverse from field measurements ("Source Data" file)
 		private void Traverse_Click(object sender, EventArgs e)
 		{
 			int iCond;
@@ -82,11 +82,10 @@ namespace MyMining
 		int[] np1 = new int[300000], np2 = new int[300000], nIndex = new int[300000], na = new int[300000];
 		double[] xDop = new double[300000], yDop = new double[300000], zDop = new double[300000];
 		double[] xPol = new double[300000], yPol = new double[300000];
-		double[] xSel = new double[300000], ySel = new double[300000];
 		double[] xa = new double[300000], ya = new double[300000], azim = new double[300000];
 
 		//----------------------------------------------------------
-		// Job 2: all points measured from the traverse stations; control lines; photogrammetric control
+		// All points measured from the traverse stations; control lines; photogrammetric control
 		private void AllPoints_Click(object sender, EventArgs e)
 		{
 			int iCond, kAdd, kGeoFin = -1, kLineGeo;
@@ -103,26 +102,26 @@ namespace MyMining
 				{
 					kGeoFin++;
 					myMin.nameFin[kGeoFin] = br.ReadString();
-					myMin.FinalX[kGeoFin] = br.ReadDouble();
-					myMin.FinalY[kGeoFin] = br.ReadDouble();
-					myMin.FinalZ[kGeoFin] = br.ReadDouble();
+					myMin.xFin[kGeoFin] = br.ReadDouble();
+					myMin.yFin[kGeoFin] = br.ReadDouble();
+					myMin.zFin[kGeoFin] = br.ReadDouble();
 					if (i == 1) continue;
 					kLeg++;
 					myMin.namePnt1[kLeg] = myMin.nameFin[kGeoFin - 1];
-					myMin.Point1X[kLeg] = myMin.FinalX[kGeoFin - 1];
-					myMin.Point1Y[kLeg] = myMin.FinalY[kGeoFin - 1];
+					myMin.Point1X[kLeg] = myMin.xFin[kGeoFin - 1];
+					myMin.Point1Y[kLeg] = myMin.yFin[kGeoFin - 1];
 					myMin.namePnt2[kLeg] = myMin.nameFin[kGeoFin];
-					myMin.EndX[kLeg] = myMin.FinalX[kGeoFin];
-					myMin.EndY[kLeg] = myMin.FinalY[kGeoFin];
+					myMin.EndX[kLeg] = myMin.xFin[kGeoFin];
+					myMin.EndY[kLeg] = myMin.yFin[kGeoFin];
 				}
 			}
 			br.Close();
 			fs.Close();
-			myMin.AllPointsInput(out iCond, kGeoFin, myMin.nameFin, myMin.FinalX, myMin.FinalY, myMin.FinalZ, 0.0,
+			myMin.AllPointsInput(out iCond, kGeoFin, myMin.nameFin, myMin.xFin, myMin.yFin, myMin.zFin, 0.0,
 				out kAdd, myMin.nameAdd, myMin.xAdd, myMin.yAdd, myMin.zAdd, myMin.nUniq);
 			if (iCond < 0 || kAdd < 0) return;
 			// control points of the traverse (fgeoGeo.xyz) and the legs between them
-			FileStream fs1 = new FileStream(myMin.GeoGeoFile, FileMode.Open, FileAccess.Read);
+			FileStream fs1 = new FileStream(myMin.fgeoGeo, FileMode.Open, FileAccess.Read);
 			BinaryReader br1 = new BinaryReader(fs1);
 			myMin.GeoCount = br1.ReadInt32();
 			for (int i = 1; i <= myMin.GeoCount; i++)
@@ -181,7 +180,7 @@ namespace MyMining
 			ShowStatus("Points: " + (kPntPlus + 1));
 		}
 		//----------------------------------------------------------
-		// Job 3: heights of the current survey sorted, doubles dropped, loaded
+		// Heights of the current survey sorted, doubles dropped, loaded
 		private void Heights_Click(object sender, EventArgs e)
 		{
 			if (myMin.minPath == "" || !File.Exists(CurHeig)) return;
@@ -193,7 +192,7 @@ namespace MyMining
 			WindowCompute();
 		}
 		//----------------------------------------------------------
-		// Job 4: border and TIN of the current survey's heights
+		// Border and TIN of the current survey's heights
 		private void Tin_Click(object sender, EventArgs e)
 		{
 			if (myMin.minPath == "" || !File.Exists(CurHeig)) return;
@@ -210,7 +209,7 @@ namespace MyMining
 			myMin.KeepLoadBorder(2, CurBorder);
 			ShowClear();
 			kTin = myMin.kTriang;
-			for (int i = 1; i <= kTin; i++) AddPoint(myMin.TriangleX[i], myMin.TriangleY[i]);
+			for (int i = 1; i <= kTin; i++) AddPoint(myMin.xTre[i], myMin.yTre[i]);
 			ShowStatus("TIN: " + kTin / 4 + " triangles, border " + myMin.kBorder + " points");
 			WindowCompute();
 		}
@@ -233,8 +232,8 @@ namespace MyMining
 			if (iMouse == 1)
 			{
 				iMouse = 0;
-				MiningGeometry.TreDelete(xCur, yCur, ref myMin.kTriang, ref myMin.TreeCode, ref myMin.TriangleX,
-					ref myMin.TriangleY, ref myMin.TriangleZ);
+				MiningGeometry.TreDelete(xCur, yCur, ref myMin.kTriang, ref myMin.nTre, ref myMin.xTre,
+					ref myMin.yTre, ref myMin.zTre);
 				myMin.KeepTriang(CurTriang);
 				ShowTin();
 			}
@@ -252,7 +251,7 @@ namespace MyMining
 				iMouse = 0;
 				myMin.PointHeight(CurHeig);
 				MiningGeometry.AddTriangle(ref kNew, ref xNew, ref yNew, myMin.kHeight, myMin.xHeig, myMin.yHeig, myMin.zHeig,
-					ref myMin.kTriang, ref myMin.TreeCode, ref myMin.TriangleX, ref myMin.TriangleY, ref myMin.TriangleZ);
+					ref myMin.kTriang, ref myMin.nTre, ref myMin.xTre, ref myMin.yTre, ref myMin.zTre);
 				myMin.KeepTriang(CurTriang);
 				ShowTin();
 			}
@@ -269,12 +268,12 @@ namespace MyMining
 				MiningGeometry.ContourDraw(e, fShowContour, myMin.xAdd, myMin.yAdd, myMin.xOut, myMin.yOut,
 					scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 			if (kTin > 0)
-				MiningGeometry.DrawTre(e, kTin, myMin.TriangleX, myMin.TriangleY, kCent, myMin.xCent, myMin.yCent,
+				MiningGeometry.DrawTre(e, kTin, myMin.xTre, myMin.yTre, kCent, myMin.xCent, myMin.yCent,
 					scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
 		}
 
 		//----------------------------------------------------------
-		// Job 7: contours of the current survey's TIN
+		// Contours of the current survey's TIN
 		int iContour;
 		string fShowContour = "";
 		int[] nd = new int[300000], k1Cont = new int[300000], k2Cont = new int[300000], ktCont = new int[300000];
@@ -290,12 +289,12 @@ namespace MyMining
 			int kzap, kCavei;
 			if (myMin.minPath == "" || !File.Exists(CurTriang)) return;
 			myMin.TriangInput(CurTriang);
-			myMin.ContNumber(myMin.kTriang, myMin.TriangleZ, out sSech);
+			myMin.ContNumber(myMin.kTriang, myMin.zTre, out sSech);
 			if (sSech == 0) return;
-			MiningGeometry.ContSquare(sSech, myMin.kTriang, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ, nd, xd, yd,
+			MiningGeometry.ContSquare(sSech, myMin.kTriang, myMin.xTre, myMin.yTre, myMin.zTre, nd, xd, yd,
 				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelJob);
 			MiningGeometry.ContToDraw(myMin.fileAdd, CurHoriz, sSech, kzap, zcon, k1Cont, k2Cont, xg, yg,
-				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelJob, 10000);
+				nd, xd, yd, xnd, ynd, xta, yta, myMin.xSel, myMin.ySel, panelJob, 10000);
 			myMin.ContoursInput(CurHoriz, out hSect, out kCavei);
 			ShowContours(CurHoriz);
 			ShowStatus("Contours: " + kCavei + " lines, interval " + hSect);
@@ -324,7 +323,7 @@ namespace MyMining
 			panel1.Invalidate();
 		}
 
-		// border (BorderBuilding) and TIN (TinCreate) of points 0..kPnt1 into myMin.xBorder.. and myMin.TriangleX..
+		// border (BorderBuilding) and TIN (TinCreate) of points 0..kPnt1 into myMin.xBorder.. and myMin.xTre..
 		bool TinOf(int kPnt1, int[] nPnt, double[] xPnt1, double[] yPnt1, double[] zPnt1)
 		{
 			int kOut, kSqu, kk = kPnt1;
@@ -337,12 +336,12 @@ namespace MyMining
 			MiningGeometry.TinCreate(myMin.fileAdd, myMin.kBorder, myMin.xBorder, myMin.yBorder,
 				kPnt1, nPnt, xPnt1, yPnt1, zPnt1,
 				out kSqu, myMin.xWork1, myMin.yWork1, myMin.xWork2, myMin.yWork2, nDop1, nDop2, nDop3, nPik,
-				xPik, yPik, zPik, out myMin.kTriang, myMin.TreeCode, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ,
+				xPik, yPik, zPik, out myMin.kTriang, myMin.nTre, myMin.xTre, myMin.yTre, myMin.zTre,
 				myMin.nWork1, myMin.xAdd, myMin.yAdd, myMin.zAdd, myMin.nSour1, myMin.nSour2, myMin.nSpot, myMin.xSpot,
 				myMin.ySpot, myMin.zSpot, myMin.xOut, myMin.yOut, myMin.nWork2, np1, np2, xDop, yDop,
 				zDop, myMin.nCent, myMin.xCent, myMin.yCent, myMin.zCent, xPol, yPol, myMin.nWork,
 				myMin.xWork, myMin.yWork, myMin.zWork, myMin.nParc, myMin.xParc, myMin.yParc, myMin.zParc, myMin.pWork,
-				myMin.rWork, xSel, ySel, myMin.kMaxTre, panelJob);
+				myMin.rWork, myMin.xSel, myMin.ySel, myMin.kMaxTre, panelJob);
 			return myMin.kTriang >= 4;
 		}
 		// contours of a TIN with interval hSect into fContour
@@ -352,11 +351,11 @@ namespace MyMining
 			MiningGeometry.ContSquare(hSect, kTri, xTri, yTri, zTri, nd, xd, yd,
 				xr, yr, xdp, ydp, zdp, xcs, ycs, zcs, out kzap, zcon, k1Cont, k2Cont, ktCont, xg, yg, panelJob);
 			MiningGeometry.ContToDraw(myMin.fileAdd, fContour, hSect, kzap, zcon, k1Cont, k2Cont, xg, yg,
-				nd, xd, yd, xnd, ynd, xta, yta, xSel, ySel, panelJob, 10000);
+				nd, xd, yd, xnd, ynd, xta, yta, myMin.xSel, myMin.ySel, panelJob, 10000);
 			return kzap;
 		}
 		//----------------------------------------------------------
-		// Job 5: grid of height differences between the initial and the operational TIN (print task 30)
+		// Grid of height differences between the initial and the operational TIN (print task 30)
 		int kGridShow, kMergeShow;
 		private void Grid_Click(object sender, EventArgs e)
 		{
@@ -365,14 +364,14 @@ namespace MyMining
 			if (myMin.minPath == "" || !File.Exists(myMin.finitTrian) || !File.Exists(myMin.foperTrian)) return;
 			myMin.TriangInput(myMin.foperTrian);
 			int kOper = myMin.kTriang;
-			for (int i = 1; i <= kOper; i++) { xPik[i] = myMin.TriangleX[i]; yPik[i] = myMin.TriangleY[i]; zPik[i] = myMin.TriangleZ[i]; }
+			for (int i = 1; i <= kOper; i++) { xPik[i] = myMin.xTre[i]; yPik[i] = myMin.yTre[i]; zPik[i] = myMin.zTre[i]; }
 			myMin.TriangInput(myMin.finitTrian);
 			myMin.KeepLoadBorder(2, myMin.finitBorder);
-			MiningGeometry.GridAttribute(myMin.kBorder, myMin.xBorder, myMin.yBorder, myMin.kTriang, myMin.TriangleZ,
+			MiningGeometry.GridAttribute(myMin.kBorder, myMin.xBorder, myMin.yBorder, myMin.kTriang, myMin.zTre,
 				out shag, out hIzo, out tol);
 			MiningGeometry.LatGrid(shag, myMin.kBorder, myMin.xBorder, myMin.yBorder, out kx, myMin.xGrid, out ky, myMin.yGrid);
-			MiningGeometry.TinTreCompare(tol, kx, myMin.xGrid, ky, myMin.yGrid, myMin.kTriang, myMin.TriangleX, myMin.TriangleY,
-				myMin.TriangleZ, kOper, xPik, yPik, zPik, out kPoint, myMin.xPntGrid, myMin.yPntGrid, myMin.dzGrid);
+			MiningGeometry.TinTreCompare(tol, kx, myMin.xGrid, ky, myMin.yGrid, myMin.kTriang, myMin.xTre, myMin.yTre,
+				myMin.zTre, kOper, xPik, yPik, zPik, out kPoint, myMin.xPntGrid, myMin.yPntGrid, myMin.dzGrid);
 			if (kPoint < 3) { ShowStatus("Grid: no differences"); return; }
 			myMin.kPntGrid = kPoint;
 			for (int i = 0; i <= kPoint; i++) { myMin.nameGrid[i] = Convert.ToString(i + 1); myMin.nGrid[i] = 0; }
@@ -384,7 +383,7 @@ namespace MyMining
 			{
 				myMin.kTinGrid = myMin.kTriang;
 				for (int i = 1; i <= myMin.kTriang; i++)
-				{ myMin.xTinGrid[i] = myMin.TriangleX[i]; myMin.yTinGrid[i] = myMin.TriangleY[i]; myMin.zTinGrid[i] = myMin.TriangleZ[i]; }
+				{ myMin.xTinGrid[i] = myMin.xTre[i]; myMin.yTinGrid[i] = myMin.yTre[i]; myMin.zTinGrid[i] = myMin.zTre[i]; }
 				myMin.KeepLoadTinGrid(1);
 				ContoursOf(hIzo, myMin.kTinGrid, myMin.xTinGrid, myMin.yTinGrid, myMin.zTinGrid, myMin.fIzoline);
 			}
@@ -404,7 +403,7 @@ namespace MyMining
 			WindowCompute();
 		}
 		//----------------------------------------------------------
-		// Job 6: merged DTM: operational TIN inside its border, initial TIN outside (print task 40)
+		// Merged DTM: operational TIN inside its border, initial TIN outside (print task 40)
 		private void Merge_Click(object sender, EventArgs e)
 		{
 			int kPoint;
@@ -412,13 +411,13 @@ namespace MyMining
 			if (File.Exists(myMin.fileModel)) myMin.MergeDtm();
 			myMin.TriangInput(myMin.foperTrian);
 			int kOper = myMin.kTriang;
-			for (int i = 1; i <= kOper; i++) { xPik[i] = myMin.TriangleX[i]; yPik[i] = myMin.TriangleY[i]; zPik[i] = myMin.TriangleZ[i]; }
+			for (int i = 1; i <= kOper; i++) { xPik[i] = myMin.xTre[i]; yPik[i] = myMin.yTre[i]; zPik[i] = myMin.zTre[i]; }
 			myMin.KeepLoadBorder(2, myMin.foperBorder);
 			myMin.kBordOper = myMin.kBorder;
 			for (int i = 0; i <= myMin.kBorder; i++) { myMin.xBordOper[i] = myMin.xBorder[i]; myMin.yBordOper[i] = myMin.yBorder[i]; }
 			myMin.TriangInput(myMin.finitTrian);
-			MiningGeometry.MergePoints(myMin.kBordOper, myMin.xBordOper, myMin.yBordOper, myMin.kTriang, myMin.TriangleX,
-				myMin.TriangleY, myMin.TriangleZ, kOper, xPik, yPik, zPik, out kPoint,
+			MiningGeometry.MergePoints(myMin.kBordOper, myMin.xBordOper, myMin.yBordOper, myMin.kTriang, myMin.xTre,
+				myMin.yTre, myMin.zTre, kOper, xPik, yPik, zPik, out kPoint,
 				myMin.xPntMerge, myMin.yPntMerge, myMin.zPntMerge);
 			if (kPoint < 3) return;
 			myMin.kPntMerge = kPoint;
@@ -428,7 +427,7 @@ namespace MyMining
 			{
 				myMin.kTinMerge = myMin.kTriang;
 				for (int i = 1; i <= myMin.kTriang; i++)
-				{ myMin.xTinMerge[i] = myMin.TriangleX[i]; myMin.yTinMerge[i] = myMin.TriangleY[i]; myMin.zTinMerge[i] = myMin.TriangleZ[i]; }
+				{ myMin.xTinMerge[i] = myMin.xTre[i]; myMin.yTinMerge[i] = myMin.yTre[i]; myMin.zTinMerge[i] = myMin.zTre[i]; }
 				myMin.KeepLoadTinMerge(1);
 				double sSech;
 				myMin.ContNumber(myMin.kTinMerge, myMin.zTinMerge, out sSech);
@@ -457,7 +456,7 @@ namespace MyMining
 		}
 
 		//----------------------------------------------------------
-		// Job 8: cross-sections over the current survey's TIN, profile of the first, volume of the grid
+		// Cross-sections over the current survey's TIN, profile of the first, volume of the grid
 		int iCross;
 		private void Cross_Click(object sender, EventArgs e)
 		{
@@ -479,7 +478,7 @@ namespace MyMining
 			if (myMin.kCrossSect > 0)
 			{
 				MiningGeometry.Profile(myMin.xCrossBeg[1], myMin.yCrossBeg[1], myMin.xCrossEnd[1], myMin.yCrossEnd[1],
-					myMin.kTriang, myMin.TriangleX, myMin.TriangleY, myMin.TriangleZ, out kp, xdp, ydp, zdp, xcs,
+					myMin.kTriang, myMin.xTre, myMin.yTre, myMin.zTre, out kp, xdp, ydp, zdp, xcs,
 					out hMin, out hMax);
 				sOut += "; profile 1: " + kp + " points, h " + hMin.ToString("F2") + " - " + hMax.ToString("F2");
 			}
@@ -496,7 +495,7 @@ namespace MyMining
 		}
 
 		//----------------------------------------------------------
-		// Job 9: mining lines of the current survey ("Lines' Data" by point names), vertices along them
+		// Mining lines of the current survey ("Lines' Data" by point names), vertices along them
 		private void LinesMining_Click(object sender, EventArgs e)
 		{
 			int kLine1, iCond, kVertex;
@@ -506,17 +505,17 @@ namespace MyMining
 			myMin.LinesMining(myMin.kPntPlus, myMin.namePnt, myMin.PointX, myMin.PointY, myMin.PointZ,
 				out kLine1, myMin.nLineCode, myMin.nLongRad, myMin.sWidLine, myMin.dstLine, myMin.rRadLine,
 				myMin.xRadLine, myMin.yRadLine, myMin.LineStart, myMin.LineEnd, myMin.nameLin, myMin.LineX, myMin.LineY,
-				myMin.LinePointZ2, out iCond, myMin.nWork, myMin.nameAdd, myMin.xAdd, myMin.yAdd, myMin.zAdd);
+				myMin.LineZ, out iCond, myMin.nWork, myMin.nameAdd, myMin.xAdd, myMin.yAdd, myMin.zAdd);
 			if (iCond < 0 || kLine1 < 1) return;
 			myMin.kLine = kLine1;
 			myMin.KeepLine(CurLine);
 			MiningGeometry.DistanceMining(kLine1, myMin.nLineCode, myMin.LineStart, myMin.LineEnd, myMin.LineX, myMin.LineY,
-				myMin.LinePointZ2, out sDist, myMin.rWork);
+				myMin.LineZ, out sDist, myMin.rWork);
 			// vertices every sDist along the lines; a spacing of 0 (half the vertices or more lie on another line) gives none
 			kVertex = 0;
 			if (sDist > 0)
 				MiningGeometry.VertexPlus(sDist, kLine1, myMin.rRadLine, myMin.LineStart, myMin.LineEnd, myMin.nameLin,
-					myMin.LineX, myMin.LineY, myMin.LinePointZ2, myMin.kPntPlus, myMin.PointX, myMin.PointY, myMin.PointZ,
+					myMin.LineX, myMin.LineY, myMin.LineZ, myMin.kPntPlus, myMin.PointX, myMin.PointY, myMin.PointZ,
 					myMin.xWork, myMin.yWork, myMin.zWork, myMin.pWork, myMin.rWork, myMin.nameWork,
 					xDop, yDop, zDop, xPik, yPik, zPik, out kVertex, myMin.nameVert, myMin.xVert, myMin.yVert, myMin.zVert);
 			myMin.kVertex = kVertex;
@@ -528,7 +527,7 @@ namespace MyMining
 			WindowCompute();
 		}
 		//----------------------------------------------------------
-		// Job 9: the project's grid, merged DTM, borders and lines kept as one archive object (print tasks 50, 60)
+		// The project's grid, merged DTM, borders and lines kept as one archive object (print tasks 50, 60)
 		private void ArchiveKeep_Click(object sender, EventArgs e)
 		{
 			int numLoad = 0, kIzoline = 0, kHoriz = 0;
@@ -584,7 +583,7 @@ namespace MyMining
 		}
 
 		//----------------------------------------------------------
-		// Job 10: photogrammetry, one menu item a step, in the order the files require
+		// Photogrammetry, one menu item a step, in the order the files require
 		string[] tmpName = new string[20000];
 		double[] xDif = new double[20000], yDif = new double[20000], zDif = new double[20000];
 		// camera: a camera file copied into the camera store

@@ -231,7 +231,7 @@ namespace MyMining
 			InitializeComponent();
 			myMin.FilePath();
 			MiningGeometry.SetColour(myMin.brColor, myMin.pnColor);
-			myMin.PointSymbLoad(myMin.SymbolPointFile, out kSymbPnt, myMin.numRec,
+			myMin.PointSymbLoad(myMin.fsymbPnt, out kSymbPnt, myMin.numRec,
 				myMin.numbUser, myMin.heiSymb);
 			myMin.kSymbPnt = kSymbPnt;
 			myMin.LineSymbolLoad(myMin.fsymbLine, out kSymbLine, out hSymbLine,

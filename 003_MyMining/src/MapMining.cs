@@ -431,7 +431,7 @@ namespace MyMining
 			//-------------------------------------------------------
 			MiningGeometry.SetColour(myMin.brColor,myMin.pnColor);
 
-			myMin.PointSymbLoad(myMin.SymbolPointFile,out kSymbPnt,myMin.numRec,
+			myMin.PointSymbLoad(myMin.fsymbPnt,out kSymbPnt,myMin.numRec,
 				myMin.numbUser,myMin.heiSymb);
 			myMin.kSymbPnt = kSymbPnt;
 
@@ -541,7 +541,7 @@ namespace MyMining
 					myMin.xParc[kParc] = myMin.PointX[k];
 					myMin.yParc[kParc] = myMin.PointY[k];
 					myMin.zParc[kParc] = myMin.PointZ[k];
-					myMin.AdditionalCode3[kParc] = myMin.nCode1[k];
+					myMin.nDop3[kParc] = myMin.nCode1[k];
 				}
 			}
 			//----------------------------------------------------------------
@@ -584,7 +584,7 @@ namespace MyMining
 					myMin.xParc[kParc] = myMin.xPntGrid[k];
 					myMin.yParc[kParc] = myMin.yPntGrid[k];
 					myMin.zParc[kParc] = myMin.dzGrid[k];
-					myMin.AdditionalCode3[kParc] = myMin.nGrid[k];
+					myMin.nDop3[kParc] = myMin.nGrid[k];
 				}
 			}
 			//----------------------------------------------------------------
@@ -629,7 +629,7 @@ namespace MyMining
 					myMin.xParc[kParc] = myMin.xPntMerge[k];
 					myMin.yParc[kParc] = myMin.yPntMerge[k];
 					myMin.zParc[kParc] = myMin.zPntMerge[k];
-					myMin.AdditionalCode3[kParc] = myMin.nMerge[k];
+					myMin.nDop3[kParc] = myMin.nMerge[k];
 				}
 			}
 			//
@@ -656,12 +656,12 @@ namespace MyMining
 					myMin.xAdd,myMin.yAdd,myMin.xOut,myMin.yOut,myMin.LinePointX,myMin.LinePointY,
 					kSymbLine,myMin.n1Sign,myMin.n2Sign,
 					out kLinePart,myMin.xWork1,myMin.yWork1,myMin.xWork2,myMin.yWork2,
-					myMin.nWork,myMin.AdditionalCode1,
-					out kPntPart,myMin.xWork,myMin.yWork,myMin.AdditionalCode2,scaleToGeo);
+					myMin.nWork,myMin.nDop1,
+					out kPntPart,myMin.xWork,myMin.yWork,myMin.nDop2,scaleToGeo);
 				MiningGeometry.KeepLoadParts(1,myMin.fPntLine,
-					ref kPntPart,myMin.xWork,myMin.yWork,myMin.AdditionalCode2,
+					ref kPntPart,myMin.xWork,myMin.yWork,myMin.nDop2,
 					ref kLinePart,myMin.xWork1,myMin.yWork1,myMin.xWork2,myMin.yWork2,
-					myMin.nWork,myMin.AdditionalCode1);
+					myMin.nWork,myMin.nDop1);
 			}
 			//-------------------------------------------------
 			panel1.Invalidate();  
@@ -709,10 +709,10 @@ namespace MyMining
 			if (iPartPoints > 0)
 				MiningGeometry.Select_PrevPrint(ixPixel,iyPixel,xa,ya,kVert,
 					kParc,myMin.namePnt,
-					myMin.xParc,myMin.yParc,myMin.zParc,myMin.AdditionalCode3,
+					myMin.xParc,myMin.yParc,myMin.zParc,myMin.nDop3,
 					out kSelect,
 					myMin.nameAdd,myMin.xAdd,myMin.yAdd,myMin.zAdd,
-					myMin.AdditionalCode2,myMin.AdditionalCount2);
+					myMin.nDop2,myMin.AdditionalCount2);
 			if (iPartPoints == 0) 
 			{
 				kSelect = kParc;
@@ -720,16 +720,16 @@ namespace MyMining
 				{
 					myMin.nameAdd[k] = myMin.namePnt[k];
 					myMin.xAdd[k] = myMin.xParc[k];   myMin.yAdd[k] = myMin.yParc[k];
-					myMin.zAdd[k] = myMin.zParc[k];  myMin.AdditionalCode2[k] = myMin.AdditionalCode3[k];
+					myMin.zAdd[k] = myMin.zParc[k];  myMin.nDop2[k] = myMin.nDop3[k];
 				}
 			}
 
 			int iPntColour = 1;
 			if (iPoints > 0)
-				MiningGeometry.Print_Points(e,myMin.SymbolPointFile,sPixInch,iScaleMap,xa,ya,kSelect,
+				MiningGeometry.Print_Points(e,myMin.fsymbPnt,sPixInch,iScaleMap,xa,ya,kSelect,
 					myMin.nameAdd,myMin.xAdd,myMin.yAdd,myMin.zAdd,
 					iPntColour,myMin.xPntInscr,myMin.yPntInscr,myMin.PointHorVerFlag,
-					myMin.AdditionalCode2,myMin.AdditionalCode2,myMin.kSymbPnt,
+					myMin.nDop2,myMin.nDop2,myMin.kSymbPnt,
 					myMin.numRec,myMin.numbUser,myMin.PixelX,myMin.PixelY,
 					myMin.nColor,xPageBeg,yPageBeg,myMin.brColor,myMin.pnColor,iColour);
 			//-------------------------------------------------------------             
@@ -743,7 +743,7 @@ namespace MyMining
 							xa,ya,kLine,myMin.rRadLine,
 							myMin.xRadLine,myMin.yRadLine,
 							myMin.LineStart,myMin.LineEnd,myMin.LineX,myMin.LineY,
-							myMin.PickX,myMin.PickY,xPageBeg,yPageBeg,
+							myMin.xPik,myMin.yPik,xPageBeg,yPageBeg,
 							ixPixel,iyPixel,iColour);
 					}
 					if (kLine > 0 && iLines > 0)
@@ -751,17 +751,17 @@ namespace MyMining
 						MiningGeometry.KeepLoadParts(2,
 							myMin.fPntLine,
 							ref kPntPart,
-							myMin.xWork,myMin.yWork,myMin.AdditionalCode2,
+							myMin.xWork,myMin.yWork,myMin.nDop2,
 							ref kLinePart,myMin.xWork1,
 							myMin.yWork1,myMin.xWork2,myMin.yWork2,
-							myMin.nWork,myMin.AdditionalCode1);
+							myMin.nWork,myMin.nDop1);
 						MiningGeometry.Print_PartLines(e,sPixInch,iScaleMap,xa,ya,
-							kPntPart,myMin.xWork,myMin.yWork,myMin.AdditionalCode2,
+							kPntPart,myMin.xWork,myMin.yWork,myMin.nDop2,
 							kLinePart,
 							myMin.xWork1,myMin.yWork1,myMin.xWork2,myMin.yWork2,
-							myMin.nWork,myMin.AdditionalCode1,
+							myMin.nWork,myMin.nDop1,
 							myMin.xAdd,myMin.yAdd,myMin.LinePointX,myMin.LinePointY,
-							myMin.PickX,myMin.PickY,myMin.PickCode,
+							myMin.xPik,myMin.yPik,myMin.nPik,
 							myMin.nSour1,myMin.nSour2,
 							myMin.brColor,myMin.pnColor,
 							xPageBeg,yPageBeg,iColour);
@@ -772,8 +772,8 @@ namespace MyMining
 								myMin.xItem,myMin.yItem,myMin.azItem,                                 
 								myMin.itemLoc,myMin.nBaseSymb,myMin.sInscr,myMin.hInscr,
 								myMin.iColInscr,
-								myMin.PixelX,myMin.PixelY,myMin.nColorItm,myMin.AdditionalCode1,
-								myMin.AdditionalCode2,myMin.brColor,myMin.pnColor,
+								myMin.PixelX,myMin.PixelY,myMin.nColorItm,myMin.nDop1,
+								myMin.nDop2,myMin.brColor,myMin.pnColor,
 								0,xPageBeg,yPageBeg);
 						}
 					}
@@ -785,32 +785,32 @@ namespace MyMining
 				{
 					myMin.Contours_PrevPrint(e,myMin.fileAdd,
 						fCurHorizon,sPixInch,iScaleMap,xa,ya,
-						myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+						myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 						iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 				}
 			}
 			if (mainProc == 30 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fIzoline,sPixInch,iScaleMap,xa,ya,
-					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			if (mainProc == 40 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fContour,sPixInch,iScaleMap,xa,ya,
-					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			if (mainProc == 50 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fIzoline,sPixInch,iScaleMap,xa,ya,
-					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			if (mainProc == 60 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fContour,sPixInch,iScaleMap,xa,ya,
-					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			MiningGeometry.Page_PrevPrint(e,sPixInch,iScaleMap,xa,ya,
@@ -845,10 +845,10 @@ namespace MyMining
 			if (iPartPoints > 0)
 				MiningGeometry.Select_PrevPrint(ixPixel,iyPixel,xa,ya,kVert,
 					kParc,myMin.namePnt,
-					myMin.xParc,myMin.yParc,myMin.zParc,myMin.AdditionalCode3,
+					myMin.xParc,myMin.yParc,myMin.zParc,myMin.nDop3,
 					out kSelect,
 					myMin.nameAdd,myMin.xAdd,myMin.yAdd,myMin.zAdd,
-					myMin.AdditionalCode2,myMin.AdditionalCount2);
+					myMin.nDop2,myMin.AdditionalCount2);
 			if (iPartPoints == 0) 
 			{
 				kSelect = kParc;
@@ -856,16 +856,16 @@ namespace MyMining
 				{
 					myMin.nameAdd[k] = myMin.namePnt[k];
 					myMin.xAdd[k] = myMin.xParc[k];   myMin.yAdd[k] = myMin.yParc[k];
-					myMin.zAdd[k] = myMin.zParc[k];  myMin.AdditionalCode2[k] = myMin.AdditionalCode3[k];
+					myMin.zAdd[k] = myMin.zParc[k];  myMin.nDop2[k] = myMin.nDop3[k];
 				}
 			}
 
 			int iPntColour = 1;
 			if (iPoints > 0)
-				MiningGeometry.Print_Points(e,myMin.SymbolPointFile,sPixInch,iScaleMap,xa,ya,kSelect,
+				MiningGeometry.Print_Points(e,myMin.fsymbPnt,sPixInch,iScaleMap,xa,ya,kSelect,
 					myMin.nameAdd,myMin.xAdd,myMin.yAdd,myMin.zAdd,
 					iPntColour,myMin.xPntInscr,myMin.yPntInscr,myMin.PointHorVerFlag,
-					myMin.AdditionalCode2,myMin.AdditionalCode2,myMin.kSymbPnt,
+					myMin.nDop2,myMin.nDop2,myMin.kSymbPnt,
 					myMin.numRec,myMin.numbUser,myMin.PixelX,myMin.PixelY,
 					myMin.nColor,xPageBeg,yPageBeg,myMin.brColor,myMin.pnColor,iColour);
 			//-------------------------------------------------------------             
@@ -878,7 +878,7 @@ namespace MyMining
 							xa,ya,kLine,myMin.rRadLine,
 							myMin.xRadLine,myMin.yRadLine,
 							myMin.LineStart,myMin.LineEnd,myMin.LineX,myMin.LineY,
-							myMin.PickX,myMin.PickY,xPageBeg,yPageBeg,
+							myMin.xPik,myMin.yPik,xPageBeg,yPageBeg,
 							ixPixel,iyPixel,iColour);
 					}
 					if (kLine > 0 && iLines > 0)
@@ -886,17 +886,17 @@ namespace MyMining
 						MiningGeometry.KeepLoadParts(2,
 							myMin.fPntLine,
 							ref kPntPart,
-							myMin.xWork,myMin.yWork,myMin.AdditionalCode2,
+							myMin.xWork,myMin.yWork,myMin.nDop2,
 							ref kLinePart,myMin.xWork1,
 							myMin.yWork1,myMin.xWork2,myMin.yWork2,
-							myMin.nWork,myMin.AdditionalCode1);
+							myMin.nWork,myMin.nDop1);
 						MiningGeometry.Print_PartLines(e,sPixInch,iScaleMap,xa,ya,
-							kPntPart,myMin.xWork,myMin.yWork,myMin.AdditionalCode2,
+							kPntPart,myMin.xWork,myMin.yWork,myMin.nDop2,
 							kLinePart,
 							myMin.xWork1,myMin.yWork1,myMin.xWork2,myMin.yWork2,
-							myMin.nWork,myMin.AdditionalCode1,
+							myMin.nWork,myMin.nDop1,
 							myMin.xAdd,myMin.yAdd,myMin.LinePointX,myMin.LinePointY,
-							myMin.PickX,myMin.PickY,myMin.PickCode,
+							myMin.xPik,myMin.yPik,myMin.nPik,
 							myMin.nSour1,myMin.nSour2,
 							myMin.brColor,myMin.pnColor,
 							xPageBeg,yPageBeg,iColour);
@@ -907,8 +907,8 @@ namespace MyMining
 								myMin.xItem,myMin.yItem,myMin.azItem,
 								myMin.itemLoc,myMin.nBaseSymb,myMin.sInscr,
 								myMin.hInscr,myMin.iColInscr,
-								myMin.PixelX,myMin.PixelY,myMin.nColorItm,myMin.AdditionalCode1,
-								myMin.AdditionalCode2,myMin.brColor,myMin.pnColor,
+								myMin.PixelX,myMin.PixelY,myMin.nColorItm,myMin.nDop1,
+								myMin.nDop2,myMin.brColor,myMin.pnColor,
 								0,xPageBeg,yPageBeg);
 						}
 					}
@@ -920,32 +920,32 @@ namespace MyMining
 				{
 					myMin.Contours_PrevPrint(e,myMin.fileAdd,
 						fCurHorizon,sPixInch,iScaleMap,xa,ya,
-						myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+						myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 						iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 				}
 			}
 			if (mainProc == 30 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fIzoline,sPixInch,iScaleMap,xa,ya,
-					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 					0,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			if (mainProc == 40 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fContour,sPixInch,iScaleMap,xa,ya,
-					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			if (mainProc == 50 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fIzoline,sPixInch,iScaleMap,xa,ya,
-					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			if (mainProc == 60 && iIzolines > 0)
 				myMin.Contours_PrevPrint(e,myMin.fileAdd,
 					myMin.fContour,sPixInch,iScaleMap,xa,ya,
-					myMin.PickX,myMin.PickY,myMin.PolygonX,myMin.PolygonY,
+					myMin.xPik,myMin.yPik,myMin.PolygonX,myMin.PolygonY,
 					iColour,xPageBeg,yPageBeg,ixPixel,iyPixel);
 
 			MiningGeometry.Page_PrevPrint(e,sPixInch,iScaleMap,xa,ya,
@@ -1008,7 +1008,7 @@ namespace MyMining
 							myMin.hInscr,myMin.iColInscr,kSymbLine,
 							myMin.PixelX,myMin.PixelY,myMin.nColorItm,
 							scaleToWin,xBegX,yBegY,xBegWin,yBegWin,
-							myMin.AdditionalCode1,myMin.AdditionalCode2,myMin.brColor);
+							myMin.nDop1,myMin.nDop2,myMin.brColor);
 				}
 			}
 			//------------------------------------
@@ -1145,8 +1145,7 @@ namespace MyMining
 
 		private void CloseDialog_Click(object sender, System.EventArgs e)
 		{
-			Form aForm = this;
-			aForm.Close();
+			this.Close();
 		}
 	}
 }

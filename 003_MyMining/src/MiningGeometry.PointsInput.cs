@@ -240,7 +240,6 @@ namespace MyMining
                 if ((fstr = fileDialog1.OpenFile()) != null)
                 {
                     Cursor.Current = Cursors.WaitCursor;
-                    fileName = fileDialog1.FileName;
                     StreamReader sr = new StreamReader(fstr);
 
                     n = kk = 0;

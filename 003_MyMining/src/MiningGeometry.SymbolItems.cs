@@ -844,8 +844,7 @@ namespace MyMining
         {
             double a, b, c, d;
             double lenghItem=0;
-            double cosb=0;
-            double sinb=0;
+            double angSeg=0;
             double dd =0;
             kit = 0;
 
@@ -893,8 +892,7 @@ namespace MyMining
                 a = xAng[k] - xAng[k - 1];
                 b = yAng[k] - yAng[k - 1];
                 c = Math.Sqrt(a * a + b * b);
-                cosb = Math.Atan2(b, a);
-                sinb = cosb;
+                angSeg = Math.Atan2(b, a);
 
                 d = 0;
                 if (lenghItem > 0 && lenghItem < c)
@@ -908,8 +906,8 @@ namespace MyMining
 
                     d = dd;
                     kit = kit + 1;
-                    xit[kit] = xAng[k - 1] + d * Math.Cos(cosb);
-                    yit[kit] = yAng[k - 1] + d * Math.Sin(sinb);
+                    xit[kit] = xAng[k - 1] + d * Math.Cos(angSeg);
+                    yit[kit] = yAng[k - 1] + d * Math.Sin(angSeg);
                     do
                     {
                         d = d + lenghItem;
@@ -920,8 +918,8 @@ namespace MyMining
                             return;
                         }
                         kit++;
-                        xit[kit] = xAng[k - 1] + d * Math.Cos(cosb);
-                        yit[kit] = yAng[k - 1] + d * Math.Sin(sinb);
+                        xit[kit] = xAng[k - 1] + d * Math.Cos(angSeg);
+                        yit[kit] = yAng[k - 1] + d * Math.Sin(angSeg);
 
                     } while (d < c);
                 }
@@ -940,7 +938,7 @@ namespace MyMining
             int delta = 0, nIn = 0, nskip = 0, ixpix, iypix, nswit, xk, yk;
             int plen;
             int space=0, skip=0, npoint = 0;
-            double lenAbz, dxm, dym, sinAbz;
+            double lenAbz, dxm, dym, angAbz;
 
             int max = 999999;
 
@@ -1011,7 +1009,7 @@ namespace MyMining
             skip = 0;
             npoint = 0;
             lenAbz = 0;
-            sinAbz = 0;
+            angAbz = 0;
             skip = 0;
             plen = 0;
             
@@ -1034,7 +1032,7 @@ namespace MyMining
                     dxm = x[iSeg] - x[iSeg - 1];
                     dym = y[iSeg] - y[iSeg - 1];
                     lenAbz = Math.Sqrt(dxm * dxm + dym * dym);
-                    sinAbz = Math.Atan2(dym, dxm);
+                    angAbz = Math.Atan2(dym, dxm);
                     plen = Convert.ToInt32(lenAbz);
 
                 
@@ -1087,8 +1085,8 @@ namespace MyMining
 
 
 
-                        xk = ixpix + Convert.ToInt32(nIn * Math.Cos(sinAbz));
-                        yk = iypix + Convert.ToInt32(nIn * Math.Sin(sinAbz));
+                        xk = ixpix + Convert.ToInt32(nIn * Math.Cos(angAbz));
+                        yk = iypix + Convert.ToInt32(nIn * Math.Sin(angAbz));
                        
 
                        g.DrawLine(jColor,ixpix,iypix,xk,yk);
@@ -1098,8 +1096,8 @@ namespace MyMining
 
                         skip = Math.Abs(plen - nswit);
                         if (skip <= nskip) break;
-                        ixpix = xk + Convert.ToInt32(nskip * Math.Cos(sinAbz));
-                        iypix = yk + Convert.ToInt32(nskip * Math.Sin(sinAbz));
+                        ixpix = xk + Convert.ToInt32(nskip * Math.Cos(angAbz));
+                        iypix = yk + Convert.ToInt32(nskip * Math.Sin(angAbz));
 
                     }
                        
@@ -1144,15 +1142,15 @@ namespace MyMining
                             }
 
 
-                            xk = ixpix + Convert.ToInt32(nIn * Math.Cos(sinAbz));
-                            yk = iypix + Convert.ToInt32(nIn * Math.Sin(sinAbz));
+                            xk = ixpix + Convert.ToInt32(nIn * Math.Cos(angAbz));
+                            yk = iypix + Convert.ToInt32(nIn * Math.Sin(angAbz));
                             g.DrawLine(jColor, ixpix, iypix, xk, yk);
                             nswit = nswit + nskip;
 
                             if (nswit >= plen) break;
 
-                            ixpix = xk + Convert.ToInt32(nskip * Math.Cos(sinAbz));
-                            iypix = yk + Convert.ToInt32(nskip * Math.Sin(sinAbz));
+                            ixpix = xk + Convert.ToInt32(nskip * Math.Cos(angAbz));
+                            iypix = yk + Convert.ToInt32(nskip * Math.Sin(angAbz));
 
                             nswit = nswit + delta;
                             if (nswit >= plen)
@@ -1163,16 +1161,16 @@ namespace MyMining
                                 break;
                             }
 
-                            xk = ixpix + Convert.ToInt32(delta * Math.Cos(sinAbz));
-                            yk = iypix + Convert.ToInt32(delta * Math.Sin(sinAbz));
+                            xk = ixpix + Convert.ToInt32(delta * Math.Cos(angAbz));
+                            yk = iypix + Convert.ToInt32(delta * Math.Sin(angAbz));
                              
 
                             nswit = nswit + nskip;
                             if (nswit >= plen) break;
 
                             g.DrawLine(jColor, ixpix, iypix, xk, yk);
-                            ixpix = xk + Convert.ToInt32(nskip * Math.Cos(sinAbz));
-                            iypix = yk + Convert.ToInt32(nskip * Math.Sin(sinAbz));
+                            ixpix = xk + Convert.ToInt32(nskip * Math.Cos(angAbz));
+                            iypix = yk + Convert.ToInt32(nskip * Math.Sin(angAbz));
                         }
                     }
 
@@ -1235,12 +1233,12 @@ namespace MyMining
                             }
 
 
-                            xk = ixpix + Convert.ToInt32(nIn * Math.Cos(sinAbz));
-                            yk = iypix + Convert.ToInt32(nIn * Math.Sin(sinAbz));
+                            xk = ixpix + Convert.ToInt32(nIn * Math.Cos(angAbz));
+                            yk = iypix + Convert.ToInt32(nIn * Math.Sin(angAbz));
 
                             nswit = nswit + nIn;
-                            ixpix = xk + Convert.ToInt32(nIn * Math.Cos(sinAbz));
-                            iypix = yk + Convert.ToInt32(nIn * Math.Sin(sinAbz));
+                            ixpix = xk + Convert.ToInt32(nIn * Math.Cos(angAbz));
+                            iypix = yk + Convert.ToInt32(nIn * Math.Sin(angAbz));
 
                             skip = plen - nswit;
                             if (skip < 0) break;

@@ -97,9 +97,9 @@ namespace MyMining
                 xmin = br1.ReadDouble();
                 ymin = br1.ReadDouble();
                 xmax = br1.ReadDouble();
-                MaxY = br1.ReadDouble();
+                ymax = br1.ReadDouble();
                 zmin = br1.ReadDouble();
-                MaxZ = br1.ReadDouble();
+                zmax = br1.ReadDouble();
                 ah = br1.ReadInt32();
                 for (a = 1; a <= ah; a++)
                 {
@@ -302,9 +302,9 @@ namespace MyMining
                             {
                                 k = k + 1;
                                 nameFin[k] = namePhoto[a];
-                                FinalX[k] = xBlock[b];
-                                FinalY[k] = yBlock[b];
-                                FinalZ[k] = zBlock[b];
+                                xFin[k] = xBlock[b];
+                                yFin[k] = yBlock[b];
+                                zFin[k] = zBlock[b];
                                 xFoto[k] = xPhoto[a];
                                 yFoto[k] = yPhoto[a];
                                 break;
@@ -318,11 +318,11 @@ namespace MyMining
                             {
                                 if (GeoX[b] != 0 || GeoY[b] != 0)
                                 {
-                                    FinalX[a] = GeoX[b];
-                                    FinalY[a] = GeoY[b];
+                                    xFin[a] = GeoX[b];
+                                    yFin[a] = GeoY[b];
                                 }
                                 if (GeoZ[b] != 0)
-                                    FinalZ[a] = GeoZ[b];
+                                    zFin[a] = GeoZ[b];
                                 break;
                             }
                         }
@@ -342,16 +342,16 @@ namespace MyMining
                         if (xFoto[a] > xLeftFoto && xFoto[a] < xLeftMod)
                         {
                             ab = ab + 1;
-                            xAdd[ab] = FinalX[a];
-                            yAdd[ab] = FinalY[a];
+                            xAdd[ab] = xFin[a];
+                            yAdd[ab] = yFin[a];
                             xlBlock[ab] = xFoto[a];
                             ylBlock[ab] = yFoto[a];
                         }
                         if (xFoto[a] > xRightFoto && xFoto[a] < xRightMod)
                         {
                             ac = ac + 1;
-                            xRes[ac] = FinalX[a];
-                            yRes[ac] = FinalY[a];
+                            xRes[ac] = xFin[a];
+                            yRes[ac] = yFin[a];
                             xrBlock[ac] = xFoto[a];
                             yrBlock[ac] = yFoto[a];
                         }
@@ -398,9 +398,9 @@ namespace MyMining
                         aj = 2;
                         for (a = 1; a <= k; a++)
                         {
-                            xo = FinalX[a];
-                            FinalX[a] = FinalY[a];
-                            FinalY[a] = xo;
+                            xo = xFin[a];
+                            xFin[a] = yFin[a];
+                            yFin[a] = xo;
                         }
                         xo = xsFoto;
                         xsFoto = ysFoto;
@@ -421,13 +421,13 @@ namespace MyMining
                         if (xFoto[a] > xLeftFoto && xFoto[a] < xLeftMod)
                         {
                             ab = ab + 1;
-                            xAdd[ab] = FinalX[a]; yAdd[ab] = FinalY[a];
+                            xAdd[ab] = xFin[a]; yAdd[ab] = yFin[a];
                             xlBlock[ab] = xFoto[a]; ylBlock[ab] = yFoto[a];
                         }
                         if (xFoto[a] > xRightFoto && xFoto[a] < xRightMod)
                         {
                             ac = ac + 1;
-                            xRes[ac] = FinalX[a]; yRes[ac] = FinalY[a];
+                            xRes[ac] = xFin[a]; yRes[ac] = yFin[a];
                             xrBlock[ac] = xFoto[a]; yrBlock[ac] = yFoto[a];
                         }
                     }
@@ -475,18 +475,18 @@ namespace MyMining
                             {
                                 moveX = xsFoto;
                                 for (a = 1; a <= k; a++)
-                                    xlBlock[a] = FinalX[a] - moveX;
+                                    xlBlock[a] = xFin[a] - moveX;
                                 for (a = 1; a <= k; a++)
-                                    FinalX[a] = moveX - xlBlock[a];
+                                    xFin[a] = moveX - xlBlock[a];
                             }
                             dif1 = y11 - y10; dif2 = y01 - y00;
                             if (dif1 < 0 && dif2 < 0)
                             {
                                 moveY = ysFoto;
                                 for (a = 1; a <= k; a++)
-                                    ylBlock[a] = FinalY[a] - moveY;
+                                    ylBlock[a] = yFin[a] - moveY;
                                 for (a = 1; a <= k; a++)
-                                    FinalY[a] = moveY - ylBlock[a];
+                                    yFin[a] = moveY - ylBlock[a];
                             }
                         }
                         if (Math.Abs(dify) > Math.Abs(difx))
@@ -495,18 +495,18 @@ namespace MyMining
                             {
                                 moveY = ysFoto;
                                 for (a = 1; a <= k; a++)
-                                    ylBlock[a] = FinalY[a] - moveY;
+                                    ylBlock[a] = yFin[a] - moveY;
                                 for (a = 1; a <= k; a++)
-                                    FinalY[a] = moveY - ylBlock[a];
+                                    yFin[a] = moveY - ylBlock[a];
                             }
                             dif1 = x11 - x10; dif2 = x01 - x00;
                             if (dif1 < 0 && dif2 < 0)
                             {
                                 moveX = xsFoto;
                                 for (a = 1; a <= k; a++)
-                                    xlBlock[a] = FinalX[a] - moveX;
+                                    xlBlock[a] = xFin[a] - moveX;
                                 for (a = 1; a <= k; a++)
-                                    FinalX[a] = moveX - xlBlock[a];
+                                    xFin[a] = moveX - xlBlock[a];
                             }
                         }
                     }
@@ -518,18 +518,18 @@ namespace MyMining
                             {
                                 moveX = xsFoto;
                                 for (a = 1; a <= k; a++)
-                                    xlBlock[a] = FinalX[a] - moveX;
+                                    xlBlock[a] = xFin[a] - moveX;
                                 for (a = 1; a <= k; a++)
-                                    FinalX[a] = moveX - xlBlock[a];
+                                    xFin[a] = moveX - xlBlock[a];
                             }
                             dif1 = y11 - y10; dif2 = y01 - y00;
                             if (dif1 < 0 && dif2 < 0)
                             {
                                 moveY = ysFoto;
                                 for (a = 1; a <= k; a++)
-                                    ylBlock[a] = FinalY[a] - moveY;
+                                    ylBlock[a] = yFin[a] - moveY;
                                 for (a = 1; a <= k; a++)
-                                    FinalY[a] = moveY - ylBlock[a];
+                                    yFin[a] = moveY - ylBlock[a];
                             }
                         }
                         if (Math.Abs(dify1) > Math.Abs(difx1))
@@ -538,18 +538,18 @@ namespace MyMining
                             {
                                 moveY = ysFoto;
                                 for (a = 1; a <= k; a++)
-                                    ylBlock[a] = FinalY[a] - moveY;
+                                    ylBlock[a] = yFin[a] - moveY;
                                 for (a = 1; a <= k; a++)
-                                    FinalY[a] = moveY - ylBlock[a];
+                                    yFin[a] = moveY - ylBlock[a];
                             }
                             dif1 = x11 - x10; dif2 = x01 - x00;
                             if (dif1 < 0 && dif2 < 0)
                             {
                                 moveX = xsFoto;
                                 for (a = 1; a <= k; a++)
-                                    xlBlock[a] = FinalX[a] - moveX;
+                                    xlBlock[a] = xFin[a] - moveX;
                                 for (a = 1; a <= k; a++)
-                                    FinalX[a] = moveX - xlBlock[a];
+                                    xFin[a] = moveX - xlBlock[a];
                             }
                         }
                     }
@@ -561,7 +561,7 @@ namespace MyMining
                     if (moveY != 0) { dify = ysFoto - moveY; ysFoto = moveY - dify; }
                     System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 
-                    MiningGeometry.InverseResection(focus, k, ref FinalX, ref FinalY, ref FinalZ,
+                    MiningGeometry.InverseResection(focus, k, ref xFin, ref yFin, ref zFin,
                                           xFoto, yFoto, ref e1Foto, ref e2Foto, ref e3Foto,
                                           ref xsFoto, ref ysFoto, ref zsFoto,
                                           out p1, out p2, out p3, out p4, out p5, out p6, out m);
@@ -664,58 +664,58 @@ namespace MyMining
                         r1, r2, r3,
                         ae,
                         xlBlock, ylBlock, xrBlock, yrBlock,
-                        ref FinalX, ref FinalY, ref FinalZ);
+                        ref xFin, ref yFin, ref zFin);
                     if (moveX != 0)
                     {
                         for (a = 1; a <= ae; a++)
-                            xAdd[a] = FinalX[a] - moveX;
+                            xAdd[a] = xFin[a] - moveX;
                         for (a = 1; a <= ae; a++)
-                            FinalX[a] = moveX - xAdd[a];
+                            xFin[a] = moveX - xAdd[a];
                     }
                     if (moveY != 0)
                     {
                         for (a = 1; a <= ae; a++)
-                            yAdd[a] = FinalY[a] - moveY;
+                            yAdd[a] = yFin[a] - moveY;
                         for (a = 1; a <= ae; a++)
-                            FinalY[a] = moveY - yAdd[a];
+                            yFin[a] = moveY - yAdd[a];
                     }
                     for (a = 1; a <= ae; a++)
                     {
                         n++;
                         fotoName[n] = blockName[a];
-                        xBase[n] = FinalX[a];
-                        yBase[n] = FinalY[a];
-                        zBase[n] = FinalZ[a];
+                        xBase[n] = xFin[a];
+                        yBase[n] = yFin[a];
+                        zBase[n] = zFin[a];
                     }
                 }
                 MiningGeometry.MiddleCoord(n, ref fotoName, ref xBase, ref yBase, ref zBase,
-                    out q, ref nameFin, ref FinalX, ref FinalY, ref FinalZ, ref DifCounts);
+                    out q, ref nameFin, ref xFin, ref yFin, ref zFin, ref DifCounts);
                 if (q == 0) { return; }
                 for (a = 1; a <= ah; a++)
                     for (b = 1; b <= q; b++)
                     {
                         if (nameBlock[a] == nameFin[b])
                         {
-                            xBlock[a] = FinalX[b]; yBlock[a] = FinalY[b];
+                            xBlock[a] = xFin[b]; yBlock[a] = yFin[b];
                             if (aj == 2)
                             {
-                                xBlock[a] = FinalY[b]; yBlock[a] = FinalX[b];
+                                xBlock[a] = yFin[b]; yBlock[a] = xFin[b];
                             }
-                            zBlock[a] = FinalZ[b];
+                            zBlock[a] = zFin[b];
                             break;
                         }
                     }
                 MiningGeometry.DifCoord(e, geoName, GeoX, GeoY, GeoZ,
                                             ah, nameBlock, xBlock, yBlock, zBlock,
-                                            out x, ref tmpName1, ref FinalX, ref FinalY, ref FinalZ, ref sBase);
+                                            out x, ref tmpName1, ref xFin, ref yFin, ref zFin, ref sBase);
                 if (x == 0) { return; }
                 difx = dify = ldz = 0;
                 if (x > 0)
                     for (a = 1; a <= x; a++)
                     {
-                        difx = difx + Math.Abs(FinalX[a]);
-                        dify = dify + Math.Abs(FinalY[a]);
-                        ldz = ldz + Math.Abs(FinalZ[a]);
+                        difx = difx + Math.Abs(xFin[a]);
+                        dify = dify + Math.Abs(yFin[a]);
+                        ldz = ldz + Math.Abs(zFin[a]);
                     }
                 if (numXYZ == 1) sumCount = difx + dify + ldz;
                 if (numXYZ == 2) sumCount = difx + dify;
@@ -788,9 +788,9 @@ namespace MyMining
                     for (a = 1; a <= q; a++)
                     {
                         nameFin[a] = br6.ReadString();
-                        FinalX[a] = br6.ReadDouble();
-                        FinalY[a] = br6.ReadDouble();
-                        FinalZ[a] = br6.ReadDouble();
+                        xFin[a] = br6.ReadDouble();
+                        yFin[a] = br6.ReadDouble();
+                        zFin[a] = br6.ReadDouble();
                     }
 
                 }
@@ -807,20 +807,20 @@ namespace MyMining
             }
 
             MiningGeometry.Polynom(1, e, geoName, GeoX, GeoY, GeoZ,
-                            q, ref nameFin, ref FinalX, ref FinalY, ref FinalZ,
+                            q, ref nameFin, ref xFin, ref yFin, ref zFin,
                             ref e1Photo, ref e2Photo, ref e3Photo,
                             ref xBase, ref yBase, ref zBase,
                             ref xsPhoto, ref ysPhoto, ref zsPhoto,
                             ref xAdd, ref yAdd);
 
             MiningGeometry.Polynom(3, e, geoName, GeoX, GeoY, GeoZ,
-                            q, ref nameFin, ref FinalX, ref FinalY, ref FinalZ,
+                            q, ref nameFin, ref xFin, ref yFin, ref zFin,
                             ref e1Photo, ref e2Photo, ref e3Photo,
                             ref xBase, ref yBase, ref zBase,
                             ref xsPhoto, ref ysPhoto, ref zsPhoto,
                             ref xAdd, ref yAdd);
 
-            MiningGeometry.DifCoord(e, geoName, GeoX, GeoY, GeoZ, q, nameFin, FinalX, FinalY, FinalZ,
+            MiningGeometry.DifCoord(e, geoName, GeoX, GeoY, GeoZ, q, nameFin, xFin, yFin, zFin,
                                 out w, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
             
             if (w == 0) return;
@@ -892,15 +892,15 @@ namespace MyMining
                 fs7.Close();
 
                 xmin = 9.9999999E+06; ymin = 9.9999999E+06; zmin = 9.9999999E+06;
-                xmax = -9.9999999E+06; MaxY = -9.9999999E+06; MaxZ = -9.9999999E+06;
+                xmax = -9.9999999E+06; ymax = -9.9999999E+06; zmax = -9.9999999E+06;
                 for (a = 1; a <= q; a++)
                 {
-                    if (FinalX[a] < xmin) xmin = FinalX[a];
-                    if (FinalX[a] > xmax) xmax = FinalX[a];
-                    if (FinalY[a] < ymin) ymin = FinalY[a];
-                    if (FinalY[a] > MaxY) MaxY = FinalY[a];
-                    if (FinalZ[a] < zmin) zmin = FinalZ[a];
-                    if (FinalZ[a] > MaxZ) MaxZ = FinalZ[a];
+                    if (xFin[a] < xmin) xmin = xFin[a];
+                    if (xFin[a] > xmax) xmax = xFin[a];
+                    if (yFin[a] < ymin) ymin = yFin[a];
+                    if (yFin[a] > ymax) ymax = yFin[a];
+                    if (zFin[a] < zmin) zmin = zFin[a];
+                    if (zFin[a] > zmax) zmax = zFin[a];
                 }
                 if (File.Exists(aeroBlock))
                     File.Delete(aeroBlock);
@@ -909,16 +909,16 @@ namespace MyMining
                 br10.Write(xmin);
                 br10.Write(ymin);
                 br10.Write(xmax);
-                br10.Write(MaxY);
+                br10.Write(ymax);
                 br10.Write(zmin);
-                br10.Write(MaxZ);
+                br10.Write(zmax);
                 br10.Write(q);
                 for (a = 1; a <= q; a++)
                 {
                     br10.Write(nameFin[a]);
-                    br10.Write(FinalX[a]);
-                    br10.Write(FinalY[a]);
-                    br10.Write(FinalZ[a]);
+                    br10.Write(xFin[a]);
+                    br10.Write(yFin[a]);
+                    br10.Write(zFin[a]);
                 }
                 br10.Close();
                 fs10.Close();

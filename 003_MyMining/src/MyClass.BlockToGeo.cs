@@ -192,7 +192,7 @@ namespace MyMining
                 w = 0;
 
                 MiningGeometry.AbsOrient(kGeo, geoName, GeoX, GeoY, GeoZ, kp, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo,
-                                       ref fotoName, ref xFoto, ref yFoto, ref zFoto, out kFin, ref nameFin, ref FinalX, ref FinalY, ref FinalZ);
+                                       ref fotoName, ref xFoto, ref yFoto, ref zFoto, out kFin, ref nameFin, ref xFin, ref yFin, ref zFin);
 
                 if (kFin == 0)
                 {
@@ -200,7 +200,7 @@ namespace MyMining
                     return;
                 }
 
-                MiningGeometry.DifCoord(kGeo, geoName, GeoX, GeoY, GeoZ, kFin, nameFin, FinalX, FinalY, FinalZ, out kDif, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+                MiningGeometry.DifCoord(kGeo, geoName, GeoX, GeoY, GeoZ, kFin, nameFin, xFin, yFin, zFin, out kDif, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 
                 if (kDif == 0)
                 {
@@ -283,17 +283,17 @@ namespace MyMining
                         {
                             kMiddle += 1;
                             namePhoto[kMiddle] = nameFin[i];
-                            e1Photo[kMiddle] = FinalX[i];
-                            e2Photo[kMiddle] = FinalY[i];
-                            e3Photo[kMiddle] = FinalZ[i];
+                            e1Photo[kMiddle] = xFin[i];
+                            e2Photo[kMiddle] = yFin[i];
+                            e3Photo[kMiddle] = zFin[i];
                         }
                     }
 
                     DifModels(kMiddle, namePhoto, e1Photo, e2Photo, e3Photo, out nCond);
 
-                    DifStrips(1, kFin, nameFin, FinalX, FinalY, FinalZ, out nCond);
+                    DifStrips(1, kFin, nameFin, xFin, yFin, zFin, out nCond);
 
-                    MiningGeometry.MiddleCoord(kFin, ref nameFin, ref FinalX, ref FinalY, ref FinalZ, out kp, ref blockName, ref xBlock, ref yBlock, ref zBlock, ref DifCounts);
+                    MiningGeometry.MiddleCoord(kFin, ref nameFin, ref xFin, ref yFin, ref zFin, out kp, ref blockName, ref xBlock, ref yBlock, ref zBlock, ref DifCounts);
 
                     if (kp == 0)
                     {
@@ -309,13 +309,13 @@ namespace MyMining
 
             if (kChange == 0)
             {
-                MiningGeometry.Polynom(1, kGeo, geoName, GeoX, GeoY, GeoZ, kFin, ref nameFin, ref FinalX, ref FinalY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo,
+                MiningGeometry.Polynom(1, kGeo, geoName, GeoX, GeoY, GeoZ, kFin, ref nameFin, ref xFin, ref yFin, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo,
                                ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
-                MiningGeometry.Polynom(3, kGeo, geoName, GeoX, GeoY, GeoZ, kFin, ref nameFin, ref FinalX, ref FinalY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo,
+                MiningGeometry.Polynom(3, kGeo, geoName, GeoX, GeoY, GeoZ, kFin, ref nameFin, ref xFin, ref yFin, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo,
                                ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
             }
 
-            MiningGeometry.DifCoord(kGeo, geoName, GeoX, GeoY, GeoZ, kFin, nameFin, FinalX, FinalY, FinalZ, out kDif, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+            MiningGeometry.DifCoord(kGeo, geoName, GeoX, GeoY, GeoZ, kFin, nameFin, xFin, yFin, zFin, out kDif, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 
             if (kDif == 0)
             {
@@ -367,20 +367,20 @@ namespace MyMining
             xmin = 9.9999999e6;
             ymin = 9.9999999e6;
             xmax = -9.9999999e6;
-            MaxY = -9.9999999e6;
+            ymax = -9.9999999e6;
             zmin = 9.9999999e6;
-            MaxZ = -9.9999999e6;
+            zmax = -9.9999999e6;
 
             for (i = 1; i <= kFin; i++)
             {
-                if (FinalX[i] < xmin) xmin = FinalX[i];
-                if (FinalX[i] > xmax) xmax = FinalX[i];
+                if (xFin[i] < xmin) xmin = xFin[i];
+                if (xFin[i] > xmax) xmax = xFin[i];
 
-                if (FinalY[i] < ymin) ymin = FinalY[i];
-                if (FinalY[i] > MaxY) MaxY = FinalY[i];
+                if (yFin[i] < ymin) ymin = yFin[i];
+                if (yFin[i] > ymax) ymax = yFin[i];
 
-                if (FinalZ[i] < zmin) zmin = FinalZ[i];
-                if (FinalZ[i] > MaxZ) MaxZ = FinalZ[i];
+                if (zFin[i] < zmin) zmin = zFin[i];
+                if (zFin[i] > zmax) zmax = zFin[i];
             }
 
             if (File.Exists(aeroBlock))
@@ -395,17 +395,17 @@ namespace MyMining
             binaryWriterAero.Write(xmin);
             binaryWriterAero.Write(ymin);
             binaryWriterAero.Write(xmax);
-            binaryWriterAero.Write(MaxY);
+            binaryWriterAero.Write(ymax);
             binaryWriterAero.Write(zmin);
-            binaryWriterAero.Write(MaxZ);
+            binaryWriterAero.Write(zmax);
             binaryWriterAero.Write(kFin);
 
             for (i = 1; i <= kFin; i++)
             {
                 binaryWriterAero.Write(nameFin[i]);
-                binaryWriterAero.Write(FinalX[i]);
-                binaryWriterAero.Write(FinalY[i]);
-                binaryWriterAero.Write(FinalZ[i]);
+                binaryWriterAero.Write(xFin[i]);
+                binaryWriterAero.Write(yFin[i]);
+                binaryWriterAero.Write(zFin[i]);
             }
 
             fileStreamAero.Close();

@@ -236,7 +236,7 @@ namespace MyMining
             Point[] pnt = new Point[2];
 
             SolidBrush brushB = new SolidBrush(Color.Black);
-            SolidBrush brushGray = new SolidBrush(Color.Blue);
+            SolidBrush brushBlue = new SolidBrush(Color.Blue);
             Font font6 = new Font("Bold", 6);
             Pen penG = new Pen(Color.Green, 1F);
 
@@ -245,8 +245,8 @@ namespace MyMining
                 MiningGeometry.XYtoWIN(xCrossBeg[i], yCrossBeg[i], scaleWin, xBeg, yBeg, xWin, yWin, out x1, out y1);
                 sOut = string.Format("{0}", nCross[i]);
 
-                paper.FillRectangle(brushGray, x1 - 1, y1 - 1, 3, 3);
-                paper.DrawString(sOut, font6, brushGray, x1, y1);
+                paper.FillRectangle(brushBlue, x1 - 1, y1 - 1, 3, 3);
+                paper.DrawString(sOut, font6, brushBlue, x1, y1);
 
                 pnt[0].X = x1;
                 pnt[0].Y = y1;
@@ -262,7 +262,7 @@ namespace MyMining
             }
             penG.Dispose();
             font6.Dispose();
-            brushGray.Dispose();
+            brushBlue.Dispose();
             brushB.Dispose();
         }
 #endregion CrossSect
@@ -287,17 +287,17 @@ namespace MyMining
 
             for (i = 1; i <= kTriang; i++)
             {
-                if (TriangleX[i] < xmin1)
-                    xmin1 = TriangleX[i];
+                if (xTre[i] < xmin1)
+                    xmin1 = xTre[i];
 
-                if (TriangleX[i] > xmax1)
-                    xmax1 = TriangleX[i];
+                if (xTre[i] > xmax1)
+                    xmax1 = xTre[i];
 
-                if (TriangleY[i] < ymin1)
-                    ymin1 = TriangleY[i];
+                if (yTre[i] < ymin1)
+                    ymin1 = yTre[i];
 
-                if (TriangleY[i] > ymax1)
-                    ymax1 = TriangleY[i];
+                if (yTre[i] > ymax1)
+                    ymax1 = yTre[i];
             }
 
 
@@ -318,10 +318,10 @@ namespace MyMining
 
             for (i = 1; i <= kTriang; i++)
             {
-                bw.Write(TreeCode[i]);
-                bw.Write(TriangleX[i]);
-                bw.Write(TriangleY[i]);
-                bw.Write(TriangleZ[i]);
+                bw.Write(nTre[i]);
+                bw.Write(xTre[i]);
+                bw.Write(yTre[i]);
+                bw.Write(zTre[i]);
             }
 
             bw.Close();
@@ -391,9 +391,9 @@ namespace MyMining
             xmin = 9999999.9;
             ymin = 9999999.9;
             xmax = -9999999.9;
-            MaxY = -9999999.9;
+            ymax = -9999999.9;
             zmin = 9999999.9;
-            MaxZ = -9999999.9;
+            zmax = -9999999.9;
 
 
             double x1, y1, z1, deltX, deltY, deltH, SPntLength;
@@ -422,10 +422,10 @@ namespace MyMining
                             zmin = zHeig[i];
                         if (xHeig[i] > xmax)
                             xmax = xHeig[i];
-                        if (yHeig[i] > MaxY)
-                            MaxY = yHeig[i];
-                        if (zHeig[i] > MaxZ)
-                            MaxZ = zHeig[i];
+                        if (yHeig[i] > ymax)
+                            ymax = yHeig[i];
+                        if (zHeig[i] > zmax)
+                            zmax = zHeig[i];
                     }
                 }
 
@@ -559,9 +559,9 @@ namespace MyMining
             Pen penB = new Pen(Color.Black);
             penB.Width = 1;
 
-            SolidBrush brushGray = new SolidBrush(Color.Sienna);
-            Pen penGray = new Pen(Color.Sienna);
-            penGray.Width = 1;
+            SolidBrush brushSienna = new SolidBrush(Color.Sienna);
+            Pen penSienna = new Pen(Color.Sienna);
+            penSienna.Width = 1;
 
             scaleMap = 0.01 * iScaleMap;
 
@@ -663,7 +663,7 @@ namespace MyMining
 
             if (kAdd == 0)
             {
-                brushB.Dispose(); penB.Dispose(); brushGray.Dispose(); penGray.Dispose();
+                brushB.Dispose(); penB.Dispose(); brushSienna.Dispose(); penSienna.Dispose();
                 return;
             }
 
@@ -794,7 +794,7 @@ namespace MyMining
 
                     if (iColorPrint > 0)
                     {
-                        e.Graphics.DrawLine(penGray, ix1, iy1, ix2, iy2);
+                        e.Graphics.DrawLine(penSienna, ix1, iy1, ix2, iy2);
                     }
                 }
 
@@ -819,13 +819,13 @@ namespace MyMining
 
                     if (iColorPrint > 0)
                     {
-                        MiningGeometry.ContTextPrevPrint(e, myString, ix1, iy1, j1, i9, brushGray, 1, 2);
+                        MiningGeometry.ContTextPrevPrint(e, myString, ix1, iy1, j1, i9, brushSienna, 1, 2);
                     }
                 }
             }
             r3.Close();
             fs3.Close();
-            brushB.Dispose(); penB.Dispose(); brushGray.Dispose(); penGray.Dispose();
+            brushB.Dispose(); penB.Dispose(); brushSienna.Dispose(); penSienna.Dispose();
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace MyMining
 		public string sTmp = "", minPath = "", tmpStr = "", tmpSymb = "",
 			 fAllProj = "", curProject = "", curDirect = "", comPath = "",
 			 fileProj = "", comDirect = "", fileAdd = "",
-			 SymbolPointFile = "", fsymbLine = "", fsymbPoly = "", fsymbProf = "", pathSymbol = "",
+			 fsymbPnt = "", fsymbLine = "", fsymbPoly = "", fsymbProf = "", pathSymbol = "",
 			 fitemLine = "", fitemPoly = "", fitemProf = "",
 			 fileProcess = "", filePixel = "",
 			 finitPnt = "", finitLine = "", finitHeight = "", finitInscr = "", finitBorder = "",
@@ -25,7 +25,7 @@ namespace MyMining
 
 		public string fProblem = "",
 			 fPointPixel = "", fPolyPixel = "", fLinePixel = "",	// Файлы процедуры векторизации
-			 fileGeo = "", GeoGeoFile = "", fGeoInscr = "", fileLine = "",	// Файлы первого раздела
+			 fileGeo = "", fgeoGeo = "", fGeoInscr = "", fileLine = "",	// Файлы первого раздела
 			 fGeoAll = "", filePoints = "", flineLine = "", fcalcPoint = "",
 			 fileInscr = "", ftahPoint = "", fileDifer = "", fileCheck = "",
 			 fDoubtful = "", fileSource = "", fileForm = "",
@@ -65,9 +65,9 @@ namespace MyMining
 			 yNode = new double[20000],
 			 zNode = new double[2000];
 		public string[] nameFin = new string[25000];
-		public double[] FinalX = new double[200000],
-			 FinalY = new double[200000],
-			 FinalZ = new double[25000];
+		public double[] xFin = new double[200000],
+			 yFin = new double[200000],
+			 zFin = new double[25000];
 		public string[] nameTah = new string[25000];
 		public double[] TahX = new double[25000],
 			 TahY = new double[25000],
@@ -106,7 +106,7 @@ namespace MyMining
 		public double[] distPnt = new double[2000],
 			 PointHorizontal = new double[2000],
 			 PointVertical = new double[2000],
-			 PointVisibilities = new double[2000];
+			 vizPnt = new double[2000];
 		public string[] statDel = new string[1000],
 			 n1Aver = new string[15000],
 			 n2Aver = new string[15000];
@@ -409,13 +409,13 @@ namespace MyMining
 		// Уравнительные вычисления
 		public string[] nameHeig = new string[50000];
 		public int[] nHeig = new int[50000],
-			 TreeCode = new int[300000];
+			 nTre = new int[300000];
 		public double[] xHeig = new double[50000],
 			 yHeig = new double[50000],
 			 zHeig = new double[50000],
-			 TriangleX = new double[300000],
-			 TriangleY = new double[300000],
-			 TriangleZ = new double[300000];
+			 xTre = new double[300000],
+			 yTre = new double[300000],
+			 zTre = new double[300000];
 		// Файл геодезических линий
 
 		public int[] LineStart = new int[20000],
@@ -424,7 +424,7 @@ namespace MyMining
 			 indexLine = new int[20000];
 		public string[] nameLin = new string[100000];
 		public double[] LineX = new double[100000], LineY = new double[100000],
-			 LinePointZ2 = new double[100000], rRadLine = new double[20000], xitLine = new double[20000],
+			 LineZ = new double[100000], rRadLine = new double[20000], xitLine = new double[20000],
 			 yitLine = new double[20000], azitLine = new double[20000];
 
 
@@ -445,16 +445,16 @@ namespace MyMining
 		public double[] SplitX = new double[1000],
 			 SplitY = new double[1000];
 
-		public double[] SelectedX = new double[300000],
-			 SelectedY = new double[300000];
+		public double[] xSel = new double[300000],
+			 ySel = new double[300000];
 
 		public double[] zSpot = new double[300000],
 			 zAdd = new double[300000],
 			 zCont = new double[300000];
 
-		public int[] AdditionalCode1 = new int[20000],
-			 AdditionalCode2 = new int[20000],
-			 AdditionalCode3 = new int[20000];
+		public int[] nDop1 = new int[20000],
+			 nDop2 = new int[20000],
+			 nDop3 = new int[20000];
 
 		// TIN минимальный
 		public int[] nCent = new int[300000];
@@ -499,9 +499,9 @@ namespace MyMining
 			 areaCross = new double[2000];		// Площадь закраски
 
 		public string[] namePik = new string[100000];	// имена точек
-		public double[] PickX = new double[100000],
-			 PickY = new double[100000],
-			 PickZ = new double[100000];
+		public double[] xPik = new double[100000],
+			 yPik = new double[100000],
+			 zPik = new double[100000];
 		public string[] nameDop = new string[300000],	  // Имена точек
 			 nameAdd = new string[300000];	  // Имена точек
 		public int[] LinePointCounts = new int[20000];
@@ -525,7 +525,7 @@ namespace MyMining
 		public double[] rWork = new double[300000],
 			 pWork = new double[300000];
 		public double[] azBord = new double[100000];	 // Азимуты точек контура
-		public int[] PickCode = new int[100000];			 // Селекция точек
+		public int[] nPik = new int[100000];			 // Селекция точек
 
 		public int[] nSour1 = new int[150000],  // Номера концевых точек отрезков
 			 nSour2 = new int[150000];  // Номера концевых точек отрезков

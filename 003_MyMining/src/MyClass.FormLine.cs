@@ -19,13 +19,13 @@ namespace MyMining
             iCond = 0;
             kAver = 0;
             GeoCount = 0;
-            if (!File.Exists(GeoGeoFile))
+            if (!File.Exists(fgeoGeo))
             {
                 iCond = -99;
                 return;
             }
 
-            FileStream fstrGeo = new FileStream(GeoGeoFile, System.IO.FileMode.Open, FileAccess.Read);
+            FileStream fstrGeo = new FileStream(fgeoGeo, System.IO.FileMode.Open, FileAccess.Read);
             BinaryReader brdGeo = new BinaryReader(fstrGeo);
             try
             {
@@ -73,7 +73,7 @@ namespace MyMining
                     distPnt[jj] = brdSource.ReadDouble();
                     PointHorizontal[jj] = brdSource.ReadDouble();
                     PointVertical[jj] = brdSource.ReadDouble();
-                    PointVisibilities[jj] = brdSource.ReadDouble();
+                    vizPnt[jj] = brdSource.ReadDouble();
                 }
                 km = kk / 2;
                 k = kk - 2 * km;
@@ -142,8 +142,8 @@ namespace MyMining
                             VerAngle2 = VerAngle - VerAngle2;
                             dist1 = distPnt[jj - 1] * Math.Cos(VerAngle1);
                             dist2 = distPnt[jj] * Math.Cos(VerAngle2);
-                            EndElevationDiff = dist1 * Math.Tan(VerAngle1) - PointVisibilities[jj - 1] + statHeig;
-                            HeightDiff2 = dist2 * Math.Tan(VerAngle2) - PointVisibilities[jj] + statHeig;
+                            EndElevationDiff = dist1 * Math.Tan(VerAngle1) - vizPnt[jj - 1] + statHeig;
+                            HeightDiff2 = dist2 * Math.Tan(VerAngle2) - vizPnt[jj] + statHeig;
 
                             km = km + 1;
                             namePnt1[km] = statName;

@@ -219,8 +219,8 @@ namespace MyMining
                        ymin = rdrPnt.ReadDouble();
                        zmin = rdrPnt.ReadDouble();
                        xmax = rdrPnt.ReadDouble();
-                       MaxY = rdrPnt.ReadDouble();
-                       MaxZ = rdrPnt.ReadDouble();
+                       ymax = rdrPnt.ReadDouble();
+                       zmax = rdrPnt.ReadDouble();
 
                        for (int i = 0; i <= kPntPlus; i++)
                        {
@@ -334,7 +334,7 @@ namespace MyMining
                            nameLin[k] = rdrLine.ReadString();
                            LineX[k] = rdrLine.ReadDouble();
                            LineY[k] = rdrLine.ReadDouble();
-                           LinePointZ2[k] = rdrLine.ReadDouble();
+                           LineZ[k] = rdrLine.ReadDouble();
                           }
 
                        }
@@ -471,7 +471,7 @@ namespace MyMining
                        writLine.Write(nameLin[k]);
                        writLine.Write(LineX[k]);
                        writLine.Write(LineY[k]);
-                       writLine.Write(LinePointZ2[k]);
+                       writLine.Write(LineZ[k]);
                       }
               }
           }
@@ -504,10 +504,10 @@ namespace MyMining
 
                        for (int i = 1; i <= kTriang; i++)
                        {
-                          TreeCode[i] = rdrTriang.ReadInt32();
-                          TriangleX[i] = rdrTriang.ReadDouble();
-                          TriangleY[i] = rdrTriang.ReadDouble();
-                          TriangleZ[i] = rdrTriang.ReadDouble();
+                          nTre[i] = rdrTriang.ReadInt32();
+                          xTre[i] = rdrTriang.ReadDouble();
+                          yTre[i] = rdrTriang.ReadDouble();
+                          zTre[i] = rdrTriang.ReadDouble();
                        }
 
                   }

@@ -370,7 +370,7 @@ namespace MyMining
                             w.Write(nameLin[i]);
                             w.Write(LineX[i]);
                             w.Write(LineY[i]);
-                            w.Write(LinePointZ2[i]);
+                            w.Write(LineZ[i]);
                         }
                     }
                 }  //kLine>0
@@ -626,7 +626,7 @@ namespace MyMining
                             nameLin[i] = r.ReadString();
                             LineX[i] = r.ReadDouble();
                             LineY[i] = r.ReadDouble();
-                            LinePointZ2[i] = r.ReadDouble();
+                            LineZ[i] = r.ReadDouble();
                         }
                     }
                 }
@@ -809,9 +809,9 @@ namespace MyMining
                 {
                     for (int i = 1; i <= kTriang; i++)
                     {
-                         w.Write(TriangleX[i]);
-                         w.Write(TriangleY[i]);
-                         w.Write(TriangleZ[i]);
+                         w.Write(xTre[i]);
+                         w.Write(yTre[i]);
+                         w.Write(zTre[i]);
                     }
                 }  //kTriang>3
 
@@ -857,9 +857,9 @@ namespace MyMining
                 {
                     for (int i = 1; i <= kTriang; i++)
                     {
-                        TriangleX[i] = r.ReadDouble();
-                        TriangleY[i] = r.ReadDouble();
-                        TriangleZ[i] = r.ReadDouble();
+                        xTre[i] = r.ReadDouble();
+                        yTre[i] = r.ReadDouble();
+                        zTre[i] = r.ReadDouble();
                     }
                 }
                 kCrossSect = r.ReadInt32();
@@ -941,7 +941,7 @@ namespace MyMining
  
                         if (nLayer > 0)   // Нарисуем символы
                         {
-                            SelSymbPnt(SymbolPointFile, nLayer, kSymbPnt, numRec, numbUser, out nn,
+                            SelSymbPnt(fsymbPnt, nLayer, kSymbPnt, numRec, numbUser, out nn,
                                        out xW, out yW, out place1, out k, ixSqu, iySqu, nColor, out TextNotes, out i1);
                             k1 = iX - xW / 2;  // Отсдвинуть на половину по горизонтали
                             k2 = iY - yW / 2;
@@ -965,7 +965,7 @@ namespace MyMining
  
                     if (nLayer > 0)   // Если код больше нуля, то нарисуем символы
                     {
-                        SelSymbPnt(SymbolPointFile, nLayer, kSymbPnt, numRec, numbUser, out nn,
+                        SelSymbPnt(fsymbPnt, nLayer, kSymbPnt, numRec, numbUser, out nn,
                                    out xW, out yW, out place1, out k, ixSqu, iySqu, nColor, out TextNotes, out i1);
                         k1 = iX - xW / 2;  // Отсдвинуть на половину по горизонтали
                         k2 = iY - yW / 2;

@@ -11,9 +11,9 @@ namespace MyMining
             double angle;
 
             GeoCount = 0;
-            if (File.Exists(GeoGeoFile))
+            if (File.Exists(fgeoGeo))
             {
-                FileStream fs = new FileStream(GeoGeoFile, FileMode.Open, FileAccess.Read);
+                FileStream fs = new FileStream(fgeoGeo, FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(fs);
                 GeoCount = br.ReadInt32();
                 for (i = 1; i <= GeoCount; i++)
@@ -693,9 +693,9 @@ namespace MyMining
                             if (EndPointNames[k0] != nameNode[j0]) continue;
                             k++;
                             nameFin[k] = nameNode[j0];
-                            FinalX[k] = xNode[j0];
-                            FinalY[k] = yNode[j0];
-                            FinalZ[k] = zNode[j0];
+                            xFin[k] = xNode[j0];
+                            yFin[k] = yNode[j0];
+                            zFin[k] = zNode[j0];
                             break;
                         }
                     }
@@ -739,9 +739,9 @@ namespace MyMining
                 {
                     AdditionalCount++;
                     nameDop[AdditionalCount] = nameFin[j];
-                    LinePointX[AdditionalCount] = FinalX[j];
-                    LinePointY[AdditionalCount] = FinalY[j];
-                    LinePointZ[AdditionalCount] = FinalZ[j];
+                    LinePointX[AdditionalCount] = xFin[j];
+                    LinePointY[AdditionalCount] = yFin[j];
+                    LinePointZ[AdditionalCount] = zFin[j];
                     distDop[AdditionalCount] = 0d;
                     AdditionalHorizontal[AdditionalCount] = 0d;
                     AdditionalReversal[AdditionalCount] = 0d;
@@ -844,9 +844,9 @@ namespace MyMining
                             if (EndPointNames[k0] != nameNode[j0]) continue;
                             k++;
                             nameFin[k] = nameNode[j0];
-                            FinalX[k] = xNode[j0];
-                            FinalY[k] = yNode[j0];
-                            FinalZ[k] = zNode[j0];
+                            xFin[k] = xNode[j0];
+                            yFin[k] = yNode[j0];
+                            zFin[k] = zNode[j0];
                             break;
                         }
                     }
@@ -896,9 +896,9 @@ namespace MyMining
                     AdditionalCount = kAdd;
                     AdditionalCount++;
                     nameDop[AdditionalCount] = nameFin[j];
-                    LinePointX[AdditionalCount] = FinalX[j];
-                    LinePointY[AdditionalCount] = FinalY[j];
-                    LinePointZ[AdditionalCount] = FinalZ[j];
+                    LinePointX[AdditionalCount] = xFin[j];
+                    LinePointY[AdditionalCount] = yFin[j];
+                    LinePointZ[AdditionalCount] = zFin[j];
                     distDop[AdditionalCount] = 0d;
                     AdditionalHorizontal[AdditionalCount] = 0d;
                     AdditionalReversal[AdditionalCount] = 0d;

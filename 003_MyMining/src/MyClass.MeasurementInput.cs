@@ -162,18 +162,18 @@ namespace MyMining
 								distPnt [i] = Convert.ToDouble (str [3]);
 								PointHorizontal [i] = Convert.ToDouble (str [4]);
 								PointVertical [i] = Convert.ToDouble (str [5]);
-								PointVisibilities [i] = 0;
+								vizPnt [i] = 0;
 
 								if (m == 5)
 								{
-									PointVisibilities [i] = statHeig;
+									vizPnt [i] = statHeig;
 								}
 								if (m == 6)
 								{
-									PointVisibilities [i] = Convert.ToDouble (str [6]);
-									if (PointVisibilities [i] == 0)
+									vizPnt [i] = Convert.ToDouble (str [6]);
+									if (vizPnt [i] == 0)
 									{
-										PointVisibilities [i] = statHeig;
+										vizPnt [i] = statHeig;
 									}
 								}
 							}
@@ -241,7 +241,7 @@ namespace MyMining
 								d1 = PointVertical [m];
 								GradToRad (d1, ref PointVertical [m]);
 								bwriter.Write (PointVertical [m]);
-								bwriter.Write (PointVisibilities [m]);
+								bwriter.Write (vizPnt [m]);
 							}
 						}
 						else
@@ -293,8 +293,8 @@ namespace MyMining
 					File.Delete (fpointFile);
 				if (File.Exists (fileCheck))
 					File.Delete (fileCheck);
-				if (File.Exists (GeoGeoFile))
-					File.Delete (GeoGeoFile);
+				if (File.Exists (fgeoGeo))
+					File.Delete (fgeoGeo);
 				if (File.Exists (fileInscr))
 					File.Delete (fileInscr);
 				if (File.Exists (ftahPoint))
@@ -304,7 +304,7 @@ namespace MyMining
 				if (File.Exists (fGeoAll))
 					File.Delete (fGeoAll);
 
-				FileStream fstrGeoWrt = new FileStream (GeoGeoFile, FileMode.CreateNew);
+				FileStream fstrGeoWrt = new FileStream (fgeoGeo, FileMode.CreateNew);
 				BinaryWriter bwriteGeo = new BinaryWriter (fstrGeoWrt);
 				bwriteGeo.Write (GeoCount);
 
@@ -361,7 +361,7 @@ namespace MyMining
 									distPnt [p] = bread.ReadDouble();
 									PointHorizontal [p] = bread.ReadDouble();
 									PointVertical [p] = bread.ReadDouble();
-									PointVisibilities [p] = bread.ReadDouble();
+									vizPnt [p] = bread.ReadDouble();
 									for (m = 1; m <= GeoCount; m++)
 									{
 										if (nameGeo [m] == namePnt [p])
@@ -442,7 +442,7 @@ namespace MyMining
 								distPnt [k] = breadR.ReadDouble();
 								PointHorizontal [k] = breadR.ReadDouble();
 								PointVertical [k] = breadR.ReadDouble();
-								PointVisibilities [k] = breadR.ReadDouble();
+								vizPnt [k] = breadR.ReadDouble();
 							}
 							k1 = 0;
 							for (m = 1; m <= j; m++)
@@ -467,7 +467,7 @@ namespace MyMining
 									bwriteA.Write (distPnt [m]);
 									bwriteA.Write (PointHorizontal [m]);
 									bwriteA.Write (PointVertical [m]);
-									bwriteA.Write (PointVisibilities [m]);
+									bwriteA.Write (vizPnt [m]);
 								}
 							}
 						}
@@ -499,7 +499,7 @@ namespace MyMining
 									distPnt [k] = breadA.ReadDouble();
 									PointHorizontal [k] = breadA.ReadDouble();
 									PointVertical [k] = breadA.ReadDouble();
-									PointVisibilities [k] = breadA.ReadDouble();
+									vizPnt [k] = breadA.ReadDouble();
 								}
 								bwriteS.Write (statName);
 								bwriteS.Write (statHeig);
@@ -511,7 +511,7 @@ namespace MyMining
 									bwriteS.Write (distPnt [k]);
 									bwriteS.Write (PointHorizontal [k]);
 									bwriteS.Write (PointVertical [k]);
-									bwriteS.Write (PointVisibilities [k]);
+									bwriteS.Write (vizPnt [k]);
 								}
 							}
 							bwriteS.Close();
@@ -547,7 +547,7 @@ namespace MyMining
 							distPnt [k] = breadr.ReadDouble();
 							PointHorizontal [k] = breadr.ReadDouble();
 							PointVertical [k] = breadr.ReadDouble();
-							PointVisibilities [k] = breadr.ReadDouble();
+							vizPnt [k] = breadr.ReadDouble();
 						}
 
 						bwriteC.Write (statName);

@@ -66,9 +66,9 @@ namespace MyMining
                     xmin = b.ReadDouble();
                     ymin = b.ReadDouble();
                     xmax = b.ReadDouble();
-                    MaxY = b.ReadDouble();
+                    ymax = b.ReadDouble();
                     zmin = b.ReadDouble();
-                    MaxZ = b.ReadDouble();
+                    zmax = b.ReadDouble();
                     nxBlock = b.ReadInt32();
                     for (i = 1; i <= nxBlock; i++)
                     {
@@ -205,7 +205,7 @@ namespace MyMining
             MiningGeometry.AbsOrient(nTarget, tarName, TargetX, TargetY, TargetZ, nFoto, fotoName,
                 xFoto, yFoto, zFoto, ref tmpName1, ref e1Photo, ref e2Photo,
                 ref tmpName2, ref xBase, ref yBase, ref zBase, out nFin,
-                ref nameFin, ref FinalX, ref FinalY, ref FinalZ);
+                ref nameFin, ref xFin, ref yFin, ref zFin);
 
             if (nFin == 0)
             {
@@ -213,15 +213,15 @@ namespace MyMining
             }
 
 // Transform the model to given geodetic points
-            MiningGeometry.Polynom(1, nTarget, tarName, TargetX, TargetY, TargetZ, nFin, ref nameFin, ref FinalX, ref FinalY, 
-                ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase,
+            MiningGeometry.Polynom(1, nTarget, tarName, TargetX, TargetY, TargetZ, nFin, ref nameFin, ref xFin, ref yFin, 
+                ref zFin, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase,
                 ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
-            MiningGeometry.Polynom(3, nTarget, tarName, TargetX, TargetY, TargetZ, nFin, ref nameFin, ref FinalX, ref FinalY, 
-                ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase,
+            MiningGeometry.Polynom(3, nTarget, tarName, TargetX, TargetY, TargetZ, nFin, ref nameFin, ref xFin, ref yFin, 
+                ref zFin, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase,
                 ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
 
 // Search of differences
-            MiningGeometry.DifCoord(nTarget, tarName, TargetX, TargetY, TargetZ, nFin, nameFin, FinalX, FinalY, FinalZ,
+            MiningGeometry.DifCoord(nTarget, tarName, TargetX, TargetY, TargetZ, nFin, nameFin, xFin, yFin, zFin,
                 out k, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 
             if (k == 0)
@@ -265,9 +265,9 @@ namespace MyMining
                 {
                     k += 1;
                     nameFin[k] = nameFin[i];
-                    FinalX[k] = FinalX[i];
-                    FinalY[k] = FinalY[i];
-                    FinalZ[k] = FinalZ[i];
+                    xFin[k] = xFin[i];
+                    yFin[k] = yFin[i];
+                    zFin[k] = zFin[i];
                 }
             }
             i = k;
@@ -279,29 +279,29 @@ namespace MyMining
             zMod2 = -9.9999999e6;
             for (k = 1; k <= i; k++)
             {
-                if (FinalX[k] < xMod1)
+                if (xFin[k] < xMod1)
                 {
-                    xMod1 = FinalX[k];
+                    xMod1 = xFin[k];
                 }
-                if (FinalX[k] > xMod2)
+                if (xFin[k] > xMod2)
                 {
-                    xMod2 = FinalX[k];
+                    xMod2 = xFin[k];
                 }
-                if (FinalY[k] < yMod1)
+                if (yFin[k] < yMod1)
                 {
-                    yMod1 = FinalY[k];
+                    yMod1 = yFin[k];
                 }
-                if (FinalY[k] > yMod2)
+                if (yFin[k] > yMod2)
                 {
-                    yMod2 = FinalY[k];
+                    yMod2 = yFin[k];
                 }
-                if (FinalZ[k] < zMod1)
+                if (zFin[k] < zMod1)
                 {
-                    zMod1 = FinalZ[k];
+                    zMod1 = zFin[k];
                 }
-                if (FinalZ[k] > zMod2)
+                if (zFin[k] > zMod2)
                 {
-                    zMod2 = FinalZ[k];
+                    zMod2 = zFin[k];
                 }
             }
             if (File.Exists(fileModel))
@@ -322,9 +322,9 @@ namespace MyMining
             for (k = 1; k <= i; k++)
             {
                 w1.Write(nameFin[k]);
-                w1.Write(FinalX[k]);
-                w1.Write(FinalY[k]);
-                w1.Write(FinalZ[k]);
+                w1.Write(xFin[k]);
+                w1.Write(yFin[k]);
+                w1.Write(zFin[k]);
             }
             f1.Close();
             w1.Close();
@@ -543,38 +543,38 @@ namespace MyMining
             MiningGeometry.DirectResection (foc1, X1, Y1, Z1,
                 kappa1, fi1, psi1, 
                 X2, Y2, Z2, kappa2, fi2, psi2, 
-                j, xLeft, yLeft, xRight, yRight, ref FinalX, ref FinalY, ref FinalZ);
+                j, xLeft, yLeft, xRight, yRight, ref xFin, ref yFin, ref zFin);
 // Inverse M-ts
             if (xMove != 0)
             {
                 for (i = 1; i <= j; i++)
                 {
-                    xAdd[i] = FinalX[i] - xMove;
+                    xAdd[i] = xFin[i] - xMove;
                 }
                 for (i = 1; i <= j; i++)
                 {
-                    FinalX[i] = xMove - xAdd[i];
+                    xFin[i] = xMove - xAdd[i];
                 }
             }
             if (yMove != 0)
             {
                 for (i = 1; i <= j; i++)
                 {
-                    yAdd[i] = FinalY[i] - yMove;
+                    yAdd[i] = yFin[i] - yMove;
                 }
                 for (i = 1; i <= j; i++)
                 {
-                    FinalY[i] = yMove - yAdd[i];
+                    yFin[i] = yMove - yAdd[i];
                 }
             }
             for (i = 1; i <= j; i++)
             {
                 if (iVariant == 2)
                 {
-                    z1 = FinalX[i];
-                    z2 = FinalY[i];
-                    FinalX[i] = z2;
-                    FinalY[i] = z1;
+                    z1 = xFin[i];
+                    z2 = yFin[i];
+                    xFin[i] = z2;
+                    yFin[i] = z1;
                 }
             }
 
@@ -617,7 +617,7 @@ namespace MyMining
             z3 = 0;
             if (n > 0)
             {
-                MiningGeometry.DifCoord(n, tarName, TargetX, TargetY, TargetZ, j, pntName, FinalX, FinalY, FinalZ,
+                MiningGeometry.DifCoord(n, tarName, TargetX, TargetY, TargetZ, j, pntName, xFin, yFin, zFin,
                     out k, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 
                 if (k == 0)
@@ -665,9 +665,9 @@ namespace MyMining
                         {
                             k += 1;
                             pntName[k] = pntName[i];
-                            FinalX[k] = FinalX[i];
-                            FinalY[k] = FinalY[i];
-                            FinalZ[k] = FinalZ[i];
+                            xFin[k] = xFin[i];
+                            yFin[k] = yFin[i];
+                            zFin[k] = zFin[i];
                         }
                     }
                     j = k;
@@ -679,29 +679,29 @@ namespace MyMining
                     zMod2 = -9.9999999e6;
                     for (i = 1; i <= j; i++)
                     {
-                        if (FinalX[i] < xMod1)
+                        if (xFin[i] < xMod1)
                         {
-                            xMod1 = FinalX[i];
+                            xMod1 = xFin[i];
                         }
-                        if (FinalX[i] > xMod2)
+                        if (xFin[i] > xMod2)
                         {
-                            xMod2 = FinalX[i];
+                            xMod2 = xFin[i];
                         }
-                        if (FinalY[i] < yMod1)
+                        if (yFin[i] < yMod1)
                         {
-                            yMod1 = FinalY[i];
+                            yMod1 = yFin[i];
                         }
-                        if (FinalY[i] > yMod2)
+                        if (yFin[i] > yMod2)
                         {
-                            yMod2 = FinalY[i];
+                            yMod2 = yFin[i];
                         }
-                        if (FinalZ[i] < zMod1)
+                        if (zFin[i] < zMod1)
                         {
-                            zMod1 = FinalZ[i];
+                            zMod1 = zFin[i];
                         }
-                        if (FinalZ[i] > zMod2)
+                        if (zFin[i] > zMod2)
                         {
-                            zMod2 = FinalZ[i];
+                            zMod2 = zFin[i];
                         }
                     }
                     if(File.Exists(fileModel))
@@ -722,9 +722,9 @@ namespace MyMining
                     for (i = 1; i <= j; i++)
                     {
                         w1.Write(pntName[i]);
-                        w1.Write(FinalX[i]);
-                        w1.Write(FinalY[i]);
-                        w1.Write(FinalZ[i]);
+                        w1.Write(xFin[i]);
+                        w1.Write(yFin[i]);
+                        w1.Write(zFin[i]);
                     }
                     w1.Close();
                     f1.Close();
@@ -767,32 +767,32 @@ namespace MyMining
                     for (i = 1; i <= n; i++)
                     {
                         nameFin[i] = b.ReadString();
-                        FinalX[i] = b.ReadDouble();
-                        FinalY[i] = b.ReadDouble();
-                        FinalZ[i] = b.ReadDouble();
-                        if (FinalX[i] < xMod1)
+                        xFin[i] = b.ReadDouble();
+                        yFin[i] = b.ReadDouble();
+                        zFin[i] = b.ReadDouble();
+                        if (xFin[i] < xMod1)
                         {
-                            xMod1 = FinalX[i];
+                            xMod1 = xFin[i];
                         }
-                        if (FinalX[i] > xMod2)
+                        if (xFin[i] > xMod2)
                         {
-                            xMod2 = FinalX[i];
+                            xMod2 = xFin[i];
                         }
-                        if (FinalY[i] < yMod1)
+                        if (yFin[i] < yMod1)
                         {
-                            yMod1 = FinalY[i];
+                            yMod1 = yFin[i];
                         }
-                        if (FinalY[i] > yMod2)
+                        if (yFin[i] > yMod2)
                         {
-                            yMod2 = FinalY[i];
+                            yMod2 = yFin[i];
                         }
-                        if (FinalZ[i] < zMod1)
+                        if (zFin[i] < zMod1)
                         {
-                            zMod1 = FinalZ[i];
+                            zMod1 = zFin[i];
                         }
-                        if (FinalZ[i] > zMod2)
+                        if (zFin[i] > zMod2)
                         {
-                            zMod2 = FinalZ[i];
+                            zMod2 = zFin[i];
                         }
                     }
                 }
@@ -965,9 +965,9 @@ namespace MyMining
                     for (i = 1; i <= n; i++)
                     {
                         w.Write(nameFin[i]);
-                        w.Write(FinalX[i]);
-                        w.Write(FinalY[i]);
-                        w.Write(FinalZ[i]);
+                        w.Write(xFin[i]);
+                        w.Write(yFin[i]);
+                        w.Write(zFin[i]);
                     }
                 }
                 catch (Exception)
@@ -1007,9 +1007,9 @@ namespace MyMining
                     for (i = 1; i <= n; i++)
                     {
                         w.Write(nameFin[i]);
-                        w.Write(FinalX[i]);
-                        w.Write(FinalY[i]);
-                        w.Write(FinalZ[i]);
+                        w.Write(xFin[i]);
+                        w.Write(yFin[i]);
+                        w.Write(zFin[i]);
                     }
                     w.Close();
                     f.Close();

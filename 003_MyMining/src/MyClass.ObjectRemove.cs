@@ -75,7 +75,7 @@ namespace MyMining
                         mOut = 0;
                         kSeg = 0;
                         MiningGeometry.LineInOut(kBordOper, xBordOper, yBordOper, m, xAdd, yAdd,
-                            out mOut, AdditionalCount2, AdditionalCode1, AdditionalCode2, xWork1, yWork1, out kSeg, AdditionalCode3, nWork1, nWork2,
+                            out mOut, AdditionalCount2, nDop1, nDop2, xWork1, yWork1, out kSeg, nDop3, nWork1, nWork2,
                             xWork2, yWork2, nWork, xWork, yWork, LinePointX, LinePointY);
                         if (kSeg <= 0)
                             continue;
@@ -91,7 +91,7 @@ namespace MyMining
                                 nameLin[i] = "v";
                                 LineX[i] = xWork2[kp];
                                 LineY[i] = yWork2[kp];
-                                LinePointZ2[i] = 0.0;
+                                LineZ[i] = 0.0;
                                 for (int mm = 1; mm <= m; mm++)
                                 {
                                     dx = xAdd[mm] - LineX[i];
@@ -100,7 +100,7 @@ namespace MyMining
                                     if (d < 0.003)
                                     {
                                         nameLin[i] = nameAdd[mm];
-                                        LinePointZ2[i] = zAdd[mm];
+                                        LineZ[i] = zAdd[mm];
                                     }
 
                                 }
@@ -168,7 +168,7 @@ namespace MyMining
                             nameLin[i] = s;
                             LineX[i] = x;
                             LineY[i] = y;
-                            LinePointZ2[i] = z;
+                            LineZ[i] = z;
                         }
                         LinePointCounts[kLine] = j;
                         kDone = kLine;
@@ -223,7 +223,7 @@ namespace MyMining
                     writer.Write(nameLin[nnn]);
                     writer.Write(LineX[nnn]);
                     writer.Write(LineY[nnn]);
-                    writer.Write(LinePointZ2[nnn]);
+                    writer.Write(LineZ[nnn]);
                 }
             }
             writer.Close();
@@ -407,14 +407,14 @@ namespace MyMining
                                 nameLin[j] = reader.ReadString();
                                 LineX[j] = reader.ReadDouble();
                                 LineY[j] = reader.ReadDouble();
-                                LinePointZ2[j] = reader.ReadDouble();
+                                LineZ[j] = reader.ReadDouble();
                             }
                             for (int j = n1; j <= n2; j++)
                             {
                                 writer1.Write(nameLin[j]);
                                 writer1.Write(LineX[j]);
                                 writer1.Write(LineY[j]);
-                                writer1.Write(LinePointZ2[j]);
+                                writer1.Write(LineZ[j]);
                             }
                         }
                     }
@@ -700,14 +700,14 @@ namespace MyMining
                                 nameLin[j] = reader1.ReadString();
                                 LineX[j] = reader1.ReadDouble();
                                 LineY[j] = reader1.ReadDouble();
-                                LinePointZ2[j] = reader1.ReadDouble();
+                                LineZ[j] = reader1.ReadDouble();
                             }
                             for (int j = n1; j <= n2; j++)
                             {
                                 writer.Write(nameLin[j]);
                                 writer.Write(LineX[j]);
                                 writer.Write(LineY[j]);
-                                writer.Write(LinePointZ2[j]);
+                                writer.Write(LineZ[j]);
                             }
                         }
                     }

@@ -302,7 +302,6 @@ if(File.Exists(curModel))
                                      }
                                      if(chk<=0 && int.TryParse(blockName[e], out d))
                                      {
-                                      d=Convert.ToInt32(blockName[e]);
                                       if(d<0)
                                       {
                                        d=Math.Abs(d);
@@ -675,16 +674,16 @@ for(m=1;m<=10;m++)
         }
       MiningGeometry.AbsOrient(k,nameBlock,e1Photo,e2Photo,e3Photo,e,fotoName,
                          xFoto,yFoto,zFoto,ref tmpName1,ref xPhoto,ref yPhoto,ref tmpName2,ref xBase,ref yBase,ref zBase,
-                         out j,ref nameFin,ref FinalX,ref FinalY,ref FinalZ);
+                         out j,ref nameFin,ref xFin,ref yFin,ref zFin);
       if(j==0)  { iCond=-1; return; }
       a=0;
       for(b=r;b<=w;b++)
         {
          a++;
          blockName[b]=nameFin[a];
-         xBlock[b]=FinalX[a];
-         yBlock[b]=FinalY[a];
-         zBlock[b]=FinalZ[a];
+         xBlock[b]=xFin[a];
+         yBlock[b]=yFin[a];
+         zBlock[b]=zFin[a];
         }
       k=0;
       e=0;

@@ -351,12 +351,12 @@ namespace MyMining
                     {
                         kCond = 0;
 
-                        MiningGeometry.AbsOrient(nSerch, tarName, TargetX, TargetY, TargetZ, kFRead, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName, ref xFoto, ref yFoto, ref zFoto, out nFotoAll, ref nameFin, ref FinalX, ref FinalY, ref FinalZ);
+                        MiningGeometry.AbsOrient(nSerch, tarName, TargetX, TargetY, TargetZ, kFRead, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName, ref xFoto, ref yFoto, ref zFoto, out nFotoAll, ref nameFin, ref xFin, ref yFin, ref zFin);
                         if (nFotoAll == 0)
                             return;
 
                         // difference coordinates control points
-                        MiningGeometry.DifCoord(nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, nameFin, FinalX, FinalY, FinalZ, out nDifTarget, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+                        MiningGeometry.DifCoord(nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, nameFin, xFin, yFin, zFin, out nDifTarget, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
                         if (nDifTarget == 0)
                             return;
 
@@ -423,9 +423,9 @@ namespace MyMining
                             {
                                 ic = ic + 1;
                                 pntName[i] = nameFin[ic];
-                                xAdd[i] = FinalX[ic];
-                                yAdd[i] = FinalY[ic];
-                                pBlock[i] = FinalZ[ic];
+                                xAdd[i] = xFin[ic];
+                                yAdd[i] = yFin[ic];
+                                pBlock[i] = zFin[ic];
                             }
 
                             break;
@@ -493,12 +493,12 @@ namespace MyMining
                 {
                     kp1 = 0;
 
-                    MiningGeometry.AbsOrient(nSerch, tarName, TargetX, TargetY, TargetZ, kFRead, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName, ref xFoto, ref yFoto, ref zFoto, out nFotoAll, ref nameFin, ref FinalX, ref FinalY, ref FinalZ);
+                    MiningGeometry.AbsOrient(nSerch, tarName, TargetX, TargetY, TargetZ, kFRead, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName, ref xFoto, ref yFoto, ref zFoto, out nFotoAll, ref nameFin, ref xFin, ref yFin, ref zFin);
                     if (nFotoAll == 0)
                         return;
 
                     // difference coordinates control points
-                    MiningGeometry.DifCoord(nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, nameFin, FinalX, FinalY, FinalZ, out nDifTarget, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+                    MiningGeometry.DifCoord(nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, nameFin, xFin, yFin, zFin, out nDifTarget, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
                     if (nDifTarget == 0)
                         return;
 
@@ -572,18 +572,18 @@ namespace MyMining
 
                             ic = ic + 1;
                             namePhoto[ic] = nameFin[i];
-                            e1Photo[ic] = FinalX[i];
-                            e2Photo[ic] = FinalY[i];
-                            e3Photo[ic] = FinalZ[i];
+                            e1Photo[ic] = xFin[i];
+                            e2Photo[ic] = yFin[i];
+                            e3Photo[ic] = zFin[i];
                         }
 
                         DifModels(ic, namePhoto, e1Photo, e2Photo, e3Photo, out nDifStrip);
                         if (kStrip > 1)
                         {
-                            DifStrips(2, nFotoAll, nameFin, FinalX, FinalY, FinalZ, out nDifStrip);
+                            DifStrips(2, nFotoAll, nameFin, xFin, yFin, zFin, out nDifStrip);
                         }
 
-                        MiningGeometry.MiddleCoord(nFotoAll, ref nameFin, ref FinalX, ref FinalY, ref FinalZ, out kFRead, ref blockName, ref xBlock, ref yBlock, ref zBlock, ref DifCounts);
+                        MiningGeometry.MiddleCoord(nFotoAll, ref nameFin, ref xFin, ref yFin, ref zFin, out kFRead, ref blockName, ref xBlock, ref yBlock, ref zBlock, ref DifCounts);
                         if (kFRead == 0)
                             return;
 
@@ -594,12 +594,12 @@ namespace MyMining
                 }
 
                 // connecting coordinates
-                MiningGeometry.Polynom(1, nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, ref nameFin, ref FinalX, ref FinalY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
+                MiningGeometry.Polynom(1, nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, ref nameFin, ref xFin, ref yFin, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
 
-                MiningGeometry.Polynom(3, nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, ref nameFin, ref FinalX, ref FinalY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
+                MiningGeometry.Polynom(3, nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, ref nameFin, ref xFin, ref yFin, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
 
                 // difference coordinates control points
-                MiningGeometry.DifCoord(nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, nameFin, FinalX, FinalY, FinalZ, out nDifTarget, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+                MiningGeometry.DifCoord(nSerch, tarName, TargetX, TargetY, TargetZ, nFotoAll, nameFin, xFin, yFin, zFin, out nDifTarget, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
                 if (nDifTarget == 0)
                     return;
 
@@ -776,23 +776,23 @@ namespace MyMining
                     xmin = 9999999.9;
                     ymin = 9999999.9;
                     xmax = -9999999.9;
-                    MaxY = -9999999.9;
+                    ymax = -9999999.9;
                     zmin = 9999999.9;
-                    MaxZ = -9999999.9;
+                    zmax = -9999999.9;
                     for (i = 1; i <= nFotoAll; i++)
                     {
-                        if (FinalX[i] < xmin)
-                            xmin = FinalX[i];
-                        if (FinalX[i] > xmax)
-                            xmax = FinalX[i];
-                        if (FinalY[i] < ymin)
-                            ymin = FinalY[i];
-                        if (FinalY[i] > MaxY)
-                            MaxY = FinalY[i];
-                        if (FinalZ[i] < zmin)
-                            zmin = FinalZ[i];
-                        if (FinalZ[i] > MaxZ)
-                            MaxZ = FinalZ[i];
+                        if (xFin[i] < xmin)
+                            xmin = xFin[i];
+                        if (xFin[i] > xmax)
+                            xmax = xFin[i];
+                        if (yFin[i] < ymin)
+                            ymin = yFin[i];
+                        if (yFin[i] > ymax)
+                            ymax = yFin[i];
+                        if (zFin[i] < zmin)
+                            zmin = zFin[i];
+                        if (zFin[i] > zmax)
+                            zmax = zFin[i];
                     }
 
                     if (File.Exists(aeroBlock) == true)
@@ -806,18 +806,18 @@ namespace MyMining
                     bwnameFin.Write(xmin);
                     bwnameFin.Write(ymin);
                     bwnameFin.Write(xmax);
-                    bwnameFin.Write(MaxY);
+                    bwnameFin.Write(ymax);
                     bwnameFin.Write(zmin);
-                    bwnameFin.Write(MaxZ);
+                    bwnameFin.Write(zmax);
 
                     // write all Strips
                     bwnameFin.Write(nFotoAll);
                     for (i = 1; i <= nFotoAll; i++)
                     {
                         bwnameFin.Write(nameFin[i]);
-                        bwnameFin.Write(FinalX[i]);
-                        bwnameFin.Write(FinalY[i]);
-                        bwnameFin.Write(FinalZ[i]);
+                        bwnameFin.Write(xFin[i]);
+                        bwnameFin.Write(yFin[i]);
+                        bwnameFin.Write(zFin[i]);
                     }
 
                     fsnameFin.Close(); 

@@ -13,7 +13,7 @@ namespace MyMining
 		public int kPntPlus;
 		public int kTriang;
 		public int kPntInput;
-		public double xmin, ymin, xmax, MaxY, zmin, MaxZ;
+		public double xmin, ymin, xmax, ymax, zmin, zmax;
 		public int kHeight;
 		public int kLine, kItemCoord, kBorder, kVertex, kSplit;
 		public int kCrossSect;
@@ -72,7 +72,7 @@ namespace MyMining
 						bnr.Close();
 						fst.Close();
 					}
-					SymbolPointFile = pathSymbol + "brsymb.pnt";
+					fsymbPnt = pathSymbol + "brsymb.pnt";
 					fsymbLine = pathSymbol + "brsymb.lin";
 					fsymbPoly = pathSymbol + "brsymb.pol";
 					fitemLine = pathSymbol + "britem.lin";
@@ -201,7 +201,7 @@ namespace MyMining
 			flineTopo = (minPath + "\\fline.top");
 			fileLine = (minPath + "\\dtm.lin");
 			fileGeo = (minPath + "\\fgeo.xyz");
-			GeoGeoFile = (minPath + "\\fgeoGeo.xyz");
+			fgeoGeo = (minPath + "\\fgeoGeo.xyz");
 			fGeoAll = (minPath + "\\fgeoall.pnt");
 			filePoints = (minPath + "\\fpoint.pnt");
 			flineLine = (minPath + "\\fline.pnt");
