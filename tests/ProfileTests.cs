@@ -124,8 +124,8 @@ public class ProfileTests : IDisposable
         int kw, iCnd;
         MyClass my = main.mySub;
         using (AnswerFile("Input Wells' File", wellFile))
-            my.WellFileInput(out kw, my.nameDop, my.DopX, my.DopY, my.ExtraZ, my.zAdd,
-                             my.DopFirstIndices, my.DopIndex2, my.ExtraIndex3, my.nWork, my.rWork, out iCnd);
+            my.WellFileInput(out kw, my.nameDop, my.DopX, my.DopY, my.DopZ, my.zAdd,
+                             my.nDop1, my.nDop2, my.nDop3, my.nWork, my.rWork, out iCnd);
         Assert.Equal("2 0", kw + " " + iCnd);
         main.ImportWells(kw);
 
@@ -175,11 +175,11 @@ public class ProfileTests : IDisposable
         my.fPolyLayer = dir + "/fpLayer.pol";
         my.fileLine = dir + "/dtm.lin";
         my.fWaterLevel = dir + "/fWater.lin";
-        my.GeoFile700 = dir + "/f700Geo.geo";
+        my.f700Geo = dir + "/f700Geo.geo";
         my.fProfLayer = dir + "/fprLayer.pol";
-        my.GeoFile750 = dir + "/f750Geo.geo"; my.PolyFile750 = dir + "/f750Poly.lin";
-        my.GeoFile900 = dir + "/f900Geo.geo"; my.f900Layer = dir + "/f900Layer.pol";
-        my.GeoCacheFile = dir + "/f800Geo.geo"; my.FullFile800 = dir + "/f800Full.lin";
+        my.f750Geo = dir + "/f750Geo.geo"; my.f750Poly = dir + "/f750Poly.lin";
+        my.f900Geo = dir + "/f900Geo.geo"; my.f900Layer = dir + "/f900Layer.pol";
+        my.f800Geo = dir + "/f800Geo.geo"; my.f800Full = dir + "/f800Full.lin";
         my.fArchLayer = dir + "/brarchlay.arh";
         return main;
     }
@@ -195,8 +195,8 @@ public class ProfileTests : IDisposable
         {
             my.namePnt[i] = "P" + i; my.PointX[i] = x[i]; my.PointY[i] = y[i]; my.PointZ[i] = z[i];
         }
-        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
-            ref my.zmin, ref my.MaxZ, 9, 9, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.ymax,
+            ref my.zmin, ref my.zmax, 9, 9, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
             ref kHeight, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
 
         main.TinBuild();
@@ -204,8 +204,8 @@ public class ProfileTests : IDisposable
         Assert.True(kTri >= 4 * 10 && kTri % 4 == 0);      // triangles of 4 vertices (the first repeated)
         for (int i = 1; i <= kTri; i++)
         {
-            int k = Array.FindIndex(x, v => Math.Abs(v - my.TreX[i]) < 0.01);
-            Assert.True(k >= 0 && Math.Abs(y[k] - my.TreY[i]) < 0.01 && z[k] == my.TreZ[i]);
+            int k = Array.FindIndex(x, v => Math.Abs(v - my.xTre[i]) < 0.01);
+            Assert.True(k >= 0 && Math.Abs(y[k] - my.yTre[i]) < 0.01 && z[k] == my.zTre[i]);
         }
 
         main.TinCorrect(0.5);
@@ -220,8 +220,8 @@ public class ProfileTests : IDisposable
                 my.PointZ[n] = 105 - 0.25 * Math.Abs(10 * i + 10 * j - 40);
             }
         kHeight = n;
-        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
-            ref my.zmin, ref my.MaxZ, n, n, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.ymax,
+            ref my.zmin, ref my.zmax, n, n, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
             ref kHeight, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
         main.TinBuild();
         Assert.Equal(3, main.TinCorrect(1.0));
@@ -232,21 +232,21 @@ public class ProfileTests : IDisposable
             {
                 int k = 0;
                 for (int v = t; v < t + 3; v++)
-                    if (my.TreX[v] + my.TreY[v] == 40 && (my.TreX[v] == 10 * i || my.TreX[v] == 10 * i + 10)) k++;
+                    if (my.xTre[v] + my.yTre[v] == 40 && (my.xTre[v] == 10 * i || my.xTre[v] == 10 * i + 10)) k++;
                 along |= k == 2;
             }
             Assert.True(along);
         }
-        double[] treX = (double[])my.TreX.Clone(), treZ = (double[])my.TreZ.Clone();
+        double[] treX = (double[])my.xTre.Clone(), treZ = (double[])my.zTre.Clone();
         kTri = my.kTriang;
-        my.kTriang = 0; Array.Clear(my.TreX, 0, my.TreX.Length); Array.Clear(my.TreZ, 0, my.TreZ.Length);
+        my.kTriang = 0; Array.Clear(my.xTre, 0, my.xTre.Length); Array.Clear(my.zTre, 0, my.zTre.Length);
         main.FormLoad();                                    // the project opened again reads its corrected TIN
         Assert.Equal(kTri, my.kTriang);
         for (int i = 1; i <= kTri; i++)
-            Assert.True(treX[i] == my.TreX[i] && treZ[i] == my.TreZ[i]);
+            Assert.True(treX[i] == my.xTre[i] && treZ[i] == my.zTre[i]);
     }
 
-    // Job 6: section data of an editing session round-trips through its files
+    // section data of an editing session round-trips through its files
     [Fact]
     public void SectionData_KeepLoadRoundTrips()
     {
@@ -311,7 +311,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(6.0, ya[3]);
     }
 
-    // Job 7: the project's well file
+    // the project's well file
     [Fact]
     public void WellFile_KeepSelectChangeDelete()
     {
@@ -359,7 +359,7 @@ public class ProfileTests : IDisposable
         Assert.Equal("C D", sw1 + " " + sw2);
     }
 
-    // Job 8: section geometry of BorderPointMerger
+    // section geometry of BorderPointMerger
     [Fact]
     public void SectionGeometry_AzimuthLabelsMirror()
     {
@@ -394,7 +394,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(8.0, ys[2]);
     }
 
-    // Job 9: COGO of BorderPointMerger
+    // COGO of BorderPointMerger
     [Fact]
     public void Cogo_PerpendicularAndLinearResection()
     {
@@ -434,7 +434,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(802.0, toler, 6);
     }
 
-    // Job 11: project data of the cadastre kind
+    // project data of the cadastre kind
     [Fact]
     public void ProjectData_PointsAndNodesRoundTrip()
     {
@@ -457,7 +457,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(2, my.kPntPlus);
         Assert.Equal("P2", my.namePnt[2]);
         Assert.Equal(30.0, my.PointX[1]);
-        Assert.Equal(new[] { 10, 5, 99.0, 30, 40, 101.5 }, new[] { my.xmin, my.ymin, my.zmin, my.xmax, my.MaxY, my.MaxZ });
+        Assert.Equal(new[] { 10, 5, 99.0, 30, 40, 101.5 }, new[] { my.xmin, my.ymin, my.zmin, my.xmax, my.ymax, my.zmax });
 
         my.kNodeTopo = 2;
         my.nameNode[1] = "N1"; my.xNode[1] = 1; my.yNode[1] = 2;
@@ -470,7 +470,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(4.0, my.yNode[2]);
     }
 
-    // Job 5: the section symbol library is made from the description, kept, loaded again and drawn by the window
+    // the section symbol library is made from the description, kept, loaded again and drawn by the window
     [Fact]
     public void ProfSymbols_DescriptionKeptAndLoaded()
     {
@@ -502,7 +502,7 @@ public class ProfileTests : IDisposable
         }
     }
 
-    // Job 10: a polygon symbol library copied and loaded
+    // a polygon symbol library copied and loaded
     [Fact]
     public void PolySymbols_CopiedAndLoaded()
     {
@@ -529,7 +529,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(File.ReadAllBytes(f1), File.ReadAllBytes(f2));
     }
 
-    // Job 2: a well network of wells all on its border: four wells at a field's corners and one below it give three
+    // a well network of wells all on its border: four wells at a field's corners and one below it give three
     // triangles, kept in fWellTre (the last well in y order kept its old number and a triangle was lost)
     [Fact]
     public void WellNetwork_FiveBorderWells_ThreeTriangles()
@@ -554,7 +554,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(38000.0, area, 6);                              // the three triangles cover the field
     }
 
-    // Job 2: the section at a point between two wells of the well network, and its layer column
+    // the section at a point between two wells of the well network, and its layer column
     [Fact]
     public void Section_AtPointNearWellEdge_GivesInterpolatedColumn()
     {
@@ -570,8 +570,8 @@ public class ProfileTests : IDisposable
                 my.PointZ[k] = 150 + 0.04 * (my.PointX[k] - 990);
             }
         int kh = k;
-        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
-            ref my.zmin, ref my.MaxZ, k, k, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.ymax,
+            ref my.zmin, ref my.zmax, k, k, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
             ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
         main.TinBuild();
 
@@ -610,7 +610,7 @@ public class ProfileTests : IDisposable
         my.KeepLoadWater(my.fWaterLevel, 2, 0, new double[5], new double[5], new double[5], ref kWat, new int[5], new int[5], xWat, yWat, new int[5]);
         Assert.Equal(new[] { 151.6 - 2.5, 150.4 - 2 }, new[] { Math.Round(yWat[1], 6), Math.Round(yWat[2], 6) });  // W2 to W1: z less the depth
 
-        // Job 4: the section printed on one A4 page; the window's well columns stay as they were
+        // the section printed on one A4 page; the window's well columns stay as they were
         int[] n1 = (int[])view.n1Layer.Clone();
         double[] h1 = (double[])view.h1Layer.Clone();
         using (System.Drawing.Bitmap page = PrintedPage(view))
@@ -633,10 +633,10 @@ public class ProfileTests : IDisposable
                                  f => File.GetLastWriteTime(f) >= start && new FileInfo(f).Length > 1000);
         Assert.NotNull(pdf);
 
-        // Job 3: the section archived (task 700), found again by number, and removed
+        // the section archived (task 700), found again by number, and removed
         view.ArchiveSection(700);
         int kArch;
-        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
         Assert.Equal(2, kArch);                                       // one section: its two end nodes
         Assert.Equal(new[] { view.sName1, view.sName2 }, new[] { my.nameNode[1], my.nameNode[2] });
@@ -644,7 +644,7 @@ public class ProfileTests : IDisposable
         int kSel, nProc;
         string sw1, sw2;
         double x1, y1, z1, w1, x2, y2, z2, w2;
-        my.SelArchProf(my.fArchLayer, 1, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+        my.SelArchProf(my.fArchLayer, 1, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                        out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
         Assert.Equal(kPoly, kSel);
         Assert.Equal(view.sName1, sw1);
@@ -652,19 +652,19 @@ public class ProfileTests : IDisposable
         foreach (int nSet in new[] { 750, 800, 900 })
         {
             view.ArchiveSection(nSet);
-            my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+            my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                              out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
             Assert.Equal(new[] { 2, nSet }, new[] { kArch, my.nExter[1] });
-            my.SelArchProf(my.fArchLayer, 1, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+            my.SelArchProf(my.fArchLayer, 1, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                            out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
             Assert.Equal(new[] { kPoly, nSet }, new[] { kSel, nProc });
             Assert.Equal(new[] { view.sName1, view.sName2 }, new[] { sw1, sw2 });
             Assert.Equal(view.s2Soil, w2);
         }
         my.indPol[1] = 1;
-        my.DelArchProf(my.fArchLayer, my.fileAdd, 1, my.indPol, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2,
+        my.DelArchProf(my.fArchLayer, my.fileAdd, 1, my.indPol, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2,
                        my.xWork2, my.yWork2);
-        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
         Assert.Equal(0, kArch);
 
@@ -693,7 +693,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 3.0, 4.5, 6.5 }, new[] { my.hLayerCol[1], my.hLayerCol[2], my.hLayerCol[3] });
     }
 
-    // Job 4: a section with a leg of the ground longer than a sheet holds at 1:200 (W2 to F1 on W4-W5, 93 m, over a
+    // a section with a leg of the ground longer than a sheet holds at 1:200 (W2 to F1 on W4-W5, 93 m, over a
     // points TIN of four corners and a middle point) prints whole, at 1:500: its one page reaches its far end
     [Fact]
     public void Section_LongerThanASheet_PrintsWhole()
@@ -706,8 +706,8 @@ public class ProfileTests : IDisposable
             my.namePnt[i] = "P" + i; my.PointX[i] = xs[i]; my.PointY[i] = ys[i]; my.PointZ[i] = zs[i];
         }
         int kh = 4;
-        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
-            ref my.zmin, ref my.MaxZ, 4, 4, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.ymax,
+            ref my.zmin, ref my.zmax, 4, 4, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
             ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
         main.TinBuild();
         double[,] w = { { 2, 1100, 1000, 151 }, { 4, 1150, 1080, 153 }, { 5, 1050, 1090, 152 } };
@@ -777,7 +777,7 @@ public class ProfileTests : IDisposable
         return shortest;
     }
 
-    // Job 2: a section at a point inside a triangle of the well network takes its far end's layers from the layer
+    // a section at a point inside a triangle of the well network takes its far end's layers from the layer
     // polygons that the section along that edge, from well to well, kept (fpLayer.pol)
     [Fact]
     public void Section_InsideTriangle_FarEndLayersFromTheEdgeSection()
@@ -792,8 +792,8 @@ public class ProfileTests : IDisposable
                 my.namePnt[k] = "P" + k; my.PointX[k] = gx; my.PointY[k] = gy; my.PointZ[k] = 100 + 0.05 * gx;
             }
         int kh = k;
-        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.MaxY,
-            ref my.zmin, ref my.MaxZ, k, k, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
+        BorderPointMerger.KeepPntHeig(my.filePnt, my.fileHeight, ref my.xmin, ref my.ymin, ref my.xmax, ref my.ymax,
+            ref my.zmin, ref my.zmax, k, k, my.namePnt, my.PointX, my.PointY, my.PointZ, my.nCode1, my.nCode2,
             ref kh, my.nameHeig, my.xHeig, my.yHeig, my.zHeig);
         main.TinBuild();
         // B-C: the short edge between a low triangle (B, C, V) and a tall one (B, C, T)
@@ -838,10 +838,10 @@ public class ProfileTests : IDisposable
                              new double[] { 0, 100, 100, 90, 100 }, new int[10], new int[10], new int[10], new double[10],
                              new double[10], new double[10], new double[10], new double[10], 700 + i);
         }
-        my.DelArchProf(fArch, add, 1, new[] { 0, 2 }, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2,
+        my.DelArchProf(fArch, add, 1, new[] { 0, 2 }, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2,
                        my.xWork2, my.yWork2);
         int kArch;
-        my.LoadArchLayer(fArch, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+        my.LoadArchLayer(fArch, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
         Assert.Equal(4, kArch);
         Assert.Equal(new[] { "A1", "B1", "A3", "B3" }, new[] { my.nameNode[1], my.nameNode[2], my.nameNode[3], my.nameNode[4] });
@@ -889,17 +889,17 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 100, 79.0 }, new[] { xSign[6], ySign[6] });
     }
 
-    // Job 3: the 700, 750 and 900 sets of a route (its wells and the layers between them) archived with their task codes
+    // the 700, 750 and 900 sets of a route (its wells and the layers between them) archived with their task codes
     [Fact]
     public void ArchiveSets_700_750_900()
     {
         MyClass my = new MyClass();
         my.fileAdd = dir + "/bradd.dat";
         my.fArchLayer = dir + "/brarchlay.arh";
-        my.GeoFile700 = dir + "/f700Geo.geo"; my.fProfLayer = dir + "/fprLayer.pol";
-        my.GeoFile750 = dir + "/f750Geo.geo"; my.PolyFile750 = dir + "/f750Poly.lin";
-        my.GeoFile900 = dir + "/f900Geo.geo"; my.f900Layer = dir + "/f900Layer.pol";
-        string[] geo = { my.GeoFile700, my.GeoFile750, my.GeoFile900 }, lay = { my.fProfLayer, my.PolyFile750, my.f900Layer };
+        my.f700Geo = dir + "/f700Geo.geo"; my.fProfLayer = dir + "/fprLayer.pol";
+        my.f750Geo = dir + "/f750Geo.geo"; my.f750Poly = dir + "/f750Poly.lin";
+        my.f900Geo = dir + "/f900Geo.geo"; my.f900Layer = dir + "/f900Layer.pol";
+        string[] geo = { my.f700Geo, my.f750Geo, my.f900Geo }, lay = { my.fProfLayer, my.f750Poly, my.f900Layer };
         for (int i = 0; i < 3; i++)
         {
             string a = "A" + i, b = "B" + i;
@@ -915,7 +915,7 @@ public class ProfileTests : IDisposable
         my.SeventhArchive();
         my.SixthArchive();
         int kArch;
-        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
         Assert.Equal(6, kArch);
         Assert.Equal(new[] { 700, 750, 900 }, new[] { my.nExter[1], my.nExter[3], my.nExter[5] });
@@ -926,37 +926,37 @@ public class ProfileTests : IDisposable
             int kSel, nProc;
             string sw1, sw2;
             double x1, y1, z1, w1, x2, y2, z2, w2;
-            my.SelArchProf(my.fArchLayer, i, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+            my.SelArchProf(my.fArchLayer, i, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                            out kSel, out sw1, out x1, out y1, out z1, out w1, out sw2, out x2, out y2, out z2, out w2, out nProc);
             Assert.Equal(new[] { 98, 99.0 }, new[] { w1, w2 });       // the wells' water levels go with every set
         }
 
         // archiving a section between the same wells again replaces it
         my.ForthArchive();
-        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
         Assert.Equal(6, kArch);
         Assert.Equal(700, my.nExter[5]);
     }
 
-    // Job 6/3: the "800" set of a well net: geology, full section and texts kept per net, then archived (task 800)
+    // the "800" set of a well net: geology, full section and texts kept per net, then archived (task 800)
     [Fact]
     public void Set800_KeptLoadedAndArchived()
     {
         MyClass my = new MyClass();
         my.fileAdd = dir + "/bradd.dat";
         my.fArchLayer = dir + "/brarchlay.arh";
-        my.GeoCacheFile = dir + "/f800Geo.geo";
-        my.FullFile800 = dir + "/f800Full.lin";
-        my.TextFilePath = dir + "/f800Text.tex";
+        my.f800Geo = dir + "/f800Geo.geo";
+        my.f800Full = dir + "/f800Full.lin";
+        my.f800Text = dir + "/f800Text.tex";
 
         foreach (string net in new[] { "N1", "N2" })
         {
             double x0 = net == "N1" ? 0 : 500;
-            my.Keep800Geo(my.GeoCacheFile, my.fileAdd, net, 2, new[] { "", net + "a", net + "b" }, new[] { 0, x0, x0 + 50 },
+            my.Keep800Geo(my.f800Geo, my.fileAdd, net, 2, new[] { "", net + "a", net + "b" }, new[] { 0, x0, x0 + 50 },
                           new[] { 0, 10.0, 20.0 }, new[] { 0, 100.0, 102.0 }, new[] { 0, 1.5, 2.0 }, new[] { 0, 1, 2 }, new[] { 0, 1, 2 },
                           new[] { 0, 1, 1 }, new[] { 0, 4.0, 5.0 }, new int[5], new double[5]);
-            my.Keep800Full(my.FullFile800, my.fileAdd, net, 2, new[] { "", "a", "b" }, new[] { 0, 0, 50.0 }, new[] { 0, 100, 102.0 },
+            my.Keep800Full(my.f800Full, my.fileAdd, net, 2, new[] { "", "a", "b" }, new[] { 0, 0, 50.0 }, new[] { 0, 100, 102.0 },
                            1, new[] { 0, 1 }, new[] { 0, 25.0 }, new[] { 0, 99.0 }, new[] { 0, 1 }, new[] { 0, 5 },
                            new double[] { 0, 0, 50, 50, 0, 0 }, new double[] { 0, 100, 102, 97, 96, 100 });
         }
@@ -964,30 +964,30 @@ public class ProfileTests : IDisposable
         string[] sf = new string[5];
         double[] xf = new double[5], yf = new double[5], zf = new double[5], df = new double[5], hf = new double[5];
         int[] k1 = new int[5], k2 = new int[5], nf = new int[5];
-        my.Load800Geo(my.GeoCacheFile, "N1", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
+        my.Load800Geo(my.f800Geo, "N1", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
         Assert.Equal(2, kFake);
         Assert.Equal("N1b", sf[2]);
         Assert.Equal(5.0, hf[2]);
 
         // texts: the latest of a net is the one removed
-        my.Keep800Text(my.TextFilePath, my.fileAdd, "N1", 10, 100, 1, "sand", 2.0);
-        my.Keep800Text(my.TextFilePath, my.fileAdd, "N2", 20, 100, 1, "clay", 2.0);
-        my.Keep800Text(my.TextFilePath, my.fileAdd, "N1", 30, 99, 2, "loam", 2.0);
+        my.Keep800Text(my.f800Text, my.fileAdd, "N1", 10, 100, 1, "sand", 2.0);
+        my.Keep800Text(my.f800Text, my.fileAdd, "N2", 20, 100, 1, "clay", 2.0);
+        my.Keep800Text(my.f800Text, my.fileAdd, "N1", 30, 99, 2, "loam", 2.0);
         int kText;
         double[] xt = new double[5], yt = new double[5];
         int[] it = new int[5];
         string[] st = new string[5];
-        my.Load800Text(my.TextFilePath, "N1", out kText, xt, yt, it, st, 1);
+        my.Load800Text(my.f800Text, "N1", out kText, xt, yt, it, st, 1);
         Assert.Equal(2, kText);
         Assert.Equal(60.0, xt[2]);                                    // x stretched by the factor
-        my.Text800Del(my.TextFilePath, my.fileAdd, "N1");
-        my.Load800Text(my.TextFilePath, "N1", out kText, xt, yt, it, st, 0);
+        my.Text800Del(my.f800Text, my.fileAdd, "N1");
+        my.Load800Text(my.f800Text, "N1", out kText, xt, yt, it, st, 0);
         Assert.Equal(1, kText);
         Assert.Equal("sand", st[1]);
 
         my.FifthArchive();
         int kArch;
-        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.DopFirstIndices, my.DopIndex2, my.xWork2, my.yWork2,
+        my.LoadArchLayer(my.fArchLayer, my.nWork1, my.xWork1, my.yWork1, my.nDop1, my.nDop2, my.xWork2, my.yWork2,
                          out kArch, my.nameNode, my.xNode, my.yNode, my.nExter);
         Assert.Equal(4, kArch);
         Assert.Equal(new[] { "N1a", "N1b", "N2a", "N2b" }, new[] { my.nameNode[1], my.nameNode[2], my.nameNode[3], my.nameNode[4] });
@@ -1032,7 +1032,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 3, 2, 3, 2 }, new[] { kNew, kn[1], kn[2], kn[3] });
         Assert.Equal(new double[] { 5, 0, 10, 0, 10, 5, 10, 10 }, new[] { xn[3], yn[3], xn[4], yn[4], xn[5], yn[5], xn[7], yn[7] });
     }
-    // Job 10: the point and line symbol libraries and the pattern editor's item files: copied, loaded, the last
+    // the point and line symbol libraries and the pattern editor's item files: copied, loaded, the last
     // symbol or item removed; a symbol's squares turned into grid pixels and drawn
     [Fact]
     public void SymbolLibraries_CopiedLoadedLastRemovedAndGridDrawn()
@@ -1122,7 +1122,7 @@ public class ProfileTests : IDisposable
         }
     }
 
-    // Job 2: a lake point 5 cm past a border vertex (x 50) is left out of the border, and the vertex after it (x 100) is kept
+    // a lake point 5 cm past a border vertex (x 50) is left out of the border, and the vertex after it (x 100) is kept
     [Fact]
     public void ProfilGeoUse_LakePointNearAVertex_KeepsTheBorderEnd()
     {
@@ -1137,7 +1137,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 0, 50, 100.0 }, new[] { xNew[1], xNew[2], xNew[3] });
     }
 
-    // Job 4: a line crossing the route downwards prints the station of its end nearer the route, as upwards
+    // a line crossing the route downwards prints the station of its end nearer the route, as upwards
     [Fact]
     public void PrintIntersect_DownwardCrossing_StationOfTheNearerEnd()
     {
@@ -1201,7 +1201,7 @@ public class ProfileTests : IDisposable
         Assert.Equal(new double[] { 5, 5, 15, 5, 15, 8, 8, 8 }, new[] { xl[0], yl[0], xl[1], yl[1], xl[2], yl[2], xl[3], yl[3] });
     }
 
-    // issue 30: layers asked for a pair of wells that has none stored are none, not the last stored pair's
+    // layers asked for a pair of wells that has none stored are none, not the last stored pair's
     [Fact]
     public void ProfLayer_AbsentPairLoadsNoLayers()
     {
@@ -1217,36 +1217,36 @@ public class ProfileTests : IDisposable
                              new int[5], new int[5], new int[5], new double[5], new double[5], new double[5], new double[10], new double[10]);
         }
         int kLayer;
-        my.LoadProfLayer(f, "A2", "A", out kLayer, my.nWork1, my.xWork1, my.yWork1, my.zAdd, my.DopFirstIndices, my.DopIndex2,
+        my.LoadProfLayer(f, "A2", "A", out kLayer, my.nWork1, my.xWork1, my.yWork1, my.zAdd, my.nDop1, my.nDop2,
                          my.xWork2, my.yWork2);
         Assert.Equal(1, kLayer);
-        my.LoadProfLayer(f, "X", "Y", out kLayer, my.nWork1, my.xWork1, my.yWork1, my.zAdd, my.DopFirstIndices, my.DopIndex2,
+        my.LoadProfLayer(f, "X", "Y", out kLayer, my.nWork1, my.xWork1, my.yWork1, my.zAdd, my.nDop1, my.nDop2,
                          my.xWork2, my.yWork2);
         Assert.Equal(0, kLayer);
     }
 
-    // issue 30: the 800 geology of a net saved twice loads as last saved; a net never saved loads empty
+    // the 800 geology of a net saved twice loads as last saved; a net never saved loads empty
     [Fact]
     public void Set800Geo_ResavedAndAbsentNet()
     {
         MyClass my = new MyClass();
         my.fileAdd = dir + "/bradd.dat";
-        my.GeoCacheFile = dir + "/f800Geo.geo";
+        my.f800Geo = dir + "/f800Geo.geo";
         foreach (int n in new[] { 2, 1 })
-            my.Keep800Geo(my.GeoCacheFile, my.fileAdd, "N1", n, new[] { "", "w" + n, "v" + n }, new[] { 0, 1.0, 2.0 },
+            my.Keep800Geo(my.f800Geo, my.fileAdd, "N1", n, new[] { "", "w" + n, "v" + n }, new[] { 0, 1.0, 2.0 },
                           new[] { 0, 10.0, 20.0 }, new[] { 0, 100.0, 102.0 }, new[] { 0, 1.5, 2.0 }, new[] { 0, 1, 2 }, new[] { 0, 1, 2 },
                           new[] { 0, 1, 1 }, new[] { 0, 4.0, 5.0 }, new int[5], new double[5]);
         int kFake;
         string[] sf = new string[5];
         double[] xf = new double[5], yf = new double[5], zf = new double[5], df = new double[5], hf = new double[5];
         int[] k1 = new int[5], k2 = new int[5], nf = new int[5];
-        my.Load800Geo(my.GeoCacheFile, "N1", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
+        my.Load800Geo(my.f800Geo, "N1", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
         Assert.Equal(new[] { "1", "w1" }, new[] { kFake.ToString(), sf[1] });
-        my.Load800Geo(my.GeoCacheFile, "N9", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
+        my.Load800Geo(my.f800Geo, "N9", out kFake, sf, xf, yf, zf, df, k1, k2, nf, hf);
         Assert.Equal(0, kFake);
     }
 
-    // Job 4: the printed layer column (3 layers, 14 m) spans its box: top border at its right edge, bottom at its left
+    // the printed layer column (3 layers, 14 m) spans its box: top border at its right edge, bottom at its left
     [Fact]
     public void PrintedColumn_LayerBordersSpanTheBox()
     {
@@ -1261,7 +1261,7 @@ public class ProfileTests : IDisposable
                 new System.Drawing.Rectangle(0, 0, 827, 1169), new System.Drawing.Printing.PageSettings());
             my.PrintColonka(ev, 100, 100, 200, 300, 0.254, 1000, 2000, 3, new[] { 0, 1, 2, 3 }, new[] { 0, 3.0, 4.5, 6.5 },
                             0, new int[5], new double[5], new double[5], n1Layer, h1Layer, 0, my.sProfSymb, my.nprSign1,
-                            my.nprSign2, my.nprItem, my.nColor, my.kOneProf, my.SquareX, my.SquareY, my.brColor, my.pnColor);
+                            my.nprSign2, my.nprItem, my.nColor, my.kOneProf, my.ixSqu, my.iySqu, my.brColor, my.pnColor);
         }
         int n1 = 200 - Convert.ToInt32(20 / 0.254);                  // the box's width
         Assert.Equal(new[] { 100 + n1, 100 }, new[] { n1Layer[1], n1Layer[4] });

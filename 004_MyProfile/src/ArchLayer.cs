@@ -154,7 +154,7 @@ namespace MyProfile
 
             dFile.Close(); reader.Close();
 
-            mySub.SelArchProf(mySub.fArchLayer, kDat, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.DopFirstIndices, mySub.DopIndex2,
+            mySub.SelArchProf(mySub.fArchLayer, kDat, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.nDop1, mySub.nDop2,
                               mySub.xWork2, mySub.yWork2, out kPoly, out sWell1, out xWell1, out yWell1, out zWell1, out wWell1,
                               out sWell2, out xWell2, out yWell2, out zWell2, out wWell2, out nProcess);
 
@@ -182,7 +182,7 @@ namespace MyProfile
             xmax = -9.9999999E6;
             ymax = -9.9999999E6;
 
-            for (int i = mySub.DopFirstIndices[1]; i <= mySub.DopIndex2[kPoly]; i++)
+            for (int i = mySub.nDop1[1]; i <= mySub.nDop2[kPoly]; i++)
                 {
                 if (mySub.xWork2[i] < xmin) xmin = mySub.xWork2[i];
                 if (mySub.yWork2[i] < ymin) ymin = mySub.yWork2[i];
@@ -212,7 +212,7 @@ namespace MyProfile
                 return;
                 }
 
-            mySub.DrawProfilGeo(e, 2, kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.DopFirstIndices, mySub.DopIndex2,
+            mySub.DrawProfilGeo(e, 2, kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.nDop1, mySub.nDop2,
                                 mySub.xWork2, mySub.yWork2, kProfSymb, mySub.sProfSymb, mySub.nprSign2, mySub.nprItem,
                                 mySub.nprBackCol, scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.brColor, mySub.pnColor,
                                 mySub.xAdd, mySub.yAdd);

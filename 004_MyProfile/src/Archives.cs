@@ -516,7 +516,7 @@ namespace MyProfile
                 {
                 groupBox3.Visible = true;
 				
-				mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1,mySub.yWork1,mySub.DopFirstIndices,mySub.DopIndex2,mySub.xWork2,mySub.yWork2,
+				mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1,mySub.yWork1,mySub.nDop1,mySub.nDop2,mySub.xWork2,mySub.yWork2,
                                     out kArchProf,mySub.nameNode,mySub.xNode,mySub.yNode,mySub.nExter);
 
                 for(int i=1; i<=kArchProf; i++)
@@ -591,7 +591,7 @@ namespace MyProfile
                 {
                 groupBox3.Visible = true;
 				
-                mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1, mySub.yWork1,mySub.DopFirstIndices,mySub.DopIndex2,mySub.xWork2, mySub.yWork2,
+                mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1, mySub.yWork1,mySub.nDop1,mySub.nDop2,mySub.xWork2, mySub.yWork2,
                                     out kArchProf,mySub.nameNode,mySub.xNode,mySub.yNode,mySub.nExter);
 
                 for(int i=1; i<=kArchProf; i++)
@@ -648,12 +648,12 @@ namespace MyProfile
                    
                 if(File.Exists(mySub.fNetProfile) == true)
                     {
-                    mySub.KeepLoadNet(2,mySub.fNetProfile,ref azLine,ref distLine,ref kGeoLine,mySub.DopFirstIndices,mySub.DopIndex2, 
+                    mySub.KeepLoadNet(2,mySub.fNetProfile,ref azLine,ref distLine,ref kGeoLine,mySub.nDop1,mySub.nDop2, 
                                       mySub.sWork1,mySub.sWork2,mySub.xSpot,mySub.ySpot);
                     for(int i=1; i<=kGeoLine; i++)
                         {
-						i1 = mySub.DopFirstIndices[i];
-						i2 = mySub.DopIndex2[i];
+						i1 = mySub.nDop1[i];
+						i2 = mySub.nDop2[i];
                         }
                     }
                 }
@@ -675,7 +675,7 @@ namespace MyProfile
                 {
                 groupBox3.Visible = true;
 				
-				mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1,mySub.yWork1,mySub.DopFirstIndices,mySub.DopIndex2,mySub.xWork2,mySub.yWork2,
+				mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1,mySub.yWork1,mySub.nDop1,mySub.nDop2,mySub.xWork2,mySub.yWork2,
 						    out kArchProf,mySub.nameNode,mySub.xNode,mySub.yNode,mySub.nExter);
 
                 for(int i=1; i<=kArchProf; i++)
@@ -787,7 +787,7 @@ namespace MyProfile
                 if(kWell > 0)
                     {
                     BorderPointMerger.WellHoleDraw(e, mySub.fitemProf, kWell, nWellCode,mySub.listWell,mySub.xHole,mySub.yHole, 
-                                 scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.SquareX, mySub.SquareY,mySub.nColor,mySub.brColor);
+                                 scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.ixSqu, mySub.iySqu,mySub.nColor,mySub.brColor);
                     }
                 }
 
@@ -801,7 +801,7 @@ namespace MyProfile
                 if(kWell > 0)
                     {
                     BorderPointMerger.WellHoleDraw(e,mySub.fitemProf,kWell,nWellCode,mySub.listWell,mySub.xHole,mySub.yHole, 
-                                 scaleToWin,xBegX,yBegY, xBegWin,yBegWin,mySub.SquareX,mySub.SquareY,mySub.nColor,mySub.brColor);
+                                 scaleToWin,xBegX,yBegY, xBegWin,yBegWin,mySub.ixSqu,mySub.iySqu,mySub.nColor,mySub.brColor);
                     }
 
                 if(kLineInput > 0)
@@ -838,7 +838,7 @@ namespace MyProfile
                 if(kWell > 0)
                     {
                     BorderPointMerger.WellHoleDraw(e,mySub.fitemProf,kWell,nWellCode,mySub.listWell,mySub.xHole,mySub.yHole, 
-                                 scaleToWin,xBegX,yBegY,xBegWin,yBegWin,mySub.SquareX,mySub.SquareY,mySub.nColor,mySub.brColor);
+                                 scaleToWin,xBegX,yBegY,xBegWin,yBegWin,mySub.ixSqu,mySub.iySqu,mySub.nColor,mySub.brColor);
                     }
 
                 if(kLineInput > 0)
@@ -860,8 +860,8 @@ namespace MyProfile
                     int fontHeight = 8;
                     for(int k=1; k<=kGeoLine; k++)
                         {
-                        int i1 = mySub.DopFirstIndices[k];
-                        int i2 = mySub.DopIndex2[k];
+                        int i1 = mySub.nDop1[k];
+                        int i2 = mySub.nDop2[k];
                         for(int i=i1; i<=i2; i++)
                             {
                             xCur = mySub.xSpot[i]; yCur = mySub.ySpot[i];
@@ -938,7 +938,7 @@ namespace MyProfile
                 for(int i=1; i<=kSel; i++)
                     {
                     BorderPointMerger.XYtoWIN(mySub.xAdd[i],mySub.yAdd[i],scaleToWin,xBegX,yBegY,xBegWin,yBegWin,out x1,out y1);
-                    BorderPointMerger.XYtoWIN(mySub.PickX[i],mySub.PickY[i],scaleToWin,xBegX,yBegY,xBegWin,yBegWin,out x2,out y2);
+                    BorderPointMerger.XYtoWIN(mySub.xPik[i],mySub.yPik[i],scaleToWin,xBegX,yBegY,xBegWin,yBegWin,out x2,out y2);
                     graph.DrawLine(new Pen(Color.Red,1), x1,y1,x2,y2);
                     }
                 }
@@ -1241,8 +1241,8 @@ namespace MyProfile
 						mySub.xAdd[kSel] = mySub.xNode[i-1];
 						mySub.yAdd[kSel] = mySub.yNode[i-1];
 						mySub.namePik[kSel] = mySub.nameNode[i];
-						mySub.PickX[kSel] = mySub.xNode[i];
-						mySub.PickY[kSel] = mySub.yNode[i];
+						mySub.xPik[kSel] = mySub.xNode[i];
+						mySub.yPik[kSel] = mySub.yNode[i];
 						}
 					}
 
@@ -1272,8 +1272,8 @@ namespace MyProfile
 								mySub.xAdd[kSel] = mySub.xNode[i-1];
 								mySub.yAdd[kSel] = mySub.yNode[i-1];
 								mySub.namePik[kSel] = mySub.nameNode[i];
-								mySub.PickX[kSel] = mySub.xNode[i];
-								mySub.PickY[kSel] = mySub.yNode[i];
+								mySub.xPik[kSel] = mySub.xNode[i];
+								mySub.yPik[kSel] = mySub.yNode[i];
 								break;
 								}
 							}
@@ -1295,8 +1295,8 @@ namespace MyProfile
 					mySub.yAdd[l] = mySub.yAdd[i];
 
 					mySub.namePik[l] = mySub.namePik[i];
-					mySub.PickX[l] = mySub.PickX[i];
-					mySub.PickY[l] = mySub.PickY[i];
+					mySub.xPik[l] = mySub.xPik[i];
+					mySub.yPik[l] = mySub.yPik[i];
 					}
 
 				kSel = l;
@@ -1309,8 +1309,8 @@ namespace MyProfile
 						ip++;
 						if(mySub.nameNode[i-1] == mySub.namePik[kSel])
 							{
-							dx = mySub.xNode[i-1] - mySub.PickX[kSel];
-							dy = mySub.yNode[i-1] - mySub.PickY[kSel];
+							dx = mySub.xNode[i-1] - mySub.xPik[kSel];
+							dy = mySub.yNode[i-1] - mySub.yPik[kSel];
 							ss = Math.Sqrt(dx * dx + dy * dy);
 
 							if(ss < 0.003)
@@ -1321,8 +1321,8 @@ namespace MyProfile
 								mySub.xAdd[kSel] = mySub.xNode[i-1];
 								mySub.yAdd[kSel] = mySub.yNode[i-1];
 								mySub.namePik[kSel] = mySub.nameNode[i];
-								mySub.PickX[kSel] = mySub.xNode[i];
-								mySub.PickY[kSel] = mySub.yNode[i];
+								mySub.xPik[kSel] = mySub.xNode[i];
+								mySub.yPik[kSel] = mySub.yNode[i];
 								break;
 								}
 							}
@@ -1345,8 +1345,8 @@ namespace MyProfile
 
 				for(int i=1; i<=kSel; i++)
 					{	
-					xSelect = 0.5 * (mySub.xAdd[i] + mySub.PickX[i]);
-					ySelect = 0.5 * (mySub.yAdd[i] + mySub.PickY[i]);
+					xSelect = 0.5 * (mySub.xAdd[i] + mySub.xPik[i]);
+					ySelect = 0.5 * (mySub.yAdd[i] + mySub.yPik[i]);
 
 					rr = 9.9999999E6;
 					kDat = 0; ip = 0;
@@ -1368,9 +1368,9 @@ namespace MyProfile
 					}
 
                 mySub.DelArchProf(mySub.fArchLayer,mySub.fileAdd,kSel,mySub.indPol,mySub.nWork1,mySub.xWork1,mySub.yWork1, 
-								  mySub.DopFirstIndices,mySub.DopIndex2,mySub.xWork2,mySub.yWork2);
+								  mySub.nDop1,mySub.nDop2,mySub.xWork2,mySub.yWork2);
 				
-                mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1,mySub.yWork1,mySub.DopFirstIndices,mySub.DopIndex2,
+                mySub.LoadArchLayer(mySub.fArchLayer,mySub.nWork1,mySub.xWork1,mySub.yWork1,mySub.nDop1,mySub.nDop2,
 									mySub.xWork2,mySub.yWork2,out kArchProf,mySub.nameNode,mySub.xNode,mySub.yNode,mySub.nExter);
 
                 kGeoLine = 0; l = 0;
@@ -1389,23 +1389,23 @@ namespace MyProfile
                         mySub.DopX[l]   = mySub.xNode[i];
                         mySub.DopY[l]   = mySub.yNode[i];
                         kGeoLine++;
-                        mySub.ExtraIndex3[kGeoLine] = 2;
+                        mySub.nDop3[kGeoLine] = 2;
                         }
                     }
 
                 if(kGeoLine > 0)
                     {
-                    mySub.DopFirstIndices[1] = 1;
-                    mySub.DopIndex2[1] = mySub.ExtraIndex3[1];
+                    mySub.nDop1[1] = 1;
+                    mySub.nDop2[1] = mySub.nDop3[1];
                     if(kGeoLine > 1)
                         {
                         for(int i=2; i<=kGeoLine; i++)
                             {
-                            mySub.DopFirstIndices[i] = mySub.DopIndex2[i-1] + 1;
-                            mySub.DopIndex2[i] = mySub.DopIndex2[i-1] + mySub.ExtraIndex3[i];
+                            mySub.nDop1[i] = mySub.nDop2[i-1] + 1;
+                            mySub.nDop2[i] = mySub.nDop2[i-1] + mySub.nDop3[i];
                             }
                         }
-                    mySub.KeepLoadNet(1,mySub.fNetProfile,ref azLine,ref distLine,ref kGeoLine,mySub.DopFirstIndices,mySub.DopIndex2,
+                    mySub.KeepLoadNet(1,mySub.fNetProfile,ref azLine,ref distLine,ref kGeoLine,mySub.nDop1,mySub.nDop2,
                                       mySub.sWork1,mySub.sWork2,mySub.DopX,mySub.DopY);
                     }
 

@@ -148,7 +148,7 @@ namespace MyProfile
                                 if (kk <= 0)
                                 {
                                     nn = nn + 1;
-                                    ktr[nn] = (int)jj;
+                                    ktr[nn] = jj;
                                     xTra[nn] = xnd[jk];
                                     yTra[nn] = ynd[jk];
                                     h = x[s] - xTra[nn];
@@ -181,7 +181,7 @@ namespace MyProfile
                                 if (kk <= 0)
                                 {
                                     nn = nn + 1;
-                                    ktr[nn] = (int)jj;
+                                    ktr[nn] = jj;
                                     xTra[nn] = xnd[jk];
                                     yTra[nn] = ynd[jk];
                                     h = x[s] - xTra[nn];
@@ -203,7 +203,7 @@ namespace MyProfile
                     if (hr >= tol)
                     {
                         nn = nn + 1;
-                        ktr[nn] = (int)w;
+                        ktr[nn] = w;
                         xTra[nn] = x[w];
                         yTra[nn] = y[w];
                         h = x[s] - xTra[nn];
@@ -242,15 +242,15 @@ namespace MyProfile
                                 {
                                     if (rTra[jj] > rTra[kT])
                                     {
-                                        kk = (int)ktr[jj];
+                                        kk = ktr[jj];
                                         x1 = xTra[jj];
                                         y1 = yTra[jj];
                                         dz1 = rTra[jj];
-                                        ktr[jj] = (int)ktr[kT];
+                                        ktr[jj] = ktr[kT];
                                         xTra[jj] = xTra[kT];
                                         yTra[jj] = yTra[kT];
                                         rTra[jj] = rTra[kT];
-                                        ktr[kT] = (int)kk;
+                                        ktr[kT] = kk;
                                         xTra[kT] = x1;
                                         yTra[kT] = y1;
                                         rTra[kT] = dz1;
@@ -268,17 +268,17 @@ namespace MyProfile
                             {
                                 for (kT = jj + 1; kT <= nn; kT++)
                                 {
-                                    if ((int)ktr[jj] > (int)ktr[kT])
+                                    if (ktr[jj] > ktr[kT])
                                     {
-                                        kk = (int)ktr[jj];
+                                        kk = ktr[jj];
                                         x1 = xTra[jj];
                                         y1 = yTra[jj];
                                         dz1 = rTra[jj];
-                                        ktr[jj] = (int)ktr[kT];
+                                        ktr[jj] = ktr[kT];
                                         xTra[jj] = xTra[kT];
                                         yTra[jj] = yTra[kT];
                                         rTra[jj] = rTra[kT];
-                                        ktr[kT] = (int)kk;
+                                        ktr[kT] = kk;
                                         xTra[kT] = x1;
                                         yTra[kT] = y1;
                                         rTra[kT] = dz1;
@@ -289,17 +289,17 @@ namespace MyProfile
                             {
                                 for (kT = jj + 1; kT <= nn; kT++)
                                 {
-                                    if ((int)ktr[jj] == (int)ktr[kT] && rTra[jj] > rTra[kT])
+                                    if (ktr[jj] == ktr[kT] && rTra[jj] > rTra[kT])
                                     {
-                                        kk = (int)ktr[jj];
+                                        kk = ktr[jj];
                                         x1 = xTra[jj];
                                         y1 = yTra[jj];
                                         dz1 = rTra[jj];
-                                        ktr[jj] = (int)ktr[kT];
+                                        ktr[jj] = ktr[kT];
                                         xTra[jj] = xTra[kT];
                                         yTra[jj] = yTra[kT];
                                         rTra[jj] = rTra[kT];
-                                        ktr[kT] = (int)kk;
+                                        ktr[kT] = kk;
                                         xTra[kT] = x1;
                                         yTra[kT] = y1;
                                         rTra[kT] = dz1;
@@ -317,7 +317,7 @@ namespace MyProfile
                         if (hr >= tol)
                         {
                             nn = nn + 1;
-                            ktr[nn] = (int)w;
+                            ktr[nn] = w;
                             xTra[nn] = x[w];
                             yTra[nn] = y[w];
                             h = x[s] - xTra[nn];
@@ -347,8 +347,8 @@ namespace MyProfile
                             }
                             if (kk > 1)
                             {
-                                kk = (int)ktr[jj - 1];
-                                kT = (int)ktr[jj];
+                                kk = ktr[jj - 1];
+                                kT = ktr[jj];
                                 r = 1;
                                 ss = ss + 1;
                                 xn[ss] = xTra[jj - 1];
@@ -407,13 +407,13 @@ namespace MyProfile
             }
             //--------------------------
             kn1[1] = 1;
-            kn2[1] = (int)kn[1];
+            kn2[1] = kn[1];
             if (kNew > 1)
             {
                 for (int jj = 2; jj <= kNew; jj++)
                 {
                     kn1[jj] = kn2[jj - 1] + 1;
-                    kn2[jj] = kn2[jj - 1] + (int)kn[jj];
+                    kn2[jj] = kn2[jj - 1] + kn[jj];
                 }
             }
             //--------------------------
@@ -476,8 +476,8 @@ namespace MyProfile
                     nn = nn + 1;
                     xDop[nn] = 0.5 * (xLin[jj - 1] + xLin[jj]);
                     yDop[nn] = 0.5 * (yLin[jj - 1] + yLin[jj]);
-                    kt1[nn] = (int)i;
-                    kt2[nn] = (int)jj;
+                    kt1[nn] = i;
+                    kt2[nn] = jj;
                 }
             }
             //--------------------
@@ -536,7 +536,7 @@ namespace MyProfile
                     }
                     kNew = kNew + 1;
                     rNew[kNew] = rRad[i];
-                    ktt[kNew] = (int)nn;
+                    ktt[kNew] = nn;
                 }
                 if (kk > 0)
                 {
@@ -591,7 +591,7 @@ namespace MyProfile
                                 }
                                 kNew = kNew + 1;
                                 rRad[kNew] = rRad[i];
-                                ktt[kNew] = (int)mm;
+                                ktt[kNew] = mm;
                                 nn = 1;
                                 xDop[nn] = xLin[jj];
                                 yDop[nn] = yLin[jj];
@@ -614,19 +614,19 @@ namespace MyProfile
                         }
                         kNew = kNew + 1;
                         rRad[kNew] = rRad[i];
-                        ktt[kNew] = (int)mm;
+                        ktt[kNew] = mm;
                     }
                 }
             }
             kLine = kNew;// количество новых линий с одной точкой совпадающей c последующей и предыдущей
             k1[1] = 1;
-            k2[1] = (int)ktt[1];
+            k2[1] = ktt[1];
             if (kLine > 1)
             {
                 for (int i = 2; i <= kLine; i++)
                 {
                     k1[i] = k2[i - 1] + 1;
-                    k2[i] = k2[i - 1] + (int)ktt[i];
+                    k2[i] = k2[i - 1] + ktt[i];
                 }
             }
             //-----------------------------------
@@ -755,7 +755,7 @@ namespace MyProfile
                                 // logic 'or'  должна быть но может быть и 'and'
                                 sk = sk + 1;
                                 kDan = kDan + 1;
-                                nLin[kDan] = (int)i;
+                                nLin[kDan] = i;
                             }
                         }
                     }
@@ -797,18 +797,18 @@ namespace MyProfile
                     }
                     kLine2 = kLine2 + 1;
                     rd2[kLine2] = rd1[i];
-                    ktt[kLine2] = (int)nn;
+                    ktt[kLine2] = nn;
                 }
             }
             // The output ranges are running sums of ktt, as in the other routines.
             kt1[1] = 1;
-            kt2[1] = (int)ktt[1];
+            kt2[1] = ktt[1];
             if (kLine2 > 1)
             {
                 for (int i = 2; i <= kLine2; i++)
                 {
                     kt1[i] = kt2[i - 1] + 1;
-                    kt2[i] = kt2[i - 1] + (int)ktt[i];
+                    kt2[i] = kt2[i - 1] + ktt[i];
                 }
             }
         }

@@ -431,7 +431,7 @@ namespace MyProfile
                 {
                     break;
                 }
-                i = (int)((k1 + k2) / 2);
+                i = (k1 + k2) / 2;
                 for (m = k1; m <= k2; m++)
                 {
                     DistPnt(xs[i], ys[i], xs[k1], ys[k1], xs[k2], ys[k2],

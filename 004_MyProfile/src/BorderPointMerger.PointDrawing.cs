@@ -72,7 +72,6 @@ namespace MyProfile
             if (kPnt <= 0) return;
 
             SolidBrush brBlack = new SolidBrush(Color.Black);
-            SolidBrush brWhite = new SolidBrush(Color.Black);
 
             Pen penBlack = new Pen(Color.Black);
             penBlack.Width = 1;
@@ -82,7 +81,7 @@ namespace MyProfile
             // before any loop runs.
             if (iParam == -2)
             {
-                brBlack.Dispose(); brWhite.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
+                brBlack.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
                 return;
             }
 
@@ -130,7 +129,7 @@ namespace MyProfile
                     }
                 }
 
-                brBlack.Dispose(); brWhite.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
+                brBlack.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
                 return;
             }
 
@@ -240,7 +239,7 @@ namespace MyProfile
                     }
                 }
             }
-            brBlack.Dispose(); brWhite.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
+            brBlack.Dispose(); penBlack.Dispose(); fontPnt.Dispose();
         }
 
         //======================================================
@@ -1402,8 +1401,7 @@ namespace MyProfile
 
                                 if (iBlack == 0)
                                 {
-                                    System.Drawing.SolidBrush brCarSkSp = brBlack;
-                                    e.Graphics.FillRectangle(brCarSkSp, jp, jm, 1, 1);
+                                    e.Graphics.FillRectangle(brBlack, jp, jm, 1, 1);
                                 }
                             }
                         }

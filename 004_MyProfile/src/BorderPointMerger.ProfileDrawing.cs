@@ -252,11 +252,11 @@ namespace MyProfile
       }
       
       // Draw line using an array of points.
-      Pen pGreen = new Pen(Color.LightBlue);
-      pGreen.Width=1;  
+      Pen pBlue = new Pen(Color.LightBlue);
+      pBlue.Width=1;  
       Array.Resize(ref points, kDraw);
-      if(kDraw > 1) Line.DrawLines(pGreen, points);
-      pGreen.Dispose();
+      if(kDraw > 1) Line.DrawLines(pBlue, points);
+      pBlue.Dispose();
 
      }  //  DrawSelLine
 

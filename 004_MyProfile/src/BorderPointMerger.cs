@@ -302,9 +302,8 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
          return;
 
       Pen myPen = new Pen(Color.Black);
-      Pen orYellowPen = new Pen(Color.Black, 2);
 
-      Pen orYellowPenW = new Pen(Color.White, 2);
+      Pen myPenW = new Pen(Color.White, 2);
 
       SolidBrush myBrush = new SolidBrush(Color.Black);
 
@@ -384,8 +383,7 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
          }
 
          myPen.Dispose();
-         orYellowPen.Dispose();
-         orYellowPenW.Dispose();
+         myPenW.Dispose();
          myBrush.Dispose();
          myBrushW.Dispose();
          return;
@@ -499,7 +497,7 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
                             iy2 + iFont / 2 + 2, iFont, 0, myBrush, 0);
 
                //Нанести границу
-               gr.DrawLine(orYellowPenW, ix1, iy3, ix1, iy4);
+               gr.DrawLine(myPenW, ix1, iy3, ix1, iy4);
                gr.DrawLine(myPen, ii2, iy3, ii2, iy4);
             }
 
@@ -515,7 +513,7 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
                px = 1.0 * iss;
                if (px < pik2)
                {
-                  gr.DrawLine(orYellowPenW, ix1, iy3, ix1, iy4);
+                  gr.DrawLine(myPenW, ix1, iy3, ix1, iy4);
                   gr.DrawLine(myPen, ii2, iy3, ii2, iy4);
                }
             }
@@ -533,8 +531,7 @@ namespace MyProfile { internal partial class BorderPointMerger : GeneralDll.Surv
       }
 
       myPen.Dispose();
-      orYellowPen.Dispose();
-      orYellowPenW.Dispose();
+      myPenW.Dispose();
       myBrush.Dispose();
       myBrushW.Dispose();
    }

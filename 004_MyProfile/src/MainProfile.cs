@@ -303,9 +303,9 @@ namespace MyProfile
                 for (int i = 1; i <= mySub.kTriang; i++)
                     {
                     mySub.nTre[i] = reader.ReadInt32();
-                    mySub.TreX[i] = reader.ReadDouble();
-                    mySub.TreY[i] = reader.ReadDouble();
-                    mySub.TreZ[i] = reader.ReadDouble();
+                    mySub.xTre[i] = reader.ReadDouble();
+                    mySub.yTre[i] = reader.ReadDouble();
+                    mySub.zTre[i] = reader.ReadDouble();
                     }
                 reader.Close();
                 }
@@ -453,8 +453,8 @@ namespace MyProfile
                 {
                 return;
                 }
-            mySub.WellFileInput(out kw, mySub.nameDop, mySub.DopX, mySub.DopY, mySub.ExtraZ, mySub.zAdd,
-                                mySub.DopFirstIndices, mySub.DopIndex2, mySub.ExtraIndex3, mySub.nWork, mySub.rWork, out iCnd);
+            mySub.WellFileInput(out kw, mySub.nameDop, mySub.DopX, mySub.DopY, mySub.DopZ, mySub.zAdd,
+                                mySub.nDop1, mySub.nDop2, mySub.nDop3, mySub.nWork, mySub.rWork, out iCnd);
             if (iCnd < 0 || kw == 0)
                 {
                 return;
@@ -469,13 +469,13 @@ namespace MyProfile
             for (int i = 1; i <= kw; i++)
                 {
                 int k = 0;
-                for (int j = mySub.DopFirstIndices[i]; j <= mySub.DopIndex2[i]; j++)
+                for (int j = mySub.nDop1[i]; j <= mySub.nDop2[i]; j++)
                     {
                     k++;
                     mySub.nLayer[k] = mySub.nWork[j];
                     mySub.hLayer[k] = mySub.rWork[j];
                     }
-                mySub.ArchiveFill(mySub.fArchive, mySub.fileAdd, mySub.nameDop[i], mySub.DopX[i], mySub.DopY[i], mySub.ExtraZ[i],
+                mySub.ArchiveFill(mySub.fArchive, mySub.fileAdd, mySub.nameDop[i], mySub.DopX[i], mySub.DopY[i], mySub.DopZ[i],
                                   mySub.zAdd[i], k, mySub.nLayer, mySub.hLayer, mySub.nWork1, mySub.xWork1, 0);
                 }
             }
@@ -488,7 +488,7 @@ namespace MyProfile
                 File.Delete(mySub.fileExter);
                 }
             FileStream eFile = new FileStream(mySub.fileExter, FileMode.CreateNew);
-            BinaryWriter write = new BinaryWriter((Stream)eFile);
+            BinaryWriter write = new BinaryWriter(eFile);
             write.Write(nTask);
             eFile.Close(); write.Close();
             }
@@ -541,7 +541,7 @@ namespace MyProfile
             panel7.Invalidate();
             }
 
-        // Job 1: points of the project (name x y z) -> filePnt, fileHeight
+        // points of the project (name x y z) -> filePnt, fileHeight
         private void ImportPoints_Click(object sender, System.EventArgs e)
             {
             int kPntPlus, kPntInput, kHeight, iCnd;
@@ -552,15 +552,15 @@ namespace MyProfile
                 }
             BorderPointMerger.PointsInput(out kPntPlus, out kPntInput, mySub.namePnt, mySub.PointX, mySub.PointY, mySub.PointZ,
                                           mySub.nCode1, mySub.nCode2, out kHeight, mySub.nameHeig, mySub.xHeig, mySub.yHeig,
-                                          mySub.zHeig, out mySub.xmin, out mySub.ymin, out mySub.xmax, out mySub.MaxY,
+                                          mySub.zHeig, out mySub.xmin, out mySub.ymin, out mySub.xmax, out mySub.ymax,
                                           out mySub.zmin, out zmax, out iCnd);
             if (iCnd < 0 || kPntPlus < 0)
                 {
                 return;
                 }
-            mySub.MaxZ = zmax;
+            mySub.zmax = zmax;
             BorderPointMerger.KeepPntHeig(mySub.filePnt, mySub.fileHeight, ref mySub.xmin, ref mySub.ymin, ref mySub.xmax,
-                                          ref mySub.MaxY, ref mySub.zmin, ref mySub.MaxZ, kPntPlus, kPntInput, mySub.namePnt,
+                                          ref mySub.ymax, ref mySub.zmin, ref mySub.zmax, kPntPlus, kPntInput, mySub.namePnt,
                                           mySub.PointX, mySub.PointY, mySub.PointZ, mySub.nCode1, mySub.nCode2, ref kHeight,
                                           mySub.nameHeig, mySub.xHeig, mySub.yHeig, mySub.zHeig);
             FormLoad();
@@ -568,7 +568,7 @@ namespace MyProfile
             panel7.Invalidate();
             }
 
-        // Job 1: TIN over the height points inside their border -> fileTrian
+        // TIN over the height points inside their border -> fileTrian
         private void Tin_Click(object sender, System.EventArgs e)
             {
             if (mySub.cadPath == "")
@@ -600,17 +600,17 @@ namespace MyProfile
             BorderPointMerger.TinCreate(mySub.fileAdd, mySub.kBorder, mySub.xBorder, mySub.yBorder, mySub.kHeight, mySub.nHeig,
                          mySub.xHeig, mySub.yHeig, mySub.zHeig, out kSqu, mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2,
                          new int[n], new int[n], new int[n], new int[n], new double[n], new double[n], new double[n],
-                         out mySub.kTriang, mySub.nTre, mySub.TreX, mySub.TreY, mySub.TreZ, mySub.nWork1, mySub.xAdd, mySub.yAdd, mySub.zAdd,
+                         out mySub.kTriang, mySub.nTre, mySub.xTre, mySub.yTre, mySub.zTre, mySub.nWork1, mySub.xAdd, mySub.yAdd, mySub.zAdd,
                          new int[n], new int[n], mySub.nSpot, mySub.xSpot, mySub.ySpot, mySub.zSpot, mySub.xOut, mySub.yOut,
                          mySub.nWork2, new int[n], new int[n], new double[n], new double[n], new double[n],
                          mySub.nCent, mySub.xCent, mySub.yCent, mySub.zCent, new double[n], new double[n],
                          mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.nParc, mySub.xParc, mySub.yParc, mySub.zParc,
                          mySub.pWork, mySub.rWork, new double[n], new double[n], n - 10, panel1);
-            mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.MaxY, mySub.kTriang, mySub.nTre,
-                             mySub.TreX, mySub.TreY, mySub.TreZ);
+            mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.ymax, mySub.kTriang, mySub.nTre,
+                             mySub.xTre, mySub.yTre, mySub.zTre);
             }
 
-        // Job 1: diagonals of the TIN turned where the surface of the neighbours fits better
+        // diagonals of the TIN turned where the surface of the neighbours fits better
         private void TinCorrect_Click(object sender, System.EventArgs e)
             {
             double sRel;
@@ -633,14 +633,14 @@ namespace MyProfile
             {
             int kChange;
             int n = mySub.kMaxTre;
-            BorderPointMerger.TinCorrect(1, sRel, ref mySub.kTriang, mySub.nTre, mySub.TreX, mySub.TreY, mySub.TreZ,
+            BorderPointMerger.TinCorrect(1, sRel, ref mySub.kTriang, mySub.nTre, mySub.xTre, mySub.yTre, mySub.zTre,
                                          new double[n], new double[n], new double[n], new double[n], out kChange);
-            mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.MaxY, mySub.kTriang, mySub.nTre,
-                             mySub.TreX, mySub.TreY, mySub.TreZ);
+            mySub.KeepTriang(mySub.fileTrian, mySub.xmin, mySub.ymin, mySub.xmax, mySub.ymax, mySub.kTriang, mySub.nTre,
+                             mySub.xTre, mySub.yTre, mySub.zTre);
             return kChange;
             }
 
-        // Job 5: the section symbol library
+        // the section symbol library
         private void ProfSymbols_Click(object sender, System.EventArgs e)
             {
             ProfSymbols profSymbols = new ProfSymbols();
@@ -648,7 +648,7 @@ namespace MyProfile
             mySub.ProfSymbolLoad(ref kProfSymb, mySub.fsymbProf, out hSymbProf);
             }
 
-        // Job 2: the network of the project's wells (a TIN of the wells) -> fWellTre
+        // the network of the project's wells (a TIN of the wells) -> fWellTre
         private void WellNet_Click(object sender, System.EventArgs e)
             {
             if (mySub.cadPath == "")
@@ -791,7 +791,7 @@ namespace MyProfile
                 }
             if (mySub.kTriang > 0)
                 {
-                BorderPointMerger.DrawTre(e, mySub.kTriang, mySub.TreX, mySub.TreY, 0, mySub.xCent, mySub.yCent,
+                BorderPointMerger.DrawTre(e, mySub.kTriang, mySub.xTre, mySub.yTre, 0, mySub.xCent, mySub.yCent,
                                           scaleToWin, xBegX, yBegY, xBegWin, yBegWin);
                 }
             if (kWellTre > 0)
@@ -806,7 +806,7 @@ namespace MyProfile
                 e.Graphics.DrawRectangle(mySub.pnColor[1], xw - 1, yw - 1, 2, 2);
                 }
             BorderPointMerger.WellHoleDraw(e, mySub.fitemProf, kWell, 0, mySub.listWell, mySub.xHole, mySub.yHole,
-                                           scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.SquareX, mySub.SquareY,
+                                           scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.ixSqu, mySub.iySqu,
                                            mySub.nColor, mySub.brColor);
             }
 

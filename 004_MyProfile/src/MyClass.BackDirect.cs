@@ -139,9 +139,9 @@ namespace MyProfile
                 xmin = binRd.ReadDouble();
                 ymin = binRd.ReadDouble();
                 xmax = binRd.ReadDouble();
-                MaxY = binRd.ReadDouble();
+                ymax = binRd.ReadDouble();
                 zmin = binRd.ReadDouble();
-                MaxZ = binRd.ReadDouble();
+                zmax = binRd.ReadDouble();
                 k = binRd.ReadInt32();
                 for (i = 1; i <= k; i++)
                 {
@@ -371,7 +371,7 @@ namespace MyProfile
                                 nameFin[nPoints] = namePhoto[i];
                                 FinalLineX[nPoints] = xBlock[j];
                                 FinalLineY[nPoints] = yBlock[j];
-                                FinalZ[nPoints] = zBlock[j];
+                                zFin[nPoints] = zBlock[j];
                                 xFoto[nPoints] = xPhoto[i];
                                 yFoto[nPoints] = yPhoto[i];
                                 break;
@@ -394,7 +394,7 @@ namespace MyProfile
                                 }
                                 if (GeoZ[j] != 0)
                                 {
-                                    FinalZ[i] = GeoZ[j];
+                                    zFin[i] = GeoZ[j];
                                 }
                                 break;
                             }
@@ -795,8 +795,8 @@ namespace MyProfile
                     Cursor.Current = Cursors.WaitCursor;
                     // The resection works on the swapped and mirrored point set, starting from the
                     // stored orientation, and returns the new orientation in the New outputs;
-                    // FinalLineX, FinalLineY and FinalZ are passed by ref.
-                    BorderPointMerger.InverseResection(foc, nPoints, ref FinalLineX, ref FinalLineY, ref FinalZ, xFoto, yFoto, ref e1, ref e2, ref e3,
+                    // FinalLineX, FinalLineY and zFin are passed by ref.
+                    BorderPointMerger.InverseResection(foc, nPoints, ref FinalLineX, ref FinalLineY, ref zFin, xFoto, yFoto, ref e1, ref e2, ref e3,
                      ref xs, ref ys, ref zs, out e1New, out e2New, out e3New, out xsNew, out ysNew, out zsNew, out resectionStatus);
                     // An all-zero new position ends the whole method, with iCond still 0 and the
                     // files from earlier improved passes left as written.
@@ -950,12 +950,12 @@ namespace MyProfile
                         ysRight = ym - ayldif;
                     }
                     Cursor.Current = Cursors.WaitCursor;
-                    // DirectResection fills FinalLineX, FinalLineY and FinalZ for the model's
+                    // DirectResection fills FinalLineX, FinalLineY and zFin for the model's
                     // points from both stations and orientations. The single foc passed comes from
                     // the right photo's entry when that photo is found.
                     BorderPointMerger.DirectResection(foc, xsLeft, ysLeft, zsLeft, e1, e2, e3,
                      xsRight, ysRight, zsRight, e1Right, e2Right, e3Right, nModelPoints, xlBlock, ylBlock, xrBlock, yrBlock,
-                     ref FinalLineX, ref FinalLineY, ref FinalZ);
+                     ref FinalLineX, ref FinalLineY, ref zFin);
                     // The intersected points are reflected back out of the mirrored frame with the
                     // same 2*xm - X rule.
                     if (xm != 0)
@@ -987,14 +987,14 @@ namespace MyProfile
                         fotoName[m] = blockName[i];
                         xBase[m] = FinalLineX[i];
                         yBase[m] = FinalLineY[i];
-                        zBase[m] = FinalZ[i];
+                        zBase[m] = zFin[i];
                     }
                 }
                 // Coordinates averaging
                 BorderPointMerger.MiddleCoord(m, ref fotoName, ref xBase, ref yBase, ref zBase, out p,
-                                   ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, ref DifIndices);
+                                   ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, ref DifIndices);
                 // MiddleCoord leaves p merged points in nameFin, FinalLineX, FinalLineY and
-                // FinalZ, as the copy below reads them; with none, the method ends with iCond 0.
+                // zFin, as the copy below reads them; with none, the method ends with iCond 0.
                 if (p == 0)
                     return;
                 // Merged coordinates overwrite the block points of the same name, and block points
@@ -1013,17 +1013,17 @@ namespace MyProfile
                                 xBlock[i] = FinalLineY[j];
                                 yBlock[i] = FinalLineX[j];
                             }
-                            zBlock[i] = FinalZ[j];
+                            zBlock[i] = zFin[j];
                             break;
                         }
                     }
                 }
                 // Differences between geodetic and photogrammetric coordinates's elements
                 BorderPointMerger.DifCoord(nGeo, geoName, GeoX, GeoY, GeoZ, nBlock, nameBlock, xBlock, yBlock, zBlock, out s, 
-                                ref tmpName1, ref FinalLineX, ref FinalLineY, ref FinalZ, ref sBase);
+                                ref tmpName1, ref FinalLineX, ref FinalLineY, ref zFin, ref sBase);
                 // DifCoord matches control against the block by name and leaves s matched points.
                 // As read below, their coordinate differences sit in FinalLineX, FinalLineY and
-                // FinalZ, which now hold residuals rather than coordinates.
+                // zFin, which now hold residuals rather than coordinates.
                 if (s == 0)
                     return;
                 axldif = 0;
@@ -1038,7 +1038,7 @@ namespace MyProfile
                     {
                         axldif = axldif + System.Math.Abs(FinalLineX[i]);
                         ayldif = ayldif + System.Math.Abs(FinalLineY[i]);
-                        azdif = azdif + System.Math.Abs(FinalZ[i]);
+                        azdif = azdif + System.Math.Abs(zFin[i]);
                     }
                 }
                 if (numXYZ == 1)
@@ -1145,7 +1145,7 @@ namespace MyProfile
                         nameFin[i] = bReader1.ReadString();
                         FinalLineX[i] = bReader1.ReadDouble();
                         FinalLineY[i] = bReader1.ReadDouble();
-                        FinalZ[i] = bReader1.ReadDouble();
+                        zFin[i] = bReader1.ReadDouble();
                     }
                 }
                 catch (Exception)
@@ -1160,19 +1160,19 @@ namespace MyProfile
             }
 
             // Transform photopoints' system by geodetic data
-            BorderPointMerger.Polynom(1, nGeo, geoName, GeoX, GeoY, GeoZ, p, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ,
+            BorderPointMerger.Polynom(1, nGeo, geoName, GeoX, GeoY, GeoZ, p, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin,
                             ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase,
                             ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
             // Polynom runs twice on the reloaded points, first with 1 and then with 3, each time
-            // with the control points. FinalLineX, FinalLineY, FinalZ, the photo parameter arrays,
+            // with the control points. FinalLineX, FinalLineY, zFin, the photo parameter arrays,
             // xBase, yBase, zBase, xAdd and yAdd are all passed by ref.
-            BorderPointMerger.Polynom(3, nGeo, geoName, GeoX, GeoY, GeoZ, p, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ,
+            BorderPointMerger.Polynom(3, nGeo, geoName, GeoX, GeoY, GeoZ, p, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin,
                             ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, 
                             ref  xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
             // The transformed points are compared with control again. r matched points come back
             // with names in tmpName and differences in xBase, yBase and zBase, and if none match
             // the method ends.
-            BorderPointMerger.DifCoord(nGeo, geoName, GeoX, GeoY, GeoZ, p, nameFin, FinalLineX, FinalLineY, FinalZ, out r, 
+            BorderPointMerger.DifCoord(nGeo, geoName, GeoX, GeoY, GeoZ, p, nameFin, FinalLineX, FinalLineY, zFin, out r, 
                             ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
             if (r == 0)
                 return;
@@ -1271,9 +1271,9 @@ namespace MyProfile
                 xmin = 9.9999999E+06;
                 ymin = 9.9999999E+06;
                 xmax = -9.9999999E+06;
-                MaxY = -9.9999999E+06;
+                ymax = -9.9999999E+06;
                 zmin = 9.9999999E+06;
-                MaxZ = -9.9999999E+06;
+                zmax = -9.9999999E+06;
                 // The extents for the block file header are recomputed from the final points,
                 // starting from sentinels so that any real coordinate replaces them.
                 for (i = 1; i <= p; i++)
@@ -1290,17 +1290,17 @@ namespace MyProfile
                     {
                         ymin = FinalLineY[i];
                     }
-                    if (FinalLineY[i] > MaxY)
+                    if (FinalLineY[i] > ymax)
                     {
-                        MaxY = FinalLineY[i];
+                        ymax = FinalLineY[i];
                     }
-                    if (FinalZ[i] < zmin)
+                    if (zFin[i] < zmin)
                     {
-                        zmin = FinalZ[i];
+                        zmin = zFin[i];
                     }
-                    if (FinalZ[i] > MaxZ)
+                    if (zFin[i] > zmax)
                     {
-                        MaxZ = FinalZ[i];
+                        zmax = zFin[i];
                     }
                 }
                 // The block file read at the start is replaced by the final points, so a later
@@ -1314,16 +1314,16 @@ namespace MyProfile
                 bWrite11.Write(xmin);
                 bWrite11.Write(ymin);
                 bWrite11.Write(xmax);
-                bWrite11.Write(MaxY);
+                bWrite11.Write(ymax);
                 bWrite11.Write(zmin);
-                bWrite11.Write(MaxZ);
+                bWrite11.Write(zmax);
                 bWrite11.Write(p);
                 for (i = 1; i <= p; i++)
                 {
                     bWrite11.Write(nameFin[i]);
                     bWrite11.Write(FinalLineX[i]);
                     bWrite11.Write(FinalLineY[i]);
-                    bWrite11.Write(FinalZ[i]);
+                    bWrite11.Write(zFin[i]);
                 }
                 bWrite11.Close();
             }

@@ -267,7 +267,7 @@ namespace MyProfile
                     // arrays. A zero count ends the method with iCond 0 and no output files.
                     BorderPointMerger.AbsOrient(kt, geoName, GeoX, GeoY, GeoZ, kFin, blockName, xBlock, yBlock, zBlock,
                         ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName,
-                        ref xFoto, ref yFoto, ref zFoto, out kFin1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ);
+                        ref xFoto, ref yFoto, ref zFoto, out kFin1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin);
 
                 
                     if (kFin1 == 0)
@@ -276,7 +276,7 @@ namespace MyProfile
                     }
                     // DifCoord returns ktr entries in tmpName, xBase, yBase, zBase and sBase. The
                     // sBase values are compared and averaged below to find the worst point.
-                    BorderPointMerger.DifCoord(kt, geoName, GeoX, GeoY, GeoZ, kFin1, nameFin, FinalLineX, FinalLineY, FinalZ, out ktr,
+                    BorderPointMerger.DifCoord(kt, geoName, GeoX, GeoY, GeoZ, kFin1, nameFin, FinalLineX, FinalLineY, zFin, out ktr,
                         ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 
                     if (ktr == 0)
@@ -362,7 +362,7 @@ namespace MyProfile
 		                        namePhoto[m] = nameFin[i];
 		                        e1Photo[m] = FinalLineX[i];
 		                        e2Photo[m] = FinalLineY[i];
-		                        e3Photo[m] = FinalZ[i];
+		                        e3Photo[m] = zFin[i];
 		                    }
 		                }
                         
@@ -370,11 +370,11 @@ namespace MyProfile
                         // few lines later. These calls matter for the difference files they write.
                         DifModels(m, namePhoto, e1Photo, e2Photo, e3Photo, out flag);
 		          
-                        DifStrips(1, kFin1, nameFin, FinalLineX, FinalLineY, FinalZ, out flag);
+                        DifStrips(1, kFin1, nameFin, FinalLineX, FinalLineY, zFin, out flag);
                         // MiddleCoord returns a new count in KK and rewrites both the Final arrays
                         // and the block arrays. Setting kFin and kFin1 to KK makes the next pass
                         // match and fit the merged points.
-                        BorderPointMerger.MiddleCoord(kFin1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, out KK, ref blockName, ref xBlock, ref yBlock, ref zBlock, ref DifIndices);
+                        BorderPointMerger.MiddleCoord(kFin1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, out KK, ref blockName, ref xBlock, ref yBlock, ref zBlock, ref DifIndices);
                         if (KK == 0) { return; }
                         kFin = KK;
                         kFin1 = KK;
@@ -388,17 +388,17 @@ namespace MyProfile
                 // was flagged at any time during the call.
                 if (kChange == 0 )
                 {
-                        BorderPointMerger.Polynom(1, kt, geoName, GeoX, GeoY, GeoZ, kFin1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo,
+                        BorderPointMerger.Polynom(1, kt, geoName, GeoX, GeoY, GeoZ, kFin1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo,
                             ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
 
-                        BorderPointMerger.Polynom(3, kt, geoName, GeoX, GeoY, GeoZ, kFin1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo,
+                        BorderPointMerger.Polynom(3, kt, geoName, GeoX, GeoY, GeoZ, kFin1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo,
                             ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
                   
                 }
 
             // DifCoord runs once more on the final coordinates, so the residuals written below
             // match the block that is written out.
-            BorderPointMerger.DifCoord(kt, geoName, GeoX, GeoY, GeoZ, kFin1, nameFin, FinalLineX, FinalLineY, FinalZ, out ktr,
+            BorderPointMerger.DifCoord(kt, geoName, GeoX, GeoY, GeoZ, kFin1, nameFin, FinalLineX, FinalLineY, zFin, out ktr,
                 ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 
                 if (ktr == 0)
@@ -459,9 +459,9 @@ namespace MyProfile
                 xmin = 9.9999999e+006;
                 ymin = 9.9999999e+006;
                 xmax = -9.9999999e+006;
-                MaxY = -9.9999999e+006;
+                ymax = -9.9999999e+006;
                 zmin = 9.9999999e+006;
-                MaxZ = -9.9999999e+006;
+                zmax = -9.9999999e+006;
 
                 for (i = 1; i <= kFin1; i++)
                 {
@@ -477,17 +477,17 @@ namespace MyProfile
                     {
                         ymin = FinalLineY[i];
                     }
-                    if (FinalLineY[i] > MaxY)
+                    if (FinalLineY[i] > ymax)
                     {
-                        MaxY = FinalLineY[i];
+                        ymax = FinalLineY[i];
                     }
-                    if (FinalZ[i] < zmin)
+                    if (zFin[i] < zmin)
                     {
-                        zmin = FinalZ[i];
+                        zmin = zFin[i];
                     }
-                    if (FinalZ[i] > MaxZ)
+                    if (zFin[i] > zmax)
                     {
-                        MaxZ = FinalZ[i];
+                        zmax = zFin[i];
                     }
                 }
 
@@ -500,16 +500,16 @@ namespace MyProfile
                 kdre.Write(xmin);
                 kdre.Write(ymin);
                 kdre.Write(xmax);
-                kdre.Write(MaxY);
+                kdre.Write(ymax);
                 kdre.Write(zmin);
-                kdre.Write(MaxZ);
+                kdre.Write(zmax);
                 kdre.Write(kFin1);
                 for (i = 1; i <= kFin1; i++)
                 {
                     kdre.Write(nameFin[i]);
                     kdre.Write(FinalLineX[i]);
                     kdre.Write(FinalLineY[i]);
-                    kdre.Write(FinalZ[i]);
+                    kdre.Write(zFin[i]);
                 }
                 ked.Close();
                 kdre.Close();

@@ -471,8 +471,8 @@ namespace MyProfile
  	          {DopX[m] = r.ReadDouble();
  	           DopY[m] = r.ReadDouble();
  	           k++;
- 	           LineZ[k] = DopX[m]; 
- 	           PickZ[k] = DopY[m];      
+ 	           xLine[k] = DopX[m]; 
+ 	           zPik[k] = DopY[m];      
  	          }
 	       }
 	      }

@@ -33,7 +33,7 @@ namespace MyProfile
         public string fileProj = "";
         public string comDirect = "";
         public string fileAdd = "";
-        public string SymbolPointFile = "";
+        public string fsymbPnt = "";
         public string fsymbLine = "";
         public string fsymbPoly = "";
         public string fileLine = "";
@@ -107,7 +107,7 @@ namespace MyProfile
         public string f700Full = "";
         public string f700Item = "";
         public string f700Text = "";
-        public string GeoFile700 = "";
+        public string f700Geo = "";
         public string f700Poly = "";
         public string f700Symb = "";
         public string f700Prof = "";
@@ -115,12 +115,12 @@ namespace MyProfile
         public string fTopLine = "";
         public string fPntProf = "";
 
-        public string FullFile800 = "";
+        public string f800Full = "";
         public string f800Poly = "";
         public string f800Tmp = "";
-        public string GeoCacheFile = "";
-        public string ItemCacheFile = "";
-        public string TextFilePath = "";
+        public string f800Geo = "";
+        public string f800Item = "";
+        public string f800Text = "";
         public string f800Layer = "";
         public string fProfSide = "";
 
@@ -136,7 +136,7 @@ namespace MyProfile
         public string fArchLayer = "";
 
         public string fRad900 = "";
-        public string GeoFile900 = "";
+        public string f900Geo = "";
         public string f900Side = "";
         public string fBord900 = "";
         public string f900Layer = "";
@@ -152,13 +152,13 @@ namespace MyProfile
         public string fdistMax = "";
         public string fColonka = "";
 
-        public string GeoFile750 = "";
+        public string f750Geo = "";
         public string f750Water = "";
         public string f750Top = "";
         public string f750Full = "";
         public string f750Side = "";
         public string f750Bord = "";
-        public string PolyFile750 = "";
+        public string f750Poly = "";
         public string f750Symb = "";
         public string f750Prof = "";
         public string f750Item = "";
@@ -354,8 +354,8 @@ namespace MyProfile
         public double[] xSqu = new double[9610];
         public double[] ySqu = new double[9610];
         public int[] numCol = new int[9610];
-        public int[] SquareX = new int[9610];
-        public int[] SquareY = new int[9610];
+        public int[] ixSqu = new int[9610];
+        public int[] iySqu = new int[9610];
         public int[] nColor = new int[9610];
         public int[] nDat = new int[9610];
         public double[] xCell = new double[9610];
@@ -471,7 +471,7 @@ namespace MyProfile
         public double[] DopX = new double[200000];
         public double[] DopY = new double[200000];
 
-        public double[] ExtraZ = new double[200000];
+        public double[] DopZ = new double[200000];
 
         //pErrorNodeGeoSave
         public string[] nameNode = new string[20000];
@@ -1055,11 +1055,11 @@ namespace MyProfile
         //pPolyInscr
         public string[] namePik = new string[50000];
 
-        public double[] PickX = new double[200000];
+        public double[] xPik = new double[200000];
 
-        public double[] PickY = new double[200000];
+        public double[] yPik = new double[200000];
 
-        public double[] PickZ = new double[200000];
+        public double[] zPik = new double[200000];
 
         public string[] nameWork = new string[200000];
 
@@ -1079,20 +1079,20 @@ namespace MyProfile
 
         //pTreugol
         //pNumDop
-        public int[] DopFirstIndices = new int[100000];
+        public int[] nDop1 = new int[100000];
 
-        public int[] DopIndex2 = new int[100000];
+        public int[] nDop2 = new int[100000];
 
-        public int[] ExtraIndex3 = new int[100000];
+        public int[] nDop3 = new int[100000];
 
         //pTriangulation
         public int[] nTre = new int[120000];
 
-        public double[] TreX = new double[120000];
+        public double[] xTre = new double[120000];
 
-        public double[] TreY = new double[120000];
+        public double[] yTre = new double[120000];
 
-        public double[] TreZ = new double[120000];
+        public double[] zTre = new double[120000];
 
         //pSourcepolygon
         public string[] nameSour = new string[11000];
@@ -1116,14 +1116,14 @@ namespace MyProfile
         public double[] xBordWell = new double[1000];
 
         public double[] yBordWell = new double[1000];
-        public int[] PickNumbers = new int[200000];
+        public int[] nPik = new int[200000];
 
         //pVertRing2
         public double[] zVert = new double[10000];
 
         //pInicializationBD pInicialization
-        public double[] SelectedX = new double[200000];
-        public double[] SelectedY = new double[200000];
+        public double[] xSel = new double[200000];
+        public double[] ySel = new double[200000];
 
         public double[] zSel = new double[200000];
 
@@ -1220,7 +1220,7 @@ namespace MyProfile
 
         public int[] LineSecondKey = new int[20000];
 
-        public double[] LineZ = new double[200000];
+        public double[] xLine = new double[200000];
 
         //pFinalInscription
         public int[] nCodeFin = new int[20000];

@@ -848,9 +848,9 @@ namespace MyProfile
 			xmin = 9.9999999E+6;
 			ymin = 9.9999999E+6;
 			xmax = -9.9999999E+6;
-			MaxY = -9.9999999E+6;
+			ymax = -9.9999999E+6;
 			zmin = 9.9999999E+6;
-			MaxZ = -9.9999999E+6;
+			zmax = -9.9999999E+6;
 
 			if (File.Exists(fileHeight))
 			{
@@ -883,13 +883,13 @@ namespace MyProfile
 						{
 							xmax = xHeig[ihei];
 						}
-						if (yHeig[ihei] > MaxY)
+						if (yHeig[ihei] > ymax)
 						{
-							MaxY = yHeig[ihei];
+							ymax = yHeig[ihei];
 						}
-						if (zHeig[ihei] > MaxZ)
+						if (zHeig[ihei] > zmax)
 						{
-							MaxZ = zHeig[ihei];
+							zmax = zHeig[ihei];
 						}
 					}
 
@@ -1106,9 +1106,9 @@ namespace MyProfile
 			xmin = 9.9999999E+6;
 			ymin = 9.9999999E+6;
 			xmax = -9.9999999E+6;
-			MaxY = -9.9999999E+6;
+			ymax = -9.9999999E+6;
 			zmin = 9.9999999E+6;
-			MaxZ = -9.9999999E+6;
+			zmax = -9.9999999E+6;
 			// вычислим границы и кол-во точек с ненулевой отметкой
 			int i;
 			for (i = 0; i <= kPntPlus; i++)
@@ -1140,23 +1140,23 @@ namespace MyProfile
 				{
 					xmax = PointX[i];
 				}
-				if (PointY[i] > MaxY)
+				if (PointY[i] > ymax)
 				{
-					MaxY = PointY[i];
+					ymax = PointY[i];
 				}
 
 				if (kr > 0)
 				{
-					if (PointZ[i] != 0 && PointZ[i] > MaxZ)
+					if (PointZ[i] != 0 && PointZ[i] > zmax)
 					{
-						MaxZ = PointZ[i];
+						zmax = PointZ[i];
 					}
 				}
 			}
 			if (kr == 0)
 			{
 				zmin = 0;
-				MaxZ = 0;
+				zmax = 0;
 			}
 
 
@@ -1173,8 +1173,8 @@ namespace MyProfile
 			bw.Write(ymin);
 			bw.Write(zmin);
 			bw.Write(xmax);
-			bw.Write(MaxY);
-			bw.Write(MaxZ);
+			bw.Write(ymax);
+			bw.Write(zmax);
 			for (i = 0; i <= kPntPlus; i++)
 			{
 				bw.Write(namePnt[i]);

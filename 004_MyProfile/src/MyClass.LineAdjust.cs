@@ -18,7 +18,7 @@ public partial class MyClass {
 
           public void LineAdjust ()
           {
-          // Every stage reads a whole file into the shared arrays nameDop, DopX, DopY, ExtraZ and
+          // Every stage reads a whole file into the shared arrays nameDop, DopX, DopY, DopZ and
           // the other Dop fields, one line at a time, and overwrites them with each new line. So a
           // record must be processed before the next one is read. A line record is an Int32 point
           // count followed, for each point, by a name and seven doubles: x, y, height, distance,
@@ -94,7 +94,7 @@ public partial class MyClass {
           nameDop [ii] = brd.ReadString ();
           DopX [ii] = brd.ReadDouble ();
           DopY [ii] = brd.ReadDouble ();
-          ExtraZ [ii] = brd.ReadDouble ();
+          DopZ [ii] = brd.ReadDouble ();
           distDop [ii] = brd.ReadDouble ();
           DopAngle [ii] = brd.ReadDouble ();
           DopHeightDifference [ii] = brd.ReadDouble ();
@@ -119,17 +119,17 @@ public partial class MyClass {
           nameAdd [kAdd] = nameDop [ja];
           xAdd [kAdd] = DopX [ja];
           yAdd [kAdd] = DopY [ja];
-          zAdd [kAdd] = ExtraZ [ja];
+          zAdd [kAdd] = DopZ [ja];
           dxx += DopX [ja];
           dyy += DopY [ja];
           // A height of exactly zero is treated as missing. The point's x and y still enter the
           // mean, but it adds nothing to nn or summa, so the height mean uses only the real
           // heights.
-          if (ExtraZ [ja] == 0) {
+          if (DopZ [ja] == 0) {
           break;
           }
           nn += 1;
-          summa += ExtraZ [ja];
+          summa += DopZ [ja];
           break;
           }
           }
@@ -200,7 +200,7 @@ public partial class MyClass {
           nameDop [ii] = br2.ReadString ();
           DopX [ii] = br2.ReadDouble ();
           DopY [ii] = br2.ReadDouble ();
-          ExtraZ [ii] = br2.ReadDouble ();
+          DopZ [ii] = br2.ReadDouble ();
           distDop [ii] = br2.ReadDouble ();
           DopAngle [ii] = br2.ReadDouble ();
           DopHeightDifference [ii] = br2.ReadDouble ();
@@ -215,7 +215,7 @@ public partial class MyClass {
           if (zNode [i] == 0) {
           break;
           }
-          ExtraZ [ii] = zNode [i];
+          DopZ [ii] = zNode [i];
           break;
           }
           }
@@ -226,14 +226,14 @@ public partial class MyClass {
           if (GeoZ [i] == 0) {
           break;
           }
-          ExtraZ [ii] = GeoZ [i];
+          DopZ [ii] = GeoZ [i];
           break;
           }
           }
           }
 
           // AdjustLine receives the substituted names, coordinates, distances, angles and azimuths
-          // by reference and may rewrite them before the line is written. ExtraZ and
+          // by reference and may rewrite them before the line is written. DopZ and
           // DopHeightDifference are not passed to it, so they are written as substituted above.
           AdjustLine (DopCount, ref nameDop, ref DopX, ref DopY, ref distDop, ref DopAngle, ref DopAzimuth);
 
@@ -242,7 +242,7 @@ public partial class MyClass {
           bwt.Write (nameDop [i]);
           bwt.Write (DopX [i]);
           bwt.Write (DopY [i]);
-          bwt.Write (ExtraZ [i]);
+          bwt.Write (DopZ [i]);
           bwt.Write (distDop [i]);
           bwt.Write (DopAngle [i]);
           bwt.Write (DopHeightDifference [i]);
@@ -289,7 +289,7 @@ public partial class MyClass {
           nameDop [i] = br4.ReadString ();
           DopX [i] = br4.ReadDouble ();
           DopY [i] = br4.ReadDouble ();
-          ExtraZ [i] = br4.ReadDouble ();
+          DopZ [i] = br4.ReadDouble ();
           distDop [i] = br4.ReadDouble ();
           DopAngle [i] = br4.ReadDouble ();
           DopHeightDifference [i] = br4.ReadDouble ();
@@ -303,14 +303,14 @@ public partial class MyClass {
           nameAdd [kAdd] = nameDop [DopCount - 1];
           xAdd [kAdd] = DopX [DopCount - 1];
           yAdd [kAdd] = DopY [DopCount - 1];
-          zAdd [kAdd] = ExtraZ [DopCount - 1];
+          zAdd [kAdd] = DopZ [DopCount - 1];
           dxx += DopX [DopCount - 1];
           dyy += DopY [DopCount - 1];
           // As in the first pass, only non-zero heights enter the height mean. Unlike the first
           // pass, the mean height is kept and stored in zNode.
-          if (ExtraZ [DopCount - 1] != 0) {
+          if (DopZ [DopCount - 1] != 0) {
           nn += 1;
-          summa += ExtraZ [DopCount - 1];
+          summa += DopZ [DopCount - 1];
           }
           }
           if (nameDop [DopCount] == nameNode [i5]) {
@@ -318,12 +318,12 @@ public partial class MyClass {
           nameAdd [kAdd] = nameDop [DopCount];
           xAdd [kAdd] = DopX [DopCount];
           yAdd [kAdd] = DopY [DopCount];
-          zAdd [kAdd] = ExtraZ [DopCount];
+          zAdd [kAdd] = DopZ [DopCount];
           dxx += DopX [DopCount];
           dyy += DopY [DopCount];
-          if (ExtraZ [DopCount] != 0) {
+          if (DopZ [DopCount] != 0) {
           nn += 1;
-          summa += ExtraZ [DopCount];
+          summa += DopZ [DopCount];
           }
           }
           }
@@ -379,7 +379,7 @@ public partial class MyClass {
           nameDop [i] = br8.ReadString ();
           DopX [i] = br8.ReadDouble ();
           DopY [i] = br8.ReadDouble ();
-          ExtraZ [i] = br8.ReadDouble ();
+          DopZ [i] = br8.ReadDouble ();
           distDop [i] = br8.ReadDouble ();
           DopAngle [i] = br8.ReadDouble ();
           DopHeightDifference [i] = br8.ReadDouble ();
@@ -391,7 +391,7 @@ public partial class MyClass {
           if (zNode [i1] == 0) {
           break;
           }
-          ExtraZ [i] = zNode [i1];
+          DopZ [i] = zNode [i1];
           break;
           }
           }
@@ -402,7 +402,7 @@ public partial class MyClass {
           if (GeoZ [i1] == 0) {
           break;
           }
-          ExtraZ [i] = GeoZ [i1];
+          DopZ [i] = GeoZ [i1];
           break;
           }
           }
@@ -413,7 +413,7 @@ public partial class MyClass {
           bwf.Write (nameDop [i]);
           bwf.Write (DopX [i]);
           bwf.Write (DopY [i]);
-          bwf.Write (ExtraZ [i]);
+          bwf.Write (DopZ [i]);
           bwf.Write (distDop [i]);
           bwf.Write (DopAngle [i]);
           bwf.Write (DopHeightDifference [i]);
@@ -459,7 +459,7 @@ public partial class MyClass {
           nameDop [i] = br5.ReadString ();
           DopX [i] = br5.ReadDouble ();
           DopY [i] = br5.ReadDouble ();
-          ExtraZ [i] = br5.ReadDouble ();
+          DopZ [i] = br5.ReadDouble ();
           distDop [i] = br5.ReadDouble ();
           DopAngle [i] = br5.ReadDouble ();
           DopHeightDifference [i] = br5.ReadDouble ();
@@ -538,7 +538,7 @@ public partial class MyClass {
           bwp.Write (nameDop [i]);
           bwp.Write (DopX [i]);
           bwp.Write (DopY [i]);
-          bwp.Write (ExtraZ [i]);
+          bwp.Write (DopZ [i]);
           }
           }
           }  //  Конец цикла for (int j = 1; j <= kLineTopo; j++)
@@ -575,7 +575,7 @@ public partial class MyClass {
           nameDop [i] = brp.ReadString ();
           DopX [i] = brp.ReadDouble ();
           DopY [i] = brp.ReadDouble ();
-          ExtraZ [i] = brp.ReadDouble ();
+          DopZ [i] = brp.ReadDouble ();
           }
 
           bwt0.Write (npnt);
@@ -584,7 +584,7 @@ public partial class MyClass {
           bwt0.Write (nameDop [i]);
           bwt0.Write (DopX [i]);
           bwt0.Write (DopY [i]);
-          bwt0.Write (ExtraZ [i]);
+          bwt0.Write (DopZ [i]);
           }
           }
 
@@ -707,7 +707,7 @@ public partial class MyClass {
           nameDop [i] = brt.ReadString ();
           DopX [i] = brt.ReadDouble ();
           DopY [i] = brt.ReadDouble ();
-          ExtraZ [i] = brt.ReadDouble ();
+          DopZ [i] = brt.ReadDouble ();
           distDop [i] = brt.ReadDouble ();
           DopAngle [i] = brt.ReadDouble ();
           DopHeightDifference [i] = brt.ReadDouble ();
@@ -720,7 +720,7 @@ public partial class MyClass {
           bwf.Write (nameDop [i]);
           bwf.Write (DopX [i]);
           bwf.Write (DopY [i]);
-          bwf.Write (ExtraZ [i]);
+          bwf.Write (DopZ [i]);
           bwf.Write (distDop [i]);
           bwf.Write (DopAngle [i]);
           bwf.Write (DopHeightDifference [i]);
@@ -849,7 +849,7 @@ public partial class MyClass {
           nameDop [i] = brd1.ReadString ();
           DopX [i] = brd1.ReadDouble ();
           DopY [i] = brd1.ReadDouble ();
-          ExtraZ [i] = brd1.ReadDouble ();
+          DopZ [i] = brd1.ReadDouble ();
           distDop [i] = brd1.ReadDouble ();
           DopAngle [i] = brd1.ReadDouble ();
           DopHeightDifference [i] = brd1.ReadDouble ();
@@ -872,7 +872,7 @@ public partial class MyClass {
           bwf1.Write (nameDop [i]);
           bwf1.Write (DopX [i]);
           bwf1.Write (DopY [i]);
-          bwf1.Write (ExtraZ [i]);
+          bwf1.Write (DopZ [i]);
           bwf1.Write (distDop [i]);
           bwf1.Write (DopAngle [i]);
           bwf1.Write (DopHeightDifference [i]);
@@ -912,7 +912,7 @@ public partial class MyClass {
           nameDop [j] = brn.ReadString ();
           DopX [j] = brn.ReadDouble ();
           DopY [j] = brn.ReadDouble ();
-          ExtraZ [j] = brn.ReadDouble ();
+          DopZ [j] = brn.ReadDouble ();
           distDop [j] = brn.ReadDouble ();
           DopAngle [j] = brn.ReadDouble ();
           DopHeightDifference [j] = brn.ReadDouble ();
@@ -951,11 +951,11 @@ public partial class MyClass {
           bwf0.Write (nameDop [j - 1]);
           bwf0.Write (DopX [j - 1]);
           bwf0.Write (DopY [j - 1]);
-          bwf0.Write (ExtraZ [j - 1]);
+          bwf0.Write (DopZ [j - 1]);
           bwf0.Write (nameDop [j]);
           bwf0.Write (DopX [j]);
           bwf0.Write (DopY [j]);
-          bwf0.Write (ExtraZ [j]);
+          bwf0.Write (DopZ [j]);
           }
           }
 

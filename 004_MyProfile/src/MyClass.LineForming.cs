@@ -78,7 +78,7 @@ namespace MyProfile
                     nameDop[j] = reader2.ReadString();
                     DopX[j] = reader2.ReadDouble();
                     DopY[j] = reader2.ReadDouble();
-                    ExtraZ[j] = reader2.ReadDouble();
+                    DopZ[j] = reader2.ReadDouble();
                     distDop[j] = reader2.ReadDouble();
                     LinePointHorizontal[j] = reader2.ReadDouble();
                     LinePointReverse[j] = reader2.ReadDouble();
@@ -90,7 +90,7 @@ namespace MyProfile
                     // difference from station k to station k+1.
                     k++;
                     nameStat[k] = nameDop[j];
-                    zStat[k] = ExtraZ[j];
+                    zStat[k] = DopZ[j];
                     hStat[k] = DopHeightDifference[j];
                 }
             }
@@ -445,7 +445,7 @@ namespace MyProfile
                     nameDop[k] = reader3.ReadString();
                     DopX[k] = reader3.ReadDouble();
                     DopY[k] = reader3.ReadDouble();
-                    ExtraZ[k] = reader3.ReadDouble();
+                    DopZ[k] = reader3.ReadDouble();
                     distDop[k] = reader3.ReadDouble();
                     LinePointHorizontal[k] = reader3.ReadDouble();
                     LinePointReverse[k] = reader3.ReadDouble();
@@ -470,7 +470,7 @@ namespace MyProfile
                         {
                             if (nameDop[k] == Line1Points[s])
                             {
-                                ExtraZ[k] = StartPointZ[s];
+                                DopZ[k] = StartPointZ[s];
                                 break;
                             }
                         }
@@ -478,7 +478,7 @@ namespace MyProfile
                     writer1.Write(nameDop[k]);
                     writer1.Write(DopX[k]);
                     writer1.Write(DopY[k]);
-                    writer1.Write(ExtraZ[k]);
+                    writer1.Write(DopZ[k]);
                     writer1.Write(distDop[k]);
                     writer1.Write(DopAngle[k]);
                     writer1.Write(DopHeightDifference[k]);
@@ -543,7 +543,7 @@ namespace MyProfile
                         nameDop[j] = reader4.ReadString();
                         DopX[j] = reader4.ReadDouble();
                         DopY[j] = reader4.ReadDouble();
-                        ExtraZ[j] = reader4.ReadDouble();
+                        DopZ[j] = reader4.ReadDouble();
                         distDop[j] = reader4.ReadDouble();
                         DopAngle[j] = reader4.ReadDouble();
                         DopHeightDifference[j] = reader4.ReadDouble();
@@ -556,7 +556,7 @@ namespace MyProfile
                         writer2.Write(nameDop[j]);
                         writer2.Write(DopX[j]);
                         writer2.Write(DopY[j]);
-                        writer2.Write(ExtraZ[j]);
+                        writer2.Write(DopZ[j]);
                         writer2.Write(distDop[j]);
                         writer2.Write(DopAngle[j]);
                         writer2.Write(DopHeightDifference[j]);
@@ -580,9 +580,9 @@ namespace MyProfile
                             xAdd[kAdd] = Math.Abs(DopX[DopCount - 1] - GeoX[k]);
                             yAdd[kAdd] = Math.Abs(DopY[DopCount - 1] - GeoY[k]);
                             zAdd[kAdd] = 0.0;
-                            if (ExtraZ[DopCount - 1] != 0.0 && GeoZ[k] != 0.0)
+                            if (DopZ[DopCount - 1] != 0.0 && GeoZ[k] != 0.0)
                             {
-                                zAdd[kAdd] = Math.Abs(ExtraZ[DopCount - 1] - GeoZ[k]);
+                                zAdd[kAdd] = Math.Abs(DopZ[DopCount - 1] - GeoZ[k]);
                             }
                         }
                     }
@@ -600,9 +600,9 @@ namespace MyProfile
                                 xAdd[kAdd] = Math.Abs(DopX[DopCount] - GeoX[k]);
                                 yAdd[kAdd] = Math.Abs(DopY[DopCount] - GeoY[k]);
                                 zAdd[kAdd] = 0.0;
-                                if (ExtraZ[DopCount] != 0.0 && GeoZ[k] != 0.0)
+                                if (DopZ[DopCount] != 0.0 && GeoZ[k] != 0.0)
                                 {
-                                    zAdd[kAdd] = Math.Abs(ExtraZ[DopCount] - GeoZ[k]);
+                                    zAdd[kAdd] = Math.Abs(DopZ[DopCount] - GeoZ[k]);
                                 }
                             }
                         }
@@ -650,7 +650,7 @@ namespace MyProfile
                         nameDop[j] = reader5.ReadString();
                         DopX[j] = reader5.ReadDouble();
                         DopY[j] = reader5.ReadDouble();
-                        ExtraZ[j] = reader5.ReadDouble();
+                        DopZ[j] = reader5.ReadDouble();
                         distDop[j] = reader5.ReadDouble();
                         DopAngle[j] = reader5.ReadDouble();
                         DopHeightDifference[j] = reader5.ReadDouble();
@@ -687,7 +687,7 @@ namespace MyProfile
                         writer4.Write(nameDop[j]);
                         writer4.Write(DopX[j]);
                         writer4.Write(DopY[j]);
-                        writer4.Write(ExtraZ[j]);
+                        writer4.Write(DopZ[j]);
                     }
                 }
 
@@ -721,7 +721,7 @@ namespace MyProfile
                         nameDop[j] = reader6.ReadString();
                         DopX[j] = reader6.ReadDouble();
                         DopY[j] = reader6.ReadDouble();
-                        ExtraZ[j] = reader6.ReadDouble();
+                        DopZ[j] = reader6.ReadDouble();
                     }
 
                     writer5.Write(m);
@@ -731,7 +731,7 @@ namespace MyProfile
                         writer5.Write(nameDop[j]);
                         writer5.Write(DopX[j]);
                         writer5.Write(DopY[j]);
-                        writer5.Write(ExtraZ[j]);
+                        writer5.Write(DopZ[j]);
                     }
                 }
 

@@ -523,7 +523,7 @@ namespace MyProfile
                     nameDop[DopCount] = namePnt1[i];
                     DopX[DopCount] = Point1X[i];
                     DopY[DopCount] = Point1Y[i];
-                    ExtraZ[DopCount] = Point1Z[i];
+                    DopZ[DopCount] = Point1Z[i];
                     distDop[DopCount] = distAver[i];
                     LinePointHorizontal[DopCount] = horAver[i];
                     LinePointReverse[DopCount] = 0;
@@ -534,7 +534,7 @@ namespace MyProfile
                     nameDop[DopCount] = namePnt2[i];
                     DopX[DopCount] = Point2X[i];
                     DopY[DopCount] = Point2Y[i];
-                    ExtraZ[DopCount] = Point2Z[i];
+                    DopZ[DopCount] = Point2Z[i];
                     distDop[DopCount] = 0;
                     LinePointHorizontal[DopCount] = 0;
                     LinePointReverse[DopCount] = 0;
@@ -554,7 +554,7 @@ namespace MyProfile
                             faWriter.Write(nameDop[j]);
                             faWriter.Write(DopX[j]);
                             faWriter.Write(DopY[j]);
-                            faWriter.Write(ExtraZ[j]);
+                            faWriter.Write(DopZ[j]);
                             faWriter.Write(distDop[j]);
                             faWriter.Write(LinePointHorizontal[j]);
                             faWriter.Write(LinePointReverse[j]);
@@ -626,7 +626,7 @@ namespace MyProfile
                                 nameDop[DopCount] = namePnt2[p];
                                 DopX[DopCount] = Point2X[p];
                                 DopY[DopCount] = Point2Y[p];
-                                ExtraZ[DopCount] = Point2Z[p];
+                                DopZ[DopCount] = Point2Z[p];
                                 distDop[DopCount] = 0;
                                 LinePointHorizontal[DopCount] = 0;
                                 LinePointReverse[DopCount] = 0;
@@ -641,7 +641,7 @@ namespace MyProfile
                                     faWriter.Write(nameDop[k]);
                                     faWriter.Write(DopX[k]);
                                     faWriter.Write(DopY[k]);
-                                    faWriter.Write(ExtraZ[k]);
+                                    faWriter.Write(DopZ[k]);
                                     faWriter.Write(distDop[k]);
                                     faWriter.Write(LinePointHorizontal[k]);
                                     faWriter.Write(LinePointReverse[k]);
@@ -704,7 +704,7 @@ namespace MyProfile
                                 nameDop[DopCount] = namePnt1[p];
                                 DopX[DopCount] = Point1X[p];
                                 DopY[DopCount] = Point1Y[p];
-                                ExtraZ[DopCount] = Point1Z[p];
+                                DopZ[DopCount] = Point1Z[p];
                                 distDop[DopCount] = 0;
                                 LinePointHorizontal[DopCount] = 0;
                                 LinePointReverse[DopCount] = 0;
@@ -719,7 +719,7 @@ namespace MyProfile
                                     faWriter.Write(nameDop[k]);
                                     faWriter.Write(DopX[k]);
                                     faWriter.Write(DopY[k]);
-                                    faWriter.Write(ExtraZ[k]);
+                                    faWriter.Write(DopZ[k]);
                                     faWriter.Write(distDop[k]);
                                     faWriter.Write(LinePointHorizontal[k]);
                                     faWriter.Write(LinePointReverse[k]);
@@ -763,7 +763,7 @@ namespace MyProfile
                                             nameDop[DopCount] = namePnt2[j];
                                             DopX[DopCount] = Point2X[j];
                                             DopY[DopCount] = Point2Y[j];
-                                            ExtraZ[DopCount] = Point2Z[j];
+                                            DopZ[DopCount] = Point2Z[j];
                                             distDop[DopCount] = 0;
                                             LinePointHorizontal[DopCount] = 0;
                                             LinePointReverse[DopCount] = 0;
@@ -779,7 +779,7 @@ namespace MyProfile
                                             nameDop[DopCount] = namePnt1[j];
                                             DopX[DopCount] = Point1X[j];
                                             DopY[DopCount] = Point1Y[j];
-                                            ExtraZ[DopCount] = Point1Z[j];
+                                            DopZ[DopCount] = Point1Z[j];
                                             distDop[DopCount] = 0;
                                             LinePointHorizontal[DopCount] = 0;
                                             LinePointReverse[DopCount] = 0;
@@ -826,7 +826,7 @@ namespace MyProfile
                                         faWriter.Write(nameDop[j]);
                                         faWriter.Write(DopX[j]);
                                         faWriter.Write(DopY[j]);
-                                        faWriter.Write(ExtraZ[j]);
+                                        faWriter.Write(DopZ[j]);
                                         faWriter.Write(distDop[j]);
                                         faWriter.Write(LinePointHorizontal[j]);
                                         faWriter.Write(LinePointReverse[j]);
@@ -942,7 +942,7 @@ namespace MyProfile
                                         nameFin[h] = nameNode[q];
                                         FinalLineX[h] = xNode[q];
                                         FinalLineY[h] = yNode[q];
-                                        FinalZ[h] = zNode[q];
+                                        zFin[h] = zNode[q];
                                         break;
                                     }
                                 }
@@ -963,7 +963,7 @@ namespace MyProfile
                         nameDop[DopCount] = nameAdd[j];
                         DopX[DopCount] = xAdd[j];
                         DopY[DopCount] = yAdd[j];
-                        ExtraZ[DopCount] = zAdd[j];
+                        DopZ[DopCount] = zAdd[j];
                         distDop[DopCount] = distAdd[j];
                         LinePointHorizontal[DopCount] = horAdd[j];
                         LinePointReverse[DopCount] = revAdd[j];
@@ -985,7 +985,7 @@ namespace MyProfile
                             ftWriter.Write(nameDop[j]);
                             ftWriter.Write(DopX[j]);
                             ftWriter.Write(DopY[j]);
-                            ftWriter.Write(ExtraZ[j]);
+                            ftWriter.Write(DopZ[j]);
                             ftWriter.Write(distDop[j]);
                             ftWriter.Write(LinePointHorizontal[j]);
                             ftWriter.Write(LinePointReverse[j]);
@@ -1009,7 +1009,7 @@ namespace MyProfile
                         nameDop[DopCount] = nameFin[j];
                         DopX[DopCount] = FinalLineX[j];
                         DopY[DopCount] = FinalLineY[j];
-                        ExtraZ[DopCount] = FinalZ[j];
+                        DopZ[DopCount] = zFin[j];
                         distDop[DopCount] = 0;
                         LinePointHorizontal[DopCount] = 0;
                         LinePointReverse[DopCount] = 0;
@@ -1022,7 +1022,7 @@ namespace MyProfile
                             nameDop[DopCount] = nameAdd[k];
                             DopX[DopCount] = xAdd[k];
                             DopY[DopCount] = yAdd[k];
-                            ExtraZ[DopCount] = zAdd[k];
+                            DopZ[DopCount] = zAdd[k];
                             distDop[DopCount] = distAdd[k];
                             LinePointHorizontal[DopCount] = horAdd[k];
                             LinePointReverse[DopCount] = revAdd[k];
@@ -1043,7 +1043,7 @@ namespace MyProfile
                                 ftWriter.Write(nameDop[k]);
                                 ftWriter.Write(DopX[k]);
                                 ftWriter.Write(DopY[k]);
-                                ftWriter.Write(ExtraZ[k]);
+                                ftWriter.Write(DopZ[k]);
                                 ftWriter.Write(distDop[k]);
                                 ftWriter.Write(LinePointHorizontal[k]);
                                 ftWriter.Write(LinePointReverse[k]);
@@ -1094,7 +1094,7 @@ namespace MyProfile
                     nameDop[j] = ftReader1.ReadString();
                     DopX[j] = ftReader1.ReadDouble();
                     DopY[j] = ftReader1.ReadDouble();
-                    ExtraZ[j] = ftReader1.ReadDouble();
+                    DopZ[j] = ftReader1.ReadDouble();
                     distDop[j] = ftReader1.ReadDouble();
                     LinePointHorizontal[j] = ftReader1.ReadDouble();
                     LinePointReverse[j] = ftReader1.ReadDouble();
@@ -1152,7 +1152,7 @@ namespace MyProfile
                                         nameFin[h] = nameNode[q];
                                         FinalLineX[h] = xNode[q];
                                         FinalLineY[h] = yNode[q];
-                                        FinalZ[h] = zNode[q];
+                                        zFin[h] = zNode[q];
                                         break;
                                     }
                                 }
@@ -1207,7 +1207,7 @@ namespace MyProfile
                             faWriter1.Write(nameDop[j]);
                             faWriter1.Write(DopX[j]);
                             faWriter1.Write(DopY[j]);
-                            faWriter1.Write(ExtraZ[j]);
+                            faWriter1.Write(DopZ[j]);
                             faWriter1.Write(distDop[j]);
                             faWriter1.Write(LinePointHorizontal[j]);
                             faWriter1.Write(LinePointReverse[j]);
@@ -1234,7 +1234,7 @@ namespace MyProfile
                         nameDop[DopCount] = nameFin[j];
                         DopX[DopCount] = FinalLineX[j];
                         DopY[DopCount] = FinalLineY[j];
-                        ExtraZ[DopCount] = FinalZ[j];
+                        DopZ[DopCount] = zFin[j];
                         distDop[DopCount] = 0;
                         LinePointHorizontal[DopCount] = 0;
                         LinePointReverse[DopCount] = 0;
@@ -1280,7 +1280,7 @@ namespace MyProfile
                                 faWriter1.Write(nameDop[k]);
                                 faWriter1.Write(DopX[k]);
                                 faWriter1.Write(DopY[k]);
-                                faWriter1.Write(ExtraZ[k]);
+                                faWriter1.Write(DopZ[k]);
                                 faWriter1.Write(distDop[k]);
                                 faWriter1.Write(LinePointHorizontal[k]);
                                 faWriter1.Write(LinePointReverse[k]);
@@ -1326,7 +1326,7 @@ namespace MyProfile
                     nameDop[j] = faReader2.ReadString();
                     DopX[j] = faReader2.ReadDouble();
                     DopY[j] = faReader2.ReadDouble();
-                    ExtraZ[j] = faReader2.ReadDouble();
+                    DopZ[j] = faReader2.ReadDouble();
                     distDop[j] = faReader2.ReadDouble();
                     LinePointHorizontal[j] = faReader2.ReadDouble();
                     LinePointReverse[j] = faReader2.ReadDouble();
@@ -1436,7 +1436,7 @@ namespace MyProfile
                     {
                         if (nameDop[j] == nameGeo[k] && GeoZ[k] != 0)
                         {
-                            ExtraZ[j] = GeoZ[k];
+                            DopZ[j] = GeoZ[k];
                             break;
                         }
                     }
@@ -1444,7 +1444,7 @@ namespace MyProfile
                     ftWriter2.Write(nameDop[j]);
                     ftWriter2.Write(DopX[j]);
                     ftWriter2.Write(DopY[j]);
-                    ftWriter2.Write(ExtraZ[j]);
+                    ftWriter2.Write(DopZ[j]);
                     ftWriter2.Write(distDop[j]);
                     ftWriter2.Write(LinePointHorizontal[j]);
                     ftWriter2.Write(LinePointReverse[j]);

@@ -1040,8 +1040,8 @@ public partial class MyClass
           rw.Write(ymin);
           rw.Write(zmin);
           rw.Write(xmax);
-          rw.Write(MaxY);
-          rw.Write(MaxZ); 
+          rw.Write(ymax);
+          rw.Write(zmax); 
 
         for(p=0;p <= FinalPointCount;p++)
         {

@@ -95,7 +95,7 @@ namespace MyProfile
 
          // Block file layout is six doubles for the extent, in the order min X, min Y, max X, max
          // Y, min Z, max Z, then a count and named X, Y, Z points. The extent goes to xmin, ymin,
-         // xmax, MaxY, zmin and MaxZ.
+         // xmax, ymax, zmin and zmax.
          if (File.Exists(aeroBlock))
          {
             fileStreamBlock = new FileStream(aeroBlock, FileMode.Open, FileAccess.Read);
@@ -105,9 +105,9 @@ namespace MyProfile
                xmin = binReaderBlock.ReadDouble();
                ymin = binReaderBlock.ReadDouble();
                xmax = binReaderBlock.ReadDouble();
-               MaxY = binReaderBlock.ReadDouble();
+               ymax = binReaderBlock.ReadDouble();
                zmin = binReaderBlock.ReadDouble();
-               MaxZ = binReaderBlock.ReadDouble();
+               zmax = binReaderBlock.ReadDouble();
 
                kBlock = binReaderBlock.ReadInt32();
                for (i = 1; i <= kBlock; ++i)
@@ -252,27 +252,27 @@ namespace MyProfile
          int kPnt;       // point number, index of PhotoBase
 
          // AbsOrient receives the targets and photo points and returns kPnt, the number of points
-         // left in nameFin, FinalLineX, FinalLineY and FinalZ. Those arrays are refined by the
+         // left in nameFin, FinalLineX, FinalLineY and zFin. Those arrays are refined by the
          // calls below and written to fileModel. A kPnt of 0 ends the method with slot 1 of the
          // tolerances still 0.
          BorderPointMerger.AbsOrient(idxBase, tarName, TargetX, TargetY, TargetZ, kFoto, fotoName, xFoto, yFoto, zFoto, ref tmpName1,
              ref e1Photo, ref e2Photo, ref tmpName2, ref xBase, ref yBase, ref zBase, out kPnt,
-             ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ);
+             ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin);
 
          if (kPnt == 0)
             return;
 
          // polynom transformation
-         BorderPointMerger.Polynom(1, idxBase, tarName, TargetX, TargetY, TargetZ, kPnt, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo,
+         BorderPointMerger.Polynom(1, idxBase, tarName, TargetX, TargetY, TargetZ, kPnt, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo,
             ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
          // Both Polynom calls pass the same ref arrays. The second call therefore receives
-         // whatever the first left in nameFin, FinalLineX, FinalLineY, FinalZ and the angle
+         // whatever the first left in nameFin, FinalLineX, FinalLineY, zFin and the angle
          // arrays.
-         BorderPointMerger.Polynom(3, idxBase, tarName, TargetX, TargetY, TargetZ, kPnt, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo,
+         BorderPointMerger.Polynom(3, idxBase, tarName, TargetX, TargetY, TargetZ, kPnt, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo,
             ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
 
          //difference XYZ
-         BorderPointMerger.DifCoord(idxBase, tarName, TargetX, TargetY, TargetZ, kPnt, nameFin, FinalLineX, FinalLineY, FinalZ, out idxBase, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+         BorderPointMerger.DifCoord(idxBase, tarName, TargetX, TargetY, TargetZ, kPnt, nameFin, FinalLineX, FinalLineY, zFin, out idxBase, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 
          // DifCoord returns its count through idxBase, replacing the number of matched targets.
          // From here idxBase counts the entries left in xBase, yBase and zBase, and 0 ends the
@@ -325,7 +325,7 @@ namespace MyProfile
             nameFin[kBlock] = nameFin[i];
             FinalLineX[kBlock] = FinalLineX[i];
             FinalLineY[kBlock] = FinalLineY[i];
-            FinalZ[kBlock] = FinalZ[i];
+            zFin[kBlock] = zFin[i];
          }
          kPnt = kBlock;
 
@@ -348,10 +348,10 @@ namespace MyProfile
                yMod1 = FinalLineY[i];
             if (FinalLineY[i] > yMod2)
                yMod2 = FinalLineY[i];
-            if (FinalZ[i] < zMod1)
-               zMod1 = FinalZ[i];
-            if (FinalZ[i] > zMod2)
-               zMod2 = FinalZ[i];
+            if (zFin[i] < zMod1)
+               zMod1 = zFin[i];
+            if (zFin[i] > zMod2)
+               zMod2 = zFin[i];
          }
 
          // fileModel layout is the model's left and right photo numbers, then the extent as min X,
@@ -378,7 +378,7 @@ namespace MyProfile
             binWriterModel.Write(nameFin[i]);
             binWriterModel.Write(FinalLineX[i]);
             binWriterModel.Write(FinalLineY[i]);
-            binWriterModel.Write(FinalZ[i]);
+            binWriterModel.Write(zFin[i]);
          }
          fileStreamModel.Close();
          binWriterModel.Close();
@@ -635,11 +635,11 @@ namespace MyProfile
 
          // The intersection receives the left focal length, both centres and angles in the swapped
          // and mirrored frame, and numPointStrip pairs of image coordinates. It returns model
-         // points in FinalLineX, FinalLineY and FinalZ from index 1.
+         // points in FinalLineX, FinalLineY and zFin from index 1.
          Cursor.Current = Cursors.WaitCursor;
 
          //  spatial forward intersection
-         BorderPointMerger.DirectResection(focus, x1, yc1, zc1, phi1, omg1, kap1, x2, yc2, zc2, phi2, omg2, kap2, numPointStrip, xLeft, yLeft, xRight, yRight, ref FinalLineX, ref FinalLineY, ref FinalZ);
+         BorderPointMerger.DirectResection(focus, x1, yc1, zc1, phi1, omg1, kap1, x2, yc2, zc2, phi2, omg2, kap2, numPointStrip, xLeft, yLeft, xRight, yRight, ref FinalLineX, ref FinalLineY, ref zFin);
 
          // Undoes the mirroring on the results, using xAdd and yAdd as scratch, so each X becomes
          // xmove − (X − xmove). Z is never mirrored.
@@ -715,7 +715,7 @@ namespace MyProfile
          if (nBase > 0)
          {
             //difference XYZ
-            BorderPointMerger.DifCoord(nBase, tarName, TargetX, TargetY, TargetZ, numPointStrip, pntName, FinalLineX, FinalLineY, FinalZ, out k, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+            BorderPointMerger.DifCoord(nBase, tarName, TargetX, TargetY, TargetZ, numPointStrip, pntName, FinalLineX, FinalLineY, zFin, out k, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 
             if (k == 0)
                return;
@@ -770,7 +770,7 @@ namespace MyProfile
                   pntName[k] = pntName[i];
                   FinalLineX[k] = FinalLineX[i];
                   FinalLineY[k] = FinalLineY[i];
-                  FinalZ[k] = FinalZ[i];
+                  zFin[k] = zFin[i];
                }
                numPointStrip = k;
 
@@ -790,10 +790,10 @@ namespace MyProfile
                      yMod1 = FinalLineY[i];
                   if (FinalLineY[i] > yMod2)
                      yMod2 = FinalLineY[i];
-                  if (FinalZ[i] < zMod1)
-                     zMod1 = FinalZ[i];
-                  if (FinalZ[i] > zMod2)
-                     zMod2 = FinalZ[i];
+                  if (zFin[i] < zMod1)
+                     zMod1 = zFin[i];
+                  if (zFin[i] > zMod2)
+                     zMod2 = zFin[i];
                }
 
                if (File.Exists(fileModel))
@@ -817,7 +817,7 @@ namespace MyProfile
                   binWriterModel.Write(pntName[i]);
                   binWriterModel.Write(FinalLineX[i]);
                   binWriterModel.Write(FinalLineY[i]);
-                  binWriterModel.Write(FinalZ[i]);
+                  binWriterModel.Write(zFin[i]);
                }
                binWriterModel.Close();
                fileStreamOut.Close();
@@ -873,7 +873,7 @@ namespace MyProfile
 
                   FinalLineX[i] = binReaderModel.ReadDouble();
                   FinalLineY[i] = binReaderModel.ReadDouble();
-                  FinalZ[i] = binReaderModel.ReadDouble();
+                  zFin[i] = binReaderModel.ReadDouble();
 
                   if (FinalLineX[i] < xMod1)
                      xMod1 = FinalLineX[i];
@@ -883,10 +883,10 @@ namespace MyProfile
                      yMod1 = FinalLineY[i];
                   if (FinalLineY[i] > yMod2)
                      yMod2 = FinalLineY[i];
-                  if (FinalZ[i] < zMod1)
-                     zMod1 = FinalZ[i];
-                  if (FinalZ[i] > zMod2)
-                     zMod2 = FinalZ[i];
+                  if (zFin[i] < zMod1)
+                     zMod1 = zFin[i];
+                  if (zFin[i] > zMod2)
+                     zMod2 = zFin[i];
                }
             }
 
@@ -1070,7 +1070,7 @@ namespace MyProfile
                   writeRaw.Write(nameFin[i]);
                   writeRaw.Write(FinalLineX[i]);
                   writeRaw.Write(FinalLineY[i]);
-                  writeRaw.Write(FinalZ[i]);
+                  writeRaw.Write(zFin[i]);
                }
             }
 
@@ -1116,7 +1116,7 @@ namespace MyProfile
                writeRaw.Write(nameFin[i]);
                writeRaw.Write(FinalLineX[i]);
                writeRaw.Write(FinalLineY[i]);
-               writeRaw.Write(FinalZ[i]);
+               writeRaw.Write(zFin[i]);
             }
             writeRaw.Close();
             writeStrm.Close();

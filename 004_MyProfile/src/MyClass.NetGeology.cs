@@ -38,8 +38,8 @@ namespace MyProfile
             if (kTriang > 0)
                 for (i = 1; i <= kTriang; i++)
                 {
-                    if (TreZ[i] < zMinTre) zMinTre = TreZ[i];
-                    if (TreZ[i] > zMaxTre) zMaxTre = TreZ[i];
+                    if (zTre[i] < zMinTre) zMinTre = zTre[i];
+                    if (zTre[i] > zMaxTre) zMaxTre = zTre[i];
                 }
 
             kWork = 1;
@@ -53,7 +53,7 @@ namespace MyProfile
             fileW = "";
             ia = 0;
             LoadWell(fileWell, fileW, out kWell0, listWell, xHole, yHole, zHole, ref kTmp, ref zMin,
-                     ref z0, ref zMax, ref rL, ref ia, PickNumbers, PickZ);
+                     ref z0, ref zMax, ref rL, ref ia, nPik, zPik);
 
             name1 = sWork1[1];
             name2 = sWork2[1];
@@ -123,8 +123,8 @@ namespace MyProfile
                 LoadWell(fileWell, fileW, out kLAF, listWell, xHole, yHole, zHole, ref kTmp, ref zMin,
                          ref z0, ref zMax, ref dn2, ref kLayer2, n2Layer, h2Layer);
                 ProfWells(fPolyLayer, tolLake, name1, xd, yd, name2, xs, ys, x2, y2,
-                          nWork1, xWork1, yWork1, rWork, DopFirstIndices, DopIndex2, xWork2, yWork2, out zn2,
-                          out kLayer2, n2Layer, h2Layer, DopX, DopY, ExtraIndex3, PickY, ExtraZ, out ia,
+                          nWork1, xWork1, yWork1, rWork, nDop1, nDop2, xWork2, yWork2, out zn2,
+                          out kLayer2, n2Layer, h2Layer, DopX, DopY, nDop3, yPik, DopZ, out ia,
                           nParc, xAdd, yAdd);
             }
 
@@ -159,7 +159,7 @@ namespace MyProfile
             kDenu1 = n1Layer[1];
             kDenu2 = n2Layer[1];
             BorderPointMerger.ProfilLine(fileP, x1, y1, zn1, kDenu1, fileM, x2, y2, zn2, kDenu2, kTriang,
-                                         TreX, TreY, TreZ, kLineInput, LineStartIndex, LineEndIndex, nLineCode,
+                                         xTre, yTre, zTre, kLineInput, LineStartIndex, LineEndIndex, nLineCode,
                                          LineX, LineY, out kProf, nameWork, xWork, yWork, zWork, pWork, nWork,
                                          tolDist);
             for (i = 1; i <= kProf; i++)
@@ -381,24 +381,24 @@ namespace MyProfile
             BorderPointMerger.PolyLayerBuild(kPntSide, xPntSide, yPntSide, ref kLineSide, kSide1, kSide2, xSideLine,
                                              ySideLine, kCol, nPntSign, xPntSign, yPntSign, nWork,
                                              xWork, yWork, out kPoly, nWork1, xWork1, yWork1,
-                                             xWork2, yWork2, zAdd, ExtraZ, ref DopFirstIndices, ref DopIndex2,
-                                             ExtraIndex3, kParc, kParc1, kParc2);
+                                             xWork2, yWork2, zAdd, DopZ, ref nDop1, ref nDop2,
+                                             nDop3, kParc, kParc1, kParc2);
 
             if (kPoly == 0) return;
 
-            LabelGeoLayer(kPoly, nWork1, xWork1, yWork1, DopFirstIndices, DopIndex2, xWork2, yWork2,
+            LabelGeoLayer(kPoly, nWork1, xWork1, yWork1, nDop1, nDop2, xWork2, yWork2,
                           kProfSymb, sProfSymb, nprSign1, nprSign2, xWork, yWork);
 
             // a section between two wells keeps its layer polygons for its pair (ProfWells reads them)
             if (dist1 <= distMin || dist2 <= distMin)
-                KeepPolyLayer(fPolyLayer, fileAdd, fileP, fileW, ref kPoly, nWork1, xWork1, yWork1, ref DopFirstIndices,
-                              ref DopIndex2, xWork2, yWork2, kParc1, kParc2, nWork, xWork, yWork, zWork, xAdd, yAdd);
+                KeepPolyLayer(fPolyLayer, fileAdd, fileP, fileW, ref kPoly, nWork1, xWork1, yWork1, ref nDop1,
+                              ref nDop2, xWork2, yWork2, kParc1, kParc2, nWork, xWork, yWork, zWork, xAdd, yAdd);
 
             xn = X[1];
             yn = Y[1];
 
             GeolPoint(tolLake, x1, y1, zn1, dn1, x2, y2, zn2, dn2,
-                      xn, yn, kPoly, nWork1, xWork1, yWork1, DopFirstIndices, DopIndex2, xWork2, yWork2,
+                      xn, yn, kPoly, nWork1, xWork1, yWork1, nDop1, nDop2, xWork2, yWork2,
                       out kLayerCol, nLayerCol, hLayerCol, out zMax, out rL, xAdd, yAdd);
 
             if (zMax < zMinTre || zMax > zMaxTre)

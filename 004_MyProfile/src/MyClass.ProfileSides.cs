@@ -899,8 +899,8 @@ namespace MyProfile
 					ymin = tl.ReadDouble();
 					zmin = tl.ReadDouble();
 					xmax = tl.ReadDouble();
-					MaxY = tl.ReadDouble();
-					MaxZ = tl.ReadDouble();
+					ymax = tl.ReadDouble();
+					zmax = tl.ReadDouble();
 					for (int i = 0; i <= kPntPlus; i++)
 					{
 						namePnt[i] = tl.ReadString();
@@ -944,8 +944,8 @@ namespace MyProfile
 					ymin = tl.ReadDouble();
 					zmin = tl.ReadDouble();
 					xmax = tl.ReadDouble();
-					MaxY = tl.ReadDouble();
-					MaxZ = tl.ReadDouble();
+					ymax = tl.ReadDouble();
+					zmax = tl.ReadDouble();
 					for (int i = 0; i <= FinalPointCount; i++)
 					{
 						namePntFin[i] = tl.ReadString();

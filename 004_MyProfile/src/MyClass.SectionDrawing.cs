@@ -262,7 +262,7 @@ namespace MyProfile
                         }
                         if (kVertex > 0)
                         {
-                            SelSymbPnt(SymbolPointFile, kVertex, kSymbPnt, numRec, numbUser, out iOrder, out ixSquare,
+                            SelSymbPnt(fsymbPnt, kVertex, kSymbPnt, numRec, numbUser, out iOrder, out ixSquare,
                                 out iySquare, out s3, out nColor2, ixSqu, iySqu, nColor, out rovn, out ipen);
                             ixScr1 = ixScr - ixSquare / 2;
                             iyScr1 = iyScr - iySquare / 2;
@@ -295,7 +295,7 @@ namespace MyProfile
                         }
                         if (kVertex > 0)
                         {
-                            SelSymbPnt(SymbolPointFile, kVertex, kSymbPnt, numRec, numbUser, out iOrder, out ixSquare,
+                            SelSymbPnt(fsymbPnt, kVertex, kSymbPnt, numRec, numbUser, out iOrder, out ixSquare,
                                 out iySquare, out s3, out nColor2, ixSqu, iySqu, nColor, out rovn, out ipen);
                             ixScr1 = ixScr - ixSquare / 2;
                             iyScr1 = iyScr - iySquare / 2;

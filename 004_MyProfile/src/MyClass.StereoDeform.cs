@@ -1071,7 +1071,7 @@ namespace MyProfile
                     BorderPointMerger.AbsOrient(kTest1, nameBlock, e1Photo, e2Photo, e3Photo, kTest,
                                      fotoName, xFoto, yFoto, zFoto, ref tmpName1, ref xPhoto, ref yPhoto, 
                                      ref tmpName2, ref xBase, ref yBase, ref zBase, out int kResult, ref nameFin, 
-                                     ref FinalLineX, ref FinalLineY, ref FinalZ);
+                                     ref FinalLineX, ref FinalLineY, ref zFin);
 
                     // A result of 0 means the orientation failed; the method returns at once and
                     // freeBlock is not written.
@@ -1089,7 +1089,7 @@ namespace MyProfile
                         blockName[k] = nameFin[kTest];
                         xBlock[k] = FinalLineX[kTest];
                         yBlock[k] = FinalLineY[kTest];
-                        zBlock[k] = FinalZ[kTest];
+                        zBlock[k] = zFin[kTest];
                     }
                     kTest1 = 0;
                     kTest = 0;

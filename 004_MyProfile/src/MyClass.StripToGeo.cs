@@ -370,12 +370,12 @@ namespace MyProfile
 						iw1 = 0;
 						// AbsOrient returns iu1 transformed points in nameFin and the Final
 						// arrays. A count of zero ends the whole method with iCond still 0.
-						BorderPointMerger.AbsOrient(kMax, tarName, TargetX, TargetY, TargetZ, iw, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName, ref xFoto, ref yFoto, ref zFoto, out iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ);
+						BorderPointMerger.AbsOrient(kMax, tarName, TargetX, TargetY, TargetZ, iw, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName, ref xFoto, ref yFoto, ref zFoto, out iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin);
 						if (iu1 == 0) return;
 						//===========================
 						//  Difference Coordinates
 						//===========================
-						BorderPointMerger.DifCoord(kMax, tarName, TargetX, TargetY, TargetZ, iu1, nameFin, FinalLineX, FinalLineY, FinalZ, out iv1, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+						BorderPointMerger.DifCoord(kMax, tarName, TargetX, TargetY, TargetZ, iu1, nameFin, FinalLineX, FinalLineY, zFin, out iv1, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 						if (iv1 == 0) return;
 						sbMax = 0;
 						sb = 0;
@@ -446,7 +446,7 @@ namespace MyProfile
 								pntName[j] = nameFin[iw1];
 								xAdd[j] = FinalLineX[iw1];
 								yAdd[j] = FinalLineY[iw1];
-								pBlock[j] = FinalZ[iw1];
+								pBlock[j] = zFin[iw1];
 							}
 							break;
 						}
@@ -515,9 +515,9 @@ namespace MyProfile
 				for (q = 1; q <= 10; q++)
 				{
 					iw1 = 0;
-					BorderPointMerger.AbsOrient(kMax, tarName, TargetX, TargetY, TargetZ, iw, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName, ref xFoto, ref yFoto, ref zFoto, out iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ);
+					BorderPointMerger.AbsOrient(kMax, tarName, TargetX, TargetY, TargetZ, iw, blockName, xBlock, yBlock, zBlock, ref namePhoto, ref e1Photo, ref e2Photo, ref fotoName, ref xFoto, ref yFoto, ref zFoto, out iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin);
 					if (iu1 == 0) return;
-					BorderPointMerger.DifCoord(kMax, tarName, TargetX, TargetY, TargetZ, iu1, nameFin, FinalLineX, FinalLineY, FinalZ, out iv1, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+					BorderPointMerger.DifCoord(kMax, tarName, TargetX, TargetY, TargetZ, iu1, nameFin, FinalLineX, FinalLineY, zFin, out iv1, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 					if (iv1 == 0) return;
 					//===========================
 					//  Difference Coordinates
@@ -586,18 +586,18 @@ namespace MyProfile
 								namePhoto[m] = nameFin[j];
 								e1Photo[m] = FinalLineX[j];
 								e2Photo[m] = FinalLineY[j];
-								e3Photo[m] = FinalZ[j];
+								e3Photo[m] = zFin[j];
 							}
 						}
 						DifModels(m, namePhoto, e1Photo, e2Photo, e3Photo, out k);
 						if (iy > 1)
 						{
-							DifStrips(2, iu1, nameFin, FinalLineX, FinalLineY, FinalZ, out k);
+							DifStrips(2, iu1, nameFin, FinalLineX, FinalLineY, zFin, out k);
 						}
 						//===========================
 						//  Middle Coordinates
 						//===========================
-						BorderPointMerger.MiddleCoord(iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, out iw, ref blockName, ref xBlock, ref yBlock, ref zBlock, ref DifIndices);
+						BorderPointMerger.MiddleCoord(iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, out iw, ref blockName, ref xBlock, ref yBlock, ref zBlock, ref DifIndices);
 						if (iw == 0) return;
 						iu1 = iw;
 						s = 1;
@@ -606,9 +606,9 @@ namespace MyProfile
 				//=================================
 				//  Adding points into polynom
 				//=================================
-				BorderPointMerger.Polynom(1, kMax, tarName, TargetX, TargetY, TargetZ, iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
-				BorderPointMerger.Polynom(3, kMax, tarName, TargetX, TargetY, TargetZ, iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref FinalZ, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
-				BorderPointMerger.DifCoord(kMax, tarName, TargetX, TargetY, TargetZ, iu1, nameFin, FinalLineX, FinalLineY, FinalZ, out iv1, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
+				BorderPointMerger.Polynom(1, kMax, tarName, TargetX, TargetY, TargetZ, iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
+				BorderPointMerger.Polynom(3, kMax, tarName, TargetX, TargetY, TargetZ, iu1, ref nameFin, ref FinalLineX, ref FinalLineY, ref zFin, ref e1Photo, ref e2Photo, ref e3Photo, ref xBase, ref yBase, ref zBase, ref xsPhoto, ref ysPhoto, ref zsPhoto, ref xAdd, ref yAdd);
+				BorderPointMerger.DifCoord(kMax, tarName, TargetX, TargetY, TargetZ, iu1, nameFin, FinalLineX, FinalLineY, zFin, out iv1, ref tmpName, ref xBase, ref yBase, ref zBase, ref sBase);
 				if (iv1 == 0) return;
 				ao = 0;
 				am = 0;
@@ -756,17 +756,17 @@ namespace MyProfile
 					xmin = 9.9999999e+6;
 					ymin = 9.9999999e+6;
 					xmax = -9.9999999e+6;
-					MaxY = -9.9999999e+6;
+					ymax = -9.9999999e+6;
 					zmin = 9.9999999e+6;
-					MaxZ = -9.9999999e+6;
+					zmax = -9.9999999e+6;
 					for (i = 1; i <= iu1; i++)
 					{
 						if (FinalLineX[i] < xmin) xmin = FinalLineX[i];
 						if (FinalLineX[i] > xmax) xmax = FinalLineX[i];
 						if (FinalLineY[i] < ymin) ymin = FinalLineY[i];
-						if (FinalLineY[i] > MaxY) MaxY = FinalLineY[i];
-						if (FinalZ[i] < zmin) zmin = FinalZ[i];
-						if (FinalZ[i] > MaxZ) MaxZ = FinalZ[i];
+						if (FinalLineY[i] > ymax) ymax = FinalLineY[i];
+						if (zFin[i] < zmin) zmin = zFin[i];
+						if (zFin[i] > zmax) zmax = zFin[i];
 					}
 					// aeroBlock holds min X, min Y, max X, max Y, min Z and max Z, then the count
 					// and a name/X/Y/Z record for every final point.
@@ -775,16 +775,16 @@ namespace MyProfile
 					bFile.Write(xmin);
 					bFile.Write(ymin);
 					bFile.Write(xmax);
-					bFile.Write(MaxY);
+					bFile.Write(ymax);
 					bFile.Write(zmin);
-					bFile.Write(MaxZ);
+					bFile.Write(zmax);
 					bFile.Write(iu1);
 					for (i = 1; i <= iu1; i++)
 					{
 						bFile.Write(nameFin[i]);
 						bFile.Write(FinalLineX[i]);
 						bFile.Write(FinalLineY[i]);
-						bFile.Write(FinalZ[i]);
+						bFile.Write(zFin[i]);
 					}
 					sFile.Close();
 					bFile.Close();

@@ -22,18 +22,18 @@ namespace MyProfile
             string sPolName = "";
             string namePolyEnd = "";
 
-            LoadWellGeo(GeoFile700, nWork, zWork, out kPolyLayer, namePik, PickX, PickY, PickZ, pWork,
-                ExtraIndex3, DopFirstIndices, DopIndex2, nSpot, zSpot);
+            LoadWellGeo(f700Geo, nWork, zWork, out kPolyLayer, namePik, xPik, yPik, zPik, pWork,
+                nDop3, nDop1, nDop2, nSpot, zSpot);
 
             for (int nWell = 2; nWell <= kPolyLayer; nWell++)
             {
                 sPolName = namePik[nWell - 1];
-                xBeg = PickX[nWell - 1];
-                yBeg = PickY[nWell - 1];
-                zBeg = PickZ[nWell - 1];
+                xBeg = xPik[nWell - 1];
+                yBeg = yPik[nWell - 1];
+                zBeg = zPik[nWell - 1];
                 pBeg = pWork[nWell - 1];
-                nFromBase = DopFirstIndices[nWell - 1];
-                nLastBase = DopIndex2[nWell - 1];
+                nFromBase = nDop1[nWell - 1];
+                nLastBase = nDop2[nWell - 1];
 
                 kTemp = 0;
 
@@ -45,12 +45,12 @@ namespace MyProfile
                 }
 
                 namePolyEnd = namePik[nWell];
-                xEnd = PickX[nWell];
-                yEnd = PickY[nWell];
-                zEnd = PickZ[nWell];
+                xEnd = xPik[nWell];
+                yEnd = yPik[nWell];
+                zEnd = zPik[nWell];
                 pEnd = pWork[nWell];
-                nFromBase = DopFirstIndices[nWell];
-                nLastBase = DopIndex2[nWell];
+                nFromBase = nDop1[nWell];
+                nLastBase = nDop2[nWell];
 
                 kTemp = 0;
 
@@ -62,13 +62,13 @@ namespace MyProfile
                 }
 
                 LoadProfLayer(fProfLayer, sPolName, namePolyEnd, out k, nWork1, xWork1, yWork1, zAdd,
-                    DopFirstIndices, DopIndex2, xWork2, yWork2);
+                    nDop1, nDop2, xWork2, yWork2);
 
                 nProc = 700;
 
                 KeepArchLayer(fArchLayer, fileAdd, sPolName, xBeg, yBeg, zBeg, pBeg,
                     namePolyEnd, xEnd, yEnd, zEnd, pEnd, ref k, nWork1, xWork1, yWork1,
-                    ref DopFirstIndices, ref DopIndex2, xWork2, yWork2, kParc1, kParc2,
+                    ref nDop1, ref nDop2, xWork2, yWork2, kParc1, kParc2,
                     nWork, xWork, yWork, zWork, xAdd, yAdd, nProc);
             }
         }
@@ -91,36 +91,36 @@ namespace MyProfile
 
             kParcProf = kLineProf = 0;
 
-            Load800Full(1, FullFile800, sPolName, ref kParcProf, nameParc, xLinParc, yLinParc, ref kLineProf,
-                nWork1, xWork1, yWork1, DopFirstIndices, DopIndex2, xWork2, yWork2, out k52, namePolyFin);
+            Load800Full(1, f800Full, sPolName, ref kParcProf, nameParc, xLinParc, yLinParc, ref kLineProf,
+                nWork1, xWork1, yWork1, nDop1, nDop2, xWork2, yWork2, out k52, namePolyFin);
 
             for (i = 1; i <= k52; i++)
             {
                 sPolName = namePolyFin[i];
 
-                Load800Geo(GeoCacheFile, sPolName, out kPolyLayer, namePik, PickX, PickY, PickZ, zSour,
-                    DopFirstIndices, DopIndex2, nSpot, zSpot);
+                Load800Geo(f800Geo, sPolName, out kPolyLayer, namePik, xPik, yPik, zPik, zSour,
+                    nDop1, nDop2, nSpot, zSpot);
 
-                Load800Full(2, FullFile800, sPolName, ref kParcProf, nameParc, xLinParc, yLinParc, ref kLineProf,
-                    nWork1, xWork1, yWork1, DopFirstIndices, DopIndex2, xWork2, yWork2, out kTemp, nameAdd);
+                Load800Full(2, f800Full, sPolName, ref kParcProf, nameParc, xLinParc, yLinParc, ref kLineProf,
+                    nWork1, xWork1, yWork1, nDop1, nDop2, xWork2, yWork2, out kTemp, nameAdd);
 
                 namePolyBeg = namePik[1];
-                xBeg = PickX[1];
-                yBeg = PickY[1];
-                zBeg = PickZ[1];
+                xBeg = xPik[1];
+                yBeg = yPik[1];
+                zBeg = zPik[1];
                 pBeg = zSour[1];
 
                 namePolyEnd = namePik[kPolyLayer];
-                xEnd = PickX[kPolyLayer];
-                yEnd = PickY[kPolyLayer];
-                zEnd = PickZ[kPolyLayer];
+                xEnd = xPik[kPolyLayer];
+                yEnd = yPik[kPolyLayer];
+                zEnd = zPik[kPolyLayer];
                 pEnd = zSour[kPolyLayer];
 
                 nProc = 800;
 
                 KeepArchLayer(fArchLayer, fileAdd, namePolyBeg, xBeg, yBeg, zBeg, pBeg,
                     namePolyEnd, xEnd, yEnd, zEnd, pEnd, ref kLineProf, nWork1, xWork1, yWork1,
-                    ref DopFirstIndices, ref DopIndex2, xWork2, yWork2, kParc1, kParc2,
+                    ref nDop1, ref nDop2, xWork2, yWork2, kParc1, kParc2,
                     nWork, xWork, yWork, zWork, xAdd, yAdd, nProc);
             }
         }
@@ -131,31 +131,31 @@ namespace MyProfile
             string sPolName = "", namePolyEnd = "";
             double xBeg, yBeg, zBeg, pBeg, xEnd, yEnd, zEnd, pEnd;
 
-            LoadWellGeo(GeoFile900, nWork, zWork, out j, namePik, PickX, PickY, PickZ, pWork,
-                ExtraIndex3, DopFirstIndices, DopIndex2, nSpot, zSpot);
+            LoadWellGeo(f900Geo, nWork, zWork, out j, namePik, xPik, yPik, zPik, pWork,
+                nDop3, nDop1, nDop2, nSpot, zSpot);
 
             for (int i = 2; i <= j; i++)
             {
                 sPolName = namePik[i - 1];
-                xBeg = PickX[i - 1];
-                yBeg = PickY[i - 1];
-                zBeg = PickZ[i - 1];
+                xBeg = xPik[i - 1];
+                yBeg = yPik[i - 1];
+                zBeg = zPik[i - 1];
                 pBeg = pWork[i - 1];
 
                 namePolyEnd = namePik[i];
-                xEnd = PickX[i];
-                yEnd = PickY[i];
-                zEnd = PickZ[i];
+                xEnd = xPik[i];
+                yEnd = yPik[i];
+                zEnd = zPik[i];
                 pEnd = pWork[i];
 
                 LoadProfLayer(f900Layer, sPolName, namePolyEnd, out kTemp, nWork1, xWork1, yWork1, zAdd,
-                    DopFirstIndices, DopIndex2, xWork2, yWork2);
+                    nDop1, nDop2, xWork2, yWork2);
 
                 nProc = 900;
 
                 KeepArchLayer(fArchLayer, fileAdd, sPolName, xBeg, yBeg, zBeg, pBeg,
                     namePolyEnd, xEnd, yEnd, zEnd, pEnd, ref kTemp, nWork1, xWork1, yWork1,
-                    ref DopFirstIndices, ref DopIndex2, xWork2, yWork2, kParc1, kParc2,
+                    ref nDop1, ref nDop2, xWork2, yWork2, kParc1, kParc2,
                     nWork, xWork, yWork, zWork, xAdd, yAdd, nProc);
             }
         }
@@ -174,18 +174,18 @@ namespace MyProfile
             int nLastBase;
             int kTemp;
 
-            LoadWellGeo(GeoFile750, nWork, zWork, out kPolyLayer, namePik, PickX, PickY, PickZ, pWork,
-                ExtraIndex3, DopFirstIndices, DopIndex2, nSpot, zSpot);
+            LoadWellGeo(f750Geo, nWork, zWork, out kPolyLayer, namePik, xPik, yPik, zPik, pWork,
+                nDop3, nDop1, nDop2, nSpot, zSpot);
 
             for (int nWell = 2; nWell <= kPolyLayer; nWell++)
             {
                 sPolName = namePik[nWell - 1];
-                xBeg = PickX[nWell - 1];
-                yBeg = PickY[nWell - 1];
-                zBeg = PickZ[nWell - 1];
+                xBeg = xPik[nWell - 1];
+                yBeg = yPik[nWell - 1];
+                zBeg = zPik[nWell - 1];
                 pBeg = pWork[nWell - 1];
-                nFromBase = DopFirstIndices[nWell - 1];
-                nLastBase = DopIndex2[nWell - 1];
+                nFromBase = nDop1[nWell - 1];
+                nLastBase = nDop2[nWell - 1];
 
                 kTemp = 0;
 
@@ -197,12 +197,12 @@ namespace MyProfile
                 }
 
                 namePolyEnd = namePik[nWell];
-                xEnd = PickX[nWell];
-                yEnd = PickY[nWell];
-                zEnd = PickZ[nWell];
+                xEnd = xPik[nWell];
+                yEnd = yPik[nWell];
+                zEnd = zPik[nWell];
                 pEnd = pWork[nWell];
-                nFromBase = DopFirstIndices[nWell];
-                nLastBase = DopIndex2[nWell];
+                nFromBase = nDop1[nWell];
+                nLastBase = nDop2[nWell];
 
                 int kTemp2 = 0;
 
@@ -213,14 +213,14 @@ namespace MyProfile
                     h2Layer[kTemp2] = zSpot[i];
                 }
 
-                LoadProfLayer(PolyFile750, sPolName, namePolyEnd, out k, nWork1, xWork1, yWork1, zAdd,
-                    DopFirstIndices, DopIndex2, xWork2, yWork2);
+                LoadProfLayer(f750Poly, sPolName, namePolyEnd, out k, nWork1, xWork1, yWork1, zAdd,
+                    nDop1, nDop2, xWork2, yWork2);
 
                 nProc = 750;
 
                 KeepArchLayer(fArchLayer, fileAdd, sPolName, xBeg, yBeg, zBeg, pBeg,
                     namePolyEnd, xEnd, yEnd, zEnd, pEnd, ref k, nWork1, xWork1, yWork1,
-                    ref DopFirstIndices, ref DopIndex2, xWork2, yWork2, kParc1, kParc2,
+                    ref nDop1, ref nDop2, xWork2, yWork2, kParc1, kParc2,
                     nWork, xWork, yWork, zWork, xAdd, yAdd, nProc);
             }
         }

@@ -537,9 +537,9 @@ namespace MyProfile
                             {
                                 ymin = LineY[k];
                             }
-                            if (LineY[k] > MaxY)
+                            if (LineY[k] > ymax)
                             {
-                                MaxY = LineY[k];
+                                ymax = LineY[k];
                             }
                         }
                     }

@@ -26,9 +26,9 @@ namespace MyProfile
       xmin = 9.9999999e+6;
       ymin = 9.9999999e+6;
       xmax = -9.9999999e+6;
-      MaxY = -9.9999999e+6;
+      ymax = -9.9999999e+6;
       zmin = 9.9999999e+6;
-      MaxZ = -9.9999999e+6;
+      zmax = -9.9999999e+6;
       kHeight = -1;
 
       //-------------------------------------------
@@ -78,8 +78,8 @@ namespace MyProfile
               nCode1[kPnt0] = 0; nCode2[kPnt0] = 0;
 
               if (xs < xmin) xmin = xs; if (xs > xmax) xmax = xs;
-              if (ys < ymin) ymin = ys; if (ys > MaxY) MaxY = ys;
-              if (zs < zmin) zmin = zs; if (zs > MaxZ) MaxZ = zs;
+              if (ys < ymin) ymin = ys; if (ys > ymax) ymax = ys;
+              if (zs < zmin) zmin = zs; if (zs > zmax) zmax = zs;
             }//end for (int k = 1; k <= n; k++)
 
           }//end for(;;)
@@ -116,8 +116,8 @@ namespace MyProfile
       dr0.Write(ymin);
       dr0.Write(zmin);
       dr0.Write(xmax);
-      dr0.Write(MaxY);
-      dr0.Write(MaxZ);
+      dr0.Write(ymax);
+      dr0.Write(zmax);
 
       for (int k = 0; k <= kPnt0; k++)
       {
@@ -213,9 +213,9 @@ namespace MyProfile
       xmin = 9.9999999e+6;
       ymin = 9.9999999e+6;
       xmax = -9.9999999e+6;
-      MaxY = -9.9999999e+6;
+      ymax = -9.9999999e+6;
       zmin = 9.9999999e+6;
-      MaxZ = -9.9999999e+6;
+      zmax = -9.9999999e+6;
       kHeight = -1;
 
       //-------------------------------------------
@@ -291,12 +291,12 @@ namespace MyProfile
       for (int k = 0; k <= kPnt; k++)
       {
         if (PointX[k] < xmin) xmin = PointX[k]; if (PointX[k] > xmax) xmax = PointX[k];
-        if (PointY[k] < ymin) ymin = PointY[k]; if (PointY[k] > MaxY) MaxY = PointY[k];
+        if (PointY[k] < ymin) ymin = PointY[k]; if (PointY[k] > ymax) ymax = PointY[k];
 
         if (PointZ[k] != 0.0)
         {
           if (PointZ[k] < zmin) zmin = PointZ[k];
-          if (PointZ[k] > MaxZ) MaxZ = PointZ[k];
+          if (PointZ[k] > zmax) zmax = PointZ[k];
         }//end if(PointZ[k] != 0.0)               
       }//end for (int k = 0; k <= kPnt; k++)
 
@@ -314,8 +314,8 @@ namespace MyProfile
       dr0.Write(ymin);
       dr0.Write(zmin);
       dr0.Write(xmax);
-      dr0.Write(MaxY);
-      dr0.Write(MaxZ);
+      dr0.Write(ymax);
+      dr0.Write(zmax);
 
       for (int k = 0; k <= kPnt; k++)
       {
@@ -634,8 +634,8 @@ namespace MyProfile
         for (int j = k1; j <= k2; j++)
         {
           kCount++;
-          DopX[kCount] = LineZ[j];
-          DopY[kCount] = PickZ[j];
+          DopX[kCount] = xLine[j];
+          DopY[kCount] = zPik[j];
         }//end for (int j = k1; j <= k2; j++)
 
         dr.Write(kCount);
@@ -891,9 +891,9 @@ namespace MyProfile
       xmin = 9.9999999e+6;
       ymin = 9.9999999e+6;
       xmax = -9.9999999e+6;
-      MaxY = -9.9999999e+6;
+      ymax = -9.9999999e+6;
       zmin = 9.9999999e+6;
-      MaxZ = -9.9999999e+6;
+      zmax = -9.9999999e+6;
 
       if (File.Exists(fileHeight))
       {
@@ -913,7 +913,7 @@ namespace MyProfile
 
             if (xHeig[i] < xmin) xmin = xHeig[i]; if (yHeig[i] < ymin) ymin = yHeig[i];
             if (zHeig[i] < zmin) zmin = zHeig[i]; if (xHeig[i] > xmax) xmax = xHeig[i];
-            if (yHeig[i] > MaxY) MaxY = yHeig[i]; if (zHeig[i] > MaxZ) MaxZ = zHeig[i];
+            if (yHeig[i] > ymax) ymax = yHeig[i]; if (zHeig[i] > zmax) zmax = zHeig[i];
           }
         }//end try
 

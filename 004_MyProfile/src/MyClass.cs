@@ -14,7 +14,7 @@ namespace MyProfile
         public Double DeltaZ, DeltaX, DeltaY, HorizontalOffset1, HorizontalOffset2, Vertical, Vertical1, Vertical2, dist1, dist2, DeltaZ1, DeltaZ2, Azimuth, dir, DeltaZSum,
     		statHeig, hSect;
         public long nMod;
-        public double xmin, ymin, xmax, MaxY, zmin, MaxZ;
+        public double xmin, ymin, xmax, ymax, zmin, zmax;
     	public int numApprox;
     	private Double xMod1, yMod1, xMod2, yMod2, zMod1, zMod2;
         private int mColor;
@@ -49,7 +49,7 @@ namespace MyProfile
                             continue;
                         }
                     }
-                    SymbolPointFile = pathSymbol + "brsymb.pnt";
+                    fsymbPnt = pathSymbol + "brsymb.pnt";
                     fsymbLine = pathSymbol + "brsymb.lin";
                     fsymbPoly = pathSymbol + "brsymb.pol";
                     fitemLine = pathSymbol + "britem.lin";
@@ -241,19 +241,19 @@ namespace MyProfile
             f700Full = cadPath + @"\f700Full.lin";
             f700Item = cadPath + @"\f700Item.itm";
             f700Text = cadPath + @"\f700Text.tex";
-            GeoFile700 = cadPath + @"\f700Geo.geo";
+            f700Geo = cadPath + @"\f700Geo.geo";
             f700Poly = cadPath + @"\f700Poly.lin";
             f700Symb = cadPath + @"\f700Symb.smb";
             f700Prof = cadPath + @"\f700Prof.pnt";
             fRadius = cadPath + @"\fradius.rad";
             fTopLine = cadPath + @"\fTop.pnt";
             fPntProf = cadPath + @"\fPntProf.pnt";
-            FullFile800 = cadPath + @"\f800Full.lin";
+            f800Full = cadPath + @"\f800Full.lin";
             f800Poly = cadPath + @"\f800Poly.lin";
             f800Tmp = cadPath + @"\f800Tmp.lin";
-            GeoCacheFile = cadPath + @"\f800Geo.geo";
-            ItemCacheFile = cadPath + @"\f800Item.itm";
-            TextFilePath = cadPath + @"\f800Text.tex";
+            f800Geo = cadPath + @"\f800Geo.geo";
+            f800Item = cadPath + @"\f800Item.itm";
+            f800Text = cadPath + @"\f800Text.tex";
             f800Layer = cadPath + @"\f800Lay.lin";
             fProfSide = cadPath + @"\fprfSide.lin";
             fileProf = cadPath + @"\fdopProf.add";
@@ -265,7 +265,7 @@ namespace MyProfile
             fWater700 = cadPath + @"\fWat700.lin";
             fWater800 = cadPath + @"\fWat800.lin";
             fRad900 = cadPath + @"\frad900.rad";
-            GeoFile900 = cadPath + @"\f900Geo.geo";
+            f900Geo = cadPath + @"\f900Geo.geo";
             f900Side = cadPath + @"\f900Side.lin";
             fBord900 = cadPath + @"\fbord900.lin";
             f900Layer = cadPath + @"\f900Layer.pol";
@@ -282,13 +282,13 @@ namespace MyProfile
             fColonka = cadPath + @"\fColonka.lay";
             fpointInscr = cadPath + @"\finscr.pnt";
             fInscrFin = cadPath + @"\finscr.fin";
-            GeoFile750 = cadPath + @"\f750Geo.geo";
+            f750Geo = cadPath + @"\f750Geo.geo";
             f750Water = cadPath + @"\f750Wat.lin";
             f750Top = cadPath + @"\f750Top.pnt";
             f750Full = cadPath + @"\f750Full.lin";
             f750Side = cadPath + @"\f750Side.lin";
             f750Bord = cadPath + @"\f750Bord.lin";
-            PolyFile750 = cadPath + @"\f750Poly.lin";
+            f750Poly = cadPath + @"\f750Poly.lin";
             f750Symb = cadPath + @"\f750Symb.smb";
             f750Prof = cadPath + @"\f750Prof.pnt";
             f750Item = cadPath + @"\f750Item.itm";

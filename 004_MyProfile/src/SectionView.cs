@@ -224,8 +224,8 @@ namespace MyProfile
             BorderPointMerger.PolyLayerBuild(kPntSide, mySub.xPntSide, mySub.yPntSide, ref kLineSide, mySub.kSide1, mySub.kSide2,
                                              mySub.xSideLine, mySub.ySideLine, kPntSign, mySub.nPntSign, mySub.xPntSign,
                                              mySub.yPntSign, mySub.nWork, mySub.xWork, mySub.yWork, out kPoly, mySub.nWork1,
-                                             mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2, mySub.zAdd, mySub.ExtraZ,
-                                             ref mySub.DopFirstIndices, ref mySub.DopIndex2, mySub.ExtraIndex3, mySub.kParc,
+                                             mySub.xWork1, mySub.yWork1, mySub.xWork2, mySub.yWork2, mySub.zAdd, mySub.DopZ,
+                                             ref mySub.nDop1, ref mySub.nDop2, mySub.nDop3, mySub.kParc,
                                              mySub.kParc1, mySub.kParc2);
 
             xmin = 9.9999999E6;
@@ -286,7 +286,7 @@ namespace MyProfile
             Close();
             }
 
-        // Job 3: the section kept in the files of the set picked (task 700, 750, 800 or 900) and archived from them
+        // the section kept in the files of the set picked (task 700, 750, 800 or 900) and archived from them
         // into brarchlay.arh by that set's method
         private void ArchiveSection_Click(object sender, System.EventArgs e)
             {
@@ -299,21 +299,21 @@ namespace MyProfile
             panel1.Text = sName1 + " - " + sName2 + ": archived (task " + nSet + ")";
             }
 
-        // 700: wells GeoFile700, layers fProfLayer -> ForthArchive; 750: GeoFile750, PolyFile750 -> SeventhArchive;
-        // 900: GeoFile900, f900Layer -> SixthArchive; 800: the two wells as a net (GeoCacheFile) with the ground line and
-        // layers (FullFile800) -> FifthArchive. The set's well files hold this section only.
+        // 700: wells f700Geo, layers fProfLayer -> ForthArchive; 750: f750Geo, f750Poly -> SeventhArchive;
+        // 900: f900Geo, f900Layer -> SixthArchive; 800: the two wells as a net (f800Geo) with the ground line and
+        // layers (f800Full) -> FifthArchive. The set's well files hold this section only.
         internal void ArchiveSection(int nSet)
             {
             if (nSet == 800)
                 {
                 string nameNet = sName1 + "-" + sName2;
-                if (File.Exists(mySub.GeoCacheFile))
+                if (File.Exists(mySub.f800Geo))
                     {
-                    File.Delete(mySub.GeoCacheFile);
+                    File.Delete(mySub.f800Geo);
                     }
-                if (File.Exists(mySub.FullFile800))
+                if (File.Exists(mySub.f800Full))
                     {
-                    File.Delete(mySub.FullFile800);
+                    File.Delete(mySub.f800Full);
                     }
                 int[] kFake1 = { 0, 1, k1Layer + 1 }, kFake2 = { 0, k1Layer, k1Layer + k2Layer }, nFake = new int[k1Layer + k2Layer + 1];
                 double[] hFake = new double[k1Layer + k2Layer + 1];
@@ -325,7 +325,7 @@ namespace MyProfile
                     {
                     nFake[k1Layer + i] = n2Layer[i]; hFake[k1Layer + i] = h2Layer[i];
                     }
-                mySub.Keep800Geo(mySub.GeoCacheFile, mySub.fileAdd, nameNet, 2, new string[] { "", sName1, sName2 },
+                mySub.Keep800Geo(mySub.f800Geo, mySub.fileAdd, nameNet, 2, new string[] { "", sName1, sName2 },
                                  new double[] { 0, x1Well, x2Well }, new double[] { 0, y1Well, y2Well }, new double[] { 0, z1Well, z2Well },
                                  new double[] { 0, s1Soil, s2Soil }, kFake1, kFake2, nFake, hFake, mySub.nWork2, mySub.zWork);
                 string[] nameProf = new string[kPntProf + 1];
@@ -333,15 +333,15 @@ namespace MyProfile
                     {
                     nameProf[i] = String.Format("{0}", i);
                     }
-                mySub.Keep800Full(mySub.FullFile800, mySub.fileAdd, nameNet, kPntProf, nameProf, mySub.xPntProf, mySub.yPntProf, kPoly,
-                                  mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.DopFirstIndices, mySub.DopIndex2, mySub.xWork2,
+                mySub.Keep800Full(mySub.f800Full, mySub.fileAdd, nameNet, kPntProf, nameProf, mySub.xPntProf, mySub.yPntProf, kPoly,
+                                  mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.nDop1, mySub.nDop2, mySub.xWork2,
                                   mySub.yWork2);
                 mySub.FifthArchive();
                 }
             else
                 {
-                string fGeo = nSet == 750 ? mySub.GeoFile750 : nSet == 900 ? mySub.GeoFile900 : mySub.GeoFile700;
-                string fLayer = nSet == 750 ? mySub.PolyFile750 : nSet == 900 ? mySub.f900Layer : mySub.fProfLayer;
+                string fGeo = nSet == 750 ? mySub.f750Geo : nSet == 900 ? mySub.f900Geo : mySub.f700Geo;
+                string fLayer = nSet == 750 ? mySub.f750Poly : nSet == 900 ? mySub.f900Layer : mySub.fProfLayer;
                 if (File.Exists(fGeo))
                     {
                     File.Delete(fGeo);
@@ -349,7 +349,7 @@ namespace MyProfile
                 mySub.KeepWellGeo(fGeo, sName1, x1Well, y1Well, z1Well, s1Soil, k1Layer, n1Layer, h1Layer);
                 mySub.KeepWellGeo(fGeo, sName2, x2Well, y2Well, z2Well, s2Soil, k2Layer, n2Layer, h2Layer);
                 mySub.KeepProfLayer(fLayer, sName1, sName2, ref kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.zAdd,
-                                    ref mySub.DopFirstIndices, ref mySub.DopIndex2, mySub.xWork2, mySub.yWork2, mySub.kParc1,
+                                    ref mySub.nDop1, ref mySub.nDop2, mySub.xWork2, mySub.yWork2, mySub.kParc1,
                                     mySub.kParc2, mySub.nWork, mySub.xWork, mySub.yWork, mySub.zWork, mySub.xAdd, mySub.yAdd);
                 if (nSet == 750)
                     {
@@ -368,7 +368,7 @@ namespace MyProfile
             panel7.Invalidate();
             }
 
-        // Job 4: print preview of the section on an A4 sheet (mm; printer units of 1/100 inch)
+        // print preview of the section on an A4 sheet (mm; printer units of 1/100 inch)
         private void Print_Click(object sender, System.EventArgs e)
             {
             if (kPoly == 0)
@@ -384,7 +384,7 @@ namespace MyProfile
             printPreview.ShowDialog(this);
             }
 
-        // Job 4: the section printed on the default printer (the preview's own print button does not print under Mono)
+        // the section printed on the default printer (the preview's own print button does not print under Mono)
         private void PrintPage_Click(object sender, System.EventArgs e)
             {
             PrintPage();
@@ -493,9 +493,9 @@ namespace MyProfile
                                             mySub.nameDop, mySub.brColor, mySub.pnColor);
             mySub.PrintLayers(e, mySub.fitemProf, pikZero, sPixInch, ixBeg, iyBeg, xNet, yNet, iScaleHor, iScaleVer, kPrintPage,
                               pk1[kPrintPage], pk2[kPrintPage], hLevel, heiFont, kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1,
-                              mySub.DopFirstIndices, mySub.DopIndex2, mySub.xWork2, mySub.yWork2, kProfSymb, mySub.sProfSymb,
-                              mySub.nprSign1, mySub.nprSign2, mySub.nprItem, mySub.nprBackCol, mySub.kOneProf, mySub.SquareX,
-                              mySub.SquareY, mySub.nColor, 0, mySub.nWork2, mySub.xAdd, mySub.yAdd, 0, mySub.xCent, mySub.yCent,
+                              mySub.nDop1, mySub.nDop2, mySub.xWork2, mySub.yWork2, kProfSymb, mySub.sProfSymb,
+                              mySub.nprSign1, mySub.nprSign2, mySub.nprItem, mySub.nprBackCol, mySub.kOneProf, mySub.ixSqu,
+                              mySub.iySqu, mySub.nColor, 0, mySub.nWork2, mySub.xAdd, mySub.yAdd, 0, mySub.xCent, mySub.yCent,
                               mySub.nSour1, mySub.nameAdd, mySub.xWork, mySub.yWork, mySub.xOut, mySub.yOut, mySub.nParc,
                               mySub.xParc, mySub.yParc, mySub.brColor, mySub.pnColor);
             BorderPointMerger.Print_FakeWell(e, pikZero, sPixInch, pk1[kPrintPage], pk2[kPrintPage], ixBeg, iyBeg, kPrintPage, xNet,
@@ -514,7 +514,7 @@ namespace MyProfile
             mySub.PrintColonka(e, ixBeg + ixPixel / 2, iyBeg + 2 * iyPixel / 3, ixPixel / 8, iyPixel / 4, sPixInch, xInput, yInput,
                                kLayerCol, mySub.nLayerCol, mySub.hLayerCol, 0, mySub.nWork2, mySub.zWork, mySub.pWork,
                                new int[kLayerCol + 2], new double[kLayerCol + 2], kProfSymb, mySub.sProfSymb, mySub.nprSign1,
-                               mySub.nprSign2, mySub.nprItem, mySub.nColor, mySub.kOneProf, mySub.SquareX, mySub.SquareY,
+                               mySub.nprSign2, mySub.nprItem, mySub.nColor, mySub.kOneProf, mySub.ixSqu, mySub.iySqu,
                                mySub.brColor, mySub.pnColor);
             e.HasMorePages = kPrintPage < kPage;
             if (!e.HasMorePages)
@@ -532,7 +532,7 @@ namespace MyProfile
             int xw, yw, xw2, yw2;
             if (kPoly > 0)
                 {
-                mySub.DrawProfilGeo(e, 2, kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.DopFirstIndices, mySub.DopIndex2,
+                mySub.DrawProfilGeo(e, 2, kPoly, mySub.nWork1, mySub.xWork1, mySub.yWork1, mySub.nDop1, mySub.nDop2,
                                     mySub.xWork2, mySub.yWork2, kProfSymb, mySub.sProfSymb, mySub.nprSign2, mySub.nprItem,
                                     mySub.nprBackCol, scaleToWin, xBegX, yBegY, xBegWin, yBegWin, mySub.brColor, mySub.pnColor,
                                     mySub.xAdd, mySub.yAdd);
@@ -563,7 +563,7 @@ namespace MyProfile
                 }
             mySub.ColomnDraw(e, mySub.fitemProf, 10, 80, 40, 480, 8, xInput, yInput, kLayerCol, mySub.nLayerCol, mySub.hLayerCol,
                              mySub.brColor, kProfSymb, mySub.sProfSymb, mySub.nprSign1, mySub.nprSign2, mySub.nprItem,
-                             mySub.nColor, mySub.kOneProf, mySub.SquareX, mySub.SquareY, mySub.nWork2, mySub.pWork);
+                             mySub.nColor, mySub.kOneProf, mySub.ixSqu, mySub.iySqu, mySub.nWork2, mySub.pWork);
             }
 
         private void panel7_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
