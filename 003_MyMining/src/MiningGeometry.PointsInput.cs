@@ -488,11 +488,7 @@ namespace MyMining
                                 }
                                 continue;
                             }
-                            if (dataString[2].IndexOf('.') > -1 && double.TryParse(dataString[2], out yl))
-                            {
-                                yl = System.Convert.ToDouble(dataString[2]);
-                            }
-                            else
+                            if (dataString[2].IndexOf('.') == -1 || !double.TryParse(dataString[2], out yl))
                             {
                                 lm++;
                                 st1 = System.Convert.ToString(n);
@@ -507,11 +503,7 @@ namespace MyMining
                             }
                             if (na > 2)
                             {
-                                if (dataString[3].IndexOf('.') > -1 && double.TryParse(dataString[3], out zl))
-                                {
-                                    zl = System.Convert.ToDouble(dataString[3]);
-                                }
-                                else
+                                if (dataString[3].IndexOf('.') == -1 || !double.TryParse(dataString[3], out zl))
                                 {
                                     try
                                     {
