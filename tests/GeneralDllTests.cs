@@ -194,6 +194,11 @@ public class GeneralDllTests
         Assert.Equal(102.0, qy[0], 5); Assert.Equal(108.0, qx[1], 5); Assert.Equal(102.0, qy[1], 5); Assert.Equal(108.0, qx[2], 5);
         SurveyGeometry.ParallelLine(105, 95, 2, 2, ref px, ref py, out k2, ref qx, ref qy);
         Assert.Equal(98.0, qy[0], 5); Assert.Equal(112.0, qx[2], 5);
+        // the foot of the perpendicular from a point to a line
+        SurveyGeometry.PntLine(105, 103, 100, 100, 110, 100, out double xf, out double yf);
+        Assert.Equal(105.0, xf, 5); Assert.Equal(100.0, yf, 5);
+        SurveyGeometry.PntLine(97, 104, 100, 110, 100, 100, out xf, out yf);
+        Assert.Equal(100.0, xf, 5); Assert.Equal(104.0, yf, 5);
         // lengthen the end (105,100) of line 1 up to line 2 at x = 110
         int[] k1 = { 0, 1, 3 }, kk2 = { 0, 2, 4 };
         double[] rd0 = new double[3], xr0 = new double[3], yr0 = new double[3];

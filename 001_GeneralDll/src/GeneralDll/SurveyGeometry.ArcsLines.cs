@@ -1085,10 +1085,10 @@ ref int iLong, ref double[] xa, ref double[] ya)
             g = e + 0.5 * m;
             if (g >= n)
                 g = g - n;
-            a = xx - l * Math.Cos(g) - 1.0;
-            b = yy - l * Math.Sin(g) - 1.0;
-            c = xx + l * Math.Cos(g) + 1.0;
-            d = yy + l * Math.Sin(g) + 1.0;
+            a = xx - (l + 1.0) * Math.Cos(g);
+            b = yy - (l + 1.0) * Math.Sin(g);
+            c = xx + (l + 1.0) * Math.Cos(g);
+            d = yy + (l + 1.0) * Math.Sin(g);
 
             jw = 0;
             TwoLine(x1, y1, a, b, x2, y2, c, d, out j, out k,
