@@ -398,9 +398,9 @@ public class GeneralDllDrawTests
         return n;
     }
 
-    static Bitmap Line(int style, int symbol, Pen[] pens, double rad = 0, int nBase = 0)
+    static Bitmap Line(int style, int symbol, Pen[] pens, double rad = 0, int nBase = 0, double[] xLin = null, double[] yLin = null)
     {
-        return Paint(e => SurveyGeometry.DrawLine(e, 1, new[] { 0, 0 }, new[] { 0, 1 }, new double[] { 2, 18 }, new double[] { 10, 10 },
+        return Paint(e => SurveyGeometry.DrawLine(e, 1, new[] { 0, 0 }, new[] { 0, 1 }, xLin ?? new double[] { 2, 18 }, yLin ?? new double[] { 10, 10 },
             new[] { 0, symbol }, D(5), new double[] { 0, rad }, D(5), D(5), 10, 0, 0, 0, 200, new[] { 0, 1 }, new[] { 0, 1 }, new[] { 0, 1 },
             new[] { 0, style }, new[] { 0, style }, new[] { 0, nBase }, D(50), D(50), D(50), D(50), D(50), D(50), 0, new[] { 1 }, new[] { 0 },
             new[] { 0, 0 }, new[] { "", "" }, new[] { new SolidBrush(Color.Black), new SolidBrush(Color.Red) }, pens));
@@ -433,6 +433,9 @@ public class GeneralDllDrawTests
         // Base 15 (embankment): the two parallels 1 m (10 px) to each side, not the line itself.
         b = Line(1, 1, pens, 0, 15);
         Assert.True(Is(b, 100, 90, Color.Red) && Is(b, 100, 110, Color.Red) && !Ink(b, 100, 100));
+        // The same along a line running down column 100: one parallel to each side.
+        b = Line(1, 1, pens, 0, 15, new double[] { 10, 10 }, new double[] { 18, 2 });
+        Assert.True(Is(b, 90, 100, Color.Red) && Is(b, 110, 100, Color.Red) && !Ink(b, 100, 100));
         // A line whose symbol is not in the list is drawn thin and black.
         b = Line(3, 5, pens);
         Assert.True(Is(b, 42, 100, Color.Black));

@@ -194,6 +194,17 @@ public class GeneralDllTests
         Assert.Equal(102.0, qy[0], 5); Assert.Equal(108.0, qx[1], 5); Assert.Equal(102.0, qy[1], 5); Assert.Equal(108.0, qx[2], 5);
         SurveyGeometry.ParallelLine(105, 95, 2, 2, ref px, ref py, out k2, ref qx, ref qy);
         Assert.Equal(98.0, qy[0], 5); Assert.Equal(112.0, qx[2], 5);
+        // a line running down x = 100 (from y 110 to 100): a point on either side takes the parallel to its own side
+        double[] vx = { 100, 100, 0 }, vy = { 110, 100, 0 };
+        SurveyGeometry.ParallelLine(103, 105, 2, 1, ref vx, ref vy, out k2, ref qx, ref qy);
+        Assert.Equal(102.0, qx[0], 5); Assert.Equal(102.0, qx[1], 5);
+        SurveyGeometry.ParallelLine(97, 105, 2, 1, ref vx, ref vy, out k2, ref qx, ref qy);
+        Assert.Equal(98.0, qx[0], 5); Assert.Equal(98.0, qx[1], 5);
+        // the same at x = 6000000 with the point 2 mm to the left, where the direction to it comes out just above 0
+        // and the line's normal just under the full turn
+        vx = new double[] { 6000000, 6000000, 0 }; vy = new double[] { 6000010, 6000000, 0 };
+        SurveyGeometry.ParallelLine(6000000.002, 6000005, 2, 1, ref vx, ref vy, out k2, ref qx, ref qy);
+        Assert.Equal(6000002.0, qx[0], 5); Assert.Equal(6000002.0, qx[1], 5);
         // the foot of the perpendicular from a point to a line
         SurveyGeometry.PntLine(105, 103, 100, 100, 110, 100, out double xf, out double yf);
         Assert.Equal(105.0, xf, 5); Assert.Equal(100.0, yf, 5);

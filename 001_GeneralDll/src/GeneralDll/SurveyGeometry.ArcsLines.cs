@@ -421,7 +421,7 @@ namespace GeneralDll
                         if (e < 0.0)
                             e = e + k;
                         // g is the segment's left-hand normal d + π/2, and h is the unsigned
-                        // difference between g and e, left unwrapped in [0, 2π).
+                        // difference between g and e, taken the short way round, in [0, π].
                         g = d + 0.5 * j;
                         if (g >= k)
                             g = g - k;
@@ -430,6 +430,8 @@ namespace GeneralDll
                             h = e - g;
                         if (g > e)
                             h = g - e;
+                        if (h > j)
+                            h = k - h;
                     }
                 }
             }
