@@ -545,6 +545,9 @@ public class GeneralDllTests
     {
         SurveyGeometry.ShareString("  P1, 100.5\t200 ", 10, new[] { ' ', ',', '\t' }, out int k, out string[] part);
         Assert.Equal(3, k); Assert.Equal(new[] { "P1", "100.5", "200" }, new[] { part[1], part[2], part[3] });
+        // as many pieces as parts asked for: the last still has its slot
+        SurveyGeometry.ShareString("P1 100.5 200", 3, new[] { ' ' }, out k, out part);
+        Assert.Equal(3, k); Assert.Equal("200", part[3]);
         SurveyGeometry.DriveList(out int kDrive, out string[] drives);
         Assert.True(kDrive >= 1); Assert.Contains("/", drives);
         // radians to whole degrees (rounded to the minute first), DD.MMSS to radians
