@@ -145,6 +145,13 @@ public class MiningTests
             Click(w, "Contours_Click");
             m.ContoursInput(w.myMin.finitHoriz, out double hSect, out int kCont);
             Assert.True(hSect > 0 && kCont > 0);
+            // the same TIN 20 times steeper, contours every 3 m (a step with no thick contours): still built
+            for (int k = 1; k <= m.kTriang; k++) m.zTre[k] *= 20;
+            typeof(MainMining).GetMethod("ContoursOf", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(w, new object[] { 3.0, m.kTriang, m.xTre, m.yTre, m.zTre, w.myMin.finitHoriz });
+            m.ContoursInput(w.myMin.finitHoriz, out hSect, out kCont);
+            Assert.Equal(3.0, hSect);
+            Assert.True(kCont > 0);
 
             // five points on the hull, C5 the lowest: all five renumbered after the sort by y give 3 triangles
             using (var bw = new BinaryWriter(File.Create(w.myMin.finitHeight)))

@@ -159,9 +159,9 @@ namespace MyMining
 								xcentr = 0.0;
 								ycentr = 0.0;
 								zCntr = 0.0;
-								mC = Convert.ToInt32(zcur / Ln + 0.00001);
+								mC = Ln > 0 ? Convert.ToInt32(zcur / Ln + 0.00001) : 0;
 								dz = zcur - mC * Ln;
-								if (Math.Abs(dz) < 0.01)
+								if (Ln > 0 && Math.Abs(dz) < 0.01)
 								{
 									CoordInscr(nKV, xta, yta, out xcentr, out ycentr, out zCntr, out kXcentr, out kYcentr);
 									xnode = xcentr;
