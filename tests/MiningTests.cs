@@ -282,6 +282,13 @@ public class MiningTests
             var z = ((double[])Field(w, "zdp")).Skip(1).Take(int.Parse(st.Groups[1].Value)).ToArray();
             Assert.Equal(z.Min().ToString("F2"), st.Groups[2].Value);
             Assert.Equal(z.Max().ToString("F2"), st.Groups[3].Value);
+
+            // a section inside one triangle crosses no edge: the profile runs from its start to its end
+            double[] xt = { 0, 0, 10, 0 }, yt = { 0, 0, 0, 10 }, zt = { 0, 100, 101, 102 };
+            double[] xp = new double[10], yp = new double[10], zp = new double[10], rp = new double[10];
+            MiningGeometry.ProfileDop(1, 1, 100.5, 3, 2, 100.8, 4, xt, yt, zt, out int kp, xp, yp, zp, rp);
+            Assert.Equal(2, kp);
+            Assert.Equal(new[] { 3.0, 2.0, 100.8 }, new[] { xp[2], yp[2], zp[2] });
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }

@@ -694,7 +694,7 @@ namespace MyMining
             }//for
 
             //сортировать кандидатов
-            if (kp > 1)
+            if (kp >= 1)
             {
                 for (int k = 1; k < kp; k++)
                 {
