@@ -145,6 +145,13 @@ public class MiningTests
             Click(w, "Contours_Click");
             m.ContoursInput(w.myMin.finitHoriz, out double hSect, out int kCont);
             Assert.True(hSect > 0 && kCont > 0);
+            // the same TIN 20 times steeper, contours every 3 m (a step with no thick contours): still built
+            for (int k = 1; k <= m.kTriang; k++) m.zTre[k] *= 20;
+            typeof(MainMining).GetMethod("ContoursOf", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(w, new object[] { 3.0, m.kTriang, m.xTre, m.yTre, m.zTre, w.myMin.finitHoriz });
+            m.ContoursInput(w.myMin.finitHoriz, out hSect, out kCont);
+            Assert.Equal(3.0, hSect);
+            Assert.True(kCont > 0);
 
             // five points on the hull, C5 the lowest: all five renumbered after the sort by y give 3 triangles
             using (var bw = new BinaryWriter(File.Create(w.myMin.finitHeight)))
@@ -275,6 +282,13 @@ public class MiningTests
             var z = ((double[])Field(w, "zdp")).Skip(1).Take(int.Parse(st.Groups[1].Value)).ToArray();
             Assert.Equal(z.Min().ToString("F2"), st.Groups[2].Value);
             Assert.Equal(z.Max().ToString("F2"), st.Groups[3].Value);
+
+            // a section inside one triangle crosses no edge: the profile runs from its start to its end
+            double[] xt = { 0, 0, 10, 0 }, yt = { 0, 0, 0, 10 }, zt = { 0, 100, 101, 102 };
+            double[] xp = new double[10], yp = new double[10], zp = new double[10], rp = new double[10];
+            MiningGeometry.ProfileDop(1, 1, 100.5, 3, 2, 100.8, 4, xt, yt, zt, out int kp, xp, yp, zp, rp);
+            Assert.Equal(2, kp);
+            Assert.Equal(new[] { 3.0, 2.0, 100.8 }, new[] { xp[2], yp[2], zp[2] });
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }
