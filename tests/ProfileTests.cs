@@ -1032,6 +1032,51 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 3, 2, 3, 2 }, new[] { kNew, kn[1], kn[2], kn[3] });
         Assert.Equal(new double[] { 5, 0, 10, 0, 10, 5, 10, 10 }, new[] { xn[3], yn[3], xn[4], yn[4], xn[5], yn[5], xn[7], yn[7] });
     }
+    // 004's own RemoveDoubleLine: the second line repeats both segments of the first and is cut in two; the third
+    // repeats the second's last segment and is cut as well. Each piece keeps its line's radius in rNew.
+    [Fact]
+    public void RemoveDoubleLine_EveryRepeatCutAndRadiiKept()
+    {
+        double[] x = new double[30], y = new double[30], rRad = new double[30], rNew = new double[30];
+        new double[] { 0, 10, 20, 30, 0, 10, 20, 30, 40, 30, 40, 50 }.CopyTo(x, 0);
+        int[] k1 = new int[30], k2 = new int[30], kt1 = new int[30], kt2 = new int[30], ktt = new int[30];
+        int[] kn1 = new int[30], kn2 = new int[30];
+        k1[1] = 1; k2[1] = 3; k1[2] = 4; k2[2] = 8; k1[3] = 9; k2[3] = 11;
+        rRad[1] = 1; rRad[2] = 2; rRad[3] = 3;
+        double[] xNew = new double[30], yNew = new double[30], xDop = new double[30], yDop = new double[30];
+        int kLine = 3, kNew;
+        BorderPointMerger.RemoveDoubleLine(0.01, ref kLine, ref rRad, ref k1, ref k2, ref x, ref y, out kNew, ref rNew,
+            ref kt1, ref kt2, ref xNew, ref yNew, ref xDop, ref yDop, ref ktt, ref kn1, ref kn2);
+        // (10..30), (0..10), (30..40), (40..50)
+        Assert.Equal(new[] { 4, 4, 1, 3, 4, 5, 6, 7, 8, 9 }, new[] { kNew, kLine, k1[1], k2[1], k1[2], k2[2], k1[3], k2[3], k1[4], k2[4] });
+        Assert.Equal(new double[] { 10, 20, 30, 0, 10, 30, 40, 40, 50 }, new[] { x[1], x[2], x[3], x[4], x[5], x[6], x[7], x[8], x[9] });
+        Assert.Equal(new double[] { 1, 2, 2, 3 }, new[] { rNew[1], rNew[2], rNew[3], rNew[4] });
+        Assert.Equal(new double[] { 1, 2, 3 }, new[] { rRad[1], rRad[2], rRad[3] });
+
+        // the topology of three lines, the second repeating the first's last segment: after the repeat is cut out, each
+        // line of three points or more has its own radius
+        const int N = 200;
+        Func<double[]> d = () => new double[N];
+        Func<int[]> n = () => new int[N];
+        double[] xl = d(), yl = d(), rr = d(), xp = d(), yp = d(), xNod = d(), yNod = d(), radLine = d(), xTop = d(), yTop = d();
+        double[] xW = d(), yW = d(), zW = d(), pW = d(), rW = d(), xW1 = d(), yW1 = d(), xA = d(), yA = d(), xD = d(), yD = d();
+        double[] xPk = d(), yPk = d();
+        int[] kl1 = n(), kl2 = n(), t1 = n(), t2 = n(), nW = n(), nW1 = n(), nW2 = n(), nD1 = n(), nD2 = n();
+        new double[] { 0, 0, 10, 20, 30, 20, 30, 40, 50, 60, 70, 80 }.CopyTo(xl, 0);
+        new double[] { 0, 0, 0, 0, 0, 0, 0, 10, 0, 0, 5, 0 }.CopyTo(yl, 0);
+        k1 = n(); k2 = n();
+        new[] { 0, 1, 5, 9 }.CopyTo(k1, 0);
+        new[] { 0, 4, 8, 11 }.CopyTo(k2, 0);
+        rr[1] = 5; rr[2] = 9; rr[3] = 7;
+        int kPnt = 0, kNode, kTopo;
+        kLine = 3;
+        BorderPointMerger.LineTopology(0.01, ref kPnt, ref xp, ref yp, ref kLine, ref rr, ref k1, ref k2, ref xl, ref yl, out kNode,
+            ref xNod, ref yNod, out kTopo, ref radLine, ref kl1, ref kl2, ref xTop, ref yTop, ref t1, ref t2, ref nW, ref nW1, ref nW2,
+            ref xW, ref yW, ref zW, ref pW, ref rW, ref xW1, ref yW1, ref xA, ref yA, ref nD1, ref nD2, ref xD, ref yD, ref xPk, ref yPk);
+        // (0..20) and (30,0)-(40,10)-(50,0) of radius 5 and 9, the cut (20..30) of none, the third line of radius 7
+        Assert.Equal(new[] { 4, 1, 3, 6, 8 }, new[] { kTopo, kl1[1], kl2[1], kl1[3], kl2[3] });
+        Assert.Equal(new double[] { 5, 0, 9, 7 }, new[] { radLine[1], radLine[2], radLine[3], radLine[4] });
+    }
     // the point and line symbol libraries and the pattern editor's item files: copied, loaded, the last
     // symbol or item removed; a symbol's squares turned into grid pixels and drawn
     [Fact]

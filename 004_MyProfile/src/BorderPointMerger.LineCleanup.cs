@@ -430,8 +430,8 @@ namespace MyProfile
         {
             int s, w, ss, kk, ps;
             ps = kk = ss = w = s = 0;
-            int nn, mm;
-            nn = mm = 0;
+            int nn, mm, kLog;
+            nn = mm = kLog = 0;
             double x1, y1, dz1;
             x1 = y1 = dz1 = 0.0;
             kNew = 0;
@@ -579,19 +579,19 @@ namespace MyProfile
                             if (nn > 1)
                             {
 
-                                mm = 0;
+                                kLog = 0;
                                 for (int jm = 1; jm <= nn; jm++)
                                 {
                                     if (ss > nPnt)//-3 из-за формулы линия лежит не на объекте с тремя равными такими же точками
                                     { MessageBox.Show("Index array RemoveDoubleLine"); return; }
-                                    mm = mm + 1;
+                                    kLog = kLog + 1;
                                     ss = ss + 1;
                                     xNew[ss] = xDop[jm];
                                     yNew[ss] = yDop[jm];
                                 }
                                 kNew = kNew + 1;
-                                rRad[kNew] = rRad[i];
-                                ktt[kNew] = mm;
+                                rNew[kNew] = rRad[i];
+                                ktt[kNew] = kLog;
                                 nn = 1;
                                 xDop[nn] = xLin[jj];
                                 yDop[nn] = yLin[jj];
@@ -602,19 +602,19 @@ namespace MyProfile
                     // line if it has at least two points.
                     if (nn > 1)
                     {
-                        mm = 0;
+                        kLog = 0;
                         for (int jm = 1; jm <= nn; jm++)
                         {
                             if (ss > nPnt)//-3 из-за формулы линия лежит не на объекте с тремя равными такими же точками
                             { MessageBox.Show("Index array RemoveDoubleLine"); return; }
-                            mm = mm + 1;
+                            kLog = kLog + 1;
                             ss = ss + 1;
                             xNew[ss] = xDop[jm];
                             yNew[ss] = yDop[jm];
                         }
                         kNew = kNew + 1;
-                        rRad[kNew] = rRad[i];
-                        ktt[kNew] = mm;
+                        rNew[kNew] = rRad[i];
+                        ktt[kNew] = kLog;
                     }
                 }
             }

@@ -396,6 +396,7 @@ for (int i = 1; i <= kLineTopo; i++)
     else
     {
         radLine[i] = rWork[i];
+        if (b > 0) radLine[i] = pWork[i];   // RemoveDoubleLine cut lines: their radii are in pWork
     }
     kl1[i] = k1[i];
     kl2[i] = k2[i];
