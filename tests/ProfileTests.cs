@@ -1077,6 +1077,59 @@ public class ProfileTests : IDisposable
         Assert.Equal(new[] { 4, 1, 3, 6, 8 }, new[] { kTopo, kl1[1], kl2[1], kl1[3], kl2[3] });
         Assert.Equal(new double[] { 5, 0, 9, 7 }, new[] { radLine[1], radLine[2], radLine[3], radLine[4] });
     }
+    // the plan band of a printed route: the survey points near a curve's start and end are plotted as their deviation
+    // from the route, all of them (two in each rectangle give one line each); a route of two tops with curve stations
+    // leaves the caller's stations as they were, so the next page shifts them by pikZero only once
+    [Fact]
+    public void PrintRoutePlan_CurveDeviationsAndStationsKept()
+    {
+        System.Drawing.SolidBrush[] br = new System.Drawing.SolidBrush[50];
+        System.Drawing.Pen[] pn = new System.Drawing.Pen[50];
+        BorderPointMerger.SetColour(br, pn);
+        Func<int, double[], double[], double[], System.Drawing.Bitmap> print = (kTop, pikTop, begTop, endTop) =>
+        {
+            // tops (0,0), (100,0), (100,100): a curve of radius 20 at the second, from (80,0) at 80 to (100,20) at 111.42
+            double[] xTop = { 0, 0, 100, 100 }, yTop = { 0, 0, 0, 100 };
+            double[] xBeg = { 0, 0, 80, 0 }, yBeg = new double[4], xEnd = { 0, 0, 100, 0 }, yEnd = { 0, 0, 20, 0 };
+            // survey points: two beside the straight before the curve start, two beside the one after its end
+            double[] xp = { 500, 85, 92, 103, 97 }, yp = { 500, 3, -2, 5, 14 };
+            var page = new System.Drawing.Bitmap(200, 900);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+            {
+                g.Clear(System.Drawing.Color.White);
+                var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 200, 900),
+                    new System.Drawing.Rectangle(0, 0, 200, 900), new System.Drawing.Printing.PageSettings());
+                BorderPointMerger.PrintRoutePlan(ev, kTop == 2 ? 50 : 0, 0.254, 0, 200, 100, 10, 10, 110, 850, 8, 1000, kTop,
+                    new[] { "", "T1", "T2", "T3" }, xTop, yTop, pikTop, new double[4], begTop, xBeg, yBeg, endTop, xEnd, yEnd,
+                    4, xp, yp, 0, new int[10], new int[10], new int[10], new double[10], new double[10], new double[100],
+                    new double[100], new int[100], new int[100], new double[100], new double[100], new int[100], new double[100],
+                    new double[100], 0, new int[10], new string[10], br, pn);
+            }
+            return page;
+        };
+        double[] pik = { 0, 0, 100, 191.42 }, beg = { 0, 0, 80, 0 }, end = { 0, 0, 111.42, 0 };
+        var printed = print(3, pik, beg, end);
+        // the deviation lines, 2-3 m (8-12 pixels) left of the route's axis (x 60): at the pickets 85-92 (y 345-372)
+        // and 96.4-105.4 (y 390-425); looked for above and below the top's sign, a triangle from (60,362) to (35,387)
+        // to (60,412)
+        Func<int, int, int, int, int> dark = (x1, x2, y1, y2) =>
+        {
+            int n = 0;
+            for (int y = y1; y <= y2; y++)
+                for (int x = x1; x <= x2; x++)
+                    if (printed.GetPixel(x, y).GetBrightness() < 0.5) n++;
+            return n;
+        };
+        Assert.True(dark(40, 56, 340, 360) > 0);
+        Assert.True(dark(40, 52, 414, 424) > 0);
+        printed.Dispose();
+        // two tops, printed with pikZero 50 twice: the pickets and curve stations are the caller's again each time
+        double[] pik2 = { 0, 0, 150 }, beg2 = { 0, 20, 0 }, end2 = { 0, 40, 0 };
+        print(2, pik2, beg2, end2).Dispose();
+        print(2, pik2, beg2, end2).Dispose();
+        Assert.Equal(new double[] { 0, 150, 20, 40 }, new[] { pik2[1], pik2[2], beg2[1], end2[1] });
+    }
+
     // the point and line symbol libraries and the pattern editor's item files: copied, loaded, the last
     // symbol or item removed; a symbol's squares turned into grid pixels and drawn
     [Fact]

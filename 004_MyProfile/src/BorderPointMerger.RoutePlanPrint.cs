@@ -217,6 +217,8 @@ namespace MyProfile
 				for (i = 1; i <= kTop; i++)
 				{
 					pikTop[i] = pikTop[i] - pikZero;
+					if (begTop[i] > 0) begTop[i] = begTop[i] - pikZero;
+					if (endTop[i] > 0) endTop[i] = endTop[i] - pikZero;
 				}
 				return;
 			}
@@ -283,7 +285,7 @@ namespace MyProfile
 						//*************************
 						s_It = 0;
 
-						for (izm = 0; izm < iz; izm++)
+						for (izm = 0; izm <= iz; izm++)
 						{
 							DistPnt(xd[izm], yd[izm], x1, y1, x2, y2, out dev, out nk, out x3, out y3);
 							if ((nk > 0) && (Math.Abs(dev) > 0))
@@ -361,7 +363,7 @@ namespace MyProfile
 						//*************************
 						s_It = 0;
 
-						for (izm = 0; izm < iz; izm++)
+						for (izm = 0; izm <= iz; izm++)
 						{
 							DistPnt(xd[izm], yd[izm], x1, y1, x2, y2, out dev, out nk, out x3, out y3);
 							if ((nk > 0) && (Math.Abs(dev) > 0))
