@@ -83,6 +83,22 @@ public class ProfileTests : IDisposable
         return t;
     }
 
+    // closes every message box from a timer while the call runs; returns how many
+    static int CloseMessageBoxes(Action act)
+    {
+        int closed = 0;
+        var t = new Timer { Interval = 300 };
+        t.Tick += (s, e) =>
+        {
+            var forms = Application.OpenForms;
+            for (int i = forms.Count - 1; i >= 0; i--)
+                if (forms[i].GetType().Name.Contains("MessageBox")) { forms[i].Close(); closed++; }
+        };
+        t.Start();
+        try { act(); } finally { t.Stop(); t.Dispose(); }
+        return closed;
+    }
+
     // a modal form under test is closed by a timer once it is shown
     static Timer CloseForm<T>() where T : Form
     {
@@ -1130,6 +1146,30 @@ public class ProfileTests : IDisposable
         Assert.Equal(new double[] { 0, 150, 20, 40 }, new[] { pik2[1], pik2[2], beg2[1], end2[1] });
     }
 
+    // the valley model grows triangles from the front of the given ones; where its tin arrays are full it says so and
+    // stops with the triangles it kept, instead of writing past them
+    [Fact]
+    public void SecondTre_ZipperStopsAtTheTinArraysEnd()
+    {
+        foreach (int size in new[] { 40, 8 })
+        {
+            double[] xg = { 0, 100, 100, 0, 0, 0 }, yg = { 0, 0, 100, 100, 0, 0 };
+            int[] nt = { 0, 1, 2, 3, 4 };
+            double[] xt = { 0, 10, 20, 15, 15 }, yt = { 0, 10, 10, 18, 2 }, zt = { 0, 1, 2, 3, 4 };
+            int[] ntin = new int[size];
+            double[] xtin = new double[size], ytin = new double[size], ztin = new double[size];
+            new[] { 0, 1, 2, 3, 1 }.CopyTo(ntin, 0);
+            new double[] { 0, 10, 20, 15, 10 }.CopyTo(xtin, 0);
+            new double[] { 0, 10, 10, 18, 10 }.CopyTo(ytin, 0);
+            int kti = -1;
+            Func<double[]> d = () => new double[100];
+            Func<int[]> n = () => new int[100];
+            int boxes = CloseMessageBoxes(() => BorderPointMerger.SecondTre(4, xg, yg, 4, nt, xt, yt, zt, 4, ntin, xtin, ytin, ztin,
+                out kti, d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), d(), d(), n(), d(), d(), d(),
+                d(), d(), d(), d(), new StatusBarPanel()));
+            Assert.Equal(size == 8 ? new[] { 1, 4 } : new[] { 0, 8 }, new[] { boxes, kti });
+        }
+    }
     // the point and line symbol libraries and the pattern editor's item files: copied, loaded, the last
     // symbol or item removed; a symbol's squares turned into grid pixels and drawn
     [Fact]

@@ -404,6 +404,11 @@ namespace MyProfile
                     for (a = 1; a <= i; a++)
                     {
                         ktin = ktin + 1;
+                        if (ktin > nLim)
+                        {
+                            MessageBox.Show("Index array SecondTre");
+                            return;
+                        }
                         xtin[ktin] = xTriang[a];
                         ytin[ktin] = yTriang[a];
                         ztin[ktin] = zTriang[a];
