@@ -83,6 +83,22 @@ public class ProfileTests : IDisposable
         return t;
     }
 
+    // closes every message box from a timer while the call runs; returns how many
+    static int CloseMessageBoxes(Action act)
+    {
+        int closed = 0;
+        var t = new Timer { Interval = 300 };
+        t.Tick += (s, e) =>
+        {
+            var forms = Application.OpenForms;
+            for (int i = forms.Count - 1; i >= 0; i--)
+                if (forms[i].GetType().Name.Contains("MessageBox")) { forms[i].Close(); closed++; }
+        };
+        t.Start();
+        try { act(); } finally { t.Stop(); t.Dispose(); }
+        return closed;
+    }
+
     // a modal form under test is closed by a timer once it is shown
     static Timer CloseForm<T>() where T : Form
     {
@@ -1031,6 +1047,128 @@ public class ProfileTests : IDisposable
         // (0,0)-(5,0), (5,0)-(10,0)-(10,5), (10,5)-(10,10)
         Assert.Equal(new[] { 3, 2, 3, 2 }, new[] { kNew, kn[1], kn[2], kn[3] });
         Assert.Equal(new double[] { 5, 0, 10, 0, 10, 5, 10, 10 }, new[] { xn[3], yn[3], xn[4], yn[4], xn[5], yn[5], xn[7], yn[7] });
+    }
+    // 004's own RemoveDoubleLine: the second line repeats both segments of the first and is cut in two; the third
+    // repeats the second's last segment and is cut as well. Each piece keeps its line's radius in rNew.
+    [Fact]
+    public void RemoveDoubleLine_EveryRepeatCutAndRadiiKept()
+    {
+        double[] x = new double[30], y = new double[30], rRad = new double[30], rNew = new double[30];
+        new double[] { 0, 10, 20, 30, 0, 10, 20, 30, 40, 30, 40, 50 }.CopyTo(x, 0);
+        int[] k1 = new int[30], k2 = new int[30], kt1 = new int[30], kt2 = new int[30], ktt = new int[30];
+        int[] kn1 = new int[30], kn2 = new int[30];
+        k1[1] = 1; k2[1] = 3; k1[2] = 4; k2[2] = 8; k1[3] = 9; k2[3] = 11;
+        rRad[1] = 1; rRad[2] = 2; rRad[3] = 3;
+        double[] xNew = new double[30], yNew = new double[30], xDop = new double[30], yDop = new double[30];
+        int kLine = 3, kNew;
+        BorderPointMerger.RemoveDoubleLine(0.01, ref kLine, ref rRad, ref k1, ref k2, ref x, ref y, out kNew, ref rNew,
+            ref kt1, ref kt2, ref xNew, ref yNew, ref xDop, ref yDop, ref ktt, ref kn1, ref kn2);
+        // (10..30), (0..10), (30..40), (40..50)
+        Assert.Equal(new[] { 4, 4, 1, 3, 4, 5, 6, 7, 8, 9 }, new[] { kNew, kLine, k1[1], k2[1], k1[2], k2[2], k1[3], k2[3], k1[4], k2[4] });
+        Assert.Equal(new double[] { 10, 20, 30, 0, 10, 30, 40, 40, 50 }, new[] { x[1], x[2], x[3], x[4], x[5], x[6], x[7], x[8], x[9] });
+        Assert.Equal(new double[] { 1, 2, 2, 3 }, new[] { rNew[1], rNew[2], rNew[3], rNew[4] });
+        Assert.Equal(new double[] { 1, 2, 3 }, new[] { rRad[1], rRad[2], rRad[3] });
+
+        // the topology of three lines, the second repeating the first's last segment: after the repeat is cut out, each
+        // line of three points or more has its own radius
+        const int N = 200;
+        Func<double[]> d = () => new double[N];
+        Func<int[]> n = () => new int[N];
+        double[] xl = d(), yl = d(), rr = d(), xp = d(), yp = d(), xNod = d(), yNod = d(), radLine = d(), xTop = d(), yTop = d();
+        double[] xW = d(), yW = d(), zW = d(), pW = d(), rW = d(), xW1 = d(), yW1 = d(), xA = d(), yA = d(), xD = d(), yD = d();
+        double[] xPk = d(), yPk = d();
+        int[] kl1 = n(), kl2 = n(), t1 = n(), t2 = n(), nW = n(), nW1 = n(), nW2 = n(), nD1 = n(), nD2 = n();
+        new double[] { 0, 0, 10, 20, 30, 20, 30, 40, 50, 60, 70, 80 }.CopyTo(xl, 0);
+        new double[] { 0, 0, 0, 0, 0, 0, 0, 10, 0, 0, 5, 0 }.CopyTo(yl, 0);
+        k1 = n(); k2 = n();
+        new[] { 0, 1, 5, 9 }.CopyTo(k1, 0);
+        new[] { 0, 4, 8, 11 }.CopyTo(k2, 0);
+        rr[1] = 5; rr[2] = 9; rr[3] = 7;
+        int kPnt = 0, kNode, kTopo;
+        kLine = 3;
+        BorderPointMerger.LineTopology(0.01, ref kPnt, ref xp, ref yp, ref kLine, ref rr, ref k1, ref k2, ref xl, ref yl, out kNode,
+            ref xNod, ref yNod, out kTopo, ref radLine, ref kl1, ref kl2, ref xTop, ref yTop, ref t1, ref t2, ref nW, ref nW1, ref nW2,
+            ref xW, ref yW, ref zW, ref pW, ref rW, ref xW1, ref yW1, ref xA, ref yA, ref nD1, ref nD2, ref xD, ref yD, ref xPk, ref yPk);
+        // (0..20) and (30,0)-(40,10)-(50,0) of radius 5 and 9, the cut (20..30) of none, the third line of radius 7
+        Assert.Equal(new[] { 4, 1, 3, 6, 8 }, new[] { kTopo, kl1[1], kl2[1], kl1[3], kl2[3] });
+        Assert.Equal(new double[] { 5, 0, 9, 7 }, new[] { radLine[1], radLine[2], radLine[3], radLine[4] });
+    }
+    // the plan band of a printed route: the survey points near a curve's start and end are plotted as their deviation
+    // from the route, all of them (two in each rectangle give one line each); a route of two tops with curve stations
+    // leaves the caller's stations as they were, so the next page shifts them by pikZero only once
+    [Fact]
+    public void PrintRoutePlan_CurveDeviationsAndStationsKept()
+    {
+        System.Drawing.SolidBrush[] br = new System.Drawing.SolidBrush[50];
+        System.Drawing.Pen[] pn = new System.Drawing.Pen[50];
+        BorderPointMerger.SetColour(br, pn);
+        Func<int, double[], double[], double[], System.Drawing.Bitmap> print = (kTop, pikTop, begTop, endTop) =>
+        {
+            // tops (0,0), (100,0), (100,100): a curve of radius 20 at the second, from (80,0) at 80 to (100,20) at 111.42
+            double[] xTop = { 0, 0, 100, 100 }, yTop = { 0, 0, 0, 100 };
+            double[] xBeg = { 0, 0, 80, 0 }, yBeg = new double[4], xEnd = { 0, 0, 100, 0 }, yEnd = { 0, 0, 20, 0 };
+            // survey points: two beside the straight before the curve start, two beside the one after its end
+            double[] xp = { 500, 85, 92, 103, 97 }, yp = { 500, 3, -2, 5, 14 };
+            var page = new System.Drawing.Bitmap(200, 900);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(page))
+            {
+                g.Clear(System.Drawing.Color.White);
+                var ev = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(0, 0, 200, 900),
+                    new System.Drawing.Rectangle(0, 0, 200, 900), new System.Drawing.Printing.PageSettings());
+                BorderPointMerger.PrintRoutePlan(ev, kTop == 2 ? 50 : 0, 0.254, 0, 200, 100, 10, 10, 110, 850, 8, 1000, kTop,
+                    new[] { "", "T1", "T2", "T3" }, xTop, yTop, pikTop, new double[4], begTop, xBeg, yBeg, endTop, xEnd, yEnd,
+                    4, xp, yp, 0, new int[10], new int[10], new int[10], new double[10], new double[10], new double[100],
+                    new double[100], new int[100], new int[100], new double[100], new double[100], new int[100], new double[100],
+                    new double[100], 0, new int[10], new string[10], br, pn);
+            }
+            return page;
+        };
+        double[] pik = { 0, 0, 100, 191.42 }, beg = { 0, 0, 80, 0 }, end = { 0, 0, 111.42, 0 };
+        var printed = print(3, pik, beg, end);
+        // the deviation lines, 2-3 m (8-12 pixels) left of the route's axis (x 60): at the pickets 85-92 (y 345-372)
+        // and 96.4-105.4 (y 390-425); looked for above and below the top's sign, a triangle from (60,362) to (35,387)
+        // to (60,412)
+        Func<int, int, int, int, int> dark = (x1, x2, y1, y2) =>
+        {
+            int n = 0;
+            for (int y = y1; y <= y2; y++)
+                for (int x = x1; x <= x2; x++)
+                    if (printed.GetPixel(x, y).GetBrightness() < 0.5) n++;
+            return n;
+        };
+        Assert.True(dark(40, 56, 340, 360) > 0);
+        Assert.True(dark(40, 52, 414, 424) > 0);
+        printed.Dispose();
+        // two tops, printed with pikZero 50 twice: the pickets and curve stations are the caller's again each time
+        double[] pik2 = { 0, 0, 150 }, beg2 = { 0, 20, 0 }, end2 = { 0, 40, 0 };
+        print(2, pik2, beg2, end2).Dispose();
+        print(2, pik2, beg2, end2).Dispose();
+        Assert.Equal(new double[] { 0, 150, 20, 40 }, new[] { pik2[1], pik2[2], beg2[1], end2[1] });
+    }
+
+    // the valley model grows triangles from the front of the given ones; where its tin arrays are full it says so and
+    // stops with the triangles it kept, instead of writing past them
+    [Fact]
+    public void SecondTre_ZipperStopsAtTheTinArraysEnd()
+    {
+        foreach (int size in new[] { 40, 8 })
+        {
+            double[] xg = { 0, 100, 100, 0, 0, 0 }, yg = { 0, 0, 100, 100, 0, 0 };
+            int[] nt = { 0, 1, 2, 3, 4 };
+            double[] xt = { 0, 10, 20, 15, 15 }, yt = { 0, 10, 10, 18, 2 }, zt = { 0, 1, 2, 3, 4 };
+            int[] ntin = new int[size];
+            double[] xtin = new double[size], ytin = new double[size], ztin = new double[size];
+            new[] { 0, 1, 2, 3, 1 }.CopyTo(ntin, 0);
+            new double[] { 0, 10, 20, 15, 10 }.CopyTo(xtin, 0);
+            new double[] { 0, 10, 10, 18, 10 }.CopyTo(ytin, 0);
+            int kti = -1;
+            Func<double[]> d = () => new double[100];
+            Func<int[]> n = () => new int[100];
+            int boxes = CloseMessageBoxes(() => BorderPointMerger.SecondTre(4, xg, yg, 4, nt, xt, yt, zt, 4, ntin, xtin, ytin, ztin,
+                out kti, d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), d(), d(), n(), d(), d(), d(),
+                d(), d(), d(), d(), new StatusBarPanel()));
+            Assert.Equal(size == 8 ? new[] { 1, 4 } : new[] { 0, 8 }, new[] { boxes, kti });
+        }
     }
     // the point and line symbol libraries and the pattern editor's item files: copied, loaded, the last
     // symbol or item removed; a symbol's squares turned into grid pixels and drawn
