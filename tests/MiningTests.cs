@@ -694,6 +694,35 @@ public class MiningTests
         finally { Directory.Delete(dir, true); }
     }
 
+    // "Control points": a line whose number does not parse is reported and nothing is stored; the store's six points
+    // are selected for the block although the project's control file matches seven, all of them heights only
+    [Fact]
+    public void Photogrammetry_ControlPoints_BadNumberReported_StoreSetSelectedOverAProjectSetOfHeightsOnly()
+    {
+        WithProject("948", main =>
+        {
+            MyClass m = main.myMin;
+            WriteStereoData(m.minPath);
+            ClickWithFile(main, "StereoInput_Click", m.minPath + "/strip.txt");
+            File.Delete(m.fstoreGeo);
+            File.WriteAllLines(m.minPath + "/bad.txt", new[] { "g0_0 5000.0 2750.0 1200.0", "g0_2 5000.0x 3250.0 1200.0" });
+            Assert.Equal(1, CloseMessageBoxes(() => ClickWithFile(main, "Control_Click", m.minPath + "/bad.txt")));
+            Assert.False(File.Exists(m.fstoreGeo));
+            using (var bw = new BinaryWriter(File.Create(m.currentGeo)))
+            {
+                bw.Write(7);
+                for (int i = 0; i < 7; i++) { bw.Write("g" + i + "_1"); bw.Write(0.0); bw.Write(0.0); bw.Write(1200.0 + i); }
+            }
+            ClickWithFile(main, "Control_Click", m.minPath + "/control.txt");
+            using (var br = new BinaryReader(File.OpenRead(m.fileGeo)))
+            {
+                Assert.Equal(6, br.ReadInt32());
+                Assert.Equal("g0_0", br.ReadString());
+                Assert.Equal(5000.0, br.ReadDouble(), 3);
+            }
+        });
+    }
+
     [Fact]
     public void PatternEditor_RectangleOnA5x5GridGivesItsBorderPixels()
     {

@@ -407,7 +407,7 @@ namespace MyMining
                     fsw1.Close();
 
                 }
-                if (m > 3 && s1 > 2 && s3 > 3 && m > n)
+                if (m > 3 && s1 > 2 && s3 > 3 && (m > n || j < 3 || s4 < 4))
                 {//плоскостные точки+точки с высотами + превосходство полной совокупности над точками в файле "–"
                     if (System.IO.File.Exists(fileGeo)) System.IO.File.Delete(fileGeo);
                     System.IO.FileStream fsw = new System.IO.FileStream(fileGeo, System.IO.FileMode.CreateNew);

@@ -579,11 +579,11 @@ namespace MyProfile
             }
 
 
-            // The store set replaces the project set under the same thresholds only when it has
-            // strictly more matches. With k2 5 and k9 7, both files are first written with 5
-            // points and then rewritten with 7; with k2 7 and k9 7 the project set stays. This
-            // block does not depend on the one above having run.
-            if (k9 > 3 && iOk > 2 && iNo > 3 && k9 > k2)
+            // The store set replaces the project set under the same thresholds when it has
+            // strictly more matches, or when the project set has too few plan or height points.
+            // With k2 5 and k9 7, both files are first written with 5 points and then rewritten
+            // with 7; with k2 7 and k9 7 the project set stays.
+            if (k9 > 3 && iOk > 2 && iNo > 3 && (k9 > k2 || k1 < 3 || k < 4))
             {
                 if (File.Exists(fileGeo))
                     File.Delete(fileGeo);
