@@ -138,9 +138,10 @@ public partial class MyClass {
           brd.Close ();
           fst.Close ();
 
+          // A node that no line carries from its third point on keeps its position.
+          if (kAdd > 0) {
           dxx /= kAdd;
           dyy /= kAdd;
-          summa = 0;
           if (nn > 0) {
           summa /= nn;
           }
@@ -149,6 +150,7 @@ public partial class MyClass {
           xNode [i] = dxx;
           yNode [i] = dyy;
           zNode [i] = summa;
+          }
 
           bwn.Write (kAdd);
           for (int k = 1; k <= kAdd; k++) {
@@ -306,8 +308,8 @@ public partial class MyClass {
           zAdd [kAdd] = DopZ [DopCount - 1];
           dxx += DopX [DopCount - 1];
           dyy += DopY [DopCount - 1];
-          // As in the first pass, only non-zero heights enter the height mean. Unlike the first
-          // pass, the mean height is kept and stored in zNode.
+          // As in the first pass, only non-zero heights enter the height mean, which is stored
+          // in zNode.
           if (DopZ [DopCount - 1] != 0) {
           nn += 1;
           summa += DopZ [DopCount - 1];

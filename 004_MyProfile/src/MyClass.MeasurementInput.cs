@@ -306,7 +306,7 @@ namespace MyProfile
                 nP = 0;
                 iPoi = 0;
                 iSta = 0;
-                int nL = 0;
+                int nL = -1;
                 // A station whose X or Y is still 0 counts as undefined, and fileSource is scanned
                 // to see whether another station sights it; nP counts deletions listed in statDel.
                 for (m = 1; m <= kStation; m++)
@@ -316,6 +316,7 @@ namespace MyProfile
                         if (File.Exists(fileSource) == false) { return; }
                         FileStream fstr1 = new FileStream(fileSource, FileMode.Open, FileAccess.Read);
                         BinaryReader br1 = new BinaryReader(fstr1);
+                        if (nL < 0) { nL = 0; }
                         nS = 0;
                         // Every record is read in full even when not needed, since the position of
                         // the next record depends on it.
@@ -366,8 +367,9 @@ namespace MyProfile
                         if (nS == 0) { nP++; statDel[nP] = nameStat[m]; sTemp = "Station " + nameStat[m] + " Deleted from Data-Impossible to define coordinates"; MessageBox.Show(sTemp, "Source Data File Input", MessageBoxButtons.OK, MessageBoxIcon.Warning); }
                     }
                 }
-                // nL is only incremented inside the scans for undefined stations; if it is still
-                // zero, the method warns and stops with -99 and fileSource keeps every station.
+                // nL stays -1 when every station is known, so no scan runs. It is only
+                // incremented inside the scans for undefined stations; if it is still zero, the
+                // method warns and stops with -99 and fileSource keeps every station.
                 if (nL == 0) { MessageBox.Show("At least two points with known coordinates which are the ends of one line, have to be present at the initial information", "Source Data File Input", MessageBoxButtons.OK, MessageBoxIcon.Warning); iCond = -99; return; }
                 //  Line File
                 if (nP > 0)
