@@ -845,9 +845,9 @@ namespace MyProfile
         /// Works back from coordinates: for each leg kk from 1 to k-1 it sets dist[kk] and az[kk]
         /// from points kk and kk+1, with the same direction convention as CalcLine. ang[kk] is
         /// az[kk+1] minus the back direction of az[kk], wrapped into [0, 2·pi), which reverses the
-        /// step in CalcLine. az[kk+1] is read as the array holds it at that moment; this loop sets
-        /// it only on its next pass. Example: a leg from (0,0) to (3,4) gives dist 5 and az about
-        /// 0.9273.
+        /// step in CalcLine. az[kk+1] is first set from points kk+1 and kk+2; for the last leg it
+        /// is read as the caller's array holds it. Example: a leg from (0,0) to (3,4) gives dist 5
+        /// and az about 0.9273.
         /// </summary>
         public void AdjustLine(int k, ref string[] namePnt, ref double[] x, ref double[] y, ref double[] dist, ref double[] ang, ref double[] az)
         {
@@ -859,6 +859,7 @@ namespace MyProfile
                 if (az[kk] < 0) az[kk] = az[kk] + 2 * pi;
                 da = az[kk] - pi;
                 if (da < 0) da = da + 2 * pi;
+                if (kk + 1 < k) { a = x[kk + 2] - x[kk + 1]; b = y[kk + 2] - y[kk + 1]; az[kk + 1] = Math.Atan2(b, a); if (az[kk + 1] < 0) az[kk + 1] = az[kk + 1] + 2 * pi; }
                 ang[kk] = az[kk + 1] - da;
                 if (ang[kk] < 0) ang[kk] = ang[kk] + 2 * pi;
             }
