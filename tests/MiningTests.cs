@@ -1611,6 +1611,92 @@ public class MiningTests
         }
     }
 
+    // back computation of a block of two models: photos 1-2 flown east (resected as they are), photos 3-4 flown north
+    // (resected with X and Y swapped); the points of both models keep their places
+    [Fact]
+    public void Photogrammetry_BackComputation_ModelsOfSwappedAndUnswappedPhotos_KeepTheirPoints()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "mb" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            var m = new MyClass();
+            m.fileGeo = dir + "/fgeo.xyz"; m.aeroBlock = dir + "/block.geo"; m.aerialPhoto = dir + "/photo.fot";
+            m.aeroStrip = dir + "/strip.fot"; m.frelOrient = dir + "/forient.rel"; m.fileAdd = dir + "/bradd.dat";
+            m.difTarget = dir + "/diftarg.dif";
+            double[][] o = { new[] { 0.0, 0, 1000 }, new[] { 600.0, 0, 1000 }, new[] { 2000.0, 0, 1000 }, new[] { 2000.0, 600, 1000 } };
+            double[][] a = { new[] { 0.0, 0, 0 }, new[] { 0.0, 0, 0 }, new[] { 0.0, 0, Math.PI / 2 }, new[] { 0.0, 0, Math.PI / 2 } };
+            var pts = new System.Collections.Generic.List<Tuple<string, double[]>>[2];
+            for (int mod = 0; mod < 2; mod++)
+            {
+                pts[mod] = new System.Collections.Generic.List<Tuple<string, double[]>>();
+                for (int i = 1; i <= 5; i++)
+                    for (int j = -1; j <= 1; j++)
+                    {
+                        double z = 10 * Math.Sin(i + j);
+                        pts[mod].Add(Tuple.Create("m" + mod + "_" + i + "_" + j,
+                            mod == 0 ? new[] { 100.0 * i, 250.0 * j, z } : new[] { 2000 + 250.0 * j, 100.0 * i, z }));
+                    }
+            }
+            using (var bw = new BinaryWriter(File.Create(m.fileGeo)))
+            {
+                bw.Write(8);
+                foreach (var l in pts)
+                    foreach (var q in new[] { l[0], l[2], l[12], l[14] }) { bw.Write(q.Item1); foreach (double c in q.Item2) bw.Write(c); }
+            }
+            using (var bw = new BinaryWriter(File.Create(m.aeroBlock)))
+            {
+                for (int i = 0; i < 6; i++) bw.Write(0.0);
+                bw.Write(30);
+                foreach (var l in pts) foreach (var q in l) { bw.Write(q.Item1); foreach (double c in q.Item2) bw.Write(c); }
+            }
+            using (var bw = new BinaryWriter(File.Create(m.aerialPhoto)))
+            {
+                bw.Write(4);
+                for (int h = 0; h < 4; h++)
+                {
+                    bw.Write(h + 1); bw.Write(15); bw.Write(15 * h + 1); bw.Write(15 * h + 15);
+                    bw.Write(100.0); bw.Write(0.0); bw.Write(0.0);
+                    bw.Write(o[h][0] + 5); bw.Write(o[h][1] - 5); bw.Write(o[h][2] + 5);
+                    bw.Write(0.0); bw.Write(0.0); bw.Write(0.0); bw.Write(1); bw.Write(0.0); bw.Write(0.0);
+                    foreach (var q in pts[h / 2])
+                    {
+                        Image(o[h], a[h], q.Item2, 100, out double x, out double y);
+                        bw.Write(q.Item1); bw.Write(x); bw.Write(y);
+                    }
+                }
+            }
+            using (var bw = new BinaryWriter(File.Create(m.aeroStrip))) { bw.Write(1); bw.Write(2); bw.Write(0L); }
+            using (var bw = new BinaryWriter(File.Create(m.frelOrient)))
+                for (int mod = 0; mod < 2; mod++)
+                {
+                    bw.Write((2 * mod + 1) * 10000L + 2 * mod + 2); bw.Write(2 * mod + 1); bw.Write(2 * mod + 2);
+                    for (int i = 0; i < 10; i++) bw.Write(0.0);
+                    bw.Write(15);
+                    foreach (var q in pts[mod])
+                    {
+                        Image(o[2 * mod], a[2 * mod], q.Item2, 100, out double xl, out double yl);
+                        Image(o[2 * mod + 1], a[2 * mod + 1], q.Item2, 100, out double xr, out double yr);
+                        bw.Write(q.Item1); bw.Write(xl); bw.Write(yl); bw.Write(xr); bw.Write(yr);
+                    }
+                }
+            m.BackDirect(out int iCond, 1);
+            Assert.Equal(0, iCond);
+            using (var br = new BinaryReader(File.OpenRead(m.aeroBlock)))
+            {
+                br.ReadBytes(48);
+                Assert.Equal(30, br.ReadInt32());
+                var truth = pts[0].Concat(pts[1]).ToDictionary(q => q.Item1, q => q.Item2);
+                for (int i = 0; i < 30; i++)
+                {
+                    double[] t = truth[br.ReadString()];
+                    for (int c = 0; c < 3; c++) Assert.Equal(t[c], br.ReadDouble(), 2);
+                }
+            }
+        }
+        finally { Directory.Delete(dir, true); }
+    }
+
     [Fact]
     public void Photogrammetry_RelativeOrientation_WithTheCameraTenthInTheStore()
     {

@@ -685,6 +685,7 @@ namespace MyMining
                         fotoName[n] = blockName[a];
                         xBase[n] = xFin[a];
                         yBase[n] = yFin[a];
+                        if (aj == 2) { xBase[n] = yFin[a]; yBase[n] = xFin[a]; }
                         zBase[n] = zFin[a];
                     }
                 }
@@ -697,10 +698,6 @@ namespace MyMining
                         if (nameBlock[a] == nameFin[b])
                         {
                             xBlock[a] = xFin[b]; yBlock[a] = yFin[b];
-                            if (aj == 2)
-                            {
-                                xBlock[a] = yFin[b]; yBlock[a] = xFin[b];
-                            }
                             zBlock[a] = zFin[b];
                             break;
                         }

@@ -980,13 +980,18 @@ namespace MyProfile
                             FinalLineY[i] = ym - yAdd[i];
                         }
                     }
-                    // Two-photo coordinates
+                    // Two-photo coordinates, swapped back out of the model's frame for variant 2
                     for (i = 1; i <= nModelPoints; i++)
                     {
                         m = m + 1;
                         fotoName[m] = blockName[i];
                         xBase[m] = FinalLineX[i];
                         yBase[m] = FinalLineY[i];
+                        if (variant == 2)
+                        {
+                            xBase[m] = FinalLineY[i];
+                            yBase[m] = FinalLineX[i];
+                        }
                         zBase[m] = zFin[i];
                     }
                 }
@@ -998,8 +1003,7 @@ namespace MyProfile
                 if (p == 0)
                     return;
                 // Merged coordinates overwrite the block points of the same name, and block points
-                // absent from the merge keep their values for the next pass. The variant used here
-                // is the one left by the last model processed, and it is applied to every point.
+                // absent from the merge keep their values for the next pass.
                 for (i = 1; i <= nBlock; i++)
                 {
                     for (j = 1; j <= p; j++)
@@ -1008,11 +1012,6 @@ namespace MyProfile
                         {
                             xBlock[i] = FinalLineX[j];
                             yBlock[i] = FinalLineY[j];
-                            if (variant == 2)
-                            {
-                                xBlock[i] = FinalLineY[j];
-                                yBlock[i] = FinalLineX[j];
-                            }
                             zBlock[i] = zFin[j];
                             break;
                         }
