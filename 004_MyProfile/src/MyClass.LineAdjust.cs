@@ -172,11 +172,14 @@ public partial class MyClass {
           }
           bwn.Close ();
           fsn.Close ();
+          }
 
-          // The adjustment loop runs at most kNode passes. Each pass substitutes node positions
-          // into the lines, adjusts them, re-averages the nodes and rewrites fileAdd. The break at
-          // the end of the loop leaves early as soon as every line end agrees with its node.
-          for (int k1 = 1; k1 <= kNode; k1++) {
+          // The adjustment loop runs at most kNode passes, and one pass when there are no nodes,
+          // as for a single traverse, so that its control points are put where they are given.
+          // Each pass substitutes node positions into the lines, adjusts them, re-averages the
+          // nodes and rewrites fileAdd. The break at the end of the loop leaves early as soon as
+          // every line end agrees with its node.
+          for (int k1 = 1; k1 <= Math.Max (kNode, 1); k1++) {
 
           if (! File.Exists (fileAdd)) {
           return;
@@ -433,7 +436,7 @@ public partial class MyClass {
           break;
           }
 
-          }  //  Конец цикла for (int k1 = 1; k1 <= kNode; k1++)
+          }  //  Конец цикла for (int k1 = 1; k1 <= Math.Max (kNode, 1); k1++)
 
           // After the passes, each line in fileAdd is trimmed, and lines whose trimmed name
           // sequence was already seen are skipped. The rest go to fpointFile.
@@ -508,11 +511,12 @@ public partial class MyClass {
           }
           }
 
-          // The key is the trimmed point names joined in order with no separator. For example, P1,
-          // P2 and N5 give "P1P2N5". The same names in reverse order give a different key.
+          // The key is the trimmed point names joined in order, each behind its length. For
+          // example, P1, P2 and N5 give "2:P12:P22:N5". The same names in reverse order give a
+          // different key.
           sTmp = "";
           for (int i = 1; i <= DopCount; i++) {
-          sTmp = sTmp + nameDop [i];
+          sTmp = sTmp + nameDop [i].Length + ":" + nameDop [i];
           }
 
           dd = 0;
@@ -594,8 +598,6 @@ public partial class MyClass {
           fsr.Close ();
           bwt0.Close ();
           fsf.Close ();
-
-          }   //  Конец условия if (kNode > 0)
 
           // LineDelete also runs when kNode is 0. It does not run after any of the early returns
           // above.

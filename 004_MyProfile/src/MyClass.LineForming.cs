@@ -131,17 +131,17 @@ namespace MyProfile
             if (k > 0)
             {
                 // Runs up to kLineTopo passes, so a line left open in one pass can be closed in a
-                // later one from stations fixed on other lines; it stops early once no line has an
-                // unknown end.
+                // later one from stations fixed on other lines; it stops early once no line has a
+                // station of unknown height.
                 for (i = 1; i <= kLineTopo; i++)
                 {
                     s = 0;
                     for (j = 1; j <= kLineTopo; j++)
                     {
                         m = LineStartIndex[j]; n = LineEndIndex[j];
-                        // A height of exactly 0.0 means unknown, so only lines with an unknown
-                        // start or end are worked on, and s counts them.
-                        if (zStat[m] == 0.0 || zStat[n] == 0.0)
+                        // A height of exactly 0.0 means unknown, so only lines with a station of
+                        // unknown height are worked on, and s counts them.
+                        if (Array.IndexOf(zStat, 0.0, m, n - m + 1) >= 0)
                         {
                             s++;
                             r = 0;

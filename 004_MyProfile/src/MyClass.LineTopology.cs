@@ -1173,14 +1173,15 @@ namespace MyProfile
                                 DopCount = 2;
                             }
                         }
-                        // The signature is every point name concatenated in order. A sequence
-                        // whose signature is already in namePnt1[1..g] is dropped, so an identical
+                        // The signature is every point name, each behind its length, concatenated
+                        // in order. A sequence whose signature is already in namePnt1[1..g] is
+                        // dropped, so an identical
                         // sequence produced from different starts is written only once. A reversed
                         // sequence has a different signature and is kept.
                         sTmp = "";
                         for (j=1;j<=DopCount;j++)
                         {
-                            sTmp = sTmp + nameDop[j];
+                            sTmp = sTmp + nameDop[j].Length + ":" + nameDop[j];
                         }
                         f = 0;
                         if (g > 0)
@@ -1251,7 +1252,7 @@ namespace MyProfile
                         sTmp = "";
                         for (k = 1; k <= DopCount; k++)
                         {
-                            sTmp = sTmp + nameDop[k];
+                            sTmp = sTmp + nameDop[k].Length + ":" + nameDop[k];
                         }
                         f = 0;
                         if (g > 0)
