@@ -210,6 +210,8 @@ public class GeneralDllTests
         Assert.Equal(105.0, xf, 5); Assert.Equal(100.0, yf, 5);
         SurveyGeometry.PntLine(97, 104, 100, 110, 100, 100, out xf, out yf);
         Assert.Equal(100.0, xf, 5); Assert.Equal(104.0, yf, 5);
+        MyMining.MiningGeometry.PntLine(105, 103, 100, 100, 110, 100, out xf, out yf);   // MyMining's copy
+        Assert.Equal(105.0, xf, 5); Assert.Equal(100.0, yf, 5);
         // lengthen the end (105,100) of line 1 up to line 2 at x = 110
         int[] k1 = { 0, 1, 3 }, kk2 = { 0, 2, 4 };
         double[] rd0 = new double[3], xr0 = new double[3], yr0 = new double[3];

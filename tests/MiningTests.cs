@@ -289,6 +289,8 @@ public class MiningTests
             MiningGeometry.ProfileDop(1, 1, 100.5, 3, 2, 100.8, 4, xt, yt, zt, out int kp, xp, yp, zp, rp);
             Assert.Equal(2, kp);
             Assert.Equal(new[] { 3.0, 2.0, 100.8 }, new[] { xp[2], yp[2], zp[2] });
+            GeneralDll.SurveyGeometry.ProfileDop(1, 1, 100.5, 3, 2, 100.8, 4, xt, yt, zt, out kp, xp, yp, zp, rp);
+            Assert.Equal(2, kp);
         }
         finally { w.Dispose(); Directory.Delete(dir, true); }
     }

@@ -1151,6 +1151,7 @@ public class ProfileTests : IDisposable
     [Fact]
     public void SecondTre_ZipperStopsAtTheTinArraysEnd()
     {
+        foreach (int part in new[] { 1, 3, 4 })
         foreach (int size in new[] { 40, 8 })
         {
             double[] xg = { 0, 100, 100, 0, 0, 0 }, yg = { 0, 0, 100, 100, 0, 0 };
@@ -1164,9 +1165,19 @@ public class ProfileTests : IDisposable
             int kti = -1;
             Func<double[]> d = () => new double[100];
             Func<int[]> n = () => new int[100];
-            int boxes = CloseMessageBoxes(() => BorderPointMerger.SecondTre(4, xg, yg, 4, nt, xt, yt, zt, 4, ntin, xtin, ytin, ztin,
-                out kti, d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), d(), d(), n(), d(), d(), d(),
-                d(), d(), d(), d(), new StatusBarPanel()));
+            // the same zipper in GeneralDll's and MyMining's copies
+            int boxes = CloseMessageBoxes(() =>
+            {
+                if (part == 1) GeneralDll.SurveyGeometry.SecondTre(4, xg, yg, 4, nt, xt, yt, zt, 4, ntin, xtin, ytin, ztin,
+                    out kti, d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), d(), d(), n(), d(), d(), d(),
+                    d(), d(), d(), d(), new StatusBarPanel());
+                if (part == 3) MyMining.MiningGeometry.SecondTre(4, xg, yg, 4, nt, xt, yt, zt, 4, ntin, xtin, ytin, ztin,
+                    out kti, d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), d(), d(), n(), d(), d(), d(),
+                    d(), d(), d(), d(), new StatusBarPanel());
+                if (part == 4) BorderPointMerger.SecondTre(4, xg, yg, 4, nt, xt, yt, zt, 4, ntin, xtin, ytin, ztin,
+                    out kti, d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), n(), d(), d(), d(), d(), d(), n(), d(), d(), d(),
+                    d(), d(), d(), d(), new StatusBarPanel());
+            });
             Assert.Equal(size == 8 ? new[] { 1, 4 } : new[] { 0, 8 }, new[] { boxes, kti });
         }
     }

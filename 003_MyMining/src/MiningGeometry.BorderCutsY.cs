@@ -571,6 +571,7 @@ namespace MyMining
                         for (l = 1; l <= j; l++)
                         {
                             ktin++;
+                            if (ktin >= kDl) { MessageBox.Show("Index array SecondTre"); return; }
                             xtin[ktin] = xx[l]; ytin[ktin] = yy[l]; ztin[ktin] = zz[l];
                         }
                         iTinp++;

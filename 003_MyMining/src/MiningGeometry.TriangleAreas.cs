@@ -624,10 +624,10 @@ namespace MyMining
             if (h1 < 0) h1 = h1 + pi2;
             h3 = h1 + 0.5 * pi;
             if (h3 >= pi2) h3 = h3 - pi2;
-            x3 = xx - dmax * Math.Cos(h3) - 1;
-            y3 = yy - dmax * Math.Sin(h3) - 1;
-            x4 = xx + dmax * Math.Cos(h3) + 1;
-            y4 = yy + dmax * Math.Sin(h3) + 1;
+            x3 = xx - (dmax + 1) * Math.Cos(h3);
+            y3 = yy - (dmax + 1) * Math.Sin(h3);
+            x4 = xx + (dmax + 1) * Math.Cos(h3);
+            y4 = yy + (dmax + 1) * Math.Sin(h3);
             j = 0;
             TwoLine(x1, y1, x3, y3, x2, y2, x4, y4, out d1, out d2, ref j);
             xm = d1; ym = d2;

@@ -833,6 +833,9 @@ namespace GeneralDll
                            for(k=1;k<=kj;k++)
                            {
                                ktin=ktin+1;
+                               if(ktin>=kMax){
+                                   MessageBox.Show("Index array SecondTre");return;
+                               }
                                xtin[ktin]=xn[k];
                                ytin[ktin]=yn[k];
                                ztin[ktin]=zn[k];

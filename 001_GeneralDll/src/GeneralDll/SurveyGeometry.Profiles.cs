@@ -1086,7 +1086,7 @@ namespace GeneralDll
 		{
 			// Builds the same profile as Profile between endpoints whose heights zh and zk are
 			// given. It starts with the start point at rp 0 and skips crossings within 0.1 of it.
-			// With no crossings kp stays 1 and the end point is not added.
+			// With no crossings the profile is its start and end points.
 			double[] dxTmp = new double[10]; double[] dyTmp = new double[10]; double[] dzTmp = new double[10];
 			double dx, dy, dr, dlin, xResec, yResec, xabes, yabes, zabes, xkon, ykon, zkon;
 			int i, k, n, kit, ntmp;
@@ -1134,7 +1134,7 @@ namespace GeneralDll
 				}
 			}
 			//Сортируем разрезы
-			if (kp > 1)
+			if (kp >= 1)
 			{
 				for (i = 1; i < kp; i++)
 				{
