@@ -395,8 +395,7 @@ for (int i = 1; i <= kLineTopo; i++)
     }
     else
     {
-        radLine[i] = rWork[i];
-        if (b > 0) radLine[i] = pWork[i];   // RemoveDoubleLine cut lines: their radii are in pWork
+        radLine[i] = b > 0 ? pWork[i] : rWork[i];   // RemoveDoubleLine cut lines: their radii are in pWork
     }
     kl1[i] = k1[i];
     kl2[i] = k2[i];
