@@ -381,6 +381,12 @@ public class GeneralDllTests
         char[] num = "12.5*\0".ToCharArray();
         SurveyGeometry.TolerForm1(5, ref num, out double v);
         Assert.Equal(12.5, v);
+        // where the system's decimal separator is a comma, the point is still the decimal point
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { num = "12.5*\0".ToCharArray(); SurveyGeometry.TolerForm1(5, ref num, out v); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        Assert.Equal(12.5, v);
         char[] e = "A+2*3\0".ToCharArray();
         SurveyGeometry.TolerForm2(5, ref e, 4, out v); Assert.Equal(10.0, v);
         e = "A+2*3\0".ToCharArray();

@@ -441,6 +441,12 @@ public class ProfileTests : IDisposable
         f = "Sqrt(A)/x10 ".ToCharArray();
         BorderPointMerger.TolerFormula(ref f, 400, out toler);
         Assert.Equal(0.0, toler);
+        // where the system's decimal separator is a comma, the point is still the decimal point
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { f = "Sqrt(A)/2.5 ".ToCharArray(); BorderPointMerger.TolerFormula(ref f, 400, out toler); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        Assert.Equal(8.0, toler, 6);
         // numbers inside nested groups: 2 * (400 + 1), and one level deeper
         f = "(2*(A+1)) ".ToCharArray();
         BorderPointMerger.TolerFormula(ref f, 400, out toler);

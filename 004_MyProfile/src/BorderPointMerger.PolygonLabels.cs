@@ -1288,7 +1288,7 @@ namespace MyProfile
 			{
 				lastMile = lastMile + Convert.ToString(cArr[ii]);
 			}
-			aNum = Convert.ToDouble(lastMile);
+			aNum = Convert.ToDouble(lastMile, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		#endregion

@@ -1064,7 +1064,7 @@ public partial class MyClass {
           public void Inverse (int k, ref double[] x, ref double[] y, ref double[] dir, ref double[] rs, out double xpt, out double ypt)
           {
           // The points at indices 0 to k are sorted by dir in ascending order, swapping x, y and
-          // rs along with them. Then index k+1 gets a copy of point 1, so the arrays need at least
+          // rs along with them. Then index k+1 gets a copy of point 0, so the arrays need at least
           // k+2 slots. Each neighbouring pair closes a triangle with the unknown point. Each
           // usable pair gives two estimates, and the result is their mean.
           double a, b, c;
@@ -1084,7 +1084,7 @@ public partial class MyClass {
           }
 
           int kk = k + 1;
-          x [kk] = x [1]; y [kk] = y [1]; dir [kk] = dir [1]; rs [kk] = rs [1];
+          x [kk] = x [0]; y [kk] = y [0]; dir [kk] = dir [0]; rs [kk] = rs [0];
 
           double n = 0;
           double xpp = 0;

@@ -447,7 +447,7 @@ namespace MyProfile
             var xMin = 999999.9;
             var xMax = -999999.9;
 
-            for (int j51 = 1; j51 <= k2; j51++)
+            for (int j51 = kSide1[kLineSide]; j51 <= k2; j51++)
             {
                 if (xSideLine[j51] < xMin)
                     xMin = xSideLine[j51];
@@ -462,7 +462,7 @@ namespace MyProfile
 
                 if (nSide == 1)
                 {
-                    for (int i = 1; i <= k2; i++)
+                    for (int i = kSide1[kLineSide]; i <= k2; i++)
                     {
                         if (xSideLine[i] == xMin)
                         {
@@ -476,7 +476,7 @@ namespace MyProfile
 
                 if (nSide == 2)
                 {
-                    for (int i = 1; i <= k2; i++)
+                    for (int i = kSide1[kLineSide]; i <= k2; i++)
                     {
                         if (xSideLine[i] == xMax)
                         {

@@ -1207,7 +1207,7 @@ namespace GeneralDll
             {
                 b = b + Convert.ToString(a[ii]);
             }
-            aNum = Convert.ToDouble(b);
+            aNum = Convert.ToDouble(b, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
